@@ -1,0 +1,31 @@
+using Murder.Assets;
+using Murder.Attributes;
+using Murder.Components;
+using Murder.Core.Dialogs;
+using Murder.Core.Smart;
+
+namespace Road.Assets
+{
+    /// <summary>
+    /// Speaker settings for dialogue display; the two names are optional and typing speed is given
+    /// per letter.
+    /// </summary>
+    public class RoadSpeakerAsset : SpeakerAsset
+    {
+        [Tooltip("Actual name that will display in screen before knowing the speaker name")]
+        public readonly LocalizedString? DisplayNameBeforeKnowing;
+
+        [Tooltip("Actual name that will display in screen")]
+        public readonly LocalizedString? DisplayName;
+
+        /// <summary>
+        /// Fact checked to decide whether lines are shown as an unknown language; null leaves it
+        /// unset.
+        /// </summary>
+        [Tooltip("Whether it speaks in an unknown language")]
+        public readonly Fact? UnknownLanguage;
+
+        [Tooltip("Amount of time to show each letter")]
+        public readonly SmartFloat TimePerLetter = new();
+    }
+}

@@ -1,0 +1,20 @@
+using Bang;
+using Murder.Core;
+using Road.Services;
+
+
+namespace Road.Conditions;
+
+public readonly struct FailedToPayMortgageCondition : ICondition
+{
+    public FailedToPayMortgageCondition() { }
+
+    /// <summary>
+    /// Returns PaidLastMortgage directly, without negating it.
+    /// </summary>
+    public bool IsSatisfiedBy(World world)
+    {
+        var save = SaveServices.GetOrCreateSave();
+        return save.PaidLastMortgage;
+    }
+}

@@ -1,0 +1,30 @@
+using Bang;
+using Bang.Interactions;
+using Murder.Attributes;
+using Murder.Interactions;
+using Murder.Utilities;
+
+namespace Road.Conditions;
+
+/// <summary>
+/// Only holds configuration. The component types are checked on Target, and the result runs
+/// OnSuccess or OnFail.
+/// </summary>
+public readonly struct InteractOnComponentPresent : IInteraction
+{
+    /// <summary>
+    /// The editor limits the entries to component types.
+    /// </summary>
+    [TypeOf(typeof(IComponent))]
+    public readonly ImmutableArray<Type> ComponentTypes = ImmutableArray<Type>.Empty;
+
+    /// <summary>
+    /// Entity to find the components on.
+    /// </summary>
+    public readonly TargetEntity Target = TargetEntity.Self;
+
+    public readonly InteractionCollection OnSuccess = new();
+    public readonly InteractionCollection OnFail = new();
+
+    public InteractOnComponentPresent() { }
+}

@@ -1,0 +1,14 @@
+using Murder.Core.Input;
+
+namespace Road.Core.Input;
+
+/// <summary>
+/// I'm leaving this by the book (with constants).
+/// </summary>
+public class InputAxis : MurderInputAxis
+{
+    /// <summary>
+    /// Custom axis codes sit beside the base axis constants and must not collide with them.
+    /// </summary>
+    public const int Fishing = 10;
+}

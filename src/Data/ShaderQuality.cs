@@ -1,0 +1,10 @@
+namespace Road.Data;
+
+/// <summary>
+/// High is 0 and so the default quality.
+/// </summary>
+public enum ShaderQuality
+{
+    High,
+    Cheaper,
+}

@@ -1,0 +1,10 @@
+namespace Road.Interactions;
+
+/// <summary>
+/// None is 0, so no prompt is shown by default.
+/// </summary>
+public enum UnlockBuildingFlags
+{
+    None = 0,
+    ShowPrompt = 1
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using Bang.Entities;
+using Bang.StateMachines;
+using Murder.Helpers;
+using Murder.Services;
+using Murder.Utilities;
+using Road.Assets;
+using Road.Core;
+using Road.Diagnostics;
+using Road.Services;
+
+namespace Road.StateMachines;
+
+[ImplementationStatus(ImplementationStatusFlags.NotImplemented)]
+public class EdgarDrinkCoconutAtBeachRoutine : RoutineStateMachine
+{
+    /// <summary>
+    /// Edgar walks to "Home" only when on camera; otherwise he is placed there instantly. He then
+    /// faces down and waits indefinitely.
+    /// </summary>
+    protected override IEnumerator<Wait> Go()
+    {
+        Entity actor = FetchRequiredActor(NpcId.Edgar, flags: NpcInitializeFlags.DoNotActivate);
+        
+        if (actor.HasInCamera())
+        {
+            actor.SetPathfind(FetchRequiredAnchor("Home"), Murder.Core.Ai.PathfindAlgorithmKind.Cutscene);
+            while (RoadEntityServices.IsMoving(actor))
+            {
+                yield return Wait.NextFrame;
+            }
+        }
+        else
+        {
+            actor.SetGlobalPosition(FetchRequiredAnchor("Home"));
+        }
+
+        actor.SetFacing(Direction.Down);
+
+        while (true)
+        {
+            yield return Wait.NextFrame;
+        }
+    }
+
+    protected override void Skip()
+    { }
+}

@@ -1,0 +1,231 @@
+using Bang.Components;
+using Bang.Entities;
+using Bang.StateMachines;
+using Murder.Attributes;
+using Murder.Core.Geometry;
+using Murder.Helpers;
+using Murder.Utilities;
+using Road.Assets;
+using Road.Components;
+using Road.Core;
+using Road.Diagnostics;
+using Road.Services;
+using System.Numerics;
+
+namespace Road.StateMachines;
+
+/// <summary>
+/// Beach cutscene: a dream sequence that swaps the player's sprite and drop shadow, stages Gunter
+/// by the fire, then restores both and grants the buff in _sweetBuff.
+/// </summary>
+[ImplementationStatus(ImplementationStatusFlags.Implemented)]
+public class GunterAtBeachCutscene : RoutineStateMachine
+{
+    /// <summary>
+    /// Shadow to give the player back once the scene ends; when unset, Go falls back to a fixed
+    /// override offset and Skip leaves the shadow alone.
+    /// </summary>
+    [Bang.Serialize]
+    [HideInEditor]
+    private DropShadowComponent? _dropShadow = null;
+
+    [GameAssetId<BuffAsset>()]
+    [Bang.Serialize]
+    private readonly Guid _sweetBuff = Guid.Empty;
+
+    protected override IEnumerator<Wait> Go()
+    {
+        Entity gunter = FetchRequiredActor(NpcId.Gunter, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
+
+        using FreezeForCutscene freeze = new(World);
+
+        // Captured before any shadow change so cleanup can put back whatever Gunter had; if he had
+        // none, cleanup restores nothing.
+        DropShadowComponent? oldDropShadow = gunter.TryGetDropShadow();
+
+        using CinematicBorder border = new(World, gunter);
+
+        Entity saturn = FetchRequiredTarget("saturn");
+        Entity symbol = FetchRequiredTarget("symbol");
+
+        Entity player = World.GetUniqueEntityPlayer()!;
+
+        Entity fire = FetchRequiredTarget("fire");
+
+        gunter.MakeInvisible();
+        player.SetDropShadow(new DropShadowComponent(new Point(7, 0)));
+
+        // Places the symbol just below the player, at an offset of (2, 9) from the player's
+        // position.
+        symbol.SetGlobalPosition(player.GetGlobalPosition() + new Vector2(2, 9));
+
+        symbol.TryFetchChild("S")!.Activate();
+        symbol.TryFetchChild("D")!.Deactivate();
+
+        player.MakeInvisible();
+        // The player is hidden but still carries the "dream_eat" sprite; it stays until the sprite
+        // is reset near the end.
+        player.SetAgentSprite(new SpriteComponent(player.FetchPlayerSpriteAsset(), "dream_eat"));
+
+        // A separate drawing shows Gunter's "cutscene" sprite at his spot while the real actor
+        // stays hidden; it is destroyed in cleanup.
+        Entity dreamGunter = World.CreateDrawing("dreamGunter");
+        dreamGunter.SetPosition(gunter.GetGlobalPosition());
+        dreamGunter.SetAgentSprite(new SpriteComponent(gunter.FetchNpcSpriteAsset(), "cutscene"));
+
+        Entity white = FetchRequiredTarget("white");
+
+        Entity box = FetchRequiredTarget("box");
+        Entity blanket = FetchRequiredTarget("blanket");
+
+        Entity gunter1Pos =  SearchAnchor("gunter1")!;
+
+        Entity showerThought = NavigatePath(gunter1Pos, true);
+        showerThought.Activate();
+
+        // The scene only moves on once the shower thought reports it has finished.
+        yield return Wait.ForMessage<ShowerThoughtFinishMessage>(showerThought);
+
+        yield return Wait.NextFrame;
+
+        // Freezing waits until the shower thought is done and one frame has passed, so that
+        // sequence runs unfrozen.
+        freeze.Perform();
+
+        // A zero offset keeps his shadow directly under him during the walk; the saved shadow is
+        // put back in cleanup.
+        gunter.SetDropShadow(new DropShadowComponent(new Point(0, 0)));
+        yield return MoveToPath(gunter, FetchRequiredAnchor("gunter2"));
+
+        gunter.SetFacing(Direction.Right);
+        yield return Wait.NextFrame;
+
+        yield return Wait.ForSeconds(1);
+        yield return gunter.SayWithAnimation("sit_wonder", "sit_wonder_talk", "sit_wonder_idle", Loc.Tr("chap01.gunter_beachCutscene_0_00"));
+
+        // The box and blanket swap, and Gunter reappears at gunter3, while the screen is faded
+        // out.
+        yield return Fader.FadeOut(black: false, half: false);
+
+        yield return Wait.ForSeconds(1f);
+
+        box.Activate();
+        blanket.Deactivate();
+
+        yield return Wait.ForSeconds(1f);
+
+        gunter.Activate();
+        gunter.MakeVisible();
+
+        saturn.Activate();
+
+        fire.Activate();
+
+        gunter.SetPosition(FetchRequiredAnchor("gunter3"));
+
+        // Facing is set one frame after the teleport.
+        yield return Wait.NextFrame;
+
+        gunter.SetFacing(Direction.Left);
+
+        white.Activate();
+
+        yield return Wait.ForSeconds(0.2f);
+
+        yield return gunter.SayWithAnimation("sleep_idle", "sleep", "sleep_idle", Loc.Tr("chap01.gunter_beachCutscene_0_0"));
+
+        symbol.SetGlobalPosition(gunter.GetSpeakAnchorPosition());
+        // "S" is hidden while the symbol's "idle" plays at Gunter's speak anchor, then "S" and "D"
+        // are both shown.
+        symbol.TryFetchChild("S")!.Deactivate();
+
+        yield return symbol.Play("idle", false);
+
+        symbol.TryFetchChild("S")!.Activate();
+        symbol.TryFetchChild("D")!.Activate();
+
+        yield return Wait.ForSeconds(1f);
+
+        // Deactivated one frame before his sprite, shadow and overloads are reset, so the reset is
+        // not seen.
+        gunter.Deactivate();
+        yield return Wait.NextFrame;
+
+        // cleanup
+        gunter.SetAgentSprite(gunter.FetchNpcSpriteAsset());
+        dreamGunter.Destroy();
+
+        if (oldDropShadow.HasValue)
+        {
+            gunter.SetDropShadow(oldDropShadow.Value);
+        }
+
+        gunter.RemoveAnimationOverload();
+        gunter.MakeVisible();
+
+        yield return Wait.ForFrames(2);
+        yield return Wait.ForSeconds(1);
+
+        if (_dropShadow is { } dropShadow)
+        {
+            player.SetDropShadow(dropShadow);
+        }
+        else
+        {
+            // With no saved shadow, the player gets an override offset of (3, 0) rather than
+            // keeping the (7, 0) cutscene shadow.
+            player.SetOverrideDropShadow(new Point(3, 0));
+        }
+
+        fire.Add<DestroyAfterSecondsComponent>();
+
+        saturn.Add<DestroyAfterSecondsComponent>();
+        // The default timer is overridden to 0.8s for saturn only; fire keeps the component's
+        // default.
+        saturn.Get<DestroyAfterSecondsComponent>()!.Seconds = 0.8f;
+        
+        player.SetAgentSprite(player.FetchPlayerSpriteComponent());
+
+        // The buff message shows before the pickup effect is added; the pickup state is then
+        // cleared.
+        yield return this.ShowBuffAsMessage(_sweetBuff);
+
+        yield return Wait.ForSeconds(0.5f);
+
+        player.TryAdd(new DoPickupGetEffectComponent());
+        player.RemoveDoPickupIfExists();
+    }
+
+    /// <summary>
+    /// Skip puts Gunter in work clothes and hides the box, blanket and fire. It does not restore
+    /// Gunter's saved shadow or remove the dream drawing.
+    /// </summary>
+    protected override void Skip()
+    {
+        Entity ngeneGunter = FetchRequiredActor(NpcId.Gunter, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
+
+        ngeneGunter.SwitchNpcClothes(World, NpcId.Gunter, ClothesKind.Work);
+
+        ngeneGunter.RemoveAnimationOverload();
+        ngeneGunter.RemoveDisableDropShadow();
+
+        Entity player = World.GetUniqueEntityPlayer()!;
+
+        // Only restores the player's shadow when one was saved; otherwise the cutscene shadow is
+        // left as is.
+        if (_dropShadow is { } dropShadow)
+        {
+            player.SetDropShadow(_dropShadow.Value);
+        }
+
+        Entity box = FetchRequiredTarget("box");
+        Entity blanket = FetchRequiredTarget("blanket");
+        Entity fire = FetchRequiredTarget("fire");
+
+        box.Deactivate();
+        blanket.Deactivate();
+        fire.Deactivate();
+
+        player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(forceNoClothes: false));
+    }
+}

@@ -1,0 +1,43 @@
+using Bang.StateMachines;
+using Bang;
+using System.Collections.Generic;
+using Road.Core;
+using Road.Diagnostics;
+using Road.Services;
+using Bang.Entities;
+using Murder.Helpers;
+using Murder.Diagnostics;
+using Murder.Utilities;
+
+namespace Road.StateMachines;
+
+[ImplementationStatus(ImplementationStatusFlags.NotImplemented)]
+public class MonicaSwimmingPoolRoutine : RoutineStateMachine
+{
+    public MonicaSwimmingPoolRoutine()
+    {
+    }
+
+    /// <summary>
+    /// Places the actor at the "Garden" anchor and idles forever; the routine only ends when it is
+    /// replaced or skipped.
+    /// </summary>
+    protected override IEnumerator<Wait> Go()
+    {
+        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        monica.SetGlobalPosition(FetchRequiredAnchor("Garden"));
+        monica.SetFacing(Direction.Down);
+
+        while (true)
+        {
+            yield return Wait.NextFrame;
+        }
+    }
+
+    /// <summary>
+    /// Skip is empty, so a skipped run leaves the actor wherever Go had put her.
+    /// </summary>
+    protected override void Skip()
+    {
+    }
+}

@@ -1,0 +1,129 @@
+using Bang;
+using Bang.Components;
+using Bang.Entities;
+using Bang.Systems;
+using Microsoft.Xna.Framework;
+using Murder;
+using Murder.Assets;
+using Murder.Assets.Graphics;
+using Murder.Assets.Sounds;
+using Murder.Assets.Sprites;
+using Murder.Components;
+using Murder.Core;
+using Murder.Core.Geometry;
+using Murder.Core.Graphics;
+using Murder.Diagnostics;
+using Murder.Services;
+using Murder.Utilities;
+using Murder.Utilities.Attributes;
+using Road.Assets;
+using Road.Components;
+using Road.Core;
+using Road.Core.Ui;
+using Road.Messages;
+using Road.Services;
+using RoadGame.Core.Ui;
+using System.Collections.Generic;
+using System.Numerics;
+
+using static Microsoft.Xna.Framework.MathHelper;
+
+namespace Road.Systems.Ui;
+
+/// <summary>
+/// Reacts to stamina changes with a shake, an alert sound and player sweating.
+/// </summary>
+[Filter(typeof(PlayerComponent))]
+[Messager(typeof(StaminaChangedMessage))]
+internal class HudTopBarsSystem : IMurderRenderSystem, IMessagerSystem
+{
+    public const float HpBarFlashDuration = 0.7f;
+
+    float _targetStamina = 0;
+
+    List<AnimationInfo> _heartAnimationCache = new();
+    float _previousHealth = -1;
+    float _shakeAmount = 0;
+    float _alertAmount = 0;
+    float _healthLastTimeDamaged = float.MinValue;
+    float _healthLastTimeHealed = float.MinValue;
+
+    float _poisonAppearTime = float.MinValue;
+    float _poisonDisappearTime = float.MinValue;
+    float _poisonLastTimeWentUp = float.MinValue;
+
+    float _staminaComboFlash = float.MinValue;
+
+    float _lastFreeze = 0;
+    float _lastUnfreeze = 0;
+
+    float _lastSweat = 0;
+    float _previousTempStamina = 0;
+    float _lastStaminaChangeTime = 0;
+    float _healthBeforeLastDamage = 0;
+    float _healthBeforeHealed = 0;
+    bool _wasPoisonVisible = false;
+    float _previousPoisonAmount = 0;
+    float _lerpedPoisonBar = 0;
+
+    bool _wasSleepVisible = false;
+    float _sleepAppearTime = float.MinValue;
+    float _sleepDisappearTime = float.MinValue;
+    float _sleepLastTimeWentUp = float.MinValue;
+    float _lerpedSleepBar = 0;
+    float _previousSleepAmount = 0;
+
+    public void OnMessage(World world, Entity entity, IMessage message)
+    {
+        if (message is not StaminaChangedMessage change)
+            return;
+
+        bool wentDown = false;
+
+        // Only a drop in temporary stamina counts as going down and restarts the change timer.
+        if (_previousTempStamina > change.TempStamina)
+        {
+            _lastStaminaChangeTime = Game.NowUnscaled;
+            wentDown = true;
+        }
+        _previousTempStamina = change.TempStamina;
+
+        // Combo changes only flash and skip the alerts, but still leave _targetStamina unchanged.
+        if (change.AlertStyle == StaminaAlertStyle.Combo)
+        {
+            _staminaComboFlash = Game.NowUnscaled;
+            return;
+        }
+
+        if (change.AlertStyle != StaminaAlertStyle.NeverAlert)
+        {
+            // Shakes on the first message, on any stamina drop, or when forced; the sound also
+            // plays when stamina is below 2.
+            if (_targetStamina == 0 || _targetStamina > change.Stamina 
+                || change.AlertStyle == StaminaAlertStyle.AlwaysAlert)
+            {
+                _shakeAmount = 0.6f;
+                if (change.Stamina < 2 || change.AlertStyle == StaminaAlertStyle.AlwaysAlert)
+                {
+                    _alertAmount = 0.6f;
+                    UiSoundDatabaseAsset data = LibraryServices.GetUiSoundDatabase();
+                    SoundServices.Play(data.StaminaNudge);
+                }
+            }
+
+            float sinceTime = Game.Now - _lastSweat;
+            // Sweating needs a drop, temporary stamina under 1.5 and over a second since the last
+            // sweat.
+            if (wentDown && sinceTime > 1 && change.TempStamina < 1.5f)
+            {
+                _lastSweat = Game.Now;
+                if (world.TryGetUniqueEntityPlayer() is Entity player)
+                {
+                    PlayerServices.Sweat(player, world);
+                }
+            }
+        }
+
+        _targetStamina = change.Stamina;
+    }
+}
