@@ -7,10 +7,8 @@ using Murder;
 using Murder.Assets;
 using Murder.Assets.Graphics;
 using Murder.Assets.Save;
-using Murder.Audio;
 using Murder.Serialization;
 using Murder.Services;
-using Murder.Services.Attributes;
 using Murder.Core;
 using Murder.Core.Graphics;
 using System.Collections.Immutable;
@@ -29,12 +27,11 @@ using Murder.Core.Sounds;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Assets.Save;
-using Road.Common;
-using Road.Common.Components;
 using Road.Data;
 using Murder.Core.Input;
 using Road.Components;
 using Road.Services;
+using Road.Core.Input;
 
 namespace Road;
 

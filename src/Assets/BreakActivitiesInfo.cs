@@ -2,7 +2,6 @@ using Murder.Assets;
 using Murder.Attributes;
 using Murder.Components;
 using Murder.Core;
-using Road.Utilities;
 using Road.Components;
 using System.Collections.Immutable;
 

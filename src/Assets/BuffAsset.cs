@@ -10,7 +10,6 @@ using Road.Services;
 using System.Collections.Immutable;
 using System.Text.Json.Serialization;
 using Bang.Interactions;
-using Road.Helpers;
 
 namespace Road.Assets;
 

@@ -183,7 +183,7 @@ namespace Road.Assets
                         continue;
                     }
 
-                    // HashSet.Add returns false for a repeat id. Repeats of NoStack buffs are
+                    // HashSet.Add returns false for a repeat id. Repeats of DoNotStack buffs are
                     // logged and still listed; any other stack style shows only its first
                     // instance.
                     bool alreadyAdded = !_showedGuidsCache.Add(modifier.Id);
@@ -191,7 +191,7 @@ namespace Road.Assets
                     {
                         switch (asset.Modifier.Stack)
                         {
-                            case StackStyle.NoStack:
+                            case PassiveModifier.StackStyle.DoNotStack:
                                 GameLogger.Error($"Buff {asset.Name} is set to not stack but is being stacked.");
                                 break;
                             default:
@@ -346,6 +346,50 @@ namespace Road.Assets
             _modifiersCache = null;
             _uniqueModifiersCache = null;
             _visibleModifiersCache = null;
+        }
+
+        /// <summary>
+        /// Adds a buff: a slotted buff replaces the slot's buff, a buff with a Duration joins the
+        /// timed list (kept ordered by end time) and any other buff joins the permanent list.
+        /// Returns false when the buff may not stack any further.
+        /// </summary>
+        public bool AddBuff(World world, Entity entity, BuffAsset buff, int currentTimeInSlots, bool notifyOnAdded, bool notifyOnRemoved)
+        {
+            PassiveModifier modifier = buff.Modifier;
+            ModifierInfo info = new(buff, currentTimeInSlots);
+
+            if (modifier.Slot != ModifierSlot.None)
+            {
+                if (_slottedPermanentModifiers.TryGetValue(modifier.Slot, out ModifierInfo previous) && previous.Id != buff.Guid)
+                {
+                    OnRemovedBuff(world, entity, previous, notifyOnRemoved);
+                }
+
+                _slottedPermanentModifiers[modifier.Slot] = info;
+            }
+            else
+            {
+                UniqueModifiers.TryGetValue(buff.Guid, out int stacks);
+                if (stacks > 0 && (modifier.Stack == PassiveModifier.StackStyle.DoNotStack || stacks >= modifier.MaximumStackAllowed))
+                {
+                    return false;
+                }
+
+                if (modifier.Duration > 0)
+                {
+                    RuntimeModifierInfo timed = new(info, Game.Now);
+                    int index = _orderedTimeSensitiveModifiers.FindIndex(m => m.EndTime > timed.EndTime);
+                    _orderedTimeSensitiveModifiers.Insert(index < 0 ? _orderedTimeSensitiveModifiers.Count : index, timed);
+                }
+                else
+                {
+                    _permanentModifiers.Add(info);
+                }
+            }
+
+            OnAddedBuff(world, entity, buff, notifyOnAdded);
+            ClearCache();
+            return true;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Interactions;
 using Murder;
 using Murder.Assets;

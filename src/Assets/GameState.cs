@@ -16,26 +16,9 @@ using Road.Components.Objects;
 using Road.Core;
 using Road.Core.Blackboards;
 using Road.Core.Inventory;
-using Road.Utilities;
 
 namespace Road.Assets
 {
-    /// <summary>
-    /// The values run 0 to 5 without being powers of two, so combining them with bitwise or gives
-    /// one of the other actions; treat them as single choices.
-    /// </summary>
-    [Flags]
-    [Serializable]
-    public enum ModifyWorldAssetEntityInfoAction
-    {
-        Delete,
-        RemoveComponent,
-        AddComponent,
-        ModifyComponent,
-        RemoveEntityFromGroup,
-        AddOrReplaceEntityFromGroup
-    }
-
     public readonly struct NpcGameStateInfo
     {
         /// <summary>

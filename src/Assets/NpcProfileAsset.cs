@@ -53,12 +53,16 @@ namespace Road.Assets
 
     public readonly struct MoodInfo
     {
+        public MoodInfo() { }
+
         public readonly NpcMood Mood;
         public readonly string PortraitAnimation = string.Empty;
     }
 
     public readonly struct AgentSpriteInfo
     {
+        public AgentSpriteInfo() { }
+
         [GameAssetId<SpriteAsset>]
         public readonly Guid Sprite = Guid.Empty;
         public readonly string Idle = "idle_";
@@ -68,6 +72,8 @@ namespace Road.Assets
 
     public readonly struct NpcClothesInfo
     {
+        public NpcClothesInfo() { }
+
         public readonly ClothesKind Clothes;
 
         [GameAssetId<PrefabAsset>]

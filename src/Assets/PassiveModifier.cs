@@ -9,7 +9,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Services;
 using Murder.Utilities;
-using Road.Assets.Status;
 using Road.Core;
 using Road.Services;
 using System.Collections.Immutable;

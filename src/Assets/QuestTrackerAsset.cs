@@ -7,13 +7,10 @@ using Murder.Save;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Murder.Utilities.Extensions;
-using Road.Assets.Quests;
 using Road.Core;
-using Road.Core.Quests;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using System.Numerics;
-using static Murder.Data.GameAssetManager;
 
 namespace Road.Assets
 {

@@ -61,7 +61,7 @@ public partial class RoadSaveData : SaveData
         if (!_entranceIds.TryGetValue(uniqueLevel, out string? id) && _entranceIds.Count == 0 &&
             LastEntrance?.World == uniqueLevel)
         {
-            id = LastEntrance.Value.Position;
+            id = LastEntrance.Value.EntranceId;
         }
 
         if (id == null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using Bang.Components;
+using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -14,9 +15,6 @@ using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Assets.Inventory;
 using Road.Components;
-using Road.Components.Dialogue;
-using Road.Components.Lifestyle;
-using Road.Components.States;
 using Road.Core.Blackboards;
 using Road.Core.Inventory;
 using Road.Interactions;
@@ -311,7 +309,7 @@ namespace Road.Assets
                 AddItemToInventory(world, acquiredItem);
                 if (_newItemsReplaced.TryGetValue(item.AssetGuid, out var info))
                 {
-                    acquiredItem.Quantity = info.Quantity;
+                    acquiredItem = acquiredItem with { Quantity = info.Quantity };
                     ApplyReactionsOnNewItem(world, acquiredItem);
                 }
             }
@@ -791,7 +789,7 @@ namespace Road.Assets
             // changes nothing.
             if (item.PriceInItems is ImmutableArray<ItemStack> itemCost)
             {
-                if (!ItemServices.HasItems(this, itemCost))
+                if (!ItemServices.HasItems(this, itemCost, new ItemServices.InventoryInformation(world)))
                 {
                     return false;
                 }

@@ -93,9 +93,9 @@ public partial class RoadSaveData : SaveData
         }
         else
         {
-            // BeforeLevel is set only on the first grant of the day, so later grants update only
+            // InitialLevel is set only on the first grant of the day, so later grants update only
             // the amount and LastLevel.
-            ExperienceOnDay.Add(attribute, new(Experience: experience, BeforeLevel: previousLevel, LastLevel: attributeToApply.Level));
+            ExperienceOnDay.Add(attribute, new(experience: experience, initialLevel: previousLevel, lastLevel: attributeToApply.Level));
         }
 
         return leveledUp;
@@ -325,16 +325,6 @@ public partial class RoadSaveData : SaveData
         // stored both as the last received amount and in the running total.
         int mortgagePoints = isRecommended ? 4 : 3;
         MortgagePointsReceived = mortgagePoints;
-
-        if (world.TryGetUniqueEntity<CardComponent>() is Entity card)
-        {
-            // The score feedback is spawned only when a unique card entity exists; otherwise the
-            // points are still granted.
-            Entity? feedback = SpawnUtility.SpawnPrefabWithId(world, card.Position, RoadInputGame.Tokens.ScoreCounter.PREFAB_GUID);
-            feedback.SetOwnerCard(card.EntityId);
-
-            feedback.SetScoreCounter(new(mortgagePoints));
-        }
 
         MortgagePoints += mortgagePoints;
 

@@ -2,6 +2,7 @@ using Bang;
 using Bang.Components;
 using Bang.Entities;
 using Murder;
+using Game = Murder.Game;
 using Murder.Assets;
 using Murder.Core;
 using Murder.Data;
@@ -17,24 +18,15 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Road.Assets.Inventory;
 using Road.Components;
-using Road.Components.Inventory;
-using Road.Components.Npcs;
 using Road.Components.Player;
 using Road.Core;
 using Road.Core.Blackboards;
 using Road.Core.Dialogs;
-using Road.Core.Dialogs.Functions;
 using Road.Core.Inventory;
 using Road.Core.Npcs;
-using Road.Core.Plots;
-using Road.Data.Animations;
-using Road.Data.Demo;
-using Road.Data.Npcs;
 using Road.Messages;
 using Road.Services;
 using Road.ThirdParty;
-using Road.Ui.Menu.SubmenuNavigation;
-using Road.Utils;
 using System;
 
 namespace Road.Assets;
@@ -304,7 +296,7 @@ public partial class RoadSaveData : SaveData
                     {
                         // One unit is removed per pet fed; without consume this pass only previews
                         // the status.
-                        RemoveItemFromChest(null, libraryAssets.Pets.FeederChest, currentItem.AssetGuid, 1);
+                        RemoveItemFromChest(null, libraryAssets.Pets.FeederChest, currentItem.AssetGuid, 1, removeOnZero: true);
                     }
 
                     --toConsume;
@@ -419,7 +411,7 @@ public partial class RoadSaveData : SaveData
 
 
         // Drops are tested against the day that AdvanceDay returns, which is taken after scoring.
-        DayTime todayTime = Time.AdvanceDay();
+        DayTime todayTime = Time.AdvanceDay(0);
         RoadLibraryAsset libraryAssets = LibraryServices.GetRoadLibrary();
         // Try to drop items
         for (int i = 0; i < _pets.Length; i++)
@@ -926,9 +918,9 @@ public partial class RoadSaveData : SaveData
     {
         switch (slot)
         {
-            case EquipmentSlot.Head:
-            case EquipmentSlot.Body:
-            case EquipmentSlot.Legs:
+            case EquipmentSlot.Armour_Hat:
+            case EquipmentSlot.Armour_Chest:
+            case EquipmentSlot.Armour_Boots:
                 {
                     player.SendRefreshMessage();
                     break;
@@ -1001,7 +993,7 @@ public partial class RoadSaveData : SaveData
         // restored player.
         if (_pocketTracker)
         {
-            player.SendAgentInputMessage(Road.Core.Input.ButtonAction.PocketSword, InputStyle.Press);
+            player.SendAgentInputMessage(Road.Core.Input.InputButtons.UseItem, InputStyle.Press);
         }
 
         SwordCooldown.StartCooldown(0.5f);

@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Road.Components;
-using Road.Configurations;
 using Road.Core;
 using Road.Core.Inventory;
 using Road.Core.Skills;
 using Road.Core.Sounds;
 using Road.Data;
-using Road.Events;
 using Road.Services;
 using Murder;
 using Murder.Assets;
@@ -24,7 +22,6 @@ using Murder.Utilities.Attributes;
 using System.Numerics;
 using Murder.Save;
 using Murder.Services;
-using Road.Codex;
 using Murder.Core.Dialogs;
 
 namespace Road.Assets;
@@ -205,7 +202,7 @@ public partial class RoadSaveData : SaveData
         
         else if (trigger.OnDay is { } onDay)
         {
-            if (onDay.Repeat == RepeatEvery.None)
+            if (onDay.Repeat == RepeatEvery.Never)
             {
                 if (onDay.Day is not { } time)
                 {
@@ -744,7 +741,6 @@ public partial class RoadSaveData : SaveData
         ApplyNextDayStatusAfterDying(world);
     }
     
-    List<CalendarEvent>[] _cacheCalendarInfo = Array.Empty<List<CalendarEvent>>();
     private void CheckCalendar(World world)
     {
         TimeServices.BuildCalendar(ref _cacheCalendarInfo);
@@ -858,7 +854,7 @@ public partial class RoadSaveData : SaveData
         // Rain-start handling happens only on a change from dry to raining. A change between two
         // non-zero intensities just sets the level.
         var different = Raining == 0 && intensity > 0;
-        RoadEffectServices.SetRain(intensity);
+        RoadEffectServices.SetRain(intensity, recordOnSave: true);
         if (different)
         {
             // raining now, we should lower the chance of raining tomorrow
@@ -896,7 +892,7 @@ public partial class RoadSaveData : SaveData
         // was skipped past.
         if (Time.Day < _nextRainDay)
         {
-            RoadEffectServices.SetRain(0);
+            RoadEffectServices.SetRain(0, recordOnSave: true);
             return;
         }
         
@@ -904,7 +900,7 @@ public partial class RoadSaveData : SaveData
         // given day.
         var random = new Random(Time.Day);
         _nextRainDay = Time.Day + random.Next(3, 7); // next in 3 to 6 days
-        RoadEffectServices.SetRain(random.NextFloat(0.3f, 0.5f));
+        RoadEffectServices.SetRain(random.NextFloat(0.3f, 0.5f), recordOnSave: true);
 
         // Rain-start messages are sent only when a world is given.
         if (world is not null) // if the day has just advanced

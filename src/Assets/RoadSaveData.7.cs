@@ -24,9 +24,7 @@ using Road.Core;
 using Road.Core.Inventory;
 using Road.Core.Npcs;
 using Road.Messages;
-using Road.Messages.Save;
 using Road.Services;
-using Road.Systems.Ingame;
 using Road.ThirdParty;
 using System;
 using System.Linq;
@@ -360,7 +358,7 @@ public partial class RoadSaveData : SaveData
 
             // deltaDay is how many days ago each email came in. The stored day becomes negative
             // and 40 further back, so an email received 3 days ago is stored as day -43.
-            var deltaDay = Road.Core.Time.Day - info.ReceivedDay;
+            var deltaDay = Time.Day - info.ReceivedDay;
             var notSeen = 40;
             
             EmailsReceivedWithDate[i] = info with
@@ -837,7 +835,7 @@ public partial class RoadSaveData : SaveData
         // then.
         _logger ??= FetchLogger();
 
-        _logger.Enter(world, Road.Core.Time.Day, (int)Road.Core.Time.Slot);
+        _logger.Enter(world, Time.Day, (int)Time.Slot);
     }
 
     public void RecordJourney(Vector2 position)

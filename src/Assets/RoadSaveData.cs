@@ -4,6 +4,7 @@
 #pragma warning disable CS0067
 
 using Bang;
+using Murder;
 using Bang.Components;
 using System.Text.Json.Serialization;
 using Murder.Assets;
@@ -20,18 +21,14 @@ using Murder.Serialization;
 using Murder.Services;
 using Road.Assets.Inventory;
 using Road.Assets.Save;
-using Road.Assets.Music;
 using Road.Components.Effects;
 using Road.Components.Characters;
 using Murder.Utilities;
 using Road.Data;
-using Road.Assets.Pool;
 using Road.Core;
 using Road.Core.Blackboards;
 using Road.Core.Dialogs;
-using Road.Core.Dialogs.Functions;
 using Road.Core.Inventory;
-using Road.Core.Quests;
 using Road.Core.Sounds;
 using System.Collections.Immutable;
 using Microsoft.Xna.Framework.Input;
@@ -42,7 +39,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Murder.Data;
-using Road.Components.Debugging;
 using Road.Components.Objects;
 
 namespace Road.Assets;
@@ -64,6 +60,7 @@ public partial class RoadSaveData : SaveData
     /// The gameplay blackboard is looked up by a null name, and both it and the blackboards below
     /// are cached after the first lookup.
     /// </summary>
+    private GameplayBlackboard? _gameplayBlackboard;
     public GameplayBlackboard GameplayBlackboard =>
         _gameplayBlackboard ??= (GameplayBlackboard)BlackboardTracker.FindBlackboard(null).Blackboard;
 
@@ -851,6 +848,11 @@ public partial class RoadSaveData : SaveData
         GemPoints -= amount;
         return true;
     }
+
+    /// <summary>
+    /// Per world, the instances to destroy when the world is loaded from this save.
+    /// </summary>
+    [Serialize] private readonly Dictionary<Guid, HashSet<Guid>> _entitiesOnWorldToDestroy = new();
 
     /// <summary>
     /// This returns false and a null set when the world has nothing scheduled for destruction.

@@ -13,11 +13,9 @@ using Bang.StateMachines;
 using Road.Components;
 using Road.Core;
 using Road.Messages;
-using Road.Serialization.Converters;
 using Road.Services;
 using Road.StateMachines;
 
-using static Murder.Core.Dialogs.CalculateDialogs;
 
 namespace Road.Assets
 {

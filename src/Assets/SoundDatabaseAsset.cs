@@ -6,7 +6,6 @@ using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Serialization;
 using Murder.Utilities.Attributes;
-using Road.Components.World;
 using Road.Core;
 using Road.Core.Sounds;
 using System.Collections.Immutable;
@@ -190,7 +189,7 @@ namespace Road.Assets
     }
 
     /// <summary>
-    /// With Event unset, the action applies to Layer instead. It defaults to ambience music.
+    /// With Event unset, the action applies to Layer instead. It defaults to ambience.
     /// </summary>
     public readonly struct StartSoundEventAction
     {
@@ -198,7 +197,7 @@ namespace Road.Assets
         public readonly SoundEventId? Event;
 
         [Tooltip("Only used if event is not specified and it should be applied to the layer instead")]
-        public readonly SoundLayer Layer = SoundLayer.AmbienceMusic;
+        public readonly SoundLayer Layer = SoundLayer.Ambience;
         public readonly SoundProperties Properties = SoundProperties.None;
 
         public StartSoundEventAction() { }

@@ -13,7 +13,6 @@ using Murder.Utilities;
 using Road.Assets.Inventory;
 using Road.Components;
 using Road.Core.Inventory;
-using Road.Utilities;
 
 namespace Road.Assets
 {

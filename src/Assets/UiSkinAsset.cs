@@ -389,6 +389,8 @@ namespace Road.Assets
 
         public readonly struct HudFolder
         {
+            public HudFolder() { }
+
             /// <summary>
             /// A nested folder struct, built with new() so its own initializers run.
             /// </summary>
@@ -421,6 +423,8 @@ namespace Road.Assets
             [Folder]
             public readonly struct TimeTrackerHudFolder
             {
+                public TimeTrackerHudFolder() { }
+
                 [GameAssetId(typeof(SpriteAsset))]
                 public readonly Guid Bg = Guid.Empty;
 
@@ -578,6 +582,8 @@ namespace Road.Assets
 
         public readonly struct IconsFolder
         {
+            public IconsFolder() { }
+
             [Tooltip("Icon for skipping cutscenes")]
             public readonly Portrait SkipIcon = new();
             public readonly Portrait Lock = new();
@@ -674,6 +680,8 @@ namespace Road.Assets
 
         public readonly struct NpcBaloonsFolder
         {
+            public NpcBaloonsFolder() { }
+
             public readonly Portrait Exclamation = new();
             public readonly Portrait Confused = new();
             public readonly Portrait Angry = new();
@@ -685,6 +693,8 @@ namespace Road.Assets
         /// </summary>
         public readonly struct BigPortraitFolder
         {
+            public BigPortraitFolder() { }
+
             public readonly ImmutableDictionary<PlayerClothesStatus, Portrait> Base = ImmutableDictionary<PlayerClothesStatus, Portrait>.Empty;
             public readonly ImmutableDictionary<PlayerClothesStatus, Portrait> Bandaid = ImmutableDictionary<PlayerClothesStatus, Portrait>.Empty;
             public readonly ImmutableDictionary<PlayerClothesStatus, Portrait> BackpackSmall = ImmutableDictionary<PlayerClothesStatus, Portrait>.Empty;
@@ -700,6 +710,8 @@ namespace Road.Assets
 
         public readonly struct ResourceStrings
         {
+            public ResourceStrings() { }
+
             public readonly LocalizedString TextOnTooSoon = new();
             public readonly LocalizedString TextOnTooLate = new();
             public readonly LocalizedString TextOnCursed = new();
@@ -708,6 +720,8 @@ namespace Road.Assets
 
         public readonly struct DialoguePortraits
         {
+            public DialoguePortraits() { }
+
             public readonly Portrait Empty = new();
             public readonly Portrait Quest = new();
             public readonly Portrait Dots = new();
@@ -739,6 +753,8 @@ namespace Road.Assets
 
         public readonly struct ShopUiIcons
         {
+            public ShopUiIcons() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly Guid InfoIcon = Guid.Empty;
             [GameAssetId(typeof(SpriteAsset))]
@@ -749,6 +765,8 @@ namespace Road.Assets
 
         public readonly struct NpcUiMenu
         {
+            public NpcUiMenu() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly Guid Choices = Guid.Empty;
             [GameAssetId(typeof(SpriteAsset))]
@@ -761,6 +779,8 @@ namespace Road.Assets
 
         public readonly struct MessagePromptStyle
         {
+            public MessagePromptStyle() { }
+
             public readonly Portrait Book = new();
             public readonly Portrait Gift = new();
             public readonly Portrait PrintIcon = new();
@@ -794,6 +814,8 @@ namespace Road.Assets
         /// </summary>
         public readonly struct DialogueUiIcons
         {
+            public DialogueUiIcons() { }
+
             public readonly Portrait Trickster = default;
             public readonly Portrait Charm = default;
             public readonly Portrait Heart = default;
@@ -804,6 +826,8 @@ namespace Road.Assets
         /// </summary>
         public readonly struct MainMenuIcons
         {
+            public MainMenuIcons() { }
+
             public readonly Portrait Empty = default;
             public readonly Portrait Back = default;
             public readonly Portrait BackOptions = default;
@@ -812,6 +836,8 @@ namespace Road.Assets
 
         public readonly struct FullScreenCalendar
         {
+            public FullScreenCalendar() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly Guid Base = Guid.Empty;
             [GameAssetId(typeof(SpriteAsset))]
@@ -830,12 +856,16 @@ namespace Road.Assets
 
         public readonly struct PetUiResource
         {
+            public PetUiResource() { }
+
             public readonly Portrait Bg = new();
             public readonly Portrait IdlePreview = new();
         }
 
         public readonly struct BarnResources
         {
+            public BarnResources() { }
+
             public readonly Portrait Empty = new();
 
             /// <summary>
@@ -847,6 +877,8 @@ namespace Road.Assets
 
         public readonly struct DialogueResources
         {
+            public DialogueResources() { }
+
             public readonly Portrait VirtualTextBox = new();
         }
         /// <summary>
@@ -869,6 +901,8 @@ namespace Road.Assets
 
         public readonly struct EndOfDaySummary
         {
+            public EndOfDaySummary() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly Guid Calendar = Guid.Empty;
             [GameAssetId(typeof(SpriteAsset))]
@@ -898,12 +932,16 @@ namespace Road.Assets
 
         public readonly struct FangSpeaking
         {
+            public FangSpeaking() { }
+
             [GameAssetId(typeof(PrefabAsset))]
             public readonly Guid BalloonUi = Guid.Empty;
         }
 
         public readonly struct ItemFoundFanfareFolder
         {
+            public ItemFoundFanfareFolder() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly System.Guid Title = Guid.Empty;
             [GameAssetId(typeof(SpriteAsset))]
@@ -918,6 +956,8 @@ namespace Road.Assets
         [Folder]
         public readonly struct LevelUpFanfareFolder
         {
+            public LevelUpFanfareFolder() { }
+
             [GameAssetId(typeof(SpriteAsset))]
             public readonly Guid Title = Guid.Empty;
 

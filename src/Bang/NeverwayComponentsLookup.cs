@@ -1,7 +1,9 @@
 using Bang.Entities;
+using Road;
 using System.Collections.Immutable;
 using System.Collections.Generic;
 using System.Linq;
+using Bang;
 
 namespace Bang;
 /// <summary>
@@ -925,7 +927,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Road.Messages.AppearBalloonMessage), NeverwayMessageTypes.AppearBalloonMessage},
         {typeof(Road.Messages.ArrivedMessage), NeverwayMessageTypes.ArrivedMessage},
         {typeof(Road.Messages.AttackedByMessage), NeverwayMessageTypes.AttackedByMessage},
-        {typeof(Road.StateMachines.AttemptedToAttackMessage), NeverwayMessageTypes.AttemptedToAttackMessage},
+        {typeof(Road.Messages.AttemptedToAttackMessage), NeverwayMessageTypes.AttemptedToAttackMessage},
         {typeof(Road.Messages.AttemptedToInteractMessage), NeverwayMessageTypes.AttemptedToInteractMessage},
         {typeof(Road.Messages.BakePaletteMessage), NeverwayMessageTypes.BakePaletteMessage},
         {typeof(Road.Messages.BattleAreaCompleteMessage), NeverwayMessageTypes.BattleAreaCompleteMessage},

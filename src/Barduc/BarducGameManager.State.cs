@@ -25,7 +25,6 @@ using Road.Assets;
 using Road.Messages;
 using Road.Services;
 
-using RoadGame.Resources;
 using Murder.Messages;
 using Murder.Core.Sounds;
 
@@ -435,7 +434,7 @@ namespace Road.Barduc
             // events.
             ResetAllBlackboardVariables();
 
-            RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.BarducGameplay, loop: -1);
+            RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.BarducGameplay);
 
             // Prepare the deck
             var playerDeck = PlayerDeck.AddRange(PlayerDeck).OrderBy(_ => Game.Random.Next());
@@ -585,7 +584,7 @@ namespace Road.Barduc
         /// </summary>
         private BarducPiece CreatePieceEntity(Point position, BarducPieceType barducPieceType, BarducTeam faction)
         {
-            Entity e = Road.Services.AssetServices.TryCreate(World, _basePiece) ?? throw new InvalidStateMachineException("Unable to find barduc piece?");
+            Entity e = Murder.Services.AssetServices.TryCreate(World, _basePiece) ?? throw new InvalidStateMachineException("Unable to find barduc piece?");
 
             var eventListeners = ImmutableDictionary.CreateBuilder<string, SpriteEventInfo>();
             if (barducPieceType == BarducPieceType.Prince)
@@ -1708,7 +1707,7 @@ namespace Road.Barduc
                     {
                         GameLogger.Log("Fiona won in Barduc!");
                         Entity.SendAnimationEventMessage("victory_screen");
-                        RoadSoundServices.Music(music.BarducWin, loop: -1);
+                        RoadSoundServices.Music(music.BarducWin);
                         break;
                     }
 
@@ -1717,7 +1716,7 @@ namespace Road.Barduc
                     {
                         GameLogger.Log("Enemy won in Barduc!");
                         Entity.SendAnimationEventMessage("loser_screen");
-                        RoadSoundServices.Music(music.BarducLose, loop: -1);
+                        RoadSoundServices.Music(music.BarducLose);
                         break;
                     }
 
@@ -1726,7 +1725,7 @@ namespace Road.Barduc
                     {
                         GameLogger.Log("Draw in Barduc!");
                         Entity.SendAnimationEventMessage("draw_screen");
-                        RoadSoundServices.Music(music.BarducDraw, loop: -1);
+                        RoadSoundServices.Music(music.BarducDraw);
                         break;
                     }
             }
@@ -1797,7 +1796,7 @@ namespace Road.Barduc
             string text = _winner switch
             {
                 BarducTeam.Player => RoadGame.Resources.Barduc.VictoryText,
-                BarducTeam.Enemy => ((string)RoadGame.Resources.Barduc.LostText).FormatSafe(currentDifficulty),
+                BarducTeam.Enemy => StringHelper.FormatSafe(RoadGame.Resources.Barduc.LostText, currentDifficulty),
                 _ => RoadGame.Resources.Barduc.DrawText,
             };
 

@@ -796,7 +796,7 @@ namespace Road.Barduc
             _bootStartTime = 0f;
             _playerGaveUp = false;
 
-            RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.BarducTitle, loop: -1);
+            RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.BarducTitle);
             Entity.SetCustomDraw(RenderMainMenu);
 
             _mainMenu = new([

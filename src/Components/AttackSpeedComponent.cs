@@ -17,4 +17,5 @@ public readonly struct AttackSpeedComponent : IComponent
     [Tooltip("Delay before attack lands")]
     public readonly float BaseSwingTime = .1f;
 
+    public AttackSpeedComponent() { }
 }

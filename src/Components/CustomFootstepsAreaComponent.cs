@@ -11,4 +11,6 @@ public readonly struct CustomFootstepsAreaComponent : IComponent
     public readonly FloorKind FloorType = FloorKind.Default;
 
     public readonly int Priority = 0;
+
+    public CustomFootstepsAreaComponent() { }
 }

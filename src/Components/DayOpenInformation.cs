@@ -1,7 +1,6 @@
 using Bang.Components;
 using Bang;
 using Road.Core;
-using Road.Systems.Time;
 using Murder;
 using Murder.Components;
 using Murder.Diagnostics;

@@ -18,6 +18,7 @@ readonly struct IlluminatedComponent : IComponent
     public IlluminatedComponent()
     { }
     public IlluminatedComponent(ImmutableHashSet<int> owners) => Owners = owners;
+    public IlluminatedComponent(int owner) : this(ImmutableHashSet.Create(owner)) { }
 
     /// <summary>
     /// Adding an id already present returns the same value without copying.

@@ -4,11 +4,11 @@ using Murder.Utilities;
 namespace Road.Components;
 
 /// <summary>
-/// Orbits Player1 by default at radius 24 and speed 2.
+/// Orbits the player by default at radius 24 and speed 2.
 /// </summary>
 public readonly struct IsOrbingAroundComponent : IComponent
 {
-    public readonly TargetEntity Target = TargetEntity.Player1;
+    public readonly TargetEntity Target = TargetEntity.Player;
     public readonly float Radius = 24;
     public readonly float Speed = 2;
 

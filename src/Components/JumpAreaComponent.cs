@@ -25,6 +25,8 @@ public readonly struct JumpAreaComponent : IComponent
     public readonly Vector2 JumpDistance = new Vector2(0, 32);
 
     public readonly JumpAreaProperties Properties = JumpAreaProperties.None;
+
+    public JumpAreaComponent() { }
 }
 
 /// <summary>

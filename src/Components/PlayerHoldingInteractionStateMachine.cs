@@ -16,7 +16,6 @@ using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Assets.Inventory;
-using Road.Assets.Sprites;
 using Road.Components;
 using Road.Core;
 using Road.Core.Sounds;
@@ -25,6 +24,8 @@ using Road.Services;
 using Road.Systems.Interactions;
 using System.Collections;
 using System.Diagnostics;
+using Murder.Attributes;
+using Road.Core.Input;
 
 namespace Road.Components;
 
@@ -92,7 +93,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
         {
             minimumWaitTime -= Game.DeltaTime;
 
-            if (!Game.Input.Down(Buttons.Interact, ignoreConsumed: true) && !triggeredQuickPress)
+            if (!Game.Input.Down(InputButtons.Interact, ignoreConsumed: true) && !triggeredQuickPress)
             {
                 if (_interacted.TryGetCustomInteractOnButtonPress() is CustomInteractOnButtonPressComponent customInteract)
                 {
@@ -134,7 +135,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
 
         // Holding only begins if the button is still down after the waiting window and the quick
         // interaction was not cancelled.
-        if (_cancelled || !Game.Input.Down(Buttons.Interact, ignoreConsumed: true))
+        if (_cancelled || !Game.Input.Down(InputButtons.Interact, ignoreConsumed: true))
         {
             yield break;
         }
@@ -185,7 +186,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
 
         var position = ColliderServices.GetCenterOf(_interacted);
         var direction = position - _interactor.GetGlobalPosition();
-        var flags = AnimationOverloadProperties.TakeControlAnimation;
+        var flags = AnimationOverloadProperties.OverridePrevious;
 
         Direction playerFacing;
         // Facing granularity follows the overload's supported directions; with no overload, four
@@ -214,7 +215,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
 
         // We're overriding the player facing by item because there's almost no reason to not have directions
         _interactor.SetFacing(playerFacing);
-        _interactor.PlayAnimationOverload(_playerAnimationPrefix, flags, animationId: animationToPlay);
+        _interactor.PlayAnimationOverload(_playerAnimationPrefix, flags, customSprite: animationToPlay);
 
         _interactor.SetInteractedAt(position, _interacted.EntityId);
 
@@ -261,7 +262,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
         }
 
         _interactor.PauseAgent();
-        while (Game.Input.Down(Buttons.Interact, ignoreConsumed: true))
+        while (Game.Input.Down(InputButtons.Interact, ignoreConsumed: true))
         {
             if (waitAndLoopHarvestAnimation)
             {
@@ -380,9 +381,9 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
             yield break;
         }
 
-        if (Game.Input.Down(Buttons.Interact, ignoreConsumed: true))
+        if (Game.Input.Down(InputButtons.Interact, ignoreConsumed: true))
         {
-            ButtonInteractorSystem.TryToPickupNearbyItem(world, interactor, overwriteStaminaCheck: false);
+            ButtonInteractorSystem.TryToPickupNearbyItem(world, interactor, pressButtonOnFail: false);
         }
     }
 
@@ -400,7 +401,7 @@ public class PlayerHoldingInteractionStateMachine : StateMachine
 
         if (_loopSound != null)
         {
-            SoundServices.Stop(_loopSound, instantly: true, emitter: _interacted?.EntityId ?? -1);
+            SoundServices.Stop(_loopSound, fadeOut: false, entityId: _interacted?.EntityId ?? -1);
             SaveServices.SetSoundValue("ProcessKind", InteractionProcessKind.Generic);
         }
 

@@ -13,10 +13,8 @@ using Murder.Services;
 using Murder.Helpers;
 using Murder.Core.Geometry;
 using Murder.Assets;
-using Road.UI;
 using Murder.Core.Sounds;
 using Murder.Core;
-using Road.Components.UI;
 using System.Collections.Immutable; using Murder.Utilities.Attributes;
 
 namespace Road.Components;

@@ -1,7 +1,5 @@
 using Bang.Components;
-using Murder.Atlas;
 using Murder.Components;
-using Murder.Core.Data;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Core.Skills;

@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using Bang;
 using Murder.Core;
 

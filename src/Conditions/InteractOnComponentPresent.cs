@@ -1,4 +1,7 @@
+using System.Collections.Immutable;
 using Bang;
+using Bang.Components;
+using Bang.Entities;
 using Bang.Interactions;
 using Murder.Attributes;
 using Murder.Interactions;
@@ -7,8 +10,7 @@ using Murder.Utilities;
 namespace Road.Conditions;
 
 /// <summary>
-/// Only holds configuration. The component types are checked on Target, and the result runs
-/// OnSuccess or OnFail.
+/// The component types are checked on Target, and the result runs OnSuccess or OnFail.
 /// </summary>
 public readonly struct InteractOnComponentPresent : IInteraction
 {
@@ -27,4 +29,19 @@ public readonly struct InteractOnComponentPresent : IInteraction
     public readonly InteractionCollection OnFail = new();
 
     public InteractOnComponentPresent() { }
+
+    public void Interact(World world, Entity interactor, Entity? interacted)
+    {
+        Entity? target = Target switch
+        {
+            TargetEntity.Self => interacted,
+            TargetEntity.Parent => interacted?.TryFetchParent(),
+            TargetEntity.Interactor => interactor,
+            TargetEntity.Player => world.TryGetUniqueEntityPlayer(),
+            _ => interacted
+        };
+
+        bool present = target is not null && ComponentTypes.All(target.HasComponent);
+        (present ? OnSuccess : OnFail).Interact(world, interactor, interacted);
+    }
 }

@@ -11,6 +11,8 @@ namespace Road.Conditions;
 /// </summary>
 public readonly struct NotCondition : ICondition
 {
+    public NotCondition() { }
+
     public bool IsSatisfiedBy(World world)
     {
         if (All.Length == 0)

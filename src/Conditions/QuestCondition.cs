@@ -7,6 +7,8 @@ namespace Road.Conditions;
 
 public readonly struct QuestCondition : ICondition
 {
+    public QuestCondition() { }
+
     public bool IsSatisfiedBy(World world)
     {
         // Creates a save if none exists, so the check never fails for want of one.

@@ -1,7 +1,6 @@
 using Bang.Contexts;
 using Bang.Entities;
 using Road.Components.Characters;
-using Road.Components.Items;
 using Road.Core.Inventory;
 
 namespace Road.Core;

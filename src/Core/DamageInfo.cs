@@ -1,6 +1,5 @@
 using Murder.Assets;
 using Murder.Utilities;
-using Road.Abilities;
 using Road.Services;
 using System.Text.Json.Serialization;
 

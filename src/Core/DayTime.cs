@@ -22,7 +22,7 @@ public readonly struct DayTime
     public DayTimeFlags Flags { get; init; } = DayTimeFlags.None;
     public readonly float TimeRatio;
     public float Total => Day + TimeRatio;
-    public static DayTime Zero => new(0, 0, DayTimeFlags.None);
+    public static DayTime Zero => new(0, 0f, DayTimeFlags.None);
 
     public DayTime() 
     {

@@ -45,7 +45,7 @@ public static class DaysOfWeekProperties
     /// Any value outside 0 to 5, including negatives and 7 or more, falls through to Starend, so
     /// callers must reduce by the week length first.
     /// </summary>
-    public static DaysOfWeek ToDayOfWeek(int dayOfWeek) => dayOfWeek switch
+    public static DaysOfWeek ToDayOfWeek(this int dayOfWeek) => dayOfWeek switch
     {
         0 => DaysOfWeek.Dreamend,
         1 => DaysOfWeek.Moonsday,

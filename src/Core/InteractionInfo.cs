@@ -2,8 +2,6 @@ using Murder.Assets;
 using Murder.Attributes;
 using Murder.Core.Smart;
 using Road.Assets.Inventory;
-using Road.Core.Recruits;
-using static Murder.Utilities.AssetGroupUtilities;
 
 namespace Road.Core;
 

@@ -12,13 +12,13 @@ using System.Text.Json;
 using Murder.Assets;
 using Murder.Attributes;
 using Bang.Contexts;
-using Road.Data.Avatar;
-using Road.Assets.Characters;
 
 namespace Road.Core;
 
 public readonly struct MapInfo
 {
+    public MapInfo() { }
+
     [GameAssetId<WorldAsset>]
     [Tooltip("World asset that corresponds to this waypoint")]
     public readonly Guid WorldGuid;
@@ -175,7 +175,7 @@ public readonly struct When
             var value = (1 << ((int)time.Slot));
             if (TimeSlot is int timeSlot)
             {
-                if (!((int)timeSlot).HasFlag(value))
+                if ((timeSlot & value) == 0)
                 {
                     return false;
                 }

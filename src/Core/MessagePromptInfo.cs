@@ -15,7 +15,6 @@ using Road.Core.Inventory;
 using System;
 using System.Collections.Immutable;
 using System.Runtime.InteropServices;
-using static Murder.Utilities.AssetGroupUtilities;
 
 namespace Road.Core;
 

@@ -214,7 +214,7 @@ public class RenderContextSharedData : IDisposable
         switch (quality)
         {
             // Qualities not listed here leave the current technique unchanged.
-            case ShaderQuality.H264:
+            case ShaderQuality.High:
                 {
                     RoadGame.RenderContextSharedData.UseLUTPalette = FixedPaletteTechinique.Search;
                     break;

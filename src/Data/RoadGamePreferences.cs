@@ -1,6 +1,7 @@
 using Bang;
 using Microsoft.Xna.Framework;
 using Murder;
+using Game = Murder.Game;
 using Murder.Assets;
 using Murder.Assets.Input;
 using Murder.Attributes;

@@ -22,12 +22,11 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Text;
 using Road.Assets;
-using Road.Assets.Graphics;
 using Road.Assets.Inventory;
 using Bang.Systems;
 using Road.Systems;
 using System.Text.Json.Serialization;
-using Color = Murder.Utilities.Color;
+using Color = Murder.Core.Graphics.Color;
 using Road.Core.Ui;
 
 namespace Road.Diagnostics;
@@ -661,16 +660,4 @@ public class ImplementationStatusAttribute : Attribute
     {
         Flags = flags;
     }
-}
-
-[Flags]
-public enum ImplementationStatusFlags
-{
-    /// <summary>
-    /// Bit flags, so several statuses can be combined on one attribute.
-    /// </summary>
-    Implemented = 1 << 0,
-    NeedsArt = 1 << 1,
-    NeedsHelp = 1 << 2,
-    MustDesign = 1 << 3,
 }

@@ -4,12 +4,12 @@ using Bang.Interactions;
 using Murder.Services;
 using Road.Assets;
 using Road.Services;
-using Road.SideQuestStateMachines;
 
 namespace Road.Interactions;
 
 public readonly struct AcquireGemsInteraction : IInteraction
 {
+    public AcquireGemsInteraction() { }
     /// <summary>
     /// Gems go to the current save, which is created first if absent.
     /// </summary>

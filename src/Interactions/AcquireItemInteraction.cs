@@ -194,7 +194,7 @@ public readonly struct AcquireItemInteraction : IInteraction
         {
             yield return Wait.ForMs(100);
 
-            ItemServices.Drop(world, position, position + direction, item, keepDirection: false);
+            ItemServices.Drop(world, position, position + direction, item);
             direction += direction.Rotate(0.1f + Game.Random.NextFloat(0, 1));
         }
     }

@@ -11,6 +11,7 @@ namespace Road.Interactions
 {
     public readonly struct ActivateChildrenInteraction : IInteraction
     {
+        public ActivateChildrenInteraction() { }
         public readonly ImmutableArray<CriterionNode> Requirements = ImmutableArray<CriterionNode>.Empty;
 
         public void Interact(World world, Entity interactor, Entity interacted)

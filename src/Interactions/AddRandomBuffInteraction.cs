@@ -10,11 +10,13 @@ using Road.Assets;
 using Road.Services;
 using System;
 using System.Collections.Immutable;
+using Murder.Attributes;
 
 namespace Road.Interactions
 {
     public readonly struct AddRandomBuffInteraction : IInteraction
     {
+        public AddRandomBuffInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             AddRandom(world, Buffs);

@@ -8,6 +8,7 @@ using Murder.Utilities.Attributes;
 using Road.Assets;
 using Road.Services;
 using System;
+using Murder.Attributes;
 
 namespace Road.Interactions
 {

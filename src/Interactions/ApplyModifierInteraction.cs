@@ -41,7 +41,7 @@ namespace Road.Interactions
             var buff = Game.Data.TryGetAsset<BuffAsset>(itemInfo.Item.EquippedBuff);
 
             if (buff is not null)
-                save.AddBuff(buff, world, interactor);
+                save.AddBuff(buff, world, interactor, true, false);
 
             // Refresh is sent even when the buff asset failed to load.
             interactor.SendRefreshMessage();

@@ -11,11 +11,13 @@ using Murder.Utilities.Attributes;
 using Road.Assets.Inventory;
 using Road.Core;
 using Road.Services;
+using Murder.Attributes;
 
 namespace Road.Interactions
 {
     public readonly struct AssignChestContentInteraction : IInteraction
     {
+        public AssignChestContentInteraction() { }
         public readonly Fact Fact = new Fact();
         
         [GameAssetId<ChestAsset>]

@@ -90,7 +90,7 @@ public readonly partial struct CompleteRecipeInteraction : IInteraction
                 if (playerEffect.UnlockRecipes.Value.Length > 0)
                 {
                     RoadLibraryAsset library = LibraryServices.GetRoadLibrary();
-                    ToDoServices.CompleteTodo(world, library.Todo.LearnManual, triggerInteractions: false);
+                    ToDoServices.CompleteTodo(world, library.Todo.LearnManual);
                 }
                 
                 foreach (var unlockedRecipe in unlockedRecipes)
@@ -233,7 +233,7 @@ public readonly partial struct CompleteRecipeInteraction : IInteraction
             {
                 count = remain;
 
-                yield return Wait.EveryoneElse;
+                yield return Wait.NextFrame;
 
                 continue;
             }

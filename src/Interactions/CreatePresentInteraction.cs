@@ -5,6 +5,7 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Utilities;
 using Road.Services;
+using Murder.Services;
 
 namespace Road.Interactions;
 

@@ -57,7 +57,7 @@ namespace Road.Interactions
         public static void ThrowItem(Entity interactor, Entity itemEntity)
         {
             // Set the actual position of the item in the world.
-            itemEntity.SetVerticalPosition(15, -50, ignoreSmall: true);
+            itemEntity.SetVerticalPosition(15, -50);
 
             // Base throw is 150 units along the facing direction; facing right with a velocity of
             // (40, 0) gives (150 + 50, 0) = (200, 0).

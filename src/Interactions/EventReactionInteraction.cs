@@ -12,6 +12,7 @@ namespace Road.Interactions
 {
     public readonly struct EventReactionInteraction : IInteraction
     {
+        public EventReactionInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             if (AnyOfEvents.Length == 0)

@@ -46,7 +46,7 @@ namespace Road.Interactions
             // applied.
             yield return Wait.NextFrame;
 
-            player.SetVerticalPosition(5, -25, ignoreSmall: true);
+            player.SetVerticalPosition(5, -25);
             // 350 with low friction (0.15) makes a short slide; the timings below assume this
             // distance.
             player.SetVelocity(Direction.ToVector() * 350); // Slow speed

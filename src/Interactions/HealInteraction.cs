@@ -20,6 +20,7 @@ namespace Road.Interactions
 {
     public readonly struct HealInteraction : IInteraction
     {
+        public HealInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             var save = SaveServices.GetOrCreateSave();

@@ -19,21 +19,15 @@ using System.Collections.Immutable;
 using System.ComponentModel.DataAnnotations;
 using Road.Assets;
 using Road.Components;
-using Road.Components.Dialogue;
 using Road.Components.Objects;
-using Road.Components.Save;
 using Road.Core;
-using Road.Helpers;
 using Road.Messages;
-using Road.Scenes;
 using Road.Services;
-using Road.Utilities;
 using System.Numerics;
 using static Bang.StateMachines.Wait;
 using static Murder.Services.EntityServices;
 using static Murder.Game;
 using Murder.Core.Graphics;
-using Road.Features.Items;
 
 namespace Road.Interactions;
 
@@ -134,7 +128,7 @@ public readonly struct PickItemInteraction : IInteraction
         target.TryFetchChild("Drop")?.RemoveDisableInteractOnButtonPress();
 
         var road = LibraryServices.GetRoadLibrary();
-        SaveServices.GetOrCreateSave().AddBuff(world, player, road.Buffs.Carrying, earned: true);
+        SaveServices.GetOrCreateSave().AddBuff(world, player, road.Buffs.Carrying);
     }
 
     public static IEnumerator<Wait> Drop(World world, Entity player, Entity? target, Vector2? direction = null)
@@ -163,7 +157,7 @@ public readonly struct PickItemInteraction : IInteraction
         target.SendAnimationEventMessage("drop");
 
         var library = LibraryServices.GetRoadLibrary();
-        SaveServices.GetOrCreateSave().RemoveBuff(world, player, library.Buffs.Carrying, earned: false);
+        SaveServices.GetOrCreateSave().RemoveBuff(world, player, library.Buffs.Carrying);
 
         Entity? pickup = target.TryFetchChild("Pickup");
 
@@ -391,7 +385,7 @@ public readonly struct PlayAgentAnimationInteraction : IInteraction
         
         if(Settings.HasFlag(PlayAgentAnimationSettings.Squish))
         {
-            target.SetSquish(Murder.Utilities.EaseKind.BackOutIn, Murder.Game.Now, 0.75f, 0.2f);
+            target.SetSquish(Murder.Utilities.EaseKind.BackInOut, Murder.Game.Now, 0.75f, 0.2f);
         }
 
         if (Duration is float d)

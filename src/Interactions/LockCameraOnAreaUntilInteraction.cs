@@ -12,7 +12,6 @@ using Murder.Core.Dialogs;
 using Murder.Diagnostics;
 using Murder.Messages;
 using Murder.Messages.Physics;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;

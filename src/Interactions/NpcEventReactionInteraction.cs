@@ -20,6 +20,7 @@ namespace Road.Interactions
     /// </summary>
     public readonly struct NpcEventReactionInteraction : IInteraction
     {
+        public NpcEventReactionInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             var save = SaveServices.TryGetSave();

@@ -11,13 +11,13 @@ using Murder.Serialization;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Utilities.Linq;
 using Road.Services;
 
 namespace Road.Interactions
 {
     public readonly struct PauseFocusCameraAndTalkInteraction : IInteraction
     {
+        public PauseFocusCameraAndTalkInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             // no-op if we're in proper cinematic

@@ -20,6 +20,7 @@ namespace Road.Interactions
 {
     public readonly struct PlayerAnimatedActionInteraction : IInteraction
     {
+        public PlayerAnimatedActionInteraction() { }
         [GameAssetId<BuffAsset>]
         public readonly Guid Buff = Guid.Empty;
 
@@ -62,7 +63,7 @@ namespace Road.Interactions
                 // down.
                 yield return Wait.ForMessage<AnimationCompleteMessage>(player);
 
-                player.SetFacing(Direction.DOWN);
+                player.SetFacing(Direction.Down);
             }
 
             // An empty Buff Guid means animation only.

@@ -29,7 +29,7 @@ public readonly struct RemoveHighlightInteraction : IInteraction
             {
                 // The button interaction is replaced with one that has highlighting off, then the
                 // current highlight is removed.
-                interacted.SetInteractOnButtonPress(false);
+                interacted.SetInteractOnButtonPress(buttonPress.WithHighlight(false));
                 interacted.RemoveHighlight();
             }
         }

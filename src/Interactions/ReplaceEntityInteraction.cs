@@ -5,6 +5,7 @@ using Murder.Assets;
 using Murder.Attributes;
 using Murder.Diagnostics;
 using Murder.Utilities;
+using Murder.Services;
 
 namespace Road.Interactions;
 

@@ -12,6 +12,7 @@ using Murder.Core;
 using Murder.Core.Geometry;
 using Murder;
 using Road.Core;
+using Murder.Attributes;
 
 namespace Road.Interactions;
 

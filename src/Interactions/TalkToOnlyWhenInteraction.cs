@@ -71,7 +71,7 @@ public readonly struct TalkToOnlyWhenInteraction : IInteraction
         }
         else
         {
-            var interaction = new NoPauseDialogueInteraction(Situation);
+            var interaction = new NoPauseDialogueInteraction(Situation, 0, false);
             interaction.Interact(world, interactor, interacted);
         }
     }

@@ -13,7 +13,6 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Core;
 using Road.Services;
-using Road.Utilities;
 using System.Collections.Generic;
 using System.Numerics;
 using Bang;

@@ -6,6 +6,7 @@ namespace Road.Interactions
 {
     public readonly struct UnlockAchievementInteraction : IInteraction
     {
+        public UnlockAchievementInteraction() { }
         public void Interact(World world, Entity interactor, Entity interacted)
         {
             // Name goes straight to the third-party manager; an empty name is passed along as is.

@@ -2,9 +2,6 @@ using Bang;
 using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
-using Bang.States;
-using Bang.UI;
-using Bang.UI.Messages;
 using Murder.Attributes;
 using Murder.Core.Sounds;
 using Murder.Messages;
@@ -16,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using Road.Components.Effects;
 using Road.Services;
-using Road.Utilities;
 using Murder.Assets;
 
 namespace Road.Interactions

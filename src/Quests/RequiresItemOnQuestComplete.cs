@@ -44,7 +44,7 @@ public readonly struct RequiresItemOnQuestComplete : IOnQuestComplete
         // stacks are removed straight from the save with no notice.
         if (_requirements.Length == 1)
         {
-            GiveItemInteraction.Trigger(world, target, _requirements[0].Item.Guid, _requirements[0].Quantity, informPlayer: true);
+            GiveItemInteraction.Trigger(world, target, _requirements[0].Item.Guid, _requirements[0].Quantity, consumeItem: true);
             return true;
         }
 

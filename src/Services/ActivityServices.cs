@@ -3,7 +3,6 @@ using Bang.Entities;
 using Bang.Systems;
 using Murder;
 using Murder.Components;
-using Murder.Components.Utilities;
 using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;
@@ -69,7 +68,7 @@ public static class ActivityServices
             {
                 // Buffs are added before any are removed, so a buff that appears in both lists
                 // ends up removed.
-                save.AddBuff(world, player, buff, immediately: true);
+                save.AddBuff(world, player, buff);
             }
         }
 
@@ -77,8 +76,7 @@ public static class ActivityServices
         {
             foreach (var buff in effect.RemoveBuffs.Value)
             {
-                // Max health is not updated when buffs are removed here.
-                save.RemoveBuff(world, player, buff, updateMaxHealth: false);
+                save.RemoveBuff(world, player, buff);
             }
         }
 

@@ -8,12 +8,11 @@ using Murder.Core.Physics;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Components;
-using Road.Components.Ai;
 using Road.Core;
 using Road.Messages;
-using Road.Utilities;
 using System.Collections.Generic;
 using System.Numerics;
+using Road.Components.Ai;
 
 namespace Road.Services;
 

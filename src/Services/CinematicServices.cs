@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using Bang;
 using Bang.Contexts;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Road.Components.Util;
 using Road.Core;
-using Road.Helpers;
 using Murder;
 using Murder.Assets;
 using Murder.Assets.Graphics;
@@ -186,7 +184,7 @@ internal static class CinematicServices
 
         // Anchor positions are relative to the entity, so an entity at (50, 10) with an anchor at
         // (5, 5) gives (55, 15).
-        Vector2 position = target.GetPosition().Vector2;
+        Vector2 position = target.GetPosition().ToVector2();
         if (anchors.Anchors.TryGetValue(name, out Anchor anchor))
         {
             return position + anchor.Position;
@@ -236,22 +234,6 @@ internal static class CinematicServices
             _ = EffectsServices.FadeOut(world, 1f, color: Palette.Colors[1]);
         }
     }
-}
-
-[Flags]
-public enum FreezeForCutsceneFlags
-{
-    /// <summary>
-    /// Zero, so HasFlag(StopPlayer) is true for every value of this enum.
-    /// </summary>
-    StopPlayer = 0,
-    ForcePlayerCollider = 1 << 0,
-    AllowSkip = 1 << 1,
-    ForceStopSkip = 1 << 2,
-    AllowDamage = 1 << 3,
-    ShowUi = 1 << 4,
-    KeepEquippedSkills = 1 << 5,
-    SkipFreezingEnemies = 1 << 6,
 }
 
 /// <summary>
@@ -436,7 +418,7 @@ public struct PauseSounds : IDisposable
     {
         _world = world;
         SoundServices.Pause(SoundLayer.World);
-        SoundServices.Pause(SoundLayer.Ui);
+        SoundServices.Pause(SoundLayer.UI);
 
         var shouldn = _world.TryGetUniqueEntityMuteAllEvents();
         if (shouldn == null)
@@ -455,7 +437,7 @@ public struct PauseSounds : IDisposable
         }
 
         SoundServices.Resume(SoundLayer.World);
-        SoundServices.Resume(SoundLayer.Ui);
+        SoundServices.Resume(SoundLayer.UI);
 
         var shouldn = _world.TryGetUniqueEntityMuteAllEvents();
         if (shouldn != null)

@@ -10,7 +10,6 @@ using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;
-using Road.Components.Abilities;
 using Road.Components.Interactions;
 using Road.Core;
 using System;
@@ -140,7 +139,7 @@ internal static class CombatServices
         // The limit is squared so it can be compared against LengthSquared without a square root;
         // it equals ten grid cells.
         float distanceLimit = MathF.Pow(Murder.Core.Grid.CellSize * 10, 2);
-        System.Numerics.Vector2 targetPosition = target.GetPosition().Vector2;
+        System.Numerics.Vector2 targetPosition = target.GetPosition().ToVector2();
         // Only enemies currently in camera count; off-screen enemies are never considered alive
         // here.
         ImmutableArray<Entity> entities = world.GetEntitiesWith(typeof(InCameraComponent), typeof(IsEnemyComponent));
@@ -204,7 +203,7 @@ internal static class CombatServices
         // negative wait.
         float duration = stun.StunEnd - Game.Now;
 
-        entity.SetSquish(Murder.Utilities.EaseKind.CubicIn, Game.Now, duration, 0.2f);
+        entity.SetSquish(Murder.Utilities.EaseKind.CubeIn, Game.Now, duration, 0.2f);
         entity.SetVerticalPosition(2);
         entity.SetVelocity(knockback);
         entity.RemoveAgentImpulse();

@@ -21,4 +21,8 @@ public enum FreezeForCutsceneFlags
     ForceStopSkip = 1 << 5, // it kills the skip routine of what is currently running
     KeepEquippedSkills = 1 << 6,
     SkipFreezingEnemies = 1 << 7,
+    // Named by callers; FreezeForCutscene reads none of these three.
+    StopUi = 1 << 8,
+    StopFocusable = 1 << 9,
+    FriendlyCharactersAndGadgets = 1 << 10,
 }

@@ -14,7 +14,6 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
-using Road.Components.Debug;
 using Road.Core;
 using Road.Core.Inventory;
 using Road.Core.Sounds;
@@ -26,12 +25,7 @@ using System.Collections.Immutable;
 using Road.Messages;
 using Bang.StateMachines;
 using Bang;
-using Road.Messages.Debug;
-using Road.CutsceneActions;
 using System.Security.Policy;
-using Murder.Core.Collisions;
-using Road.Errors;
-using SDL2;
 using static Road.Assets.RoadSaveData;
 using Road.Systems;
 
@@ -418,7 +412,7 @@ public static partial class ItemServices
         {
             foreach (var linked in info.LinkedChests)
             {
-                total += GetChestItemQuantity(new(info.World, linked), item);
+                total += GetChestItemQuantity(new WorldEntityInfo(info.World, linked), item);
             }
         }
         
@@ -678,7 +672,7 @@ public static partial class ItemServices
         {
             foreach (var linked in info.LinkedChests)
             {
-                linkedChestsItems += GetChestItemQuantity(new(info.World, linked), itemGuid);
+                linkedChestsItems += GetChestItemQuantity(new WorldEntityInfo(info.World, linked), itemGuid);
             }
         }
 
@@ -755,7 +749,7 @@ public static partial class ItemServices
                     foreach (var linked in info.LinkedChests)
                     {
                         // We only remove the needed amount on the chest since this is the closest chest.
-                        remaining = RemoveChestItem(new(info.World, linked), item.Item.Guid, needed);
+                        remaining = RemoveChestItem(new WorldEntityInfo(info.World, linked), item.Item.Guid, needed);
                         needed = remaining;
                         
                         if (remaining == 0)

@@ -17,8 +17,6 @@ using Road.Components.Objects;
 using Road.Core;
 using System.Collections.Immutable;
 using System.Numerics;
-using static Road.Core.WorldAsset;
-using Commands = Murder.Commands;
 
 namespace Road.Services;
 
@@ -305,9 +303,9 @@ public static class MapServices
         // The freeze is disposed when the coroutine ends, including after the world transition is
         // queued.
         using var _ = new FreezeForCutscene(world);                                         // Freeze in a cutscene
-        RoadEffectServices.FadeInForSceneTransition(world, fade: 1f, targetWorld);          // Fade to black
-        SoundServices.Stop(SoundLayer.Cutscene, useFadeOut: true);                          // Stop cutscene sound
-        SoundServices.Stop(SoundLayer.Music, useFadeOut: true);
+        RoadEffectServices.FadeInForSceneTransition(world, time: 1f, targetWorld);          // Fade to black
+        SoundServices.Stop(SoundLayer.Cutscene, fadeOut: true);                          // Stop cutscene sound
+        SoundServices.Stop(SoundLayer.Music, fadeOut: true);
 
         // The one-second wait matches the fade length, so the screen is black before the world is
         // persisted and switched.
@@ -329,9 +327,9 @@ public static class MapServices
     public static IEnumerator<Wait> LongTransitionToScene(Guid targetWorld, World world)
     {
         using var _ = new FreezeForCutscene(world);                                         // Freeze in a cutscene
-        RoadEffectServices.FadeInForSceneTransition(world, fade: 1f, targetWorld);          // Fade to black
-        SoundServices.Stop(SoundLayer.Cutscene, useFadeOut: true);                          // Stop cutscene sound
-        SoundServices.Stop(SoundLayer.Music, useFadeOut: true);
+        RoadEffectServices.FadeInForSceneTransition(world, time: 1f, targetWorld);          // Fade to black
+        SoundServices.Stop(SoundLayer.Cutscene, fadeOut: true);                          // Stop cutscene sound
+        SoundServices.Stop(SoundLayer.Music, fadeOut: true);
 
         // The wait outlasts the one-second fade, so the screen stays black for about 1.4 extra
         // seconds before switching.

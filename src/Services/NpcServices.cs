@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using Murder.Prefabs;
 using Road.StateMachines;
 using Murder;
 using Murder.Assets;
@@ -14,7 +13,6 @@ using Murder.Core;
 using Murder.Utilities;
 using Bang;
 using Bang.Entities;
-using Murder.Systems.AgentSpriteSystems;
 using Bang.Contexts;
 using Bang.StateMachines;
 using Murder.Core.Sounds;
@@ -22,8 +20,6 @@ using Bang.Components;
 using Murder.Assets.Sounds;
 using Murder.Core.Ai;
 using System.Numerics;
-using Road.StateMachines.Tasks;
-using Road.Utilities;
 using Road.Core;
 using Road.Core.Inventory;
 using Murder.Core.Graphics;
@@ -33,6 +29,8 @@ using HoliSceneServices = Road.Services.RoadEntityServices;
 using Road.Assets;
 using Road.Components;
 using Road.Interactions;
+using Murder.Core.Dialogs;
+using Road.Core.Dialogs;
 
 namespace Road.Services;
 

@@ -20,27 +20,21 @@ using Road.Core;
 using Road.Components;
 using Road.Components.Interactions;
 using Road.Assets;
-using Road.Debugging;
 using Road.Messages;
 using Road.StateMachines;
 using Road.StateMachines.Skills;
 using Road.Core.Ui;
 using Murder.Core.Physics;
 using Murder.Core.Graphics;
-using Murder.Specs;
 using Murder.Utilities.Attributes;
 using Road.Core.Skills;
 using Road.Core.Inventory;
 using System.Collections;
-using Road.Core.Quests;
-using Road.Core.Cinematics;
 using Murder.Core.Input;
 using Bang.Contexts;
 using Murder;
-using Murder.Core.Cinematics;
-using Road.Core.Interactions;
 using Bang.Interactions;
-using Road.StateMachines.Fiona.Skill_Dash;
+using Road.Core.Dialogs;
 
 namespace Road.Services;
 
@@ -68,7 +62,7 @@ public static class PlayerServices
     /// ForceReset is asked for. Then it applies the saved clothes, and reactivates the pocket skill
     /// if one is equipped.
     /// </summary>
-    public static Entity InitializePlayer(World world, Entity e, NpcInitializeFlags flags)
+    public static Entity InitializePlayer(World world, Entity e, NpcInitializeFlags flags = NpcInitializeFlags.None)
     {
         if (!e.HasPosition() || flags.HasFlag(NpcInitializeFlags.ForceReset))
         {
@@ -110,7 +104,7 @@ public static class PlayerServices
         // The idle sprite is used to pick the sprite for this outfit. When it is missing, the
         // method returns before the drop-shadow change, so the entity keeps its old sprite and
         // shadow state.
-        AgentSpriteComponent? sprite = LibraryServices.GetPlayerStyles().GetAgentSprite(target, PlayerAnimation.Idle, isSitting: false);
+        AgentSpriteComponent? sprite = LibraryServices.GetPlayerStyles().GetAgentSprite(target, PlayerAnimation.Idle);
         
         if (sprite == null)
         {
@@ -137,7 +131,7 @@ public static class PlayerServices
         PlayerStyleAsset player = LibraryServices.GetPlayerStyles();
         PlayerClothes clothes = (PlayerClothes)save.GameplayBlackboard.FionaClothes;
 
-        AgentSpriteComponent? sprite = player.GetAgentSprite(clothes, animation, isSitting: false);
+        AgentSpriteComponent? sprite = player.GetAgentSprite(clothes, animation);
         
         if (sprite == null)
         {
@@ -516,9 +510,9 @@ public static class PlayerServices
 
             balloon?.SetDoNotPersistEntityOnSave();
             balloon?.RemoveAlpha();
-            // resetTime restarts the two-second wait on every bark, so a balloon that is reused
+            // Setting it again restarts the two-second wait on every bark, so a balloon that is reused
             // keeps showing for the full time.
-            balloon?.SetWaitForSecondsBefore(2, resetTime: true);
+            balloon?.SetWaitForSecondsBefore(2);
 
             // The sound starts 0.3 seconds after the balloon appears. DoNotPause keeps the delayed
             // call running while the game is paused, which the pause-menu barks need. The method

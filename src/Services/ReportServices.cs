@@ -8,7 +8,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;

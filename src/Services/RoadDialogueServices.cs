@@ -16,12 +16,9 @@ using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
 using Road.Components.Interactions;
-using Road.Components.Spatial;
 using Road.Core;
 using Road.Core.Inventory;
 using Road.Messages;
-using Road.Screens;
-using Road.UI;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 

@@ -26,6 +26,7 @@ using Road.Components.Interactions;
 using Road.Core;
 using Road.StateMachines;
 using Road.Systems;
+using Bang.Components;
 namespace Road.Services;
 
 public static class RoadEffectServices
@@ -60,7 +61,7 @@ public static class RoadEffectServices
         // Zoom entities are unique too: a new zoom replaces any zoom in progress, starting now in
         // unscaled time.
         Entity e = world.TryGetUniqueEntityZoom() ?? world.AddEntity();
-        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration, PingPong: pingPong);
+        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration, pingPong, false);
     }
 
     public static void StartZoomFromCurrent(World world, float target, float duration)
@@ -70,13 +71,13 @@ public static class RoadEffectServices
         float from = RoadRenderServices.GetRoadRenderContextForCutscene().Zoom;
 
         Entity e = world.TryGetUniqueEntityZoom() ?? world.AddEntity();
-        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration);
+        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration, false, false);
     }
 
     public static void StartUiZoom(World world, float from, float target, float duration, bool pingPong = false)
     {
         Entity e = world.TryGetUniqueEntityZoom() ?? world.AddEntity();
-        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration, PingPong: pingPong, IsUiZoom: true);
+        e.SetZoom(from, target, Game.NowUnscaled, Game.NowUnscaled + duration, pingPong, true);
     }
     
     public static void SetGlitch(float glitch)
@@ -90,7 +91,7 @@ public static class RoadEffectServices
         SetGlitch(r, glitch);
     }
 
-    public static void SetGlitch(RenderContext r, float glitch)
+    public static void SetGlitch(this RenderContext r, float glitch)
     {
         // Throws if the context is not a RoadRenderContext.
         RoadRenderContext roadRender = (RoadRenderContext)r;
@@ -107,7 +108,7 @@ public static class RoadEffectServices
         SaveServices.SetSoundValue("Glitch", glitch);
     }
 
-    public static void SetGlitch(RoadRenderContext r, float glitch)
+    public static void SetGlitch(this RoadRenderContext r, float glitch)
     {
         RoadSaveData save = SaveServices.GetOrCreateSave();
 

@@ -4,7 +4,6 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Assets;
 using Murder.Components;
-using Murder.Components.Agents;
 using Murder.Core.Geometry;
 using Murder.Diagnostics;
 using Murder.Serialization;
@@ -17,14 +16,7 @@ using System.Numerics;
 using Road.Assets;
 using Road.Components;
 using Road.Core;
-using Road.Core.Constants;
-using Road.Core.Helpers;
-using Road.Core.Nodes;
-using Road.Core.Pathfinding.Nodes;
-using Road.Core.Pathfinding.Pathing;
-using Road.Core.RoadStates;
 using Road.Core.Ui;
-using Road.Core.UserDistortion;
 using Steamworks;
 
 namespace Road.Services;
@@ -291,7 +283,7 @@ public static class RoadEntityServices
     /// <param name="e"></param>
     /// <param name="animation"></param>
     /// <param name="properties"></param>
-    public static void PlayAnimationOrSprite(this Entity e, string animation, AnimationOverloadProperties properties)
+    public static void PlayAnimationOrSprite(this Entity e, string animation, AnimationOverloadProperties properties = AnimationOverloadProperties.None)
     {
         // Agents get an overload that returns to their normal animation; plain sprites get a
         // direct animation instead.
@@ -330,7 +322,7 @@ public static class RoadEntityServices
     /// <param name="animations"></param>
     /// <param name="properties"></param>
     /// <param name="offset"></param>
-    public static void PlayAnimationOrSprite(this Entity e, ImmutableArray<string> animations, AnimationOverloadProperties properties, int offset = 0)
+    public static void PlayAnimationOrSprite(this Entity e, ImmutableArray<string> animations, AnimationOverloadProperties properties = AnimationOverloadProperties.None, int offset = 0)
     {
         if (e.HasAgentSprite())
         {

@@ -11,7 +11,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Input;
 using Murder.Diagnostics;
 using Murder.Services;
-using Murder.Singletons;
 using Murder.Utilities;
 
 namespace Road.Services;
@@ -48,7 +47,7 @@ public static partial class RoadInputServices
     /// On keyboard, Forward also counts as confirm. On other devices only Submit does, unless any
     /// is set and the alternate buttons are accepted too.
     /// </summary>
-    public static bool PressedForward(bool any)
+    public static bool PressedForward(bool any = false)
     {
         bool forward;
         if (Game.Input.UsingKeyboard)
@@ -156,7 +155,7 @@ public static partial class RoadInputServices
                     InputGraphicsAsset.ButtonGraphics g = graphics.Graphics[graphicsIdx2];
                     // This branch tests HasValue where the keyboard and gamepad branches test
                     // HasImage.
-                    return (g.Icon.HasValue ? g.Icon : graphics.MouseDefault, GetTextForInput(g));
+                    return (g.Icon.HasImage ? g.Icon : graphics.MouseDefault, GetTextForInput(g));
                 }
                 return (graphics.MouseDefault, key.Mouse.ToString());
             case InputSource.Gamepad:
@@ -170,7 +169,7 @@ public static partial class RoadInputServices
                 if (key.Axis is GamepadAxis a && _graphicsCacheGamepadAxis!.TryGetValue(a, out var graphicsIdx4))
                 {
                     InputGraphicsAsset.ButtonGraphics g = graphics.Graphics[graphicsIdx4];
-                    return (g.Icon.HasValue ? g.Icon : graphics.GamepadAxisDefault, GetTextForInput(g));
+                    return (g.Icon.HasImage ? g.Icon : graphics.GamepadAxisDefault, GetTextForInput(g));
                 }
                 return (graphics.GamepadAxisDefault, key.Axis.ToString());
 

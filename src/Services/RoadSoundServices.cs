@@ -63,7 +63,7 @@ public static class RoadSoundServices
 
         // Music persists and stops when its sound finishes. Unless stopOtherMusic is false, it
         // also stops other sounds.
-        SoundProperties props = SoundProperties.Persistent | SoundProperties.StopOnSoundfinish;
+        SoundProperties props = SoundProperties.Persist | SoundProperties.StopOnSoundfinish;
         if (stopOtherMusic)
         {
             props |= SoundProperties.StopOtherSounds;

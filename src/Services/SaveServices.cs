@@ -573,7 +573,7 @@ public static class SaveServices
 
         // The road tracker is needed for per-day resets; any other tracker type skips this
         // silently.
-        roadTracker.ForceResetOnDay<T>("Quest", id: null, fieldName);
+        roadTracker.ForceResetOnDay<T>("Quest", blackboardGuid: null, fieldName);
     }
 
     internal static void PersistWorld(World world)
@@ -593,7 +593,7 @@ public static class SaveServices
         return save.SavedWorlds.ContainsKey(((MonoWorld)world).WorldAssetGuid);
     }
 
-    public static void TrackNextWorldAndSave(Guid nextWorld, bool shouldSave)
+    public static void TrackNextWorldAndSave(Guid nextWorld, bool shouldSave = true)
     {
         var save = TryGetSave();
         // With no active save this does nothing, including no quick save.
@@ -757,7 +757,7 @@ public static class SaveServices
         CompleteTutorial(tutorial, false);
     }
 
-    public static void CompleteTutorial(Tutorial tutorial, bool value)
+    public static void CompleteTutorial(Tutorial tutorial, bool value = true)
     {
         var roadBlackboard = GetOrCreateSave();
         // Setting the same completion state again returns early, so the prompt counters below are
@@ -906,7 +906,7 @@ public static class SaveServices
     {
         save.NonLethalDamagePlayer(world, amount);
         // The looping zoom pulses between 1.0 and 1.02 scale every 0.1.
-        RoadEffectServices.StartZoom(world, 1.0f, 1.02f, 0.1f, loop: true);
+        RoadEffectServices.StartZoom(world, 1.0f, 1.02f, 0.1f, pingPong: true);
 
         Vector2 position = player.GetPosition().ToVector2() + new Vector2(0, -20);
 

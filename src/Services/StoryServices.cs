@@ -5,7 +5,6 @@ using Murder;
 using Murder.Assets;
 using Murder.Components;
 using Murder.Core;
-using Murder.Core.Events;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;
@@ -126,13 +125,13 @@ internal static class StoryServices
         RoadSaveData save = SaveServices.GetOrCreateSave();
         
         if(!save.SoundBlackboard.IsPlayerInCombat)
-            SaveServices.SetSoundValue(nameof(RoadSoundSaveData.IsPlayerInCombat), true);
+            SaveServices.SetSoundValue(nameof(SoundBlackboard.IsPlayerInCombat), true);
         
         if (kind == ThreatKind.Scary && save.SoundBlackboard.FionaStressLevel != FionaStressLevel.Scary)
-            SaveServices.SetSoundValue(nameof(RoadSoundSaveData.FionaStressLevel), FionaStressLevel.Scary);
+            SaveServices.SetSoundValue(nameof(SoundBlackboard.FionaStressLevel), FionaStressLevel.Scary);
 
         if (kind == ThreatKind.Boss && save.SoundBlackboard.FionaStressLevel != FionaStressLevel.Boss)
-            SaveServices.SetSoundValue(nameof(RoadSoundSaveData.FionaStressLevel), FionaStressLevel.Boss);
+            SaveServices.SetSoundValue(nameof(SoundBlackboard.FionaStressLevel), FionaStressLevel.Boss);
     }
 
     public static void EngageInCombat(
@@ -144,7 +143,7 @@ internal static class StoryServices
         RoadSaveData save = SaveServices.GetOrCreateSave();
 
         if (!save.SoundBlackboard.IsPlayerInCombatAndAttacking)
-            SaveServices.SetSoundValue(nameof(RoadSoundSaveData.IsPlayerInCombatAndAttacking), true);
+            SaveServices.SetSoundValue(nameof(SoundBlackboard.IsPlayerInCombatAndAttacking), true);
     }
 
     /// <summary>
@@ -153,13 +152,13 @@ internal static class StoryServices
     /// </summary>
     public static void QuitCombat()
     {
-        SaveServices.SetSoundValue(nameof(RoadSoundSaveData.IsPlayerInCombat), false);
-        SaveServices.SetSoundValue(nameof(RoadSoundSaveData.IsPlayerInCombatAndAttacking), false);
+        SaveServices.SetSoundValue(nameof(SoundBlackboard.IsPlayerInCombat), false);
+        SaveServices.SetSoundValue(nameof(SoundBlackboard.IsPlayerInCombatAndAttacking), false);
         RoadSaveData save = SaveServices.GetOrCreateSave();
 
         if (save.SoundBlackboard.FionaStressLevel == FionaStressLevel.Scary ||
             save.SoundBlackboard.FionaStressLevel == FionaStressLevel.Boss)
-            SaveServices.SetSoundValue(nameof(RoadSoundSaveData.FionaStressLevel), FionaStressLevel.None);
+            SaveServices.SetSoundValue(nameof(SoundBlackboard.FionaStressLevel), FionaStressLevel.None);
     }
 
     public static void MarkAsPlayed(Entity target, string cutscene)

@@ -8,7 +8,6 @@ using Murder.Utilities.Attributes;
 using System;
 using Murder.Components;
 using Road.Systems;
-using Road.Components.Entities;
 using Murder.Core;
 using Murder.Utilities;
 using Road.Core;

@@ -15,7 +15,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Core.Ui;
 using Road.Services;
-using RoadGame.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -55,40 +54,40 @@ public static class TimeServices
         // Index 0 is the unknown time and the last entry is the never time, so the three real
         // slots sit at indices 1 to 3.
         _timeNames = [
-            Menu.UnknownTime,
-            Menu.Morning,
-            Menu.Afternoon,
-            Menu.Evening,
-            Menu.NeverTime
+            RoadGame.Resources.Menu.UnknownTime,
+            RoadGame.Resources.Menu.Morning,
+            RoadGame.Resources.Menu.Afternoon,
+            RoadGame.Resources.Menu.Evening,
+            RoadGame.Resources.Menu.NeverTime
         ];
 
         // Order matters: index 0 is Weekend2 and index 6 is Weekend1, so lookups by weekday number
         // must use this same ordering.
         _firstLetterDaysOfWeek = [
-            Time.FirstLetterOfWeekend2,
-            Time.FirstLetterOfWorkday1,
-            Time.FirstLetterOfWorkday2,
-            Time.FirstLetterOfWorkday3,
-            Time.FirstLetterOfWorkday4,
-            Time.FirstLetterOfWorkday5,
-            Time.FirstLetterOfWeekend1
+            RoadGame.Resources.Time.FirstLetterOfWeekend2,
+            RoadGame.Resources.Time.FirstLetterOfWorkday1,
+            RoadGame.Resources.Time.FirstLetterOfWorkday2,
+            RoadGame.Resources.Time.FirstLetterOfWorkday3,
+            RoadGame.Resources.Time.FirstLetterOfWorkday4,
+            RoadGame.Resources.Time.FirstLetterOfWorkday5,
+            RoadGame.Resources.Time.FirstLetterOfWeekend1
         ];
 
         _daysOfWeek = [
-            Time.Weekend2,
-            Time.Workday1,
-            Time.Workday2,
-            Time.Workday3,
-            Time.Workday4,
-            Time.Workday5,
-            Time.Weekend1
+            RoadGame.Resources.Time.Weekend2,
+            RoadGame.Resources.Time.Workday1,
+            RoadGame.Resources.Time.Workday2,
+            RoadGame.Resources.Time.Workday3,
+            RoadGame.Resources.Time.Workday4,
+            RoadGame.Resources.Time.Workday5,
+            RoadGame.Resources.Time.Weekend1
         ];
 
         _months = [
-            Time.Month1,
-            Time.Month2,
-            Time.Month3,
-            Time.Month4,
+            RoadGame.Resources.Time.Month1,
+            RoadGame.Resources.Time.Month2,
+            RoadGame.Resources.Time.Month3,
+            RoadGame.Resources.Time.Month4,
         ];
     }
 
@@ -174,7 +173,7 @@ public static class TimeServices
     /// <summary>
     /// Any value that is not Spring, Summer or Fall, including combined flags, maps to 3.
     /// </summary>
-    public static int MonthInNumber(MonthsOfYear month) => month switch
+    public static int MonthInNumber(this MonthsOfYear month) => month switch
     {
         MonthsOfYear.Spring => 0,
         MonthsOfYear.Summer => 1,
@@ -197,7 +196,7 @@ public static class TimeServices
     /// Numbers run from 1 to 7; any day not listed here, including unexpected values, falls through
     /// to 7.
     /// </summary>
-    public static int WeekDayInNumber(Road.Core.DaysOfWeek day) => day switch
+    public static int WeekDayInNumber(this Road.Core.DaysOfWeek day) => day switch
     {
         Road.Core.DaysOfWeek.Wavesday => 3,
         Road.Core.DaysOfWeek.Treeday => 2,
@@ -216,11 +215,11 @@ public static class TimeServices
     {
         if (timeSpan.TotalSeconds < 1)
         {
-            return $"{timeSpan:s\\.ff} {Time.Seconds}";
+            return $"{timeSpan:s\\.ff} {RoadGame.Resources.Time.Seconds}";
         }
         else if (timeSpan.TotalMinutes < 1)
         {
-            return $"{timeSpan:%s} {Time.Seconds}";
+            return $"{timeSpan:%s} {RoadGame.Resources.Time.Seconds}";
         }
         else if (timeSpan.TotalHours < 1)
         {
@@ -232,7 +231,7 @@ public static class TimeServices
         }
         else
         {
-            return $"{timeSpan:dd} {Time.Days}, {timeSpan:hh\\:mm\\:ss}";
+            return $"{timeSpan:dd} {RoadGame.Resources.Time.Days}, {timeSpan:hh\\:mm\\:ss}";
         }
     }
 
@@ -446,7 +445,7 @@ public static class TimeServices
         e.SetCustomDraw((r) =>
         {
             float now = Game.NowUnscaled - startCalendar;
-            float calendarTransition = advanceMonth ? Calculator.ClampTime(Game.NowUnscaled - (startCalendar + advanceMonthDelay), 0.8f, EaseKind.OutCubic) : 0;
+            float calendarTransition = advanceMonth ? Calculator.ClampTime(Game.NowUnscaled - (startCalendar + advanceMonthDelay), 0.8f, EaseKind.CubeOut) : 0;
             float exit = exitStart > 0f ? Game.NowUnscaled - exitStart : 0;
 
             float dayHightlightTime = Game.NowUnscaled - (startCalendar + mothDelay + advanceMonthDelay);
@@ -481,11 +480,11 @@ public static class TimeServices
 
             if (dayHightlightTime > 0f)
             {
-                r.UiBatch.DrawRectangleOutline(todayHiglight.Expand((1f - Calculator.ClampTime(dayHightlightTime, 0.9f, EaseKind.OutInSine)) * 18) + offset, Palette.Colors[7] * Calculator.ClampTime(dayHightlightTime, 1f), 1, 0.7f);
-                r.UiBatch.DrawPortrait(@event.Event.Icon, todayHiglight.Center + offset, new DrawInfo(0.72f) with { Color = Color.White * Calculator.ClampTime(dayHightlightTime, 0.9f, EaseKind.OutQuad) });
+                r.UiBatch.DrawRectangleOutline(todayHiglight.Expand((1f - Calculator.ClampTime(dayHightlightTime, 0.9f, EaseKind.SineInOut)) * 18) + offset, Palette.Colors[7] * Calculator.ClampTime(dayHightlightTime, 1f), 1, 0.7f);
+                r.UiBatch.DrawPortrait(@event.Event.Icon, todayHiglight.Center + offset, new DrawInfo(0.72f) with { Color = Color.White * Calculator.ClampTime(dayHightlightTime, 0.9f, EaseKind.QuadOut) });
                 // The UI briefly zooms by up to 8 percent as the stamp lands; it is reset to 1
                 // when the coroutine ends.
-                render.UiZoom = 1f + Ease.ToAndFrom(Calculator.ClampTime(dayHightlightTime, 0.29f, EaseKind.OutQuad)) * 0.08f;
+                render.UiZoom = 1f + Ease.ToAndFrom(Calculator.ClampTime(dayHightlightTime, 0.29f, EaseKind.QuadOut)) * 0.08f;
             }
 
             r.UiBatch.DrawTexture(_calendar.RenderTarget, sizes.TotalArea.TopLeft + offset, new DrawInfo(0.8f));

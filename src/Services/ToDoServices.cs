@@ -20,7 +20,7 @@ public static class ToDoServices
     /// <param name="world"></param>
     /// <param name="todo">The guid of the 'todoAsset' to be marked as complete.</param>
     /// <param name="hideNotification"></param>
-    public static void CompleteTodo(World? world, Guid todo, bool force, bool hideNotification = false)
+    public static void CompleteTodo(World? world, Guid todo, bool force = false, bool hideNotification = false)
     {
         var save = SaveServices.GetOrCreateSave();
         CompleteTodo(world, save, todo, force, hideNotification);
@@ -32,7 +32,7 @@ public static class ToDoServices
     /// <param name="world"></param>
     /// <param name="todo">The guid of the 'todoAsset' to be marked as complete.</param>
     /// <param name="hideNotification"></param>
-    public static void CompleteTodo(World? world, RoadSaveData save, Guid todo, bool force, bool hideNotification)
+    public static void CompleteTodo(World? world, RoadSaveData save, Guid todo, bool force = false, bool hideNotification = false)
     {
         // Checked before completing so that a to-do the player never had gives no completion
         // notification.

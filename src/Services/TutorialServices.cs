@@ -6,22 +6,13 @@ using Murder;
 using Murder.Assets;
 using Murder.Save;
 using Murder.Utilities;
-using RoadGame;
 using Road.Assets;
-using Road.Common.Services;
 using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Systems;
 
 namespace Road.Services;
-
-public enum InputType
-{
-    Button,
-    Pad,
-    Key
-}
 
 /// <summary>
 /// Field initializers need an explicit constructor on a struct; default(ButtonTutorialInfo) still

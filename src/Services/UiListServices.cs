@@ -7,8 +7,6 @@ using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
 using Bang.Contexts;
-using Murder.Services.Serialized;
-using Murder.Console;
 using Murder.Save;
 using Murder.Components;
 using Murder.Core;
@@ -17,10 +15,7 @@ using Murder.Core.Geometry;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Bang.Components;
-using Bang.Diagnostics;
-using static Murder.Diagnostics.Logger;
 
-using Road.Utils;
 using Road.Core;
 using Road.Components;
 using Road.Core.Runtime;
@@ -38,7 +33,7 @@ public static class UiListServices
         var icon = currentRecipe.Asset().GetRecipeIcon();
         RenderServices.DrawSprite(render.UiBatch, icon.Sprite, new(rect.X + 30, rect.Y + rect.Height / 2f), new DrawInfo(0.58f), new(icon.AnimationId));
         // The text width is the row width minus 60, so a 200 wide row leaves 140 for the name.
-        RenderServices.DrawText(render.UiBatch, RoadFonts.PixelFont, currentRecipe.Name, new(rect.X + 43, rect.Y + rect.Height / 2f - 0.5f), (int)rect.Width - 60, new DrawInfo(0.58f)
+        RenderServices.DrawText(render.UiBatch, (int)RoadFonts.PixelFont, currentRecipe.Name, new(rect.X + 43, rect.Y + rect.Height / 2f - 0.5f), (int)rect.Width - 60, new DrawInfo(0.58f)
         {
             Origin = new(0, 0.5f),
             Color = Palette.Colors[4],
@@ -63,7 +58,7 @@ public static class UiListServices
 
         // Fonts taller than 8 are raised half a pixel to sit centred; shorter fonts are left
         // unshifted.
-        RenderServices.DrawText(render.UiBatch, RoadFonts.PixelFont, currentModifier.Info.LocalizedName,
+        RenderServices.DrawText(render.UiBatch, (int)RoadFonts.PixelFont, currentModifier.Info.LocalizedName,
             new(rect.X + 44, rect.Y + rect.Height / 2f + (fontHeight > 8 ? -0.5f : 0)), rect.Width - 60, new DrawInfo(sort)
         {
             Origin = new(0, 0.5f),

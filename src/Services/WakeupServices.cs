@@ -22,7 +22,6 @@ using Road.Components;
 using Bang.Interactions;
 using Murder.Save;
 using Road.Services;
-using Bang.Diagnostics;
 
 namespace Road.Services;
 
@@ -96,7 +95,7 @@ public static class WakeupServices
         // Use a separate facing for the direction the player should be facing.
         Direction newDirection = bed.GetGlobalPosition().X > playerEntity.GetGlobalPosition().X ? Direction.Left : Direction.Right;
         // A crashed wake faces away from the bed, a normal wake faces toward it.
-        playerEntity.SetFacing(willCrash ? newDirection.Flip() : newDirection);
+        playerEntity.SetFacing(willCrash ? newDirection.Invert() : newDirection);
 
         bed.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(willCrash));
 
@@ -201,14 +200,4 @@ public static class WakeupServices
         // We also need to force unequipping the sword.
         saveData.UnequipSlot(world, Road.Core.Inventory.EquipmentSlot.Sword);
     }
-}
-
-public enum BedProperties
-{
-    Normal = 0,
-    /// <summary>
-    /// Flags combine with bitwise or, so values must stay distinct powers of two.
-    /// </summary>
-    ForceNoCrash = 1,     // The player will not crash when waking up. Good for after death or first wake up.
-    KeepSword = 2,        // The player will not drop the sword when waking up. Used by the exit cutscene.
 }

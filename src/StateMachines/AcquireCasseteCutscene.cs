@@ -15,14 +15,12 @@ using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
-using Road.Services.Cutscene;
 using System;
 using System.Collections.Generic;
 using Murder.Core.Sounds;
 using Murder.Messages;
 using Murder.Utilities;
 using Murder.Attributes;
-using Road.Messages.Assets.Inputs;
 
 namespace Road.StateMachines;
 

@@ -1,5 +1,4 @@
 using Bang;
-using Bang.Diagnostics;
 using Bang.StateMachines;
 using Murder;
 using Murder.Diagnostics;
@@ -8,6 +7,8 @@ using Road.Interactions;
 using Road.Services;
 using Road.Systems;
 using System.Numerics;
+using Bang.Entities;
+using Murder.Utilities;
 
 namespace Road.StateMachines;
 
@@ -74,7 +75,7 @@ public class AfterDinnerTableCutscene : StateMachine
             yield return Wait.ForSeconds(wait ? 1 : 1);
 
             ConsumeItemInteraction consumeItem = new(_itemConsumed);
-            consumeItem.Interact(World, player);
+            consumeItem.Interact(World, player, Entity);
 
             // Gives up after 10 seconds if the eating animation never reports completion.
             yield return Wait.ForMessage<AnimationCompleteMessage>(player, 10f);

@@ -1,7 +1,5 @@
 using Bang.Entities;
 using Bang.StateMachines;
-using Bang.UI;
-using Bang.UI.Views;
 using Murder;
 using Murder.Components;
 using Murder.Core.Dialogs;
@@ -12,6 +10,7 @@ using Road.Assets;
 using Road.Messages;
 using Road.Services;
 using System.Numerics;
+using Bang;
 
 namespace Road.StateMachines;
 

@@ -1,7 +1,5 @@
 using Bang.Entities;
 using Bang.StateMachines;
-using Bang.UI;
-using Bang.UI.Views;
 using Murder;
 using Murder.Assets;
 using Murder.Components;
@@ -19,6 +17,8 @@ using Road.Services;
 using System.Numerics;
 using Murder.Core.Input;
 using Murder.Core.Sounds;
+using Murder.Attributes;
+using Bang;
 
 namespace Road.StateMachines;
 

@@ -1,3 +1,22 @@
+using Bang;
+using Bang.StateMachines;
+using Murder.Assets;
+using Murder.Attributes;
+using Murder.Utilities.Attributes;
+using Bang.Entities;
+using Murder;
+using Murder.Components;
+using Murder.Core.Graphics;
+using Murder.Core.Sounds;
+using Murder.Diagnostics;
+using Murder.Messages;
+using Murder.Services;
+using Murder.Utilities;
+using Road.Components;
+using Road.Core;
+using Road.Services;
+using System.Numerics;
+
 namespace Road.StateMachines;
 
 public class PauseAgentAndTalkCutscene : CutsceneStateMachine
@@ -181,7 +200,7 @@ public class ApartmentTrainArrivingStateMachine : StateMachine
             yield break;
         }
 
-        train.SetMoveToPerfect(CinematicServices.GetAnchorPosition(Entity, TrainGoal), 4, EaseKind.CircularOut, MoveToPerfectSettings.None);
+        train.SetMoveToPerfect(CinematicServices.GetAnchorPosition(Entity, TrainGoal), 4, EaseKind.CircOut, MoveToPerfectSettings.None);
 
         var door = train.TryFetchChild("door");
         if (door == null)
@@ -232,7 +251,7 @@ public class ApartmentTrainArrivingStateMachine : StateMachine
         yield return Wait.ForSeconds(0.5f);
         
         SoundServices.Stop(SoundLayer.Music, true);
-        SoundServices.Stop(SoundLayer.SFX, true);
+        SoundServices.Stop(SoundLayer.Sfx, true);
         
         // The world is persisted and the next entrance tracked before the transition is queued so
         // the player arrives at the "Train" entrance of the next world.
@@ -329,7 +348,7 @@ public class ApartmentTrainArrivingFromWork : StateMachine
         if (trainSignObstacle != null)
             trainSignObstacle.SendSkipMessage();
         
-        train.SetMoveToPerfect(CinematicServices.GetAnchorPosition(Entity, LeaveGoal), 4, EaseKind.CircularIn, MoveToPerfectSettings.None);
+        train.SetMoveToPerfect(CinematicServices.GetAnchorPosition(Entity, LeaveGoal), 4, EaseKind.CircIn, MoveToPerfectSettings.None);
         
         var movingSoundEventId = train.TryGetSoundForEvent("Moving");
         

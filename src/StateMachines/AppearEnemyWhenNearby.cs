@@ -23,7 +23,7 @@ public class AppearEnemyWhenNearby : CutsceneStateMachine
 
         if (enemy is not null)
         {
-            enemy.PlayAnimationOverload("appear", AnimationOverloadProperties.ExitAfter);
+            enemy.PlayAnimationOverload("appear", AnimationOverloadProperties.Destroy);
             enemy.SetAgentPause();
             enemy.RemoveAlpha();
 

@@ -21,7 +21,7 @@ public class AuroraCookInTheMorningRoutine : RoutineStateMachine
         var actor = FetchRequiredActor(NpcId.Aurora, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
         var cook1Position = FetchRequiredAnchor("Cook1");
         // Walks to Cook1 first so the loop in Cook always starts from a known spot next to Cook0.
-        actor.SetPathfind(cook1Position, PathfindAlgorithmKind.Cardinal);
+        actor.SetPathfind(cook1Position, PathfindAlgorithmKind.Astar);
         while (actor.IsMoving())
             yield return Wait.NextFrame;
 
@@ -39,7 +39,7 @@ public class AuroraCookInTheMorningRoutine : RoutineStateMachine
         // she stands.
         while (true)
         {
-            actor.SetPathfind(cook0, PathfindAlgorithmKind.Cardinal);
+            actor.SetPathfind(cook0, PathfindAlgorithmKind.Astar);
             while (actor.IsMoving())
                 yield return Wait.NextFrame;
         
@@ -48,7 +48,7 @@ public class AuroraCookInTheMorningRoutine : RoutineStateMachine
             // number of seconds from 7 to 13.
             yield return Wait.ForSeconds(Game.Random.Next(7, 14)); // cook a lil
         
-            actor.SetPathfind(cook1, PathfindAlgorithmKind.Cardinal);
+            actor.SetPathfind(cook1, PathfindAlgorithmKind.Astar);
             while (actor.IsMoving())
                 yield return Wait.NextFrame;
         

@@ -26,7 +26,7 @@ public class AuroraGoToBedroomRoutine : RoutineStateMachine
 
         yield return Wait.ForSeconds(2f);
         
-        actor.SetPathfind(FetchRequiredAnchor("Stair1"), PathfindAlgorithmKind.Cardinal);
+        actor.SetPathfind(FetchRequiredAnchor("Stair1"), PathfindAlgorithmKind.Astar);
         while (actor.IsMoving())
             yield return Wait.NextFrame;
         

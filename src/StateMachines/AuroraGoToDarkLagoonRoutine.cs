@@ -19,7 +19,7 @@ public class AuroraGoToDarkLagoonRoutine : RoutineStateMachine
     protected override IEnumerator<Wait> Go()
     {
         var actor = FetchRequiredActor(NpcId.Aurora, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
-        actor.SetPathfind(FetchRequiredAnchor("goal"), PathfindAlgorithmKind.ScaryLights);
+        actor.SetPathfind(FetchRequiredAnchor("goal"), PathfindAlgorithmKind.Astar);
 
         while (actor.IsMoving())
             yield return Wait.NextFrame;

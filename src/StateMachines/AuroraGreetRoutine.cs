@@ -129,7 +129,7 @@ public class AuroraGreetRoutine : RoutineStateMachine
             // EntityIsBlocked keeps her in place until AnimationCompleteMessage for "reach"
             // arrives.
             aurora.PlayAnimationOverload("reach", properties: 
-                AnimationOverloadProperties.EntityIsBlocked);
+                AnimationOverloadProperties.PauseUntilComplete);
             yield return Wait.ForMessage<AnimationCompleteMessage>(aurora);
             
             // Continue to talk to the player

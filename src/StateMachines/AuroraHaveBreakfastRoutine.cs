@@ -12,6 +12,7 @@ using Road.Services;
 using Bang.Entities;
 using Murder;
 using Road.Components;
+using Bang;
 
 namespace Road.StateMachines;
 
@@ -24,7 +25,7 @@ public class AuroraHaveBreakfastRoutine : RoutineStateMachine
     [Serialize, HideInEditor]
     private Vector2? _previousBalloonPosition;
 
-    protected IEnumerator<Wait> Eat()
+    protected override IEnumerator<Wait> Go()
     {
         while (true)
         {

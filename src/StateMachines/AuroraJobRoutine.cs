@@ -18,7 +18,7 @@ namespace Road.StateMachines;
 [ImplementationStatus(ImplementationStatusFlags.Implemented)]
 public class AuroraJobRoutine : RoutineStateMachine
 {
-    protected IEnumerator<Wait> Study()
+    protected override IEnumerator<Wait> Go()
     {
         // Disable interaction while Aurora is here
         var table = FetchRequiredTarget("Table");
@@ -29,7 +29,7 @@ public class AuroraJobRoutine : RoutineStateMachine
         
         var tableSprite = table.GetSprite();
         var actor = FetchRequiredActor(NpcId.Aurora, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
-        actor.PlayAnimationOverload("occupied", AnimationOverloadProperties.Loop | AnimationOverloadProperties.EntityIsBlocked, 5, tableSprite.AnimationGuid);
+        actor.PlayAnimationOverload("occupied", AnimationOverloadProperties.Loop | AnimationOverloadProperties.PauseUntilComplete, 5, tableSprite.AnimationGuid);
         actor.RemoveSkipOverridingDialogue();
         // Moved onto the table's position so the overload covers the hidden table.
         actor.SetPosition(table.GetPosition());
@@ -44,7 +44,7 @@ public class AuroraJobRoutine : RoutineStateMachine
 
     protected override void Skip()
     {
-        // Skip reverses Study: removes the overloads, deactivates the Study interaction and
+        // Skip reverses Go: removes the overloads, deactivates the Study interaction and
         // restores the table's interaction and alpha.
         var actor = FetchRequiredActor(NpcId.Aurora, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
         actor.RemoveAnimationOverload();

@@ -22,7 +22,7 @@ public class AuroraOrganizeBooksRoutine : RoutineStateMachine
     {
         var actor = FetchRequiredActor(NpcId.Aurora, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
         var workPosition = FetchRequiredAnchor("Work1");
-        actor.SetPathfind(workPosition, PathfindAlgorithmKind.ScaryLights);
+        actor.SetPathfind(workPosition, PathfindAlgorithmKind.Astar);
         while (actor.IsMoving())
             yield return Wait.NextFrame;
         
@@ -50,7 +50,7 @@ public class AuroraOrganizeBooksRoutine : RoutineStateMachine
             while (actor.HasAgentPause())
                 yield return Wait.NextFrame;
 
-            actor.SetPathfind(target, PathfindAlgorithmKind.ScaryLights);
+            actor.SetPathfind(target, PathfindAlgorithmKind.Astar);
             while (actor.IsMoving())
                 yield return Wait.NextFrame;
             
@@ -80,7 +80,7 @@ public class AuroraOrganizeBooksRoutine : RoutineStateMachine
                     while (actor.HasAgentPause())
                         yield return Wait.NextFrame;
 
-                    actor.PlayAnimationOverload("read", AnimationOverloadProperties.Loop | AnimationOverloadProperties.EntityIsBlocked);
+                    actor.PlayAnimationOverload("read", AnimationOverloadProperties.Loop | AnimationOverloadProperties.PauseUntilComplete);
                     // While reading, speaking plays the look-up animations; they are removed
                     // together with the read overload.
                     actor.SetOverrideOnSpeakAnimation("notes_look_up", "notes_looking_up");
@@ -94,7 +94,7 @@ public class AuroraOrganizeBooksRoutine : RoutineStateMachine
                     
                     actor.TurnFaceTowards(Direction.Up, 0.5f);
                     yield return Wait.ForSeconds(0.5f);
-                    actor.PlayAnimationOverload("reach", AnimationOverloadProperties.EntityIsBlocked);
+                    actor.PlayAnimationOverload("reach", AnimationOverloadProperties.PauseUntilComplete);
                     yield return Wait.ForSeconds(Game.Random.Next(3, 5));
                 }
             }

@@ -31,7 +31,7 @@ public class AuroraStudyAtBedroomRoutine : RoutineStateMachine
         // She is placed straight at the computer with no walk.
         actor.SetGlobalPosition(positionToStudy);
         actor.SetFacing(Direction.Up);
-        actor.PlayAnimationOverload("computer_n", AnimationOverloadProperties.Loop | AnimationOverloadProperties.EntityIsBlocked);
+        actor.PlayAnimationOverload("computer_n", AnimationOverloadProperties.Loop | AnimationOverloadProperties.PauseUntilComplete);
         
         // Wait some time before player leave, to not end in same position as Aurora.
         yield return Wait.ForSeconds(1f);

@@ -21,7 +21,7 @@ using Murder.Components;
 using Murder.Core.Input;
 using Murder.Assets.Graphics;
 using Road.Interactions;
-using Road.CustomMenus;
+using Road.Core.Input;
 using LibraryServices = Road.Services.LibraryServices;
 using SaveServices = Road.Services.SaveServices;
 using MenuServices = Road.Services.MenuServices;
@@ -92,7 +92,7 @@ namespace Road.StateMachines
             bool cancel = false;
 
             // The world stays frozen until Open returns, including when the player cancels.
-            using var freeze = new FreezeForCutscene(World, true);
+            using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
 
             Entity feeder = EntityServices.FindRootEntity(Entity);
 
@@ -175,12 +175,12 @@ namespace Road.StateMachines
 
                     // Confirming waits one frame before leaving, so this Submit press is not read
                     // again.
-                    if (Game.Input.Pressed(Buttons.Submit))
+                    if (Game.Input.Pressed(InputButtons.Submit))
                     {
                         yield return Wait.NextFrame;
                         break;
                     }
-                    else if (Game.Input.Pressed(Buttons.Cancel))
+                    else if (Game.Input.Pressed(InputButtons.Cancel))
                     {
                         cancel = true;
                         break;
@@ -294,7 +294,7 @@ namespace Road.StateMachines
                 }
             }
 
-            yield return selectFromMenus();
+            yield return Wait.ForRoutine(selectFromMenus());
 
             // The slide-out target is the bottom of the view.
             _close = WorldServices.ViewSize.Y;
@@ -312,11 +312,15 @@ namespace Road.StateMachines
             }
 
             // Move everything back down
-            yield return Wait.EveryFrameScaledUnclamped(delegate (float x)
+            Func<float, bool> moveDown = delegate (float x)
             {
                 buttons.SetPosition(new(RoadServices.Screen.XRatio(0.5f) - (float)buttons.GetFullSize().X / 2f, Calculator.Lerp(_close, _open, EaseFunctions.EaseInSquare(x))));
                 return x < 1;
-            }, 0.5f);
+            };
+            for (float start = Game.Now; moveDown((Game.Now - start) / 0.5f);)
+            {
+                yield return Wait.NextFrame;
+            }
 
             // Cancel returns before anything is saved, so the item lists on the save stay as they
             // were.
@@ -330,7 +334,7 @@ namespace Road.StateMachines
 
             // Writes the feeder chest and the player inventory from the working lists. Both use
             // copies.
-            save.SetChestItems(library.Pets.FeederChest, [.. _feederItems]);
+            save.SetChestItems(null, library.Pets.FeederChest, [.. _feederItems]);
             save.SetItems([.._playerItems]);
 
             yield return Wait.NextFrame;

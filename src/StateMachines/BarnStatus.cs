@@ -18,6 +18,7 @@ using Road.Services;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Numerics;
+using Road.Messages;
 using static Murder.Core.Geometry.IntRectangle;
 
 namespace Road.StateMachines;

@@ -12,7 +12,6 @@ using Murder.Messages;
 using Murder.Services;
 using System.Numerics;
 using Road.Services;
-using Road.Utilities;
 using Road.Components;
 using Road.Messages;
 

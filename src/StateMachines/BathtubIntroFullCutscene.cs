@@ -40,7 +40,7 @@ public class BathtubIntroFullCutscene : FullCutsceneStateMachine
         yield return Wait.NextFrame;
         yield return Wait.ForMessage<StartMessage>();
 
-        RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.Apartment, looping: true);
+        RoadSoundServices.Music(LibraryServices.GetSoundDatabase().Music.Apartment);
 
         var save = SaveServices.GetOrCreateSave();
         // The flag is raised only while the solid fade covers the screen and lowered once the next

@@ -6,8 +6,6 @@ using Murder.Services;
 using Road.Assets;
 using Road.Components;
 using Road.Core;
-using Road.Core.States;
-using Road.Messages.Game;
 using Murder.Core.Sounds;
 using System;
 using System.Collections.Generic;
@@ -19,14 +17,12 @@ using Murder.Assets.Localization;
 using Murder.Components;
 using Murder.Core;
 using Murder.Core.Graphics;
-using Murder.UI.Components;
 using Murder.Utilities;
 using Murder.Attributes;
 using Murder.Core.Geometry;
 using Road.Messages;
 using Murder.Messages;
 using Road.Services;
-using Road.Messages.Assets.Inputs;
 using Murder.Core.Input;
 using Microsoft.Xna.Framework.Input;
 
@@ -131,7 +127,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
     {
         yield return Wait.NextFrame;
 
-        yield return GetVillageName();
+        yield return Wait.ForRoutine(GetVillageName());
     }
 
     /// <summary>
@@ -272,7 +268,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                 while (Game.Input.AnyInputPressed())
                 {
                     yield return Wait.NextFrame;
-                    yield return Wait.ForEndOfFrame;
+                    yield return Wait.NextFrame;
                     
                     // While keys are held, the start time keeps moving forward so the panel does
                     // not reopen under the closing animation.
@@ -302,7 +298,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
             }
 
             yield return Wait.NextFrame;
-            yield return Wait.ForEndOfFrame;
+            yield return Wait.NextFrame;
         }
 
         // Local function shared by the listener and the direct key path; it plays the typing

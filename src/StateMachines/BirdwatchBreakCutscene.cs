@@ -1,6 +1,5 @@
 using Bang;
 using Bang.StateMachines;
-using Bang.Diagnostics;
 using Murder;
 using System.Numerics;
 using Bang.Entities;
@@ -15,6 +14,7 @@ using Road.Systems;
 using Murder.Messages;
 using Murder.Components;
 using Murder.Services;
+using Murder.Attributes;
 
 namespace Road.StateMachines;
 
@@ -89,7 +89,7 @@ public class BirdwatchBreakCutscene : CutsceneStateMachine
 
         yield return Wait.ForSeconds(1);
 
-        using var border2 = new CinematicBorder(World, top: true);
+        using var border2 = new CinematicBorder(World, true);
 
         if (source is not null)
         {
@@ -111,7 +111,7 @@ public class BirdwatchBreakCutscene : CutsceneStateMachine
 
             // Moves the bird 50 right and 70 up over 3 seconds; the following waits total 3
             // seconds to match.
-            source!.SetMoveToPerfect(source!.GetGlobalPosition() + new Vector2(50, -70), 3f, Murder.Utilities.EaseKind.InBack);
+            source!.SetMoveToPerfect(source!.GetGlobalPosition() + new Vector2(50, -70), 3f, Murder.Utilities.EaseKind.BackIn);
 
             yield return Wait.ForSeconds(2);
 

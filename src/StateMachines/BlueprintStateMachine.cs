@@ -12,7 +12,6 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Assets;
-using Road.CodeGen.Auto;
 using Road.Components;
 using Road.Components.Blueprints;
 using Road.Services;
@@ -21,6 +20,8 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
 using System.Numerics;
+using Bang;
+using Murder.Core.Input;
 
 namespace Road.StateMachines;
 

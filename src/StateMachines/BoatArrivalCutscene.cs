@@ -1,12 +1,9 @@
 using Bang;
 using Bang.StateMachines;
 using Road.Assets;
-using Road.Common;
 using Road.Components;
 using Road.Core;
-using Road.Core.States;
 using Road.Core.Ui;
-using Road.Services.Cutscene;
 using System.Collections.Generic;
 using System.Linq;
 using Murder;
@@ -17,11 +14,9 @@ using Murder.Helpers;
 using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
-using Road.Components.Cutscene;
-using Road.Components.Platforming;
 using Murder.Attributes;
-using Road.Core.Cutscenes;
 using Road.Services;
+using Bang.Entities;
 
 namespace Road.StateMachines;
 

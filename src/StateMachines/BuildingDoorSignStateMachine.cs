@@ -16,6 +16,7 @@ using Road.Core;
 using Road.Services;
 using System.Collections.Generic;
 using System.Numerics;
+using Bang;
 
 namespace Road.StateMachines;
 

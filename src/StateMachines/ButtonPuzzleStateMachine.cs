@@ -5,7 +5,6 @@ using Bang.StateMachines;
 using Murder.Components;
 using Murder.Core.Geometry;
 using Murder.Diagnostics;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities.Attributes;
 using System.Collections.Generic;

@@ -5,20 +5,15 @@ using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
 using Murder;
-using Murder.Assets.Music;
 using Murder.Components;
-using Murder.Components.Physics;
 using Murder.Core;
 using Murder.Core.Ai;
 using Murder.Core.Dialogs;
-using Murder.Core.Dialogs.Nodes;
-using Murder.Core.Ai.Navigation;
 using Murder.Core.Graphics;
 using Murder.Core.Physics;
 using Murder.Diagnostics;
 using Murder.Messages;
 using Murder.Services;
-using Murder.Services.Mocks;
 using Murder.Utilities;
 using Road.Assets.Inventory;
 using Road.Components;
@@ -260,14 +255,14 @@ public class BuyFromSellmartStateMachine : CutsceneStateMachine
             _ => FetchRequiredAnchor(location, "items3", nameof(ReturnItems))
         };
 
-        actor.SetPathfind(goal, PathfindAlgorithmKind.Straight);
+        actor.SetPathfind(goal, PathfindAlgorithmKind.Direct);
 
         while (actor.IsMoving()) yield return Wait.NextFrame;
 
         actor.SetFacing(Direction.Right);
         yield return Wait.ForSeconds(2);
 
-        actor.SetPathfind(pathfindGoal, PathfindAlgorithmKind.Straight);
+        actor.SetPathfind(pathfindGoal, PathfindAlgorithmKind.Direct);
 
         while (actor.IsMoving()) yield return Wait.NextFrame;
 
@@ -283,7 +278,7 @@ public class BuyFromSellmartStateMachine : CutsceneStateMachine
 
             actor.PlayAnimationOverload(
                 key,
-                AnimationOverloadProperties.Loop | AnimationOverloadProperties.Force,
+                AnimationOverloadProperties.Loop | AnimationOverloadProperties.IgnoreProgress,
                 8);
         }
 

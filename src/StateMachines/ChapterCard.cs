@@ -2,6 +2,7 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Services;
 using System.Collections.Generic;
+using Bang.Entities;
 
 namespace Road.StateMachines;
 

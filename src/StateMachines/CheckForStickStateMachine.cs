@@ -2,7 +2,6 @@ using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
-using Murder.Annotations;
 using Murder.Assets;
 using Murder.Attributes;
 using Murder.Services;

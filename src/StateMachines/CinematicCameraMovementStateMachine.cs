@@ -63,7 +63,7 @@ public class CinematicCameraMovementStateMachine : StateMachine
         Entity player = World.GetUniqueEntityPlayer();
         // The return trip reuses the same owner and key, so CloseCinematicCamera undoes exactly
         // this camera.
-        yield return player.OpenCinematicCamera(this, "CinematicCameraMovement", target.GetPosition().Vector2, _movementDuration);
+        yield return player.OpenCinematicCamera(this, "CinematicCameraMovement", target.GetPosition().ToVector2(), _movementDuration);
 
         if (_delayBeforeInteraction > 0)
         {

@@ -9,6 +9,7 @@ using System.Numerics;
 using Murder.Components;
 using Murder.Helpers;
 using Murder.Utilities;
+using Bang;
 
 namespace Road.StateMachines
 {
@@ -46,7 +47,7 @@ namespace Road.StateMachines
                 _ => FetchRequiredAnchor(cutscene, "pick3", nameof(GoPick)),
             };
 
-            Entity.SetPathfind(pickSpot, PathfindAlgorithmKind.JPS);
+            Entity.SetPathfind(pickSpot, PathfindAlgorithmKind.Astar);
             // Waits until pathfinding ends before the two second pick pause.
             while (Entity.IsMoving())
             {
@@ -64,7 +65,7 @@ namespace Road.StateMachines
 
             // The sprite switches to the carry set for the whole walk to "feed".
             Entity.SetAgentSprite(Entity.GetAgentSprite().WithIdleAndWalkPrefix("carry_idle_", "carry_"));
-            Entity.SetPathfind(FetchRequiredAnchor(cutscene, "feed", nameof(DeliverToSpot)), PathfindAlgorithmKind.JPS);
+            Entity.SetPathfind(FetchRequiredAnchor(cutscene, "feed", nameof(DeliverToSpot)), PathfindAlgorithmKind.Astar);
             while (Entity.IsMoving())
             {
                 yield return Wait.NextFrame;

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.StateMachines;
-using Bang.Diagnostics;
 using Murder;
 using System.Numerics;
 using Bang.Entities;
@@ -11,6 +10,7 @@ using Murder.Diagnostics;
 using Murder.Utilities;
 using Road.Components;
 using Road.Services;
+using Murder.Attributes;
 
 namespace Road.StateMachines;
 

@@ -10,6 +10,7 @@ using Murder.Utilities;
 using Road.Services;
 using System.Collections.Generic;
 using System.Numerics;
+using Bang;
 
 namespace Road.StateMachines;
 
@@ -47,7 +48,7 @@ public class CoffeeShopCutscene : CutsceneStateMachine
             Entity player = World.GetUniqueEntityPlayer();
             {
                 Vector2 target = CinematicServices.GetAnchorPosition(cutsceneTargetEntity, "0");
-                Vector2 startPosition = player.GetPosition().Vector2;
+                Vector2 startPosition = player.GetPosition().ToVector2();
 
                 // Pathfinding only runs when the player is in a different grid cell from anchor
                 // "0"; the same cell counts as arrived.

@@ -17,7 +17,6 @@ using Murder.Core.Input;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Messages;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
@@ -29,6 +28,7 @@ using Road.Services;
 using Road.StateMachines.Computer;
 using System.Collections.Immutable;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -292,7 +292,7 @@ public partial class ComputerStateMachine : StateMachine
             SoundServices.Play(sounds.Hover);
         }
 
-        if (Game.Input.PressedAndConsume((int)PlayerButtons.Action))
+        if (Game.Input.PressedAndConsume((int)InputButtons.Submit))
         {
             didOpenSomething = true;
 

@@ -20,7 +20,7 @@ public class CosmoAndJacquesMiniaturePaintingRoutine : RoutineStateMachine
     {
         var actor = FetchRequiredActor(NpcId.Cosmo, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
         // Walks to the Study anchor, faces down, then idles forever.
-        actor.SetPathfind(FetchRequiredAnchor("Study"), PathfindAlgorithmKind.Cardinal);
+        actor.SetPathfind(FetchRequiredAnchor("Study"), PathfindAlgorithmKind.Astar);
         while (actor.IsMoving())
             yield return Wait.NextFrame;
 

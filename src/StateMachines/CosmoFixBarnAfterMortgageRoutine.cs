@@ -5,13 +5,11 @@ using Murder.Components;
 using Murder.Core.Ai;
 using Murder.Helpers;
 using Murder.Services;
-using Murder.Services.Dialogs;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;
 using Road.Core;
 using Road.Diagnostics;
-using Road.Helpers;
 using Road.Services;
 using System.Collections.Generic;
 
@@ -68,7 +66,7 @@ namespace Road.StateMachines
             
             // Set facing towards the door, and start watching.
             cosmo.SetFacing(Direction.Up);
-            cosmo.PlayAnimationOverload("observe_n", AnimationOverloadProperties.Overwrite);
+            cosmo.PlayAnimationOverload("observe_n", AnimationOverloadProperties.OverridePrevious);
 
             Entity interaction = cosmo.InteractionTarget();
             // Button presses are ignored while waiting, so the scene is started by the player
@@ -116,7 +114,7 @@ namespace Road.StateMachines
 
             // Set facing towards the door, and start watching.
             cosmo.SetFacing(Direction.Up);
-            cosmo.PlayAnimationOverload("observe_n", AnimationOverloadProperties.Overwrite);
+            cosmo.PlayAnimationOverload("observe_n", AnimationOverloadProperties.OverridePrevious);
 
             Entity interaction = cosmo.InteractionTarget();
             // Interaction by button is allowed again so the player can talk to him while the job

@@ -9,7 +9,6 @@ using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Helpers;
 using Murder.Services;
-using Murder.Services.Dialogs;
 using Road.Assets;
 using Road.Components;
 using Road.Core;
@@ -17,7 +16,7 @@ using Road.Diagnostics;
 using Road.Services;
 using Murder.Utilities;
 using System.Collections.Generic;
-using Road.Helpers;
+using Murder.Core.Dialogs;
 
 namespace Road.StateMachines
 {
@@ -45,7 +44,7 @@ namespace Road.StateMachines
                 // borders and UI at once.
                 using var stopTime = new StopTimeForCutscene(World);
                 using var freezeMovement = new FreezeForCutscene(World);
-                using var cinematicBorder = new CinematicBorder(World, 6);
+                using var cinematicBorder = new CinematicBorder(World);
                 using var hideUi = new HideUiForCutscene(World);
 
                 yield return Wait.ForSeconds(0.5f);
@@ -59,7 +58,7 @@ namespace Road.StateMachines
             }
             
             // GoHome is run in place rather than through GoTo, so it stays part of this state.
-            yield return GoHome();
+            yield return Wait.ForRoutine(GoHome());
         }
         
         protected IEnumerator<Wait> GoHome()

@@ -49,7 +49,7 @@ namespace Road.StateMachines
                 Guid? previousAnimation = playArea.TryGetSprite()?.AnimationGuid;
                 // The playing area's current animation is handed in so the overlay continues from
                 // where the machine's sprite was.
-                cosmo.PlayAnimationOverload("cosmo", AnimationOverloadProperties.Overwrite, 11, previousAnimation);
+                cosmo.PlayAnimationOverload("cosmo", AnimationOverloadProperties.OverridePrevious, 11, previousAnimation);
                 
                 // Snap him towards the point, and set the dialog overwrite.
                 cosmo.SetPosition(playArea.GetGlobalPosition());

@@ -28,7 +28,7 @@ namespace Road.StateMachines
             Entity cosmo = FetchRequiredActor(NpcId.Cosmo, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
 
             // A straight line instead of A* to reach the bench.
-            cosmo.SetPathfind(FetchRequiredAnchor("b-Read", nameof(Go)), PathfindAlgorithmKind.Line);
+            cosmo.SetPathfind(FetchRequiredAnchor("b-Read", nameof(Go)), PathfindAlgorithmKind.Direct);
             while (cosmo.IsMoving())
             {
                 yield return Wait.NextFrame;
@@ -42,7 +42,7 @@ namespace Road.StateMachines
         protected IEnumerator<Wait> Study()
         {
             Entity cosmo = FetchRequiredActor(NpcId.Cosmo, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Study));
-            cosmo.PlayAnimationOverload("reading", AnimationOverloadProperties.Overwrite, 10);
+            cosmo.PlayAnimationOverload("reading", AnimationOverloadProperties.OverridePrevious, 10);
             // Placed on "Read" only when reading starts, after walking to "b-Read".
             cosmo.SetPosition(FetchRequiredAnchor("Read", nameof(Study)));
 

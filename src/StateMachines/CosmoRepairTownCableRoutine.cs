@@ -6,7 +6,6 @@ using Murder.Helpers;
 using Murder.Services;
 using Road.Diagnostics;
 using Road.Services;
-using Road.Utilities;
 using Road.Assets;
 using Road.Core;
 

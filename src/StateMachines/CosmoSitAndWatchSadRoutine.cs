@@ -7,7 +7,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Services;
 using Road.Diagnostics;
-using Road.Utilities;
 
 namespace Road.StateMachines;
 

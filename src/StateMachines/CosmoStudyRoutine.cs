@@ -10,7 +10,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
-using Road.Utilities;
 using Murder.Attributes;
 
 namespace Road.StateMachines;
@@ -54,7 +53,7 @@ public class CosmoStudyRoutine : RoutineStateMachine
         var sprite = target.GetSprite();
         // Reusing the target's sprite and YSortOffset makes Cosmo sort and draw exactly as the
         // hidden bed would.
-        actor.PlayAnimationOverload("cosmo", ySortOffset: sprite.YSortOffset, customSprite: sprite.AnimationGuid);
+        actor.PlayAnimationOverload("cosmo", customSprite: sprite.AnimationGuid);
 
         actor.SetPosition(target.GetGlobalPosition());
 

@@ -9,7 +9,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Services;
 using Road.Components;
-using Road.Utilities;
 
 namespace Road.StateMachines;
 
@@ -33,7 +32,7 @@ public class CosmoWorkAtTheGarageRoutine : RoutineStateMachine
         // DoesntHaveAutomaticEnd keeps the loop running without ending by itself.
         // CantBeInterrupted prevents other animation requests from replacing it while the routine
         // is active.
-        actor.PlayAnimationOverload("fixing", flags: AnimationOverloadProperties.DoesntHaveAutomaticEnd | AnimationOverloadProperties.CantBeInterrupted);
+        actor.PlayAnimationOverload("fixing", properties: AnimationOverloadProperties.DoesntHaveAutomaticEnd | AnimationOverloadProperties.CantBeInterrupted);
 
         // This should be OutOfFrameWait forever
         while (true)
@@ -49,7 +48,7 @@ public class CosmoWorkAtTheGarageRoutine : RoutineStateMachine
 
         Entity cosmo = FetchRequiredActor(NpcId.Cosmo, flags: NpcInitializeFlags.DoNotActivate);
         cosmo.SetFacing(Direction.Left);
-        cosmo.PlayAnimationOverload("fixing", flags: AnimationOverloadProperties.DoesntHaveAutomaticEnd | AnimationOverloadProperties.CantBeInterrupted);
+        cosmo.PlayAnimationOverload("fixing", properties: AnimationOverloadProperties.DoesntHaveAutomaticEnd | AnimationOverloadProperties.CantBeInterrupted);
 
         while (true)
         {

@@ -32,7 +32,7 @@ public class CosmoWorkbenchRoutine : RoutineStateMachine
         while (true)
         {
             // Indoor pathfinding is used because both anchors are inside.
-            actor.SetPathfind(work1, PathfindAlgorithmKind.Indoor);
+            actor.SetPathfind(work1, PathfindAlgorithmKind.Astar);
             while (RoadEntityServices.IsMoving(actor))
             {
                 yield return Wait.NextFrame;
@@ -42,7 +42,7 @@ public class CosmoWorkbenchRoutine : RoutineStateMachine
             actor.SetFacing(Direction.Right);
             yield return Wait.ForSeconds(Game.Random.Next(7, 14));
 
-            actor.SetPathfind(work2, PathfindAlgorithmKind.Indoor);
+            actor.SetPathfind(work2, PathfindAlgorithmKind.Astar);
             while (RoadEntityServices.IsMoving(actor))
             {
                 yield return Wait.NextFrame;

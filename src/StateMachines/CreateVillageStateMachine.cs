@@ -8,7 +8,6 @@ using Murder.Assets;
 using Murder.Assets.Sounds;
 using Murder.Attributes;
 using Murder.Components;
-using Murder.Components.Effects;
 using Murder.Core;
 using Murder.Core.Dialogs;
 using Murder.Core.Geometry;
@@ -183,7 +182,7 @@ public class CreateVillageStateMachine : StateMachine
             // The save is renamed after the chosen village name before it is written, so the
             // stored save carries the new name.
             save.ChangeSaveName(save.GameplayBlackboard.VillageName);
-            SaveServices.TrackNextWorldAndSave(_nextWorld, playerAt: true);
+            SaveServices.TrackNextWorldAndSave(_nextWorld, true);
             LevelServices.SwitchScene(_nextWorld);
             yield break;
         }
@@ -416,7 +415,7 @@ public class CreateVillageStateMachine : StateMachine
 
         // The cursor is appended only while the blink is on, so it flashes without shifting the
         // text before it.
-        if (Calculator.Blink(speed: 2))
+        if (Calculator.Blink(2))
         {
             builder.Append('_');
         }

@@ -76,7 +76,7 @@ public abstract class CutsceneStateMachine : StateMachine
             if (animationOnSpeak != null)
             {
                 previousAnimationOverload = interacted.TryGetAnimationOverload();
-                interacted.PlayAnimationOverload([animationOnSpeak.Value.Start, animationOnSpeak.Value.Loop], AnimationOverloadProperties.Loop | AnimationOverloadProperties.TransitionAndDelete, animationOnSpeak.Value.Offset);
+                interacted.PlayAnimationOverload([animationOnSpeak.Value.Start, animationOnSpeak.Value.Loop], AnimationOverloadProperties.Loop | AnimationOverloadProperties.Destroy, animationOnSpeak.Value.Offset);
             }
         }
 
@@ -97,7 +97,7 @@ public abstract class CutsceneStateMachine : StateMachine
 
         if (animationOnSpeak?.End != null)
             {
-                interacted.PlayAnimationOverload(animationOnSpeak!.Value.End, AnimationOverloadProperties.TransitionAndDelete, animationOnSpeak.Value.Offset);
+                interacted.PlayAnimationOverload(animationOnSpeak!.Value.End, AnimationOverloadProperties.Destroy, animationOnSpeak.Value.Offset);
 
                 // we should only really wait this when this guy is inside camera
                 if (interacted.HasInCamera())
@@ -247,7 +247,7 @@ public abstract class CutsceneStateMachine : StateMachine
 
         e.SetSpeaker(speaker.Value);
         e.SetSituation(situation);
-        e.SetStateMachine(new StateMachineComponent<RoadDialogStateMachine>(new RoadDialogStateMachine(doNotFreeze: true)));
+        e.SetStateMachine(new StateMachineComponent<RoadDialogStateMachine>(new RoadDialogStateMachine()));
 
         return e;
     }

@@ -12,12 +12,10 @@ using Road.Components;
 using Bang.Entities;
 using Bang.Components;
 using Road.Messages;
-using Murder.Utilities.Random;
 using Microsoft.Xna.Framework.Graphics;
 using Murder.Diagnostics;
 using Murder.Core.Physics;
 using Murder.Core;
-using Road.Components.Abilities;
 using Murder.Core.Ai;
 using Road.Core;
 using Road.Services;
@@ -141,7 +139,7 @@ public class DarkStalkerEnemy : EnemyStateMachine
                 }
                 else
                 {
-                    Entity.SetPathfind(target.GetGlobalPosition(), PathfindAlgorithmKind.AwareOriginal);
+                    Entity.SetPathfind(target.GetGlobalPosition(), PathfindAlgorithmKind.Astar);
 
                     // apply panic speed if entity is illuminated
                     if (Entity.HasIlluminated())
@@ -182,7 +180,7 @@ public class DarkStalkerEnemy : EnemyStateMachine
             Direction dir = DirectionHelper.FromVector(targetDelta);
 
             Entity.SetFacing(dir);
-            Entity.SetAnimationOverload("attack", loops: false);
+            Entity.SetAnimationOverload("attack", false);
             Entity.SetDisableAgent();
 
             yield return Wait.ForSeconds(0.2f);

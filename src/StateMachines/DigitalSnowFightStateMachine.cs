@@ -4,7 +4,6 @@ using Murder;
 using Bang.Entities;
 using Murder.Utilities;
 using System.Numerics;
-using static Road.Services.EntityServices;
 using static Road.Services.RoadEffectServices;
 using static Murder.Services.RenderServices;
 using Bang;
@@ -21,7 +20,6 @@ using Road.Core;
 using Bang.Components;
 using Road.Services;
 using Murder.Utilities.Attributes;
-using Bang.Common;
 using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using static Road.Services.LibraryServices;
@@ -62,7 +60,7 @@ public class DigitalSnowFightStateMachine : CutsceneStateMachine
 
         Entity player = World.GetUniqueEntityPlayer();
         player.SetPosition(FetchRequiredAnchor("start"));
-        player.SetFacing(Direction.N);
+        player.SetFacing(Direction.Up);
     }
 
     public IEnumerator<Wait> Arrive()
@@ -91,7 +89,7 @@ public class DigitalSnowFightStateMachine : CutsceneStateMachine
 
         // Stop the sword from being able to do anything.
         sword.SetAgentPause();
-        sword.PlayAnimationOverload(["death", "death_idle"], AnimationOverloadProperties.LOOP | AnimationOverloadProperties.PAUSE_AGENT);
+        sword.PlayAnimationOverload(["death", "death_idle"], AnimationOverloadProperties.Loop | AnimationOverloadProperties.PauseUntilComplete);
 
 
         Murder.Services.SoundServices.Stop(sounds.Music.TrainingDash);
@@ -124,18 +122,18 @@ public class DigitalSnowFightStateMachine : CutsceneStateMachine
 
         // Play the fall animation.
         ImmutableArray<string> anims = ImmutableArray<string>.Empty;
-        AnimationOverloadProperties props = AnimationOverloadProperties.PAUSE_AGENT;
+        AnimationOverloadProperties props = AnimationOverloadProperties.PauseUntilComplete;
         // Only N, E and W have fall animations; for S, anims stays empty and the player keeps the
         // current animation. West reuses the east clips mirrored.
         switch (DirectionHelper.FromVectorWith4Directions(faceSword))
         {
-            case Direction.N:
+            case Direction.Up:
                 anims = ["fall_back", "fallen"];
                 break;
-            case Direction.E:
+            case Direction.Right:
                 anims = ["fall_e", "fallen_e"];
                 break;
-            case Direction.W:
+            case Direction.Left:
                 anims = ["fall_e", "fallen_e"];
                 props |= AnimationOverloadProperties.FLIP_HORIZONTAL;
                 break;
@@ -165,7 +163,7 @@ public class DigitalSnowFightStateMachine : CutsceneStateMachine
         // Equip the power of digital fx.
         sword.SetDisableDropShadow();
         sword.PlayAnimationOverload("pain_loop",
-            AnimationOverloadProperties.LOOP | AnimationOverloadProperties.PAUSE_AGENT, 0, SwordFx);
+            AnimationOverloadProperties.Loop | AnimationOverloadProperties.PauseUntilComplete, 0, SwordFx);
 
         // Noise is on for only 0.05 seconds, giving a single burst before the glitch ramps up
         // later.
@@ -185,14 +183,14 @@ public class DigitalSnowFightStateMachine : CutsceneStateMachine
         // _startedFlash must be set before the custom draw is installed, since Draw reads it for
         // both the fade timing and the animation start.
         _startedFlash = Game.Now;
-        SetGlitch(render, glitch: 0.55f);
+        RoadEffectServices.SetGlitch(render, glitch: 0.55f);
         Entity.SetCustomDraw(Draw);
 
         yield return Wait.ForSeconds(0.1f);
 
         StartZoomFromCurrent(World, 1.5f, 0.5f);
 
-        SetGlitch(render, 0.6f);
+        RoadEffectServices.SetGlitch(render, 0.6f);
 
         computer?.SendStartMessage();
 

@@ -101,8 +101,8 @@ public class DigitalTrainingApartmentGlitchCutscene : CutsceneStateMachine
         }
 
         // Fang will disappear
-        fang.PlayAnimationOverload("disappear", AnimationOverloadProperties.Ghost | AnimationOverloadProperties.Lock
-            | AnimationOverloadProperties.ExitAfter);
+        fang.PlayAnimationOverload("disappear", AnimationOverloadProperties.PauseUntilComplete
+            | AnimationOverloadProperties.Destroy);
 
         // Remove its interaction!
         fang.TryFetchChild("Interaction")?.Deactivate();

@@ -202,7 +202,7 @@ public class DigitalTrainingBossCutscene : CutsceneStateMachine
 
             SoundServices.Stop(sounds.Music.IntroBreakup);
             // Clears the music once the intro track is stopped.
-            RoadSoundServices.Music(toPlay: default, 2, -1);
+            RoadSoundServices.Music(default, 2, -1);
 
             yield return Wait.ForRoutine(Talk(_dialogs[4]));
 

@@ -3,6 +3,9 @@ using Murder.Messages;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
+using Bang;
+using Bang.Entities;
+using Road.Assets;
 
 namespace Road.StateMachines;
 

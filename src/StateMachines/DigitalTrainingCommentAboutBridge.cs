@@ -62,7 +62,7 @@ public class DigitalTrainingCommentAboutBridge : CutsceneStateMachine
 
             // The drop shadow stays off until the appear animation completes, so no shadow shows
             // before the body does.
-            fang.PlayAnimationOverload("appear", AnimationOverloadProperties.DontLoop);
+            fang.PlayAnimationOverload("appear", AnimationOverloadProperties.Once);
             yield return Wait.ForMessage<AnimationCompleteMessage>(fang);
             fang.RemoveDisableDropShadow();
             fang.SetFacing(Direction.Left);
@@ -71,7 +71,7 @@ public class DigitalTrainingCommentAboutBridge : CutsceneStateMachine
 
             player.SendAnimationEventMessage("surprise");
             // Immediate vertical offset for the surprise hop.
-            player.SetVerticalPosition(0, -100, immediate: true);
+            player.SetVerticalPosition(0, -100, true);
             player.SetFacing(Direction.Right);
             yield return Wait.ForSeconds(1f);
 
@@ -108,7 +108,7 @@ public class DigitalTrainingCommentAboutBridge : CutsceneStateMachine
             fang.SetDisableDropShadow();
             fang.SetPosition(player.GetPosition().ToVector2() + new System.Numerics.Vector2(30, 0));
 
-            fang.PlayAnimationOverload("appear", AnimationOverloadProperties.DontLoop);
+            fang.PlayAnimationOverload("appear", AnimationOverloadProperties.Once);
             yield return Wait.ForMessage<AnimationCompleteMessage>(fang);
             fang.RemoveDisableDropShadow();
 
@@ -118,7 +118,7 @@ public class DigitalTrainingCommentAboutBridge : CutsceneStateMachine
             yield return Wait.ForSeconds(0.5f);
 
             player.SendAnimationEventMessage("surprise");
-            player.SetVerticalPosition(0, -100, immediate: true);
+            player.SetVerticalPosition(0, -100, true);
             yield return Wait.ForSeconds(1f);
 
             yield return Wait.ForRoutine(Talk(_dialogs[1]));

@@ -17,7 +17,6 @@ using Road.Core.Graphics;
 using Murder.Save;
 using Road.Assets;
 using Road.Core;
-using Road.TeleporterModule;
 
 namespace Road.StateMachines;
 

@@ -17,17 +17,14 @@ using Murder.Helpers;
 using Road.Core;
 using Road.Interactions;
 using Murder.Core.Graphics;
-using Murder.Components.Graphics.ParallaxCameraEffects;
 using Murder.Core.Sounds;
 using Murder.Assets;
 using Murder.Utilities;
 using Road.Core.Graphics;
 using Road.Services;
 using Murder.Core.Dialogs;
-using Murder.Components.Effects;
 using System.Reflection.Metadata.Ecma335;
 using Murder.Core;
-using Road.TeleporterModule;
 
 namespace Road.StateMachines;
 

@@ -68,7 +68,7 @@ public class DigitalTrainingFangAppearWithShadowsCutscene : CutsceneStateMachine
         EntityServices.PlaySpriteAnimationOnce(fang, "pain_disappear");
 
         // The time-out lets the scene finish even if the animation never reports completion.
-        yield return Wait.ForMessage<AnimationCompleteMessage>(fang, defaultTimeOut: 2f);
+        yield return Wait.ForMessage<AnimationCompleteMessage>(fang, timeout: 2f);
 
         fang.Deactivate();
 

@@ -19,6 +19,7 @@ using Road.Core;
 using Road.Interactions;
 using Road.Messages;
 using Road.Services;
+using Murder.Components;
 
 namespace Road.StateMachines;
 

@@ -8,6 +8,9 @@ using Road.Interactions;
 using Road.Messages;
 using Road.Services;
 using System.Collections.Generic;
+using Bang;
+using Bang.Entities;
+using Road.Core.Dialogs;
 
 namespace Road.StateMachines;
 public partial class DigitalTrainingFangReactingWhileTrainingBossCutscene : CutsceneStateMachine

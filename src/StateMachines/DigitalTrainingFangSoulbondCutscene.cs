@@ -17,6 +17,8 @@ using Road.Services;
 using Road.Systems.Effects;
 using Murder.Utilities.Attributes;
 using System.Numerics;
+using Bang;
+using Murder.Core.Sounds;
 
 namespace Road.StateMachines;
 
@@ -55,7 +57,7 @@ public class DigitalTrainingFangSoulbondCutscene : CutsceneStateMachine
         Entity? camera = World.GetUniqueEntityCameraFollow();
         using var _b = new CinematicBorder(World);
         World.ActivateSystem<SnowSystem>();
-        SoundServices.Stop(SoundLayer.Music, disable: true);
+        SoundServices.Stop(SoundLayer.Music);
 
         var context = RoadRenderServices.GetRoadRenderContextForCutscene();
         // Reset before advancing to midnight, and the palette layers are added on top of that.

@@ -84,7 +84,7 @@ public partial class DigitalTrainingLancelotCutscene : CutsceneStateMachine
         Entity lancelot = FetchRequiredTarget("lancelot-transform", nameof(TriggerTransformation));
         Entity lanhead = FetchRequiredTarget("lancelot-head", nameof(TriggerTransformation));
         // The null-forgiving operator assumes the world has this unique entity.
-        Entity player = World.GetUniqueEntity()!;
+        Entity player = World.GetUniqueEntityPlayer()!;
 
         TimeScaleRegion region = Game.Instance.CreateTimeScaleRegion(1.20f);
         region.CompleteFadeInDuration();

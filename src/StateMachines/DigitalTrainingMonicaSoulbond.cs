@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
@@ -9,7 +8,6 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
-using Murder.Editor.Attributes;
 using Murder.Helpers;
 using Murder.Services;
 using Murder.Utilities;
@@ -87,7 +85,7 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
             {
                 yield return Wait.ForSeconds(1.5f);
                 
-                monica.PlayAnimationOverload(["knee_up_se", "idle_e"], AnimationOverloadProperties.Reset);
+                monica.PlayAnimationOverload(["knee_up_se", "idle_e"], AnimationOverloadProperties.IgnoreProgress);
 
                 yield return Wait.ForSeconds(2f);
                 
@@ -107,7 +105,7 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
 
                 yield return Wait.ForSeconds(1.5f);
                 
-                monica.PlayAnimationOverload(["knee_down_se", "knee_se"], AnimationOverloadProperties.Reset);
+                monica.PlayAnimationOverload(["knee_down_se", "knee_se"], AnimationOverloadProperties.IgnoreProgress);
                 
                 yield return Wait.ForSeconds(2f);
 
@@ -115,13 +113,13 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
                 plant?.PlaySpriteAnimation("ready");
                 plant?.SendAnimationEventMessage("grow");
 
-                monica.PlayAnimationOverload(["knee_up_se", "idle_s"], AnimationOverloadProperties.Reset);
+                monica.PlayAnimationOverload(["knee_up_se", "idle_s"], AnimationOverloadProperties.IgnoreProgress);
 
                 yield return Wait.ForSeconds(2.5f);
-                monica.PlayAnimationOverload("idle_e", AnimationOverloadProperties.Reset);
+                monica.PlayAnimationOverload("idle_e", AnimationOverloadProperties.IgnoreProgress);
                 
                 yield return Wait.ForRoutine(Talk(_dialogs[2]));
-                RoadSoundServices.Music(null, -1, 0, fade : true);
+                RoadSoundServices.Music(null, -1, 0);
                 monica.Deactivate();
                 computer.SendStartMessage();
                 SoundServices.Play(LibraryServices.GetSoundDatabase().Digital.Unload, 0);
@@ -162,7 +160,7 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
                 AssetServices.ReplaceEntity(World, fang, fangProfile.Prefab);
                 fang.SetPosition(FetchRequiredAnchor("fang"));
 
-                fang.PlayAnimationOverload(["appear", "idle_s"], AnimationOverloadProperties.Reset);
+                fang.PlayAnimationOverload(["appear", "idle_s"], AnimationOverloadProperties.IgnoreProgress);
                 camera.SetIdTarget(fang.EntityId);
                 camera.SetCameraFollow(true);
 
@@ -217,7 +215,7 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
                 // The drop shadow is hidden during the disappear animation and restored only after
                 // the sword is deactivated.
                 fang.SetDisableDropShadow(); // Get rid of the drop shadow!
-                fang.PlayAnimationOverload("disappear", AnimationOverloadProperties.KeepSpriteRenderer | AnimationOverloadProperties.AllowInterruption | AnimationOverloadProperties.Deactivate);
+                fang.PlayAnimationOverload("disappear", AnimationOverloadProperties.Persistent | AnimationOverloadProperties.Interruptable);
 
                 fang.TryFetchChild("Interaction")?.Deactivate();
 
@@ -232,7 +230,7 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
 
         // The wait gives up after 2.5 seconds, so the sword is deactivated even if no completion
         // message arrives.
-        yield return Wait.ForMessage<Murder.Messages.AnimationCompleteMessage>(fang, maxSeconds: 2.5f);
+        yield return Wait.ForMessage<Murder.Messages.AnimationCompleteMessage>(fang, timeout: 2.5f);
         fang.Deactivate();
         fang.RemoveDisableDropShadow();
 

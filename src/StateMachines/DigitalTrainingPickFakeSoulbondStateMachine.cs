@@ -7,6 +7,7 @@ using Murder.Services;
 using Road.Assets;
 using Road.Components;
 using Road.Services;
+using Murder.Core.Dialogs;
 
 namespace Road.StateMachines;
 

@@ -13,6 +13,7 @@ using Road.Services;
 using Road.StateMachines;
 using Road.Systems;
 using Road.Systems.Ui;
+using Bang.Systems;
 
 namespace Road.StateMachines;
 

@@ -281,7 +281,7 @@ public partial class DigitalWorldEntranceStateMachine : CutsceneStateMachine
         player.SetFacing(Direction.Up);
         // Palette layer key 250 must match the key in RemovePaletteLayer, or the palette stays on
         // after the breakdown.
-        render.AddPaletteLayer(250, new PaletteLayer("Digital Weird", new SinglePalette("palette_digital_2"), target: PaletteTarget.Main, transformDuration: 0.1f));
+        render.AddPaletteLayer(250, new PaletteLayer("Digital Weird", new SinglePalette("palette_digital_2"), PaletteTarget.Main, 0.1f));
         yield return Wait.ForSeconds(0.1f);
         RoadEffectServices.SetNoise(render, false, false);
         RoadEffectServices.SetGlitch(render, 0f);
@@ -359,7 +359,7 @@ public partial class DigitalWorldEntranceStateMachine : CutsceneStateMachine
 
             Corrupt(false);
             sword.Deactivate();
-            render.RemovePaletteLayer(250, transitionDuration: 0.1f);
+            render.RemovePaletteLayer(250, 0.1f);
             RoadEffectServices.StartZoomFromCurrent(World, 1f, 0.05f);
             RoadEffectServices.SetGlitch(render, 0f);
             yield return Wait.ForSeconds(0.15f);
@@ -378,7 +378,7 @@ public partial class DigitalWorldEntranceStateMachine : CutsceneStateMachine
             SaveServices.SetSoundValue("VirtualClothes", 0);
             
             sword.PlaySpriteAnimationOnce("disappear");
-            player.PlayAnimationOverload("disappear", AnimationOverloadProperties.ForcePlay);
+            player.PlayAnimationOverload("disappear", AnimationOverloadProperties.IgnoreProgress);
             
             yield return Wait.ForMessage<AnimationCompleteMessage>(player);
             player.SetAlpha(0f);
@@ -421,7 +421,7 @@ public partial class DigitalWorldEntranceStateMachine : CutsceneStateMachine
 
     private void AfterSkullAppeared(Entity e)
     {
-        e.PlayAnimationOverload("appear", AnimationOverloadProperties.ForcePlay);
+        e.PlayAnimationOverload("appear", AnimationOverloadProperties.IgnoreProgress);
         // Each wave waits until all its skulls are destroyed. A skull that dies must therefore be
         // removed, not left alive.
         e.SetKillOnDeath();

@@ -11,7 +11,6 @@ using Road.Components;
 using Road.Core.Ui;
 using Road.Messages;
 using Road.Services;
-using StorylineV2;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
@@ -44,13 +43,13 @@ public class DigitalWorldRespawner : CutsceneStateMachine
             using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
 
             player.SetDisableDropShadow();
-            player.PlayAnimationOverload("disappear", AnimationOverloadProperties.ForceRestart | AnimationOverloadProperties.Overload);
+            player.PlayAnimationOverload("disappear", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.OverridePrevious);
             yield return Wait.ForMessage<Murder.Messages.AnimationCompleteMessage>(player, 1);
 
             var enemies = World.GetEntitiesWith(typeof(KillOnDeathComponent));
             foreach (var e in enemies)
             {
-                e.PlayAnimationOverload("death", AnimationOverloadProperties.ForceRestart | AnimationOverloadProperties.Overload);
+                e.PlayAnimationOverload("death", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.OverridePrevious);
                 // Corpse and state machine are removed so the enemies only play "death" and then
                 // drop the overload.
                 e.RemoveHasCorpse();
@@ -69,7 +68,7 @@ public class DigitalWorldRespawner : CutsceneStateMachine
                         
             PlayerServices.InitializePlayer(World, player, NpcInitializeFlags.ForceReset);
             player.SetGlobalPosition(respawnPosition);
-            player.PlayAnimationOverload("appear", AnimationOverloadProperties.ForceRestart | AnimationOverloadProperties.Overload);
+            player.PlayAnimationOverload("appear", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.OverridePrevious);
             player.SetFacing(Murder.Helpers.Direction.Up);
 
             // Waiting one frame first keeps the earlier "disappear" completion from being taken as

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.StateMachines;
-using Bang.Diagnostics;
 using Murder;
 using System.Numerics;
 using Bang.Entities;
@@ -14,6 +13,7 @@ using Road.Services;
 using Road.Systems;
 using Murder.Components;
 using Road.Assets;
+using Murder.Attributes;
 
 namespace Road.StateMachines;
 

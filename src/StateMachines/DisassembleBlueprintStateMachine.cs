@@ -22,6 +22,8 @@ using Road.Components.Blueprints;
 using Road.Core;
 using Road.Core.Inventory;
 using Road.Services;
+using Bang;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -172,7 +174,7 @@ public partial class DisassembleBlueprintStateMachine : StateMachine
 
 			// Cancel is checked before Select, so pressing both in one frame leaves without
 			// disassembling.
-			if (Game.Input.Down(VirtualButtons.Cancel))
+			if (Game.Input.Down(InputButtons.Cancel))
 			{
 				areaEntity.RemoveRenderCollidersAtTiles();
 				lastCollidedEntity?.RemoveHighlightSprite();
@@ -183,7 +185,7 @@ public partial class DisassembleBlueprintStateMachine : StateMachine
 				break;
 			}
 
-			if (Game.Input.Down(VirtualButtons.Select) && isColliding &&
+			if (Game.Input.Down(InputButtons.Submit) && isColliding &&
 					_currentlyColliding is { } target && !IsBusy(target.EntityInfo) &&
 					target.EntityInfo.TryGetDisassemblable() is { } d)
 			{

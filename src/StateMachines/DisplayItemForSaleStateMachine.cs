@@ -16,7 +16,6 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Assets;
-using Road.Common;
 using Road.Components;
 using Road.Core;
 using Road.Core.Blackboards;

@@ -14,6 +14,7 @@ using Road.Core;
 using Road.Messages;
 using System;
 using System.Collections.Generic;
+using Bang;
 
 namespace Road.StateMachines
 {
@@ -48,7 +49,7 @@ namespace Road.StateMachines
             var soundEvent = SoundServices.TryGetSoundForEvent(Entity, "open-timer");
             if (soundEvent is { } id)
             {
-                SoundServices.Stop(id, fadeOut: true, emitterId: Entity.EntityId);
+                SoundServices.Stop(id, fadeOut: true, entityId: Entity.EntityId);
             }
 
             Entity.TryFetchChild("top-sprite")?.PlaySpriteAnimation("close", "smash-clean", "closed");

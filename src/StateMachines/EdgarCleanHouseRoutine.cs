@@ -25,7 +25,7 @@ public class EdgarCleanHouseRoutine : RoutineStateMachine
         if (actor.HasInCamera())
         {
             // Cutscene pathfinding is used for the visible walk.
-            actor.SetPathfind(FetchRequiredAnchor("Home"), Murder.Core.Ai.PathfindAlgorithmKind.Cutscene);
+            actor.SetPathfind(FetchRequiredAnchor("Home"), Murder.Core.Ai.PathfindAlgorithmKind.Astar);
             while (RoadEntityServices.IsMoving(actor))
             {
                 yield return Wait.NextFrame;

@@ -30,7 +30,7 @@ public class EdgarDinnerAtHomeRoutine : RoutineStateMachine
         
         Entity edgar = FetchRequiredActor(NpcId.Edgar, flags: NpcInitializeFlags.DoNotActivate);
 
-        edgar.SetPathfind(FetchRequiredAnchor("p-sit1"), Murder.Core.Ai.PathfindAlgorithmKind.Cutscene);
+        edgar.SetPathfind(FetchRequiredAnchor("p-sit1"), Murder.Core.Ai.PathfindAlgorithmKind.Astar);
         while (RoadEntityServices.IsMoving(edgar))
         {
             yield return Wait.NextFrame;
@@ -49,7 +49,7 @@ public class EdgarDinnerAtHomeRoutine : RoutineStateMachine
         // The drop shadow is hidden while seated, and Skip restores it.
         edgar.SetDisableDropShadow();
         // The ySortOffset of 10 shifts where the seated Edgar sorts against the table and stool.
-        edgar.PlayAnimationOverload("eating_s", ySortOffset: 10);
+        edgar.PlayAnimationOverload("eating_s");
 
         yield return GoTo(Eat);
     }

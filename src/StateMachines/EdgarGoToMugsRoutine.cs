@@ -24,7 +24,7 @@ public class EdgarGoToMugsRoutine : RoutineStateMachine
         
         if (actor.HasInCamera())
         {
-            actor.SetPathfind(FetchRequiredAnchor("Home"), Murder.Core.Ai.PathfindAlgorithmKind.Cutscene);
+            actor.SetPathfind(FetchRequiredAnchor("Home"), Murder.Core.Ai.PathfindAlgorithmKind.Astar);
             while (RoadEntityServices.IsMoving(actor))
             {
                 yield return Wait.NextFrame;

@@ -44,7 +44,7 @@ public class EdgarPrepareHotChocolateRoutine : RoutineStateMachine
         if (edgar.HasInCamera())
         {
             // Walk only when seen, otherwise teleport so nobody watches him jump.
-            edgar.SetPathfind(FetchRequiredAnchor("e-1", nameof(Go)), PathfindAlgorithmKind.DoNotBumpPlayer);
+            edgar.SetPathfind(FetchRequiredAnchor("e-1", nameof(Go)), PathfindAlgorithmKind.Astar);
             while (edgar.IsMoving())
                 yield return Wait.NextFrame;
         }
@@ -123,7 +123,7 @@ public class EdgarPrepareHotChocolateRoutine : RoutineStateMachine
 
         // The player is walked to the spot beside chair 1 first, so the sit animation starts from
         // a matching position.
-        player.SetPathfind(FetchRequiredAnchor("pre-chair1", nameof(GoToSit)), PathfindAlgorithmKind.DoNotBumpPlayer);
+        player.SetPathfind(FetchRequiredAnchor("pre-chair1", nameof(GoToSit)), PathfindAlgorithmKind.Astar);
         while (player.IsMoving())
             yield return Wait.NextFrame;
 
@@ -200,7 +200,7 @@ public class EdgarPrepareHotChocolateRoutine : RoutineStateMachine
             //Edgar cooking stop
             kitchenCooking?.SetDisableParticleSystem();
 
-            edgar.SetPathfind(anchor, PathfindAlgorithmKind.DoNotBumpPlayer);
+            edgar.SetPathfind(anchor, PathfindAlgorithmKind.Astar);
             while (edgar.IsMoving())
                 yield return Wait.NextFrame;
             edgar.SetFacing(faceDir);
@@ -219,7 +219,7 @@ public class EdgarPrepareHotChocolateRoutine : RoutineStateMachine
         // Kept unstoppable only for the walk back, then released so he can be talked to at the
         // stove.
         edgar.SetNpcUnstoppable();
-        edgar.SetPathfind(FetchRequiredAnchor("e-1", nameof(TalkOnSitAndOfferHotChocolate)), PathfindAlgorithmKind.DoNotBumpPlayer);
+        edgar.SetPathfind(FetchRequiredAnchor("e-1", nameof(TalkOnSitAndOfferHotChocolate)), PathfindAlgorithmKind.Astar);
         while (edgar.IsMoving())
             yield return Wait.NextFrame;
 

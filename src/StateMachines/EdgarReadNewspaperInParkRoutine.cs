@@ -29,7 +29,7 @@ public class EdgarReadNewspaperInParkRoutine : RoutineStateMachine
 
         // Edgar walks to the "newspaper" anchor before the read animation, since the overload
         // turns movement off.
-        actor.SetPathfind(FetchRequiredAnchor("newspaper", nameof(Go)), PathfindAlgorithmKind.DoNotBumpPlayer);
+        actor.SetPathfind(FetchRequiredAnchor("newspaper", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (actor.IsMoving())
             yield return Wait.NextFrame;
         
@@ -38,7 +38,7 @@ public class EdgarReadNewspaperInParkRoutine : RoutineStateMachine
 
     protected IEnumerator<Wait> Read()
     {
-        EntityServices.PlayAnimationOverload(FetchRequiredActor(NpcId.Edgar, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Read)), "read", AnimationOverloadProperties.DisableMovement | AnimationOverloadProperties.DisablePlayback, 0, null);
+        EntityServices.PlayAnimationOverload(FetchRequiredActor(NpcId.Edgar, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Read)), "read", AnimationOverloadProperties.PauseUntilComplete, 0, null);
         
         // Reading has no end; the routine stays here until Skip or another routine replaces it.
         while (true)

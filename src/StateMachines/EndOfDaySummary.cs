@@ -9,13 +9,13 @@ using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using RoadGame;
-using RoadGame.Resources;
 using Road.Assets;
 using Road.Core;
 using Road.Services;
 using System.Collections.Immutable;
 using System.Numerics;
+using Bang.Entities;
+using Road.Core.Blackboards;
 
 namespace Road.StateMachines;
 
@@ -600,7 +600,7 @@ public class EndOfDaySummary : StateMachine
 
         RenderServices.Draw9Slice(render.UiBatch, uiSkin.EndofDaySummary.ExperiencePaper,
             new Rectangle(anchor - new System.Numerics.Vector2(45, 52),
-            new System.Numerics.Vector2(width + 54, Math.Max(step, 200) - anchor.Y + 70)), new(0.42f, Color.White * fade));
+            new System.Numerics.Vector2(width + 54, Math.Max(step, 200) - anchor.Y + 70)), new(Color.White * fade, 0.42f));
     }
 
     public void DrawMoney(float topPadding, float startTime, float fade, RenderContext render)

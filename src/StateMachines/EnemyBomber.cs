@@ -14,12 +14,10 @@ using Road.Components;
 using Bang.Entities;
 using Bang.Components;
 using Road.Messages;
-using Murder.Utilities.Random;
 using Microsoft.Xna.Framework.Graphics;
 using Murder.Diagnostics;
 using Murder.Core.Physics;
 using Murder.Core;
-using Road.Components.Abilities;
 using Murder.Core.Ai;
 using Road.Services;
 using System.Numerics;
@@ -159,7 +157,7 @@ public class EnemyBomber : StateMachine
             Direction dir = DirectionHelper.FromVector(delta);
 
             Entity.SetFacing(dir);
-            Entity.SetAnimationOverload("attack", loops: false);
+            Entity.SetAnimationOverload("attack", false);
 
             // Stays in the attack until the non-looping animation reports that it is done.
             yield return Wait.ForMessage<AnimationCompleteMessage>();

@@ -233,7 +233,7 @@ public class EnemyCrossRobot : EnemyStateMachine
         
         //End state, begin explosion
         healthEntity.SetResistDamage(1);
-        Entity.PlayAnimationOverload("explode", AnimationOverloadProperties.ShouldPersist);
+        Entity.PlayAnimationOverload("explode", AnimationOverloadProperties.Persistent);
         Entity.SetDestroyOnAnimationComplete(DestroyOnAnimationCompleteFlags.Deactivate | DestroyOnAnimationCompleteFlags.RemoveSolid);
         Entity.StopMoving();
         Entity.SetFriction(0.2f);

@@ -138,7 +138,7 @@ public class EnemyEyeNeverwayStateMachine : EnemyStateMachine
         Entity.SetFacing(DirectionHelper.FromVector(directionTo));
 
         Entity.PlayAnimationOverload("charge", AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.ShouldPersist, 0);
+            AnimationOverloadProperties.Persistent, 0);
 
         // Waits a frame before listening, then at most 1 second, because a looping charge
         // animation may never send a completion message.
@@ -146,7 +146,7 @@ public class EnemyEyeNeverwayStateMachine : EnemyStateMachine
         yield return Wait.ForMessage<AnimationCompleteMessage>(1f);
 
         Entity.PlayAnimationOverload("attack_loop", AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.ShouldPersist, 0);
+            AnimationOverloadProperties.Persistent, 0);
 
         var particles = Entity.TryFetchChild("particles");
         if (particles is not null)
@@ -191,7 +191,7 @@ public class EnemyEyeNeverwayStateMachine : EnemyStateMachine
         }
 
         Entity.PlayAnimationOverload("recover", AnimationOverloadProperties.MarkDoneOnFinishLoop |
-             AnimationOverloadProperties.ShouldPersist);
+             AnimationOverloadProperties.Persistent);
 
         yield return Wait.NextFrame;
         yield return Wait.ForMessage<AnimationCompleteMessage>(1f);
@@ -254,7 +254,7 @@ public class EnemyEyeNeverwayStateMachine : EnemyStateMachine
             Entity.SetSprite(new Portrait(aSprite.AnimationGuid, "explode"));
         }
         else
-            Entity.PlayAnimationOverload("explode", AnimationOverloadProperties.Loop | AnimationOverloadProperties.ShouldPersist);
+            Entity.PlayAnimationOverload("explode", AnimationOverloadProperties.Loop | AnimationOverloadProperties.Persistent);
 
         // The None flag leaves destruction to the timed Destroy below.
         Entity.SetDestroyOnAnimationComplete(DestroyOnAnimationCompleteFlags.None);

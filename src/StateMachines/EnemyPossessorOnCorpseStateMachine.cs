@@ -6,7 +6,6 @@ using System.Numerics;
 using Bang;
 using Bang.Components;
 using Bang.Contexts;
-using Bang.DebugTools;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
@@ -22,7 +21,6 @@ using Murder.StateMachines;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Components;
-using Road.Components.Spider;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
@@ -304,7 +302,7 @@ namespace Road.StateMachines
             var initialPosition = Entity.GetGlobalPosition();
             var initialTargetPoint = target.GetGlobalPosition();
             Entity.SetFacing(DirectionHelper.FromVectorWith4Directions(initialTargetPoint - initialPosition));
-            Entity.PlayAnimationOverload("slash-prepare", AnimationOverloadProperties.Overload);
+            Entity.PlayAnimationOverload("slash-prepare", AnimationOverloadProperties.OverridePrevious);
             
             yield return Wait.ForMessage<AnimationCompleteMessage>(2); // slash up animation
 
@@ -368,7 +366,7 @@ namespace Road.StateMachines
 			direction = DirectionHelper.FromVectorWith4Directions(delta);
 
             Entity.SetFacing(direction);
-            Entity.PlayAnimationOverload("charge_s", AnimationOverloadProperties.Overload);
+            Entity.PlayAnimationOverload("charge_s", AnimationOverloadProperties.OverridePrevious);
 
             yield return Wait.ForMessage<AnimationCompleteMessage>(2);
 
@@ -497,7 +495,7 @@ namespace Road.StateMachines
         {
             _state = EnemyState.Dead;
             Entity.StopMoving();
-            Entity.PlayAnimationOverload("die", AnimationOverloadProperties.Overload);
+            Entity.PlayAnimationOverload("die", AnimationOverloadProperties.OverridePrevious);
             // The entity is destroyed on the last frame of the die animation, which the wait below
             // also listens for.
             Entity.SetDestroyOnAnimationComplete(DestroyOnAnimationCompleteFlags.LastFrame);

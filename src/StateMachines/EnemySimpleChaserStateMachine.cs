@@ -136,7 +136,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
     private IEnumerator<Wait> Spawn()
     {
         _isIdle = false;
-        Entity.SetAnimationOverload("spawn", overrideFacing:false, loop:true);
+        Entity.SetAnimationOverload("spawn", ignoreFacing: false, loop:true);
         yield return Wait.ForMessage<AnimationCompleteMessage>();
         yield return GoTo(Idle);
     }
@@ -203,7 +203,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
                         patience = maxPatience;
                     }
 
-                    Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.SimplePathfind);
+                    Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.Astar);
                     updatePathtime = 0.1f;
                 }
                 else
@@ -241,7 +241,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
             Vector2 delta = (target.GetGlobalPosition() - myPosition).Normalized();
             Entity.SetFacing(DirectionHelper.FromVector(delta)); // Do not walk anymore! Attack!
 
-            Entity.SetAnimationOverload("attack", overrideFacing: false, loop: false);
+            Entity.SetAnimationOverload("attack", ignoreFacing: false, loop: false);
             yield return Wait.ForMessage<AnimationCompleteMessage>(); // Wait for it to end!
         }
 

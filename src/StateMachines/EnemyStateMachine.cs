@@ -9,6 +9,7 @@ using Road.Components;
 using Road.Services;
 using Road.Core;
 using Murder.Services;
+using Murder.Utilities;
 
 namespace Road.StateMachines;
 

@@ -39,7 +39,7 @@ public class EquipSwordOnWakeupCutscene : CutsceneStateMachine
     {
         _playerPickedUp = false;
         // Chooses one of two floor animations at random each time the cutscene resets.
-        PlaySpriteAnimation(Entity, RandomExtensions.FlipACoin(Murder.Game.Random) ? "floor" : "floor_alt");
+        EntityServices.PlaySpriteAnimation(Entity, RandomExtensions.FlipACoin(Murder.Game.Random) ? "floor" : "floor_alt");
         // Sprite batch 1 while lying on the floor; Equip puts it back to 0 for the pickup
         // animation.
         Entity.SetCustomTargetSpriteBatch(1);
@@ -65,7 +65,7 @@ public class EquipSwordOnWakeupCutscene : CutsceneStateMachine
     protected IEnumerator<Wait> Equip()
     {
         Entity.SetCustomTargetSpriteBatch(0);
-        PlaySpriteAnimationOnce(Entity, "floor-pickup");
+        Entity.PlaySpriteAnimationOnce("floor-pickup");
         // The sword entity destroys itself and drops its situation once "floor-pickup" finishes.
         Entity.SetDestroyOnAnimationComplete(DestroyOnAnimationCompleteFlags.Destroy | DestroyOnAnimationCompleteFlags.RemoveSituation);
         Entity.SetDisableInteractOnButtonPress();

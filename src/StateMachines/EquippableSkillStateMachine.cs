@@ -10,7 +10,6 @@ using Road.Assets;
 using Road.Components;
 using Road.Messages;
 using Road.Services;
-using RoadGame.Resources;
 
 using Murder.Core.Sounds;
 namespace Road.StateMachines

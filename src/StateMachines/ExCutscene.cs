@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Components.ExitMessage;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
@@ -24,8 +23,6 @@ using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
 using Road.Core;
-using Road.Core.Ai;
-using Road.Core.Colliders;
 using Road.Core.Graphics;
 using Road.Data;
 using Road.Interactions;
@@ -104,7 +101,7 @@ public class ExCutscene : CutsceneStateMachine
         using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
         using var border = new CinematicBorder(World);
         
-        player.SetMoveTo(Entity.GetAnchorPosition(anchorName: "Fiona"));
+        player.SetMoveTo(Entity.GetAnchorPosition("Fiona"));
         while (player.IsMoving())
         {
             yield return Wait.NextFrame;
@@ -158,7 +155,7 @@ public class ExCutscene : CutsceneStateMachine
         
         // move Fiona
 
-        player.SetPathfind(Entity.GetAnchorPosition(anchorName: "Inside0"), pathfindKind : PathfindAlgorithmKind.Direct);
+        player.SetPathfind(Entity.GetAnchorPosition("Inside0"), algorithm: PathfindAlgorithmKind.Direct);
         while (player.IsMoving())
         {
             yield return Wait.NextFrame;
@@ -212,8 +209,8 @@ public class ExCutscene : CutsceneStateMachine
         // Camera following is off from here, so each scene positions the camera by hand at the
         // anchor minus half the view.
         World.DeactivateSystem<CameraFollowSystem>();
-        SoundServices.Stop(SoundLayer.AMBIENCE, true);
-        SoundServices.Stop(SoundLayer.MUSIC, true);
+        SoundServices.Stop(SoundLayer.Ambience, true);
+        SoundServices.Stop(SoundLayer.Music, true);
         
         var render = Game.Instance.ActiveScene?.RenderContext as RoadRenderContext;
         var nightPalette = palette.TryFetchChild("Night");
@@ -224,9 +221,9 @@ public class ExCutscene : CutsceneStateMachine
         if (nightPalette is not null && render is not null)
         {
             nightPalette.Deactivate();
-            render.BakePaletteIfExists(400, resolution: 300);
-            render.AddPaletteLayer(400, new PaletteLayer(Name, new SinglePalette("palette_apartment")));
-            render.BakePaletteIfExists(401, resolution: 300);
+            render.BakePaletteIfExists(400, 300);
+            render.AddPaletteLayer(400, new PaletteLayer(Name, new SinglePalette("palette_apartment"), PaletteTarget.Main));
+            render.BakePaletteIfExists(401, 300);
             render.AddPaletteLayer(401, new PaletteLayer(Name, new SinglePalette("palette_dusk"), PaletteTarget.Mask));
         }
         
@@ -259,8 +256,8 @@ public class ExCutscene : CutsceneStateMachine
 
         yield return Wait.ForSeconds(1);  
         
-        SoundServices.Stop(SoundLayer.AMBIENCE, true);
-        SoundServices.Stop(SoundLayer.MUSIC, true);
+        SoundServices.Stop(SoundLayer.Ambience, true);
+        SoundServices.Stop(SoundLayer.Music, true);
         dayPalette?.Activate();
         if (nightPalette is not null && render is not null)
         {
@@ -311,8 +308,8 @@ public class ExCutscene : CutsceneStateMachine
         save.NotifySolidFade = false;
         Entity!.SetFadeScreenWithSolidColor(3, Palette.Colors[1], FadeType.FadeOut, 1f);
         
-        SoundServices.Stop(SoundLayer.AMBIENCE, true);
-        SoundServices.Stop(SoundLayer.MUSIC, true);
+        SoundServices.Stop(SoundLayer.Ambience, true);
+        SoundServices.Stop(SoundLayer.Music, true);
         
         {
             var position = bed.GetGlobalPosition();
@@ -343,8 +340,8 @@ public class ExCutscene : CutsceneStateMachine
         save.NotifySolidFade = false;
         Entity!.SetFadeScreenWithSolidColor(3, Palette.Colors[1], FadeType.FadeOut, 1f);
         
-        SoundServices.Stop(SoundLayer.AMBIENCE, true);
-        SoundServices.Stop(SoundLayer.MUSIC, true);
+        SoundServices.Stop(SoundLayer.Ambience, true);
+        SoundServices.Stop(SoundLayer.Music, true);
 
         // wake up
         {
@@ -383,8 +380,8 @@ public class ExCutscene : CutsceneStateMachine
         
         yield return Wait.ForSeconds(1f);
         
-        SoundServices.Stop(SoundLayer.MUSIC, true);
-        SoundServices.Stop(SoundLayer.AMBIENCE, true);
+        SoundServices.Stop(SoundLayer.Music, true);
+        SoundServices.Stop(SoundLayer.Ambience, true);
         SoundServices.Stop(SoundLayer.UI, true);
         
         // The hoodie given by the ex is removed before the inventory is copied, so it is not kept
@@ -417,7 +414,7 @@ public class ExCutscene : CutsceneStateMachine
 
         foreach (var todo in toDelete)
         {
-            ToDoServices.CompleteTodo(world, todo);
+            ToDoServices.CompleteTodo(world, todo, false);
         }
         
         save.RemoveCalendarEvent(library.Calendar.PickThingsWork);

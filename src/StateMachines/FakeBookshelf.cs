@@ -16,10 +16,8 @@ using Road.Assets;
 using Road.Components.Interactions;
 using Road.Messages;
 using Road.Services;
-using Bang.Effects;
 using Murder.Assets;
 using Murder.Core.Sounds;
-using Murder.Prefabs;
 
 namespace Road.StateMachines;
 

@@ -17,6 +17,7 @@ using Road.Services;
 using Bang.Entities;
 using Murder.Assets;
 using Road.Core;
+using Murder.Core.Graphics;
 
 namespace Road.StateMachines;
 
@@ -49,11 +50,11 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
 
         EntityServices.TurnFaceTowards(fang, player, 0.5f);
         EntityServices.PlaySpriteAnimation(fangDoor, "open");
-        yield return Wait.ForAnimationEvent(fangDoor, "open");
+        yield return Wait.ForMessage<AnimationEventMessage>(fangDoor);
         EntityServices.PlaySpriteAnimation(fangDoor, "opened");
         // Weights 0.63 and 0.37 place the spawned Banger between the two anchors, closer to the
         // one that gets 0.63.
-        var banger_room_pos = Position.Between(FetchAnchor("banger_start"), FetchAnchor("banger_move"), (0.63f, 0.37f));
+        var banger_room_pos = Position.Between(FetchRequiredAnchor("banger_start"), FetchRequiredAnchor("banger_move"), (0.63f, 0.37f));
         // Spawned inactive so it only stands in the room behind the opened door.
         var premove_banger = World.SpawnNpcRelative(RoadNpcIds.Banger, Position.Zero, Direction.Left, fang, NpcInitializeFlags.DoNotActivate);
         premove_banger.SetGlobalPosition(banger_room_pos);
@@ -78,22 +79,22 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         yield return Wait.ForSeconds(0.4f);
 
         EntityServices.PlaySpriteAnimation(fangDoor, "close");
-        yield return Wait.ForAnimationEvent(fangDoor, "close");
+        yield return Wait.ForMessage<AnimationEventMessage>(fangDoor);
         EntityServices.PlaySpriteAnimation(fangDoor, "default");
 
         // Olio comes and flusters
         var olio = World.SpawnNpcRelative(RoadNpcIds.Olio, Position.Zero, Direction.Right, fang);
-        olio.SetGlobalPosition(FetchAnchor("olio_start"));
+        olio.SetGlobalPosition(FetchRequiredAnchor("olio_start"));
         // One frame lets the spawned Olio take the new position before a move target is set.
-        yield return Wait.ForCurrentFrame();
-        EntityServices.SetMoveTo(olio, FetchAnchor("olio_flustered"));
+        yield return Wait.NextFrame;
+        EntityServices.SetMoveTo(olio, FetchRequiredAnchor("olio_flustered"));
         yield return Wait.ForSeconds(2.15f);
         using (_ = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopFocusable)){
             EntityServices.PlayPrefab(olio, "flustered");
             yield return Wait.ForMessage<AnimationCompleteMessage>();
         }
 
-        var copCarPosition = FetchAnchor("copcar_move");
+        var copCarPosition = FetchRequiredAnchor("copcar_move");
         // Offsets spread the three cops around the car anchor: left and right by 10, the middle
         // one 12 below.
         var cop1_pos = copCarPosition + new Point(-10, 10);
@@ -119,8 +120,8 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
 
         // Only the first dialog is used.
         yield return Wait.ForRoutine(Talk(_dialogs[0]));
-        EntityServices.SetMoveTo(cop1, FetchAnchor("cop1_exit"));
-        EntityServices.SetMoveTo(cop2, FetchAnchor("cop2_exit"));
+        EntityServices.SetMoveTo(cop1, FetchRequiredAnchor("cop1_exit"));
+        EntityServices.SetMoveTo(cop2, FetchRequiredAnchor("cop2_exit"));
         yield return Wait.ForSeconds(0.75f);
         cop1.SendAnimationEventMessage("rotated");
         cop2.SendAnimationEventMessage("rotated");

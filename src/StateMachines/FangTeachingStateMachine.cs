@@ -3,7 +3,6 @@ namespace Road.StateMachines;
 using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
-using Messages;
 using Murder;
 using Murder.Assets;
 using Murder.Attributes;
@@ -18,6 +17,7 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using System.Collections.Immutable;
+using Bang.Components;
 using static Bang.StateMachines.Wait;
 using static Bang.NeverwayWorldExtensions;
 using static Services.RoadEntityServices;
@@ -208,7 +208,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
                             break;
                         }
 
-                        Entity? player = TryGetUniqueEntityPlayer(World);
+                        Entity? player = World.TryGetUniqueEntityPlayer();
                         if (player is null)
                         {
                             GameLogger.Error("Couldn't find Damage child for Fang"); 
@@ -268,7 +268,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
     private IEnumerator<Wait> Boomerang()
     {
         Entity actor = Entity.TryFetchParent() ?? Entity;
-        Entity? player = TryGetUniqueEntityPlayer(World);
+        Entity? player = World.TryGetUniqueEntityPlayer();
         if (player == null)
         {
             yield break;
@@ -324,7 +324,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
     private IEnumerator<Wait> Blink()
     {
         var actor = Entity.TryFetchParent() ?? Entity;
-        Entity? player = TryGetUniqueEntityPlayer(World);
+        Entity? player = World.TryGetUniqueEntityPlayer();
         if (player is null)
         {
             yield break;
@@ -515,7 +515,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
 
     private Direction LookAtPlayer(Entity actor)
     {
-        var player = TryGetUniqueEntityPlayer(World);
+        var player = World.TryGetUniqueEntityPlayer();
         if (player is null)
         {
             return Direction.None;
@@ -642,7 +642,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             yield return NextFrame;
         }
         
-        Entity? player = TryGetUniqueEntityPlayer(World);
+        Entity? player = World.TryGetUniqueEntityPlayer();
 
         if (player is null)
         {
@@ -680,7 +680,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
         
         while(true)
         {
-            Entity? player = TryGetUniqueEntityPlayer(World);
+            Entity? player = World.TryGetUniqueEntityPlayer();
             if (player == null)
             {
                 yield return NextFrame;
@@ -723,7 +723,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
     private IEnumerator<Wait> Defend()
     {
         Entity actor = Entity.TryFetchParent() ?? Entity;
-        Entity? target = TryGetUniqueEntityPlayer(World);
+        Entity? target = World.TryGetUniqueEntityPlayer();
         
         BecomeInvulnerable(actor);
         
@@ -803,7 +803,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             footstep.RemoveDisableParticleSystem();
         }
         
-        Entity? target = TryGetUniqueEntityPlayer(World);
+        Entity? target = World.TryGetUniqueEntityPlayer();
 
         float maxWait = Game.Now + Random.NextFloat(Game.Random, 1.5f, 3f);
         float range = Random.NextFloat(Game.Random, 0.8f, 1.8f);
@@ -867,7 +867,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             footstep.RemoveDisableParticleSystem();
         }
   
-        Entity? target = TryGetUniqueEntityPlayer(World);
+        Entity? target = World.TryGetUniqueEntityPlayer();
         if (target is null) { yield break; }
         Vector2 positionA = actor.GetGlobalPosition();
         Vector2 positionB = target.GetGlobalPosition();
@@ -944,7 +944,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             footstep.SetDisableParticleSystem();
         }
 
-        Entity? target = TryGetUniqueEntityPlayer(World);
+        Entity? target = World.TryGetUniqueEntityPlayer();
         
         if (target is { IsActive: true })
         {
@@ -983,7 +983,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             actor.RemoveTimeScale();
 
             yield return ForMessage<AnimationCompleteMessage>(actor);
-            StartZoom(World, initialZoom: 1f, targetZoom: 1.025f, time: 0.1f);
+            StartZoom(World, 1f, 1.025f, 0.1f);
             actor.PlayAnimationOverload("attack", AnimationOverloadProperties.None);
 
             // Cleared just before the clip starts, so only its own AnimationComplete (set in
@@ -1026,7 +1026,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             footstep.SetDisableParticleSystem();
         }
 
-        Entity? target = TryGetUniqueEntityPlayer(World);
+        Entity? target = World.TryGetUniqueEntityPlayer();
         
         if (target is { IsActive: true })
         {
@@ -1070,7 +1070,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
         actor.SetTimeScale(1f);
         actor.StopMoving();
         
-        actor.PlayAnimationOverload("death", AnimationOverloadProperties.LockFacing);
+        actor.PlayAnimationOverload("death", AnimationOverloadProperties.IgnoreFacing);
 
         BecomeVulnerable(actor);
 
@@ -1078,11 +1078,11 @@ public class FangTeachingStateMachine : CutsceneStateMachine
         
         yield return ForMessage<AnimationCompleteMessage>(actor, 2f);
 
-        actor.PlayAnimationOverload("death_idle", AnimationOverloadProperties.Loop | AnimationOverloadProperties.LockFacing);
+        actor.PlayAnimationOverload("death_idle", AnimationOverloadProperties.Loop | AnimationOverloadProperties.IgnoreFacing);
         yield return ForSeconds(1f);
         
         BecomeInvulnerable(actor, true);
-        actor.PlayAnimationOverload("disappear", AnimationOverloadProperties.DontFaceAgentDirection | AnimationOverloadProperties.LockFacing);
+        actor.PlayAnimationOverload("disappear", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.IgnoreFacing);
 
         yield return NextFrame;
         actor.SetDisableDropShadow();
@@ -1095,7 +1095,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
         Vector2 farAwayAnchorB = FetchRequiredAnchor(root, "FarAway_B", nameof(Colapse));
         Vector2 selectedPosition;
         
-        if (TryGetUniqueEntityPlayer(World) is Entity player)
+        if (World.TryGetUniqueEntityPlayer() is Entity player)
         {
             Vector2 playerPosition = player.GetGlobalPosition();
             
@@ -1112,7 +1112,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
         }
               
         actor.SetGlobalPosition(selectedPosition);
-        actor.PlayAnimationOverload("appear", AnimationOverloadProperties.DontFaceAgentDirection | AnimationOverloadProperties.LockFacing);
+        actor.PlayAnimationOverload("appear", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.IgnoreFacing);
         actor.RemoveDisableDropShadow();
         
         yield return NextFrame;
@@ -1148,7 +1148,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
     /// </summary>
     private bool IsPlayerChickeningOut()
     {
-        Entity? player = TryGetUniqueEntityPlayer(World);
+        Entity? player = World.TryGetUniqueEntityPlayer();
         if (player == null)
         {
             return false;

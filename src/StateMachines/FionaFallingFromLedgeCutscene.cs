@@ -94,7 +94,7 @@ public partial class FionaFallingFromLedgeCutscene : CutsceneStateMachine
         // Both scopes end when Fall's enumerator is disposed, so the freeze and borders stay up
         // through the endless wait below until the state machine leaves this state.
         using var freezePlayer = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
-        using var cinematicBorders = new CinematicBorder(World, enableBuffer: false);
+        using var cinematicBorders = new CinematicBorder(World);
 
         // Play the falling animation
         Entity? player = World.TryGetUniqueEntityPlayer();
@@ -117,7 +117,7 @@ public partial class FionaFallingFromLedgeCutscene : CutsceneStateMachine
         SaveServices.SetGameplayValue("FellIntoVillageRiver", true);
         
         var jumpDown = LibraryServices.TryGetAnimation(PlayerAnimation.JumpOnLedge);
-        EntityServices.PlayAnimationOverload(player, "jump_down", AnimationOverloadProperties.MaintainDirection, overrideStartAtFrame: 0, jumpDown);
+        EntityServices.PlayAnimationOverload(player, "jump_down", AnimationOverloadProperties.IgnoreFacing, 0, jumpDown);
         player.SetDestroyOnAnimationComplete(DestroyOnAnimationCompleteFlags.RemoveRenderer | DestroyOnAnimationCompleteFlags.RemoveMover);
 
         // 0.6 seconds into the jump the shadow is dropped, then 0.9 more (1.5 seconds in all) pass

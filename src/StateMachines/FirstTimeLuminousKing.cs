@@ -59,7 +59,7 @@ public class FirstTimeLuminousKing : CutsceneStateMachine
 
         // Sets the boss 100 units up with its baseline updated too, so its draw order follows the
         // new height.
-        boss.SetVerticalPosition(0, -100, updateBaseLine: true);
+        boss.SetVerticalPosition(0, -100, true);
         yield return Wait.ForSeconds(0.75f);
 
         SoundServices.PlayMusic(Music);
@@ -75,7 +75,7 @@ public class FirstTimeLuminousKing : CutsceneStateMachine
 
             // Friends alternate between the two hideaways: odd positions go to Hideaway2, even
             // ones to Hideaway.
-            friend.SetPathfind(new PathfindComponent(i % 2 != 0 ? offset2 : offset, Murder.Core.Ai.PathfindAlgorithmKind.Straight));
+            friend.SetPathfind(new PathfindComponent(i % 2 != 0 ? offset2 : offset, Murder.Core.Ai.PathfindAlgorithmKind.Direct));
         }
 
         // Runs apart from this scene, so the friends stop after 8 seconds even though the scene

@@ -19,9 +19,7 @@ using Road.Core;
 using Road.Services;
 using Bang.StateMachines;
 using Bang.Entities;
-using Murder.Ai;
 using Murder.Components.Graphics;
-using Murder.Components.Cutscene;
 using Murder.Utilities.Attributes;
 using Bang.Contexts;
 

@@ -89,7 +89,7 @@ public class FollowShadowOnWeaponCutscene : CutsceneStateMachine
             thief.SetPathfind(FetchRequiredAnchor("thief2"));
             yield return Wait.ForSeconds(0.75f);
             
-            thief.PlayAnimationOverload("fall", AnimationOverloadProperties.PlayNow);
+            thief.PlayAnimationOverload("fall", AnimationOverloadProperties.IgnoreProgress);
             // The bottle only appears on the animation event, so it launches partway through the
             // fall rather than at its start.
             yield return Wait.ForMessage<AnimationEventMessage>(thief);

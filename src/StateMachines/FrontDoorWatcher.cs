@@ -13,14 +13,12 @@ using Microsoft.Xna.Framework.Graphics;
 using Murder;
 using Murder.Messages;
 using Murder.Systems;
-using Murder.Systems.Graphics;
 using Murder.Utilities.Attributes;
 using Murder.Assets.Graphics;
 using Murder.Components.Graphics;
 using Murder.Diagnostics;
 using Road.Messages;
 using Microsoft.Xna.Framework;
-using Bang.Effects;
 using Bang.Interactions;
 using Road.Assets;
 

@@ -5,6 +5,7 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Assets.Graphics;
 using Murder.Attributes;
+using Murder.Components;
 using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;
@@ -96,11 +97,10 @@ public abstract partial class FullCutsceneStateMachine : StateMachine
 
     public override void OnDestroyed()
     {
-        // The comment says "off" but the code sets UiCutsPalette to true here.
         if (Game.Instance.ActiveScene?.RenderContext is RoadRenderContext r)
         {
             // turn the palette off
-            r.UiCutsPalette = true;
+            r.UiCutsPalette = false;
         }
         End();
 

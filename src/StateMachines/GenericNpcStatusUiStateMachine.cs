@@ -19,25 +19,16 @@ using Murder.Components;
 using Murder.Core.Dialogs;
 using Road.Interactions;
 using Murder.Core.Physics;
-using Murder.Core.Input.Navigation;
-using Murder.Core.Ui;
 using Murder.Assets;
 using Murder.Data;
-using Murder.Core.Graphics.Transition;
-using Murder.Core.Portraits;
-using Murder.Editor.CustomEditors;
 using Murder.Assets.Graphics;
-using Murder.Prefabs;
 using Murder.Utilities.Attributes;
-using Murder.Core.Localization;
 using System.Linq;
-using Bang.Utilities;
-using Debug = Murder.Diagnostics.Debug;
 using Road.Components;
 using Road.Assets;
-using Road.Interactions.Battle;
 using Microsoft.Xna.Framework.Media;
 using Murder.Attributes;
+using Road.Core.Input;
 
 namespace Road.StateMachines
 {
@@ -105,7 +96,7 @@ namespace Road.StateMachines
         {
             while (true)
             {
-                if (Game.Input.Pressed(GameInputs.Exit))
+                if (Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _exit = true;
                 }

@@ -123,7 +123,7 @@ namespace Road.StateMachines
                 // index into _runtimeItems.
                 RefreshItems();
 
-                using var _ = CinematicBorder.Create(Entity);
+                using var _ = CinematicBorder.Create(World);
                 Entity.SetCustomDraw(Draw);
 
                 while (true)
@@ -335,7 +335,7 @@ namespace Road.StateMachines
             // Draw backgrounds
             RenderServices.DrawSprite(render.UiBatch, FullPortrait, leftWindow.TopLeft - new Point(44.0f + yOffset, 60.0f + yOffset), new()
             {
-                Depth = 0.85f,
+                Sort = 0.85f,
                 Outline = Palette.Colors[4],
                 Origin = new System.Numerics.Vector2(0.5f, 0.0f),
             });
@@ -374,7 +374,7 @@ namespace Road.StateMachines
 
                 RenderServices.Draw9Slice(render.UiBatch, skin.Box.Ornate, leftWindow, new()
                 {
-                    Depth = 0.5f,
+                    Sort = 0.5f,
                     Color = Color.Black * 0.2f,
                 });
             }
@@ -385,7 +385,7 @@ namespace Road.StateMachines
             Point textSize = RenderServices.DrawText(render.UiBatch, 12, _cachedUppercaseTitle, new Vector2(window.Center.X, window.Y + 5),
                 new()
                 {
-                    Depth = 0.6f,
+                    Sort = 0.6f,
                     Origin = Vector2Helper.Center,
                     Color = Palette.Colors[5],
                     Outline = Palette.Colors[1],
@@ -404,12 +404,12 @@ namespace Road.StateMachines
             // Draw background above ui
             RenderServices.Draw9Slice(render.UiBatch, skin.ScrollHorizontalTitle, menuWindow, new()
             {
-                Depth = 0.66f
+                Sort = 0.66f
             });
 
             RenderServices.Draw9Slice(render.UiBatch, skin.Box.Ornate, leftWindow, new()
             {
-                Depth = 0.66f,
+                Sort = 0.66f,
             });
 
             // Left Shop

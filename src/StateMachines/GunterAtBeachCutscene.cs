@@ -11,6 +11,8 @@ using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
 using System.Numerics;
+using Bang;
+using Murder.Components;
 
 namespace Road.StateMachines;
 
@@ -43,7 +45,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         // none, cleanup restores nothing.
         DropShadowComponent? oldDropShadow = gunter.TryGetDropShadow();
 
-        using CinematicBorder border = new(World, gunter);
+        using CinematicBorder border = new(World);
 
         Entity saturn = FetchRequiredTarget("saturn");
         Entity symbol = FetchRequiredTarget("symbol");
@@ -226,6 +228,6 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         blanket.Deactivate();
         fire.Deactivate();
 
-        player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(forceNoClothes: false));
+        player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(false));
     }
 }

@@ -11,7 +11,6 @@ using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
 using System.Numerics;
-using static Murder.Core.Sounds.SoundServices;
 
 namespace Road.StateMachines;
 
@@ -63,7 +62,7 @@ public class GunterCleanMugsRoutine : RoutineStateMachine
 
             yield return Wait.ForSeconds(1);
 
-            gunter.PlayAnimationOverload("clean_se", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops, 0);
+            gunter.PlayAnimationOverload("clean_se", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
 
             // Clean
             yield return Wait.ForSeconds(Murder.Game.Random.Next(10, 15));

@@ -7,7 +7,7 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
+using Road.Core;
 
 namespace Road.StateMachines;
 

@@ -7,7 +7,7 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
+using Road.Core;
 
 namespace Road.StateMachines;
 
@@ -44,7 +44,7 @@ public class GunterReadAtHisRoomRoutine : RoutineStateMachine
         gunter.SetFacing(Direction.Down);
 
         // Synchronize is set here only, unlike the other study overloads.
-        gunter.PlayAnimationOverload("study_se", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops | AnimationOverloadProperties.Synchronize, 0);
+        gunter.PlayAnimationOverload("study_se", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
 
         yield return GoTo(Stay);
     }

@@ -11,7 +11,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
 
 namespace Road.StateMachines;
 
@@ -26,7 +25,7 @@ public class GunterReadInsideLighthouseRoutine : RoutineStateMachine
         if (gunter.HasInCamera())
         {
             // Uses the Ngene pathfinding kind, unlike the other routines.
-            gunter.SetPathfind(FetchRequiredAnchor("g1"), PathfindAlgorithmKind.Ngene);
+            gunter.SetPathfind(FetchRequiredAnchor("g1"), PathfindAlgorithmKind.Astar);
 
             // Wait until we arrive
             while (gunter.IsMoving())
@@ -45,7 +44,7 @@ public class GunterReadInsideLighthouseRoutine : RoutineStateMachine
         Entity gunter = FetchRequiredActor(NpcId.Gunter, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
 
         // Overload and shadow are set on entering Stay, not in Go.
-        gunter.PlayAnimationOverload("study_se", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops, 0);
+        gunter.PlayAnimationOverload("study_se", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
         gunter.SetOverrideDropShadow(new Point(-2, -5));
 
         while (true)

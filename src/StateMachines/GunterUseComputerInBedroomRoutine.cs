@@ -7,7 +7,7 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
+using Road.Core;
 
 namespace Road.StateMachines;
 
@@ -37,7 +37,7 @@ public class GunterUseComputerInBedroomRoutine : RoutineStateMachine
         gunter.SetGlobalPosition(FetchRequiredAnchor("Computer"));
         gunter.SetFacing(Direction.Up);
 
-        gunter.PlayAnimationOverload("study_n", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops, 0);
+        gunter.PlayAnimationOverload("study_n", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
         // Talking to him plays the look-away animations instead of the default speak animation.
         gunter.SetOverrideOnSpeakAnimation("study-look-start", "study-look", "study-look-end");
         // His shadow is off while he sits; Skip turns it back on.

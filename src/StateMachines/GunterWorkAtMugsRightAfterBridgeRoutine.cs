@@ -8,7 +8,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
 
 namespace Road.StateMachines;
 
@@ -29,7 +28,7 @@ public class GunterWorkAtMugsRightAfterBridgeRoutine : RoutineStateMachine
         gunter.SetPosition(FetchRequiredAnchor("Work"));
         gunter.SetFacing(Direction.Down);
 
-        gunter.PlayAnimationOverload("bar", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops, 0);
+        gunter.PlayAnimationOverload("bar", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
 
         // The Bar interaction is optional; when missing, Work does not wait.
         Entity? barInteraction = gunter.TryFetchChild("Interaction")?.TryFetchChild("Bar");

@@ -7,7 +7,6 @@ using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
-using static Murder.Core.Sounds.SoundServices;
 using Road.Messages;
 using Murder.Services;
 
@@ -36,7 +35,7 @@ public class GunterWorkAtMugsRoutine : RoutineStateMachine
         {
             gunter.SetGlobalPosition(FetchRequiredAnchor("Work"));
         }
-        gunter.PlayAnimationOverload("bar", AnimationOverloadProperties.At0Second | AnimationOverloadProperties.Loops, 0);
+        gunter.PlayAnimationOverload("bar", AnimationOverloadProperties.IgnoreProgress | AnimationOverloadProperties.Loop, 0);
 
         // The player can only use the bar once he is in place and animating.
         gunter.TryFetchChild("Interaction")?.TryFetchChild("Bar")?.Activate();

@@ -51,7 +51,7 @@ public class HelenaCoffeeAtMugsRoutine : RoutineStateMachine
         // placed for sitting.
         actor.SetPosition(FetchRequiredAnchor("sit-balcony"));
 
-        EntityServices.PlayAnimationOverload(actor, "coffee", AnimationOverloadProperties.OnFloorAndLoop, 50);
+        EntityServices.PlayAnimationOverload(actor, "coffee", AnimationOverloadProperties.Loop, 50);
 
         while (true)
         {

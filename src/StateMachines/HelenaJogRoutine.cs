@@ -71,7 +71,7 @@ public class HelenaJogRoutine : RoutineStateMachine
 
         helena.SetFacing(Murder.Helpers.Direction.Down);
 
-        EntityServices.PlayAnimationOverload(helena, animation, AnimationOverloadProperties.OnFloorAndLoop);
+        EntityServices.PlayAnimationOverload(helena, animation, AnimationOverloadProperties.Loop);
 
         // A random float from 3 to 5 seconds per bout.
         yield return Wait.ForSeconds(Murder.Game.Random.NextFloat(3, 5));
@@ -82,7 +82,7 @@ public class HelenaJogRoutine : RoutineStateMachine
 
         if (drinkWater)
         {
-            EntityServices.PlayAnimationOverload(helena, animation, AnimationOverloadProperties.OnFloorAndLoop);
+            EntityServices.PlayAnimationOverload(helena, animation, AnimationOverloadProperties.Loop);
 
             yield return Wait.ForSeconds(Murder.Game.Random.NextFloat(3, 5));
 

@@ -7,6 +7,7 @@ using Road.Core;
 using Road.Diagnostics;
 using Road.Services;
 using Road.StateMachines;
+using Bang.Entities;
 
 namespace Road.StateMachines;
 
@@ -47,7 +48,7 @@ public class HelenaWorkAtHomeRoutine : RoutineStateMachine
         // Like the balcony routine: she pathfinds to "p-sit1", then snaps onto the seat anchor.
         helena.SetPosition(FetchRequiredAnchor("sit1"));
 
-        EntityServices.PlayAnimationOverload(helena, "coffee", AnimationOverloadProperties.OnFloorAndLoop, 30);
+        EntityServices.PlayAnimationOverload(helena, "coffee", AnimationOverloadProperties.Loop, 30);
 
         // The drop shadow is hidden while she is seated; Skip turns it back on.
         helena.SetDisableDropShadow();

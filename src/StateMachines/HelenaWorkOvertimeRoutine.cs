@@ -24,7 +24,7 @@ namespace Road.StateMachines
         {
             Entity helena = FetchRequiredActor(NpcId.Helena, ClothesKind.None, NpcInitializeFlags.DoNotActivate, "Go");
             RoadEntityServices.SwitchNpcClothes(helena, World, NpcId.Helena, ClothesKind.Work);
-            helena.SetPathfind(FetchRequiredAnchor("p-sit1", "Go"), PathfindAlgorithmKind.Instant);
+            helena.SetPathfind(FetchRequiredAnchor("p-sit1", "Go"), PathfindAlgorithmKind.Direct);
 
             // Setting a pathfind does not move her at once, so facing is set only after IsMoving
             // turns false.
@@ -43,7 +43,7 @@ namespace Road.StateMachines
             // The seat anchor "sit1" differs from the approach anchor "p-sit1"; the half-second
             // wait above lets her settle before the snap.
             helena.SetPosition(FetchRequiredAnchor("sit1", "Work"));
-            helena.PlayAnimationOverload("coffee", depth: 30);
+            helena.PlayAnimationOverload("coffee");
             // The drop shadow is turned off here while she sits; Skip turns it back on, so the two
             // must stay paired.
             helena.SetDisableDropShadow();

@@ -30,7 +30,7 @@ namespace Road.StateMachines
             // directly so no time is spent.
             if (man.HasInCamera())
             {
-                man.SetPathfind(FetchRequiredAnchor("bench", "Go"), PathfindAlgorithmKind.Default);
+                man.SetPathfind(FetchRequiredAnchor("bench", "Go"), PathfindAlgorithmKind.Astar);
 
                 while (RoadEntityServices.IsMoving(man))
                    yield return Wait.NextFrame;

@@ -28,7 +28,7 @@ namespace Road.StateMachines
             // either way.
             if (man.HasInCamera())
             {
-                man.SetPathfind(FetchRequiredAnchor("mugs", "Go"), PathfindAlgorithmKind.Default);
+                man.SetPathfind(FetchRequiredAnchor("mugs", "Go"), PathfindAlgorithmKind.Astar);
 
                 while (RoadEntityServices.IsMoving(man))
                    yield return Wait.NextFrame;

@@ -1,3 +1,4 @@
+using Murder.Services;
 using System.Collections.Generic;
 using Bang.Components;
 using Bang.StateMachines;
@@ -59,15 +60,15 @@ public class HomeUpgradesWatcher : CutsceneStateMachine
         var fg = house.TryFetchChild("Walls-FG");
 
         if (north != null) {
-            PlaySpriteAnimation(north, "clean");
+            EntityServices.PlaySpriteAnimation(north, "clean");
         }
         
         if (south != null) {
-            PlaySpriteAnimation(south, "clean");
+            EntityServices.PlaySpriteAnimation(south, "clean");
         }
         
         if (fg != null) {
-            PlaySpriteAnimation(fg, "clean");
+            EntityServices.PlaySpriteAnimation(fg, "clean");
         }
 
         // Set even when some wall children are missing, so a partial fix is never retried.

@@ -14,6 +14,7 @@ using Road.Core;
 using Road.Messages;
 using System.Numerics;
 using System.Text.Json.Serialization;
+using Murder.Components;
 
 namespace Road.StateMachines;
 

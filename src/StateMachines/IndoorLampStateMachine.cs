@@ -2,7 +2,6 @@ using Bang;
 using Bang.StateMachines;
 using Bang.Components;
 using Murder.Core.Graphics;
-using static Bang.Components.ComponentLookup;
 using Murder.Components;
 using Bang.Entities;
 using Murder;

@@ -1,13 +1,11 @@
 using Bang;
 using Bang.Components;
 using Bang.Contexts;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
 using Murder;
 using Murder.Components;
-using Murder.Components.Effects;
 using Murder.Core.Physics;
 using Murder.Diagnostics;
 using Murder.Messages.Physics;
@@ -15,6 +13,7 @@ using Road.Messages;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using System.Collections.Immutable;
+using Murder.Attributes;
 
 namespace Road.StateMachines;
 

@@ -15,7 +15,6 @@ using Murder.Serialization;
 using Murder.Data;
 using Murder.Core;
 using Bang;
-using Murder.Services.Scenes;
 using System;
 
 

@@ -41,7 +41,7 @@ namespace Road.StateMachines
             // Walks only while visible; off camera he is placed at the anchor straight away.
             if (jacques.HasInCamera())
             { 
-                jacques.SetPathfind(FetchRequiredAnchor("painting", "Go"), PathfindAlgorithmKind.Default);
+                jacques.SetPathfind(FetchRequiredAnchor("painting", "Go"), PathfindAlgorithmKind.Astar);
 
                 while (RoadEntityServices.IsMoving(jacques))
                    yield return Wait.NextFrame;

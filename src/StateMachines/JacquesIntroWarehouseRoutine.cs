@@ -46,7 +46,7 @@ namespace Road.StateMachines
             Entity jacques = FetchRequiredActor(Road.Core.NpcId.Jacques, ClothesKind.None, NpcInitializeFlags.DoNotActivate, "Go");
             jacques.SetGlobalPosition(FetchRequiredAnchor("stairs", "Go"));
             jacques.SetFacing(Direction.Up);
-            jacques.PlayAnimationOverload("holding_boxes", depth: 50);
+            jacques.PlayAnimationOverload("holding_boxes");
             
             // Opens the door, shows the outside boxes and blocks the buzzer; Skip reverses all
             // three.
@@ -93,7 +93,7 @@ namespace Road.StateMachines
             // plain idle/walk after the 2 s pause at dispatch.
             while (true)
             {
-                actor.SetPathfind(pickBoxesPosition, PathfindAlgorithmKind.Default);
+                actor.SetPathfind(pickBoxesPosition, PathfindAlgorithmKind.Astar);
                 while (RoadEntityServices.IsMoving(actor))
                 {
                     yield return Wait.NextFrame;
@@ -105,7 +105,7 @@ namespace Road.StateMachines
                 actor.SetAgentSprite(actor.GetAgentSprite().WithIdleAndWalkPrefix("crate_idle_", "crate_walk_"));
                 yield return Wait.ForSeconds(2);
 
-                actor.SetPathfind(dispatchPosition, PathfindAlgorithmKind.Default);
+                actor.SetPathfind(dispatchPosition, PathfindAlgorithmKind.Astar);
                 while (RoadEntityServices.IsMoving(actor))
                 {
                     yield return Wait.NextFrame;

@@ -29,7 +29,7 @@ namespace Road.StateMachines
             // Visible: walks there. Off camera: placed on the "painting" anchor at once.
             if (jacques.HasInCamera())
             { 
-                jacques.SetPathfind(FetchRequiredAnchor("painting", "Go"), PathfindAlgorithmKind.Default);
+                jacques.SetPathfind(FetchRequiredAnchor("painting", "Go"), PathfindAlgorithmKind.Astar);
 
                 while (RoadEntityServices.IsMoving(jacques))
                    yield return Wait.NextFrame;

@@ -1,6 +1,5 @@
 using Bang.Entities;
 using Bang.StateMachines;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -46,8 +45,8 @@ public class JacquesReadAtHomeRoutine : RoutineStateMachine
         jacques.SetGlobalPosition(FetchRequiredAnchor("sit"));
         EntityServices.PlayAnimationOverload(jacques, "sit_se_read",
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold |
-            AnimationOverloadProperties.Interruptible);
+            AnimationOverloadProperties.Freeze |
+            AnimationOverloadProperties.Interruptable);
 
         yield return GoTo(Read);
     }
@@ -58,8 +57,8 @@ public class JacquesReadAtHomeRoutine : RoutineStateMachine
         jacques.SetGlobalPosition(FetchRequiredAnchor("sit"));
         EntityServices.PlayAnimationOverload(jacques, "sit_se_read",
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold |
-            AnimationOverloadProperties.Interruptible);
+            AnimationOverloadProperties.Freeze |
+            AnimationOverloadProperties.Interruptable);
         // Talking while seated uses the reading talk animation instead of the default speak
         // animation.
         jacques.SetOverrideOnSpeakAnimation("sit_se_read_talk", "sit_se_read_talk");

@@ -2,7 +2,6 @@ using Bang.Entities;
 using Bang.StateMachines;
 using Murder.Helpers;
 using Murder.Utilities;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;

@@ -1,7 +1,6 @@
 using Bang.StateMachines;
 using Murder.Helpers;
 using Murder.Utilities;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;

@@ -3,7 +3,6 @@ using Bang.StateMachines;
 using Murder.Helpers;
 using Murder.Services;
 using Murder.Utilities;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -31,7 +30,7 @@ public class JacquesWithFrogsRoutine : RoutineStateMachine
         var jacques = FetchRequiredActor(NpcId.Jacques, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
 
         // Uses grid pathfinding to reach the frog spot.
-        jacques.SetPathfind(jacquesTargetPosition, PathfindAlgorithmKind.Grid);
+        jacques.SetPathfind(jacquesTargetPosition, PathfindAlgorithmKind.Astar);
         while (RoadEntityServices.IsMoving(jacques))
             yield return Wait.NextFrame;
 
@@ -49,8 +48,8 @@ public class JacquesWithFrogsRoutine : RoutineStateMachine
         var actor = FetchRequiredActor(NpcId.Jacques, ClothesKind.None, NpcInitializeFlags.DoNotActivate);
         actor.PlayAnimationOverload(["crouch", "crouched"],
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold |
-            AnimationOverloadProperties.Interruptible);
+            AnimationOverloadProperties.Freeze |
+            AnimationOverloadProperties.Interruptable);
 
         // If the frog's name is already unlocked at entry the check stays off, so interaction is
         // never re-enabled here; Skip re-enables it either way.

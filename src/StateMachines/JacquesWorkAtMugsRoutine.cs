@@ -3,7 +3,6 @@ using Bang.StateMachines;
 using Murder.Helpers;
 using Murder.Services;
 using Murder.Utilities;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -38,7 +37,7 @@ public class JacquesWorkAtMugsRoutine : RoutineStateMachine
         actor.PlayAnimationOverload("work_e", 
             AnimationOverloadProperties.Padding |
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold,
+            AnimationOverloadProperties.Freeze,
             5);
 
         var interaction = actor.InteractionTarget();

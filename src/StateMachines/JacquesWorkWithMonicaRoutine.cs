@@ -3,7 +3,6 @@ using Bang.StateMachines;
 using Murder.Helpers;
 using Murder.Services;
 using Murder.Utilities;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -25,8 +24,8 @@ public class JacquesWorkWithMonicaRoutine : RoutineStateMachine
         
         // Both walks start in the same frame so the two move together; grid pathfinding is used
         // for each.
-        jacques.SetPathfind(FetchRequiredAnchor("jacques"), PathfindAlgorithmKind.Grid);
-        monica.SetPathfind(FetchRequiredAnchor("monica"), PathfindAlgorithmKind.Grid);
+        jacques.SetPathfind(FetchRequiredAnchor("jacques"), PathfindAlgorithmKind.Astar);
+        monica.SetPathfind(FetchRequiredAnchor("monica"), PathfindAlgorithmKind.Astar);
 
         // Waits on Monica first, then Jacques; if Jacques arrives first he keeps his walking
         // facing until Monica is done.

@@ -118,7 +118,7 @@ namespace Road.StateMachines
             {
                 var animationGuid = LibraryServices.TryGetAnimation(PlayerAnimation.ClimbLadder);
                 player.SetFacing(Direction.Up);
-                player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, animationOverride: animationGuid);
+                player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, customSprite: animationGuid);
                 player.SetSquish(Murder.Utilities.EaseKind.CubeIn, Game.Now, 0.2f, 0.15f);
                 // This 0.25 second move matches the wait below, so free climbing starts only once
                 // the snap is done.
@@ -146,7 +146,7 @@ namespace Road.StateMachines
                         player.SetAgentImpulse(Direction.Up, AgentImpulseFlags.Bumped);
                         if (!player.HasAnimationOverload())
                         {
-                            player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, animationOverride: animationGuid);
+                            player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, customSprite: animationGuid);
                         }
                     }
                     else if (input.Y > 0)
@@ -154,7 +154,7 @@ namespace Road.StateMachines
                         player.SetAgentImpulse(Direction.Down, AgentImpulseFlags.Bumped);
                         if (!player.HasAnimationOverload())
                         {
-                            player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, animationOverride: animationGuid);
+                            player.PlayAnimationOverload("climb", AnimationOverloadProperties.KeepSpeed | AnimationOverloadProperties.KeepTime, customSprite: animationGuid);
                         }
                     }
                     else

@@ -1,6 +1,5 @@
 using Bang.Entities;
 using Bang.StateMachines;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -43,8 +42,8 @@ public class LaikaBreatheAtHomeRoutine : RoutineStateMachine
 
         EntityServices.PlayAnimationOverload(actor, "breathe",
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold |
-            AnimationOverloadProperties.Interruptible);
+            AnimationOverloadProperties.Freeze |
+            AnimationOverloadProperties.Interruptable);
 
         // Idles until the state is left; Skip removes the overload.
         while (true)

@@ -1,6 +1,5 @@
 using Bang.Entities;
 using Bang.StateMachines;
-using Evnotro.Game;
 using Road.Assets;
 using Road.Core;
 using Road.Diagnostics;
@@ -46,8 +45,8 @@ public class LaikaDoNailsAtHomeRoutine : RoutineStateMachine
 
         EntityServices.PlayAnimationOverload(actor, "nails",
             AnimationOverloadProperties.Loop |
-            AnimationOverloadProperties.Hold |
-            AnimationOverloadProperties.Interruptible);
+            AnimationOverloadProperties.Freeze |
+            AnimationOverloadProperties.Interruptable);
 
         // The loop keeps the state alive until it is left.
         while (true)

@@ -26,7 +26,7 @@ public class LaikaPutMakeupRoutine : RoutineStateMachine
         FetchRequiredTarget("makeup", nameof(Go)).TryFetchChild("Sit")?.Deactivate();
 
         var laika = FetchRequiredActor(NpcId.Laika, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
-        laika.SetPathfind(FetchRequiredAnchor("makeup-before", nameof(Go)), PathfindAlgorithmKind.Wall);
+        laika.SetPathfind(FetchRequiredAnchor("makeup-before", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (laika.IsMoving())
         {
             yield return Wait.NextFrame;

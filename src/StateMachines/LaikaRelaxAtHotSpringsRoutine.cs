@@ -24,7 +24,7 @@ public class LaikaRelaxAtHotSpringsRoutine : RoutineStateMachine
     {
         var laika = FetchRequiredActor(NpcId.Laika, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
 
-        laika.SetPathfind(FetchRequiredAnchor("before-tub", nameof(Go)), PathfindAlgorithmKind.Wall);
+        laika.SetPathfind(FetchRequiredAnchor("before-tub", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (laika.IsMoving())
         {
             yield return Wait.NextFrame;

@@ -24,7 +24,7 @@ public class LaikaSitByFountainRoutine : RoutineStateMachine
         FetchRequiredTarget("bench", nameof(Go)).TryFetchChild("Sit left")?.Deactivate();
 
         var laika = FetchRequiredActor(NpcId.Laika, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
-        laika.SetPathfind(FetchRequiredAnchor("before-sit", nameof(Go)), PathfindAlgorithmKind.Wall);
+        laika.SetPathfind(FetchRequiredAnchor("before-sit", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (laika.IsMoving())
         {
             yield return Wait.NextFrame;

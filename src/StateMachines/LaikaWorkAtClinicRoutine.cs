@@ -28,7 +28,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
         // Laika says nothing while she walks between spots during this routine.
         laika.SkipMovingDialogue();
 
-        laika.SetPathfind(FetchRequiredAnchor("work-1", nameof(Go)), PathfindAlgorithmKind.Wall);
+        laika.SetPathfind(FetchRequiredAnchor("work-1", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (laika.IsMoving())
         {
             yield return Wait.NextFrame;
@@ -78,7 +78,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
                                     laika.SetPosition(FetchRequiredAnchor("work-bored", nameof(Go)));
                                     // StickyMovement is used here, so the sitting pose holds even
                                     // if she is moved.
-                                    laika.PlayAnimationOverload("sit_se", AnimationOverloadProperties.Loop | AnimationOverloadProperties.Persistent | AnimationOverloadProperties.StickyMovement);
+                                    laika.PlayAnimationOverload("sit_se", AnimationOverloadProperties.Loop | AnimationOverloadProperties.Persistent);
 
                                     // STAY HERE
                                     yield return Wait.ForSeconds(30);
@@ -88,7 +88,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
                         }
                     case 1:
                         {
-                            laika.SetPathfind(FetchRequiredAnchor("work-1", nameof(Go)), PathfindAlgorithmKind.Wall);
+                            laika.SetPathfind(FetchRequiredAnchor("work-1", nameof(Go)), PathfindAlgorithmKind.Astar);
                             while (laika.IsMoving())
                             {
                                 yield return Wait.NextFrame;
@@ -105,7 +105,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
                         }
                     case 2:
                         {
-                            laika.SetPathfind(FetchRequiredAnchor("work-2", nameof(Go)), PathfindAlgorithmKind.Wall);
+                            laika.SetPathfind(FetchRequiredAnchor("work-2", nameof(Go)), PathfindAlgorithmKind.Astar);
                             while (laika.IsMoving())
                             {
                                 yield return Wait.NextFrame;
@@ -122,7 +122,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
                         }
                     case 3:
                         {
-                            laika.SetPathfind(FetchRequiredAnchor("work-3", nameof(Go)), PathfindAlgorithmKind.Wall);
+                            laika.SetPathfind(FetchRequiredAnchor("work-3", nameof(Go)), PathfindAlgorithmKind.Astar);
                             while (laika.IsMoving())
                             {
                                 yield return Wait.NextFrame;

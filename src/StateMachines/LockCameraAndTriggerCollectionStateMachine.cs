@@ -93,7 +93,7 @@ public class LockCameraAndTriggerCollectionStateMachine : CutsceneStateMachine
             foreach (IInteractiveComponent a in info.InteractOnLock)
             {
                 // Actions get the camera as target, not the named entity.
-                a.Interact(World, target: cameraEntity, source: Entity);
+                a.Interact(World, Entity, cameraEntity);
             }
             yield return Wait.ForSeconds(info.LockSeconds);
         }

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
@@ -67,7 +66,7 @@ public class LockCameraAndTriggerStateMachine : CutsceneStateMachine
             // Throws when no entity has this name; the cutscene then stops and the using blocks
             // release border and freeze.
             Entity target = World.GetEntityWith<NameComponent>(t => (Target.AsSpan().Equals(t.Name, StringComparison.InvariantCultureIgnoreCase)));
-            cameraEntity.SetCameraFollow(true, target: Target);
+            cameraEntity.SetCameraFollow(true, target);
         }
         catch (Exception)
         {
@@ -79,7 +78,7 @@ public class LockCameraAndTriggerStateMachine : CutsceneStateMachine
         foreach (IInteractiveComponent a in InteractOnLock)
         {
             // Actions receive the camera entity as target.
-            a.Interact(World, target: cameraEntity, source: Entity);
+            a.Interact(World, Entity, cameraEntity);
         }
         yield return Wait.ForSeconds(LockSeconds);
         cameraEntity.SetCameraFollow(false);

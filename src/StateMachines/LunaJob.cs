@@ -191,7 +191,7 @@ public class LunaJob : CutsceneStateMachine
         RenderServices.DrawPortrait(render.UiBatch, _fullBodyPortrait, new(window.X + 50, window.Center.Y + yOffset * 2),
             new()
             {
-                Depth = 0.5f,
+                Sort = 0.5f,
                 Outline = Palette.Colors[3],
                 Origin = new System.Numerics.Vector2(0.5f, 0.5f),
             });
@@ -202,7 +202,7 @@ public class LunaJob : CutsceneStateMachine
         Vector2 sizeText = RenderServices.DrawText(render.UiBatch, 12, _title, new Vector2(window.Center.X, titleY + 14),
                 new()
                 {
-                    Depth = 0.55f,
+                    Sort = 0.55f,
                     Origin = Vector2Helper.Center,
                     Color = Palette.Colors[5],
                     Outline = Palette.Colors[1],
@@ -221,7 +221,7 @@ public class LunaJob : CutsceneStateMachine
 
         RenderServices.Draw9Slice(render.UiBatch, skin.Paper, itemDescriptionMenu, new()
         {
-            Depth = 0.57f,
+            Sort = 0.57f,
         });
 
         RenderServices.DrawRectangle(render.UiBatch,
@@ -236,7 +236,7 @@ public class LunaJob : CutsceneStateMachine
         var hover = RenderServices.DrawVerticalMenu(render.UiBatch, ref menuPosition, ref skin.BasicMenuStyle, ref _menu, 0.45f);
         RenderServices.DrawSprite(render.UiBatch, skin.HandCursor, hover.SelectorEasedPosition + new System.Numerics.Vector2(-itemDescriptionMenu.Width / 2f + 16, -4), new()
         {
-            Depth = 0.40f,
+            Sort = 0.40f,
         });
 
         Rectangle rect = new Rectangle(
@@ -249,7 +249,7 @@ public class LunaJob : CutsceneStateMachine
         {
             RenderServices.Draw9Slice(render.UiBatch, skin.MinRounded, rect, new()
             {
-                Depth = 0.50f,
+                Sort = 0.50f,
                 Color = Palette.Colors[3],
             });
         }
@@ -260,7 +260,7 @@ public class LunaJob : CutsceneStateMachine
                 rect.TopLeft + new Vector2(-1, -1),
                 new Vector2(rect.Size.X * hold + 2, rect.Size.Y + 2)), new()
                 {
-                    Depth = 0.55f,
+                    Sort = 0.55f,
                     Color = Palette.Colors[4],
                 });
         }

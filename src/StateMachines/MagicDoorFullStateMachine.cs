@@ -13,14 +13,11 @@ using Murder.Utilities.Attributes;
 using Murder.Core.Sounds;
 using Bang.Entities;
 using Bang.Components;
-using Murder.Components.Cutscenes;
 using Murder.Messages;
 using Road.Messages;
-using Murder.Utilities.Easings;
 using Murder.Diagnostics;
 using Bang.Interactions;
 using Road.Services;
-using Murder.Sessions;
 using Road.Interactions;
 
 namespace Road.StateMachines;

@@ -26,6 +26,7 @@ using Murder.Components.Graphics;
 using Murder.Services;
 using Murder.Services.Info;
 using Murder.Assets.Input;
+using Road.Core.Input;
 using AnimInfo = Murder.Core.Graphics.AnimationInfo;
 using Color = Murder.Core.Graphics.Color;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
@@ -215,7 +216,7 @@ public partial class MainMenu : StateMachine
             yield return Wait.NextFrame;
             // Either Confirm or the interface button dismisses the prompt. It is consumed so the
             // menu does not also receive it.
-            if (Game.Input.PressedAndConsume(PlayerButtons.Confirm) || Game.Input.PressedAndConsume(PlayerButtons.Interface))
+            if (Game.Input.PressedAndConsume(InputButtons.Submit) || Game.Input.PressedAndConsume(PlayerButtons.Interface))
             {
                 prefs.PressedStart = true;
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().MainMenu.LogoClick);
@@ -388,7 +389,7 @@ public partial class MainMenu : StateMachine
             {
                 // Once a game starts, this grows from 0 to 1 over 0.4s. It is used to stretch the
                 // bindings selector.
-                _stretch = (Calculator.ClampTime(Game.NowUnscaled - _gameStart, 0.4f, EaseKind.ExponentialOut));
+                _stretch = (Calculator.ClampTime(Game.NowUnscaled - _gameStart, 0.4f, EaseKind.ExpoOut));
             }
             else
             {
@@ -622,7 +623,7 @@ public partial class MainMenu : StateMachine
                 exitMenu = true;
             }
 
-            if (exitMenu || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (exitMenu || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().Back);
                 yield return GoTo(CustomizeControls);
@@ -677,7 +678,7 @@ public partial class MainMenu : StateMachine
                 yield return GoTo(CustomizeControls);
             }
 
-            if (Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().Back);
                 yield return GoTo(CustomizeControls);
@@ -758,7 +759,7 @@ public partial class MainMenu : StateMachine
                 }
             }
 
-            if (exitMenu || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (exitMenu || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().Back);
                 yield return GoTo(CustomizeControls);
@@ -775,7 +776,7 @@ public partial class MainMenu : StateMachine
 
         // Waits for Confirm to be released so the press that opened this screen is not captured as
         // the new binding.
-        while (Game.Input.GetOrCreateButton(PlayerButtons.Confirm).Down)
+        while (Game.Input.GetOrCreateButton(InputButtons.Submit).Down)
         {
             yield return Wait.NextFrame;
         }
@@ -1030,7 +1031,7 @@ public partial class MainMenu : StateMachine
                 }
             }
 
-            if (pressedBack || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (pressedBack || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 SoundServices.Play(skin.MainMenu.Back);
                 yield return GoTo(Main);
@@ -1133,7 +1134,7 @@ public partial class MainMenu : StateMachine
                 }
             }
 
-            if (pressedBack || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (pressedBack || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 // Restarting the slide timer makes the title slide back in, with its music cue.
                 _startHideTitleForMenu = Game.NowUnscaled;
@@ -1214,7 +1215,7 @@ public partial class MainMenu : StateMachine
                 pressedBack = true;
             }
 
-            if (pressedBack || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (pressedBack || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 _startHideTitleForMenu = Game.NowUnscaled;
                 ShowTitle(true);
@@ -1393,7 +1394,7 @@ public partial class MainMenu : StateMachine
                 }
             }
 
-            if (pressedBack || Game.Input.PressedAndConsume(PlayerButtons.Cancel))
+            if (pressedBack || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 SoundServices.Play(skin.MainMenu.Back);
 
@@ -1483,7 +1484,7 @@ public partial class MainMenu : StateMachine
                 showItem = 1;
             }
 
-            float delta = i == _menuInfo.Selection ? Calculator.ClampTime(Game.NowUnscaled - _menuInfo.LastMoved, 0.5f, EaseKind.CubicIn) : 0;
+            float delta = i == _menuInfo.Selection ? Calculator.ClampTime(Game.NowUnscaled - _menuInfo.LastMoved, 0.5f, EaseKind.CubeIn) : 0;
             int index = i == _menuInfo.Length - 1 ? _menuInfo.PreviousSelection : i;
             // The card jitters by up to 3 pixels, scaled by the render context's glitch level.
             Vector2 pos = basePosition + new Vector2(totalDistanceFromTitle, delta * 2) + Calculator.RandomPointInsideCircle() * glitchSeverity * 3;

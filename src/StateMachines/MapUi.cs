@@ -11,7 +11,6 @@ using Murder.Core;
 using Murder.Core.Ai;
 using Murder.Core.Graphics;
 using Murder.Core.Input;
-using Murder.Core.IO;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Services;
@@ -20,16 +19,12 @@ using System;
 using System.Collections.Immutable;
 using System.Numerics;
 using static Murder.Core.Input.PlayerInput;
-using Debug = Murder.Diagnostics.Debug;
 using Murder.Core.Geometry;
-using Murder.Editor.CustomEditors;
 using Microsoft.Xna.Framework.Media;
 using System.Diagnostics.CodeAnalysis;
 using Road.Services;
 using Road.Core;
-using Murder.Core.Art.Psx;
 using Microsoft.Xna.Framework.Graphics;
-using Bang.Messages;
 
 namespace Road.StateMachines;
 

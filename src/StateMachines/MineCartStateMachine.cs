@@ -8,7 +8,6 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Core.Sounds;
 using Murder.Services;
-using Murder.Services.Renderers;
 using Murder.Utilities;
 using Road.Services;
 

@@ -8,7 +8,6 @@ using Murder.Core.Geometry;
 using Murder.Core.Sounds;
 using Murder.Messages;
 using Murder.Services;
-using Murder.Prefabs;
 using Murder.Save;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;

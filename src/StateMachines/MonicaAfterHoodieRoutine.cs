@@ -28,7 +28,7 @@ public class MonicaAfterHoodieRoutine : RoutineQuestStateMachine
     {
         var monica = FetchRequiredActor(NpcId.Monica, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
 
-        monica.SetPathfind(FetchRequiredAnchor("chest", nameof(Go)), PathfindAlgorithmKind.Subway);
+        monica.SetPathfind(FetchRequiredAnchor("chest", nameof(Go)), PathfindAlgorithmKind.Astar);
         yield return GoTo(WaitAtChest);
     }
 

@@ -42,7 +42,7 @@ public class MonicaAtSwampRoutine : RoutineStateMachine
     /// </summary>
     public static void MonicaCollectMushrooms(Entity monica)
     {
-        EntityServices.PlayAnimationOverload(monica, "knee_se", AnimationOverloadProperties.Loop | AnimationOverloadProperties.Persistent | AnimationOverloadProperties.StickyMovement);
+        EntityServices.PlayAnimationOverload(monica, "knee_se", AnimationOverloadProperties.Loop | AnimationOverloadProperties.Persistent);
         monica.SetFacing(Direction.DownLeft);
         // The shadow is moved 3 pixels left to match the kneeling sprite.
         monica.SetOverrideDropShadow(new Point(-3, 0));

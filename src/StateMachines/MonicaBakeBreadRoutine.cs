@@ -21,7 +21,7 @@ public class MonicaBakeBreadRoutine : RoutineStateMachine
     protected override IEnumerator<Wait> Go()
     {
         var monica = FetchRequiredActor(NpcId.Monica, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
-        monica.SetPathfind(FetchRequiredAnchor("bread", nameof(Go)), PathfindAlgorithmKind.Wall);
+        monica.SetPathfind(FetchRequiredAnchor("bread", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (monica.IsMoving())
         {
             yield return Wait.NextFrame;

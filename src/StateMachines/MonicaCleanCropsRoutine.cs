@@ -25,7 +25,7 @@ public class MonicaCleanCropsRoutine : RoutineStateMachine
     /// </summary>
     protected override IEnumerator<Wait> Go()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
         for (int i = 0; i < 6; i++)
         {
             Entity? plant = FindTile(i);

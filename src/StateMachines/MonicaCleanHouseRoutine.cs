@@ -24,7 +24,7 @@ public class MonicaCleanHouseRoutine : RoutineStateMachine
     /// </summary>
     protected override IEnumerator<Wait> Go()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
         monica.SetGlobalPosition(FetchRequiredAnchor("Garden"));
         monica.SetFacing(Direction.Down);
 

@@ -22,7 +22,7 @@ public class MonicaDrinkCoffeeOutsideRoutine : RoutineStateMachine
     /// </summary>
     protected override IEnumerator<Wait> Go()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
         Entity chair = FetchRequiredTarget("chair");
         Entity? child = chair.TryFetchChild("Sit left");
         if (child != null)
@@ -30,12 +30,12 @@ public class MonicaDrinkCoffeeOutsideRoutine : RoutineStateMachine
             child.Deactivate();
         }
         // Sit waits until the pathfinding stops before it snaps onto the seat.
-        monica.SetPathfind(FetchRequiredAnchor("before-sit"), Murder.Core.Ai.PathfindAlgorithmKind.FlowField);
+        monica.SetPathfind(FetchRequiredAnchor("before-sit"), Murder.Core.Ai.PathfindAlgorithmKind.Astar);
         yield return GoTo(Sit);
     }
     protected IEnumerator<Wait> Sit()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
         while (monica.IsMoving())
         {
             yield return Wait.NextFrame;
@@ -56,7 +56,7 @@ public class MonicaDrinkCoffeeOutsideRoutine : RoutineStateMachine
     }
     protected override void Skip()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
         // An animation overload here means Sit got as far as the seat, so the actor is moved back
         // to "before-sit" so she is not left on the chair.
         if (monica.HasAnimationOverload())

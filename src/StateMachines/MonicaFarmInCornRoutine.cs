@@ -10,6 +10,7 @@ using Road.Diagnostics;
 using Road.Services;
 using System.Collections.Generic;
 using System.Numerics;
+using Murder.Components;
 
 namespace Road.StateMachines;
 
@@ -17,12 +18,13 @@ public class MonicaFarmInCornRoutine : RoutineStateMachine
 {
     protected override IEnumerator<Wait> Go()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
 
         Vector2 vec = FetchRequiredAnchor("plant");
         monica.SetPathfind(vec);
 
-        yield return Wait.WhileTrue(monica.IsMoving);
+        while (monica.IsMoving())
+            yield return Wait.NextFrame;
 
         bool grabbedHoe = false;
         // Runs 30 hoe swings, and each swing ends when the animation reaches frame 8; the overload
@@ -31,7 +33,7 @@ public class MonicaFarmInCornRoutine : RoutineStateMachine
         {
             if (!monica.HasComponent<AnimationOverloadComponent>())
             {
-                PlayAnimationOverload(monica, "farm_with_hoe");
+                monica.PlayAnimationOverload("farm_with_hoe");
             }
             // The short delay moves the animation past frame 8, so the frame check below does not
             // pass at once on the same frame.
@@ -60,6 +62,6 @@ public class MonicaFarmInCornRoutine : RoutineStateMachine
     protected override void Skip()
     {
         FetchRequiredTarget("equip", "Skip").Activate();
-        FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate, animationFlags: ClothesKind.None).RemoveAnimationOverload();
+        FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate, clothes: ClothesKind.None).RemoveAnimationOverload();
     }
 }

@@ -21,7 +21,7 @@ public class MonicaPlantCropsRoutine : RoutineStateMachine
     /// </summary>
     protected override IEnumerator<Wait> Go()
     {
-        Entity monica = FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Entity monica = FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
 
         for (int i = 0; i < 5; i++)
         {
@@ -50,7 +50,7 @@ public class MonicaPlantCropsRoutine : RoutineStateMachine
     /// </summary>
     protected override void Skip()
     {
-        FetchRequiredActor(NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate).RemoveAnimationOverload();
+        FetchRequiredActor(NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate).RemoveAnimationOverload();
         FarmServices.PlantCropsForNpc(World, Entity, NpcId.Monica);
     }
 }

@@ -19,7 +19,7 @@ public class MonicaPrepareCoffeeRoutine : RoutineStateMachine
     protected override IEnumerator<Wait> Go()
     {
         // Starts the walk to "prepare", and Cook waits until it ends.
-        FetchRequiredActor(Core.NpcId.Monica, allowSpawn: Services.NpcInitializeFlags.DoNotActivate).SetPathfind(FetchRequiredAnchor("prepare"));
+        FetchRequiredActor(Core.NpcId.Monica, flags: Services.NpcInitializeFlags.DoNotActivate).SetPathfind(FetchRequiredAnchor("prepare"));
         yield return GoTo(Cook);
     }
 
@@ -29,7 +29,7 @@ public class MonicaPrepareCoffeeRoutine : RoutineStateMachine
     /// </summary>
     protected IEnumerator<Wait> Cook()
     {
-        Bang.Entities.Entity monica = FetchRequiredActor(Core.NpcId.Monica, allowSpawn: Services.NpcInitializeFlags.DoNotActivate);
+        Bang.Entities.Entity monica = FetchRequiredActor(Core.NpcId.Monica, flags: Services.NpcInitializeFlags.DoNotActivate);
         while (monica.IsMoving())
         {
             yield return Wait.NextFrame;

@@ -16,7 +16,7 @@ public class MonicaTendCropsRoutine : RoutineStateMachine
 {
     protected override IEnumerator<Wait> Go()
     {
-        Bang.Entities.Entity monica = FetchRequiredActor(Core.NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate);
+        Bang.Entities.Entity monica = FetchRequiredActor(Core.NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate);
 
         // Waters tiles tile0 to tile5 in order without walking, so the actor stays where she
         // already stands.
@@ -47,7 +47,7 @@ public class MonicaTendCropsRoutine : RoutineStateMachine
     /// </summary>
     protected override void Skip()
     {
-        FetchRequiredActor(Core.NpcId.Monica, allowSpawn: NpcInitializeFlags.DoNotActivate).RemoveAnimationOverload();
+        FetchRequiredActor(Core.NpcId.Monica, flags: NpcInitializeFlags.DoNotActivate).RemoveAnimationOverload();
         FarmServices.PlantCropsForNpc(World, Entity, Core.NpcId.Monica);
     }
 }

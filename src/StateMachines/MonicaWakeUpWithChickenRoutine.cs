@@ -6,7 +6,6 @@ using Murder;
 using Murder.Assets;
 using Murder.Attributes;
 using Murder.Components;
-using Murder.Components.Cutscenes;
 using Murder.Core.Ai;
 using Murder.Core.Graphics;
 using Murder.Diagnostics;
@@ -47,7 +46,7 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
     {
         var player = World.GetUniqueEntityPlayer();
 
-        var monica = FetchRequiredActor(NpcId.Monica, context: nameof(Go));
+        var monica = FetchRequiredActor(NpcId.Monica, caller: nameof(Go));
         // The chicken is spawned at the door, offset 15 right and 15 up from the anchor, and loses
         // its prefab state machine so it stays put until a later state gives it one.
         _chickenEntity = AssetServices.Create(World, _chicken);
@@ -134,9 +133,9 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
         // interrupted.
         RecordPlayed = true;
 
-        var monica = FetchRequiredActor(NpcId.Monica, context: nameof(GoToThomas));
+        var monica = FetchRequiredActor(NpcId.Monica, caller: nameof(GoToThomas));
 
-        monica.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomas)), PathfindAlgorithmKind.Jps);
+        monica.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomas)), PathfindAlgorithmKind.Astar);
 
         // Wait for monica to finish
         while (monica.IsMoving())
@@ -160,9 +159,9 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
 
         RecordPlayed = true;
 
-        var monica = FetchRequiredActor(NpcId.Monica, context: nameof(GoToThomasWithChicken));
+        var monica = FetchRequiredActor(NpcId.Monica, caller: nameof(GoToThomasWithChicken));
 
-        monica.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomasWithChicken)), PathfindAlgorithmKind.Jps);
+        monica.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomasWithChicken)), PathfindAlgorithmKind.Astar);
 
         // wait a little in case monica "teleports" to somewhere just to pathfind back to the same node (just an auto-correct
         //  warp without any other movement).
@@ -173,7 +172,7 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
         chicken.SetOverrideAgentSpeed(monica.GetAgent().Speed);
         // The chicken stops 20 right and 10 down from Monica's spot so the two do not end on the
         // same point.
-        chicken.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomasWithChicken)) + new Vector2(20, 10), PathfindAlgorithmKind.Jps);
+        chicken.SetPathfind(FetchRequiredAnchor("thomas-garden", nameof(GoToThomasWithChicken)) + new Vector2(20, 10), PathfindAlgorithmKind.Astar);
 
         var pickup = chicken.TryFetchChild("Pickup");
         // The chicken cannot be picked up while it walks; AssignChickenToArea lifts this once it
@@ -210,7 +209,7 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
 
     protected IEnumerator<Wait> StayAtThomas()
     {
-        var monica = FetchRequiredActor(NpcId.Monica, context: nameof(StayAtThomas));
+        var monica = FetchRequiredActor(NpcId.Monica, caller: nameof(StayAtThomas));
         MonicaAtThomas(monica);
         // This state never ends by itself, so Monica keeps the garden situation until the routine
         // is stopped.

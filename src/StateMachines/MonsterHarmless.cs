@@ -18,6 +18,8 @@ using Road.Messages;
 using Road.Services;
 
 using System.Numerics;
+using Bang.Components;
+using Murder.Core.Ai;
 
 namespace Road.StateMachines;
 
@@ -116,7 +118,7 @@ public class MonsterHarmless : EnemyStateMachine
     private IEnumerator<Wait> Spawn()
     {
         _isIdle = false;
-        Entity.SetAnimationOverload("spawn", overrideFacing: false, loop: true);
+        Entity.SetAnimationOverload("spawn", ignoreFacing: false, loop: true);
         yield return Wait.ForMessage<AnimationCompleteMessage>();
         yield return GoTo(Idle);
     }
@@ -218,7 +220,7 @@ public class MonsterHarmless : EnemyStateMachine
                         patience = maxPatience; 
                     }
 
-                    Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.SimplePathfind);
+                    Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.Astar);
                     updatePathtime = 0.1f;
                 }
                 else

@@ -55,7 +55,7 @@ namespace Road.StateMachines
 					var shield =  Entity.TryFetchChild("Shield");
 					if (shield != null)
 					{
-						shield.SetAnimationOverload("shine", wait: false);
+						shield.SetAnimationOverload("shine", false);
 						shield.SetFlashSprite(Game.Now + 0.1f);
 					}
 					break;
@@ -270,7 +270,7 @@ namespace Road.StateMachines
 				Vector2 targetDelta = (targetEntity - origin).Normalized();
 				Direction facing = DirectionHelper.FromVector(targetDelta);
 				Entity.SetFacing(facing);
-				Entity.SetAnimationOverload("attack", wait: false);
+				Entity.SetAnimationOverload("attack", false);
 				// The agent is turned off so the 300 velocity with 0.2 friction drives the lunge,
 				// and steering does not override it. RemoveDisableAgent below turns it back on.
 				Entity.SetDisableAgent();
@@ -340,7 +340,7 @@ namespace Road.StateMachines
 				var shield2 = Entity.TryFetchChild("Shield");
 				if (shield2 != null)
 				{
-					shield2.SetAnimationOverload("shine", wait: false);
+					shield2.SetAnimationOverload("shine", false);
 				}
 
 				var wait = 0.5f;
@@ -380,7 +380,7 @@ namespace Road.StateMachines
 			Entity.TryFetchChild("Health")?.Destroy();
 			RoadEntityServices.StopMoving(Entity);
 			
-			Entity.SetAnimationOverload("die", wait:true);
+			Entity.SetAnimationOverload("die", true);
 			// The shield scale shrinks by 0.6 per second, so it disappears after about 1.7 s if
 			// the animation is still running.
 			float size = 1f;

@@ -105,7 +105,7 @@ namespace Road.StateMachines
 			Entity.TryFetchChild("Health")?.Destroy();
 			RoadEntityServices.StopMoving(Entity);
 			
-		    Entity.SetAnimationOverload("die", wait:true);
+		    Entity.SetAnimationOverload("die", true);
 			yield return Wait.ForMessage<AnimationCompleteMessage>();
 
 			Entity.Destroy();
@@ -126,7 +126,7 @@ namespace Road.StateMachines
 					// We are not spawned yet. Play spawn animation first.
 					if (!_spawned)
 					{
-						var animationOverloadProperties = Murder.Services.AnimationOverloadProperties.Symmetrical;
+						var animationOverloadProperties = Murder.Services.AnimationOverloadProperties.IgnoreFacing;
 						var facing = Entity.TryGetFacing();
 						if (facing != null)
 						{

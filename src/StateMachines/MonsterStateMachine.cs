@@ -10,7 +10,6 @@ using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
-using Road.Common;
 using Road.Components;
 using Road.Components.Ai;
 using Road.Components.Damage;
@@ -20,6 +19,7 @@ using Road.StateMachines.AiStates;
 using System.Numerics;
 using Murder.Attributes;
 using Murder.Helpers;
+using Bang.Components;
 
 namespace Road.StateMachines;
 

@@ -76,7 +76,7 @@ public class MovableTargetStateMachine : StateMachine
             box.SetPosition(position.WithLocal(leftTarget));
         }
 
-        Vector2 origin = Entity.GetPosition().Vector2;
+        Vector2 origin = Entity.GetPosition().ToVector2();
 
         // The stops are stored in world space because the update loop sets a global position.
         _leftTarget = leftTarget + origin;

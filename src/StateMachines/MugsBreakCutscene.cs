@@ -101,7 +101,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
 
         // Play the animation!
         Guid? overrideSit = Road.Services.LibraryServices.TryGetAnimation(PlayerAnimation.Sit);
-        player.PlayAnimationOverload("closer_se_idle", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.StopOnLastFrame, 0, overrideSit);
+        player.PlayAnimationOverload("closer_se_idle", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze, 0, overrideSit);
 
         // Play the Zzz.
         RoadDialogueServices.PlayZzzEmote(player, World);
@@ -148,7 +148,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
 
         // Play the animation!
         Guid? overrideSit = Road.Services.LibraryServices.TryGetAnimation(PlayerAnimation.Sit);
-        player.PlayAnimationOverload("closer_se_idle", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.StopOnLastFrame, 0, overrideSit);
+        player.PlayAnimationOverload("closer_se_idle", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze, 0, overrideSit);
 
         // Play the Zzz.
         RoadDialogueServices.PlayZzzEmote(player, World);
@@ -160,7 +160,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
         using (SuspendNpcState suspendGunter = new(gunter)) // Keep gunter in our pocket until cutscene is over.
         {
             gunter.SetPosition(FetchRequiredAnchor(myEntity, "gunter", nameof(PassWithGunter)));
-            gunter.PlayAnimationOverload(["lean_se", "leaned_se"], AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.StopOnLastFrame, 15);
+            gunter.PlayAnimationOverload(["lean_se", "leaned_se"], AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze, 15);
 
             while (World.TryGetUniqueAdvanceTimeUiShowing().HasValue)
             {
@@ -177,7 +177,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
 
             yield return Wait.ForSeconds(.5f);
 
-            gunter.PlayAnimationOverload("lean_return_se", AnimationOverloadProperties.StopOnLastFrame, 15);
+            gunter.PlayAnimationOverload("lean_return_se", AnimationOverloadProperties.Freeze, 15);
             gunter.SetFacing(Direction.Down);
 
             // Capped at 0.6 seconds so a missing completion message cannot stall the cutscene.

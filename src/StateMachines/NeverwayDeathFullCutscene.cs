@@ -10,7 +10,6 @@ using Murder.Services;
 
 using Murder.Assets.Graphics;
 using Murder.Assets;
-using Road.Services.Debug;
 
 namespace Road.StateMachines;
 /// <summary>

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Contexts;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
@@ -10,14 +9,13 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Core.Dialogs;
 using Murder.Diagnostics;
-using Murder.Diagnostics.Tracy;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Messages;
 using Road.Services;
 using System.Numerics;
+using Murder.Core.Graphics;
 
 namespace Road.StateMachines;
 

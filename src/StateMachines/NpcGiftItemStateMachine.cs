@@ -4,7 +4,6 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Attributes;
 using Murder.Core.Graphics;
-using Murder.Core.Localization;
 using Murder.Core.Input;
 using Murder.Core.Physics;
 using Murder.Services;
@@ -19,7 +18,7 @@ using Road.Services;
 using System.Numerics;
 using System;
 using Murder.Core;
-using Murder.Core.Graphics.Transition;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -92,7 +91,7 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
         Entity.SetCustomDraw(Draw);
 
         // The zoom is set back to 1 on both exit paths below.
-        RoadEffectServices.StartZoomFromCurrent(World, 1.05f);
+        RoadEffectServices.StartZoomFromCurrent(World, 1.05f, 1f);
 
         // Keeps the player stopped until the routine ends, whichever path it takes.
         using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
@@ -113,14 +112,14 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
                 // delay.
                 if (_exit)
                 {
-                    RoadEffectServices.StartZoomFromCurrent(World, 1f);
+                    RoadEffectServices.StartZoomFromCurrent(World, 1f, 1f);
                     Entity.RemoveCustomDraw();
                     Entity.RemoveStateMachine();
                     yield break;
                 }
             }
 
-            if (_menu.Canceled || Game.Input.PressedAndConsume(GameInputs.Exit))
+            if (_menu.Canceled || Game.Input.PressedAndConsume(InputButtons.Cancel))
             {
                 break;
             }
@@ -129,7 +128,7 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
         }
 
         _close = Game.NowUnscaled;
-        RoadEffectServices.StartZoomFromCurrent(World, 1f);
+        RoadEffectServices.StartZoomFromCurrent(World, 1f, 1f);
 
         // Gives the closing animation time to play before drawing stops.
         yield return Wait.ForSeconds(0.1f);
@@ -150,7 +149,7 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
         while (true)
         {
             // Confirming using gifts
-            if (Game.Input.PressedAndConsume(GameInputs.Confirm))
+            if (Game.Input.PressedAndConsume(InputButtons.Submit))
             {
                 _close = Game.NowUnscaled;
                 // Lets the close animation start, then hides the menu before the NPC reacts.
@@ -196,7 +195,7 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
             }
 
             // Exit
-            if (Game.Input.PressedAndConsume(GameInputs.Exit) || Game.Input.GetAxis(PlayerInput.Axis.Pointer).Pressed)
+            if (Game.Input.PressedAndConsume(InputButtons.Cancel) || Game.Input.GetAxis(PlayerInput.Axis.Pointer).Pressed)
             {
                 break;
             }

@@ -20,8 +20,6 @@ using Murder.Components;
 using Murder.Core;
 using Murder.Messages;
 using Murder.Utilities.Attributes;
-using Neverway.Core.Quests;
-using Neverway.Core.Quests.Releases;
 
 namespace Road.StateMachines;
 
@@ -183,7 +181,7 @@ public partial class NpcRoutineScheduleManagerStateMachine : StateMachine
 
             // An entry filled with the Missing marker is not default, so that tracker is kept
             // alive.
-            if (!bestRoutines.ContainsKey(id) || bestRoutines[id] == default)
+            if (!bestRoutines.ContainsKey(id) || bestRoutines[id].Equals(default(RoutineSchedule)))
             {
                 GameLogger.Verbose($"[Checking removal] {id} didn't have a routine this time slot... It could have been deleted.");
                 entity.Die();

@@ -26,6 +26,7 @@ using Road.Core.Npcs;
 using Road.Interactions;
 using Road.Messages;
 using Road.Services;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -106,7 +107,7 @@ class NpcStatusUiStateMachine : StatusUiStateMachine
     {
         while (true)
         {
-            if (Game.Input.Pressed(PlayerButtons.Cancel))
+            if (Game.Input.Pressed(InputButtons.Cancel))
             {
                 _exit = true;
             }

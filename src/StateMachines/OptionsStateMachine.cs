@@ -20,7 +20,6 @@ using Murder.Utilities.Attributes;
 using Road.Assets;
 using Road.Components;
 using Road.Core;
-using Road.CustomMenus;
 using Road.Data;
 using Road.Messages;
 using Road.Services;
@@ -31,6 +30,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Numerics;
 using System.Text.Json;
+using Road.Core.Input;
 using static Bang.StateMachines.StateMachine;
 using LibraryServices = Road.Services.LibraryServices;
 
@@ -371,7 +371,7 @@ public partial class OptionsStateMachine : StateMachine
                     _lastTimeChangedSetting = quitTime;
                     _openedSettingsStartTime = quitTime;
                     // GoToCredits stops this machine after the fade and queues the credits world.
-                    yield return GoToCredits();
+                    yield return Wait.ForRoutine(GoToCredits());
                 }
 
                 yield return Wait.NextFrame;
@@ -381,7 +381,7 @@ public partial class OptionsStateMachine : StateMachine
 
                 // Submit only does something on the General tab. Toggles, cycling settings and
                 // volumes on other tabs respond to Left and Right instead.
-                if (Game.Input.Pressed(Buttons.Submit))
+                if (Game.Input.Pressed(InputButtons.Submit))
                 {
                     switch ((OptionsTabs)_tabsMenu.Index)
                     {
@@ -880,11 +880,11 @@ public partial class OptionsStateMachine : StateMachine
                                 break;
                         }
                     }
-                    else if (Game.Input.Pressed(Buttons.Cancel))
+                    else if (Game.Input.Pressed(InputButtons.Cancel))
                     {
                         // A short real-time pause before leaving, so the Cancel press is not also
                         // read by the next menu.
-                        yield return Wait.ForSecondsRealTime(.1f);
+                        yield return Wait.ForSecondsRealtime(.1f);
 
                         _tabsMenu.PlaySfx(true);
                         _optionsMenu.PlaySfx(false);

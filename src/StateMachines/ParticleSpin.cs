@@ -2,6 +2,7 @@ using Bang.StateMachines;
 using System.Numerics;
 using Murder;
 using Bang;
+using Bang.Entities;
 
 namespace Road.StateMachines;
 

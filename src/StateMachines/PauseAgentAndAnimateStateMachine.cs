@@ -7,7 +7,6 @@ using Murder.Services;
 using Murder.Components;
 using Murder.Attributes;
 using Murder.Messages;
-using Murder.Prefabs;
 using Murder.Serialization;
 using Murder.Utilities.Attributes;
 using Road.Services;
@@ -58,7 +57,7 @@ public class PauseAgentAndAnimateStateMachine : CutsceneStateMachine
         {
             // Agent sprites use an overload that holds the last frame and is removed afterwards;
             // others play the sprite animation directly.
-            target.PlayAnimationOverload(Animations, AnimationOverloadProperties.StopOnLastFrame);
+            target.PlayAnimationOverload(Animations, AnimationOverloadProperties.Freeze);
         }
         else
         {

@@ -148,12 +148,12 @@ public partial class PauseMenu
 
         if (!selectedItem.Item.CanBeDropped)
         {
-            entireOffsetVertically.Y += UiServices.DrawButtonWithRectangle(render, buttonSize, initialSize + entireOffsetVertically, RoadGame.Resources.Items.CannotBeDropped, isModal: false, Vector2.Zero, 0.65f, ButtonSettings.Deactivated);
+            entireOffsetVertically.Y += UiServices.DrawButtonWithRectangle(render, buttonSize, initialSize + entireOffsetVertically, RoadGame.Resources.Items.CannotBeDropped, false, Vector2.Zero, 0.65f, ButtonSettings.Deactivated);
         }
         else
         {
             ButtonSettings deactivated = _canChangeEquipmentOrDropItems ? ButtonSettings.None : ButtonSettings.Deactivated;
-            entireOffsetVertically.Y += UiServices.DrawButtonWithRectangle(render, buttonSize, initialSize + entireOffsetVertically, RoadGame.Resources.Items.Drop, isModal: false, Vector2.Zero, 0.65f, deactivated);
+            entireOffsetVertically.Y += UiServices.DrawButtonWithRectangle(render, buttonSize, initialSize + entireOffsetVertically, RoadGame.Resources.Items.Drop, false, Vector2.Zero, 0.65f, deactivated);
         }
         // The total button height is returned, so the item description starts below the buttons.
         return entireOffsetVertically;

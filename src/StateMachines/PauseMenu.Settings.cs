@@ -12,6 +12,7 @@ using Road.Assets;
 using Road.Core;
 using Road.Services;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -95,7 +96,7 @@ public partial class PauseMenu
         _inOptionsInSettings = true;
         bool quit = false;
 
-        _options = new OptionsStateMachine(isPauseMenu: true);
+        _options = new OptionsStateMachine(isPlayingGame: true);
 
         Entity optionsHelper = UiServices.CreateOptionsUi(World, Entity, _options);
         while (true)
@@ -107,7 +108,7 @@ public partial class PauseMenu
                 quit = true;
             }
 
-            if (Game.Input.Pressed(RoadInputs.CloseMenu))
+            if (Game.Input.Pressed(InputButtons.Cancel))
             {
                 SoundServices.Play(_back);
                 quit = true;
@@ -162,7 +163,7 @@ public partial class PauseMenu
                         break;
                 }
             }
-            else if (Game.Input.Pressed(RoadInputs.CloseMenu))
+            else if (Game.Input.Pressed(InputButtons.Cancel))
             {
                 escapeScreen = true;
             }

@@ -17,6 +17,8 @@ using Road.Services;
 using Road.StateMachines.Computer;
 using System.Collections.Immutable;
 using System.Numerics;
+using Bang.Entities;
+using Road.Core.Dialogs;
 using Color = Murder.Core.Graphics.Color;
 
 namespace Road.StateMachines;
@@ -219,16 +221,16 @@ public partial class PauseMenu
                 _currentTabChangeTime,
                 _lastTimeClicked > _abilitiesMenu.LastMovedSucessfully ? _abilitiesMenu.LastMovedSucessfully - 0.5f : _abilitiesMenu.LastMovedSucessfully,
                 _abilitiesMenu.Selection,
-                isFionaSelected: !_selectedSlot.HasValue,
-                isFocused: false
+                !_selectedSlot.HasValue,
+                false
             );
 
             if (_selectedSlot is int selectedSlot)
             {
                 LevelUpWindow.DrawAbilityModal(
                     getBatch,
-                    slot: selectedSlot,
-                    totalRect: innerSize,
+                    selectedSlot,
+                    innerSize,
                     _selectAbilityMenu,
                     _availableAbilitiesMask,
                     _soulbonds,

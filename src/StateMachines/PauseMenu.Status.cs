@@ -17,6 +17,7 @@ using Road.Core.Runtime;
 using Road.Services;
 using System.Collections.Immutable;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -62,7 +63,7 @@ public partial class PauseMenu
         {
             // Any confirm, move or horizontal overflow in the temporary list switches to the
             // permanent list, but only if that list has entries.
-            if (Game.Input.VerticalMenu(ref _buffTemporaryListInfo) || Game.Input.Pressed(RoadInputs.Interact) || _buffTemporaryListInfo.OverflowX != 0)
+            if (Game.Input.VerticalMenu(ref _buffTemporaryListInfo) || Game.Input.Pressed(InputButtons.Interact) || _buffTemporaryListInfo.OverflowX != 0)
             {
                 if (_permanentBuffsCache?.Count > 0)
                 {

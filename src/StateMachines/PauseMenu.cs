@@ -27,6 +27,7 @@ using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using System.Numerics;
 using System.Text.Json.Serialization;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 public partial class PauseMenu : StateMachine
@@ -340,8 +341,8 @@ public partial class PauseMenu : StateMachine
         { Sounds = _menuSounds };
 
         _buttonsTutorial = ImmutableArray.Create(
-            new ButtonTutorialInfo(id: RoadInputs.ChangeTabs, name: RoadGame.Resources.Buttons.ChangeTabs, inputType: InputType.AxisX),
-            new ButtonTutorialInfo(id: RoadInputs.CloseMenu, name: RoadGame.Resources.Buttons.Close, inputType: InputType.Button)
+            new ButtonTutorialInfo(button: InputAxis.Ui, text: RoadGame.Resources.Buttons.ChangeTabs, inputType: InputType.AxisX),
+            new ButtonTutorialInfo(button: InputButtons.Cancel, text: RoadGame.Resources.Buttons.Close, inputType: InputType.Button)
         );
 
         // Equipment and drop actions are allowed unless the player is busy, for example sitting,
@@ -397,7 +398,7 @@ public partial class PauseMenu : StateMachine
         // Stops the persistent pause snapshot that StartPause started. Without this, the paused
         // mix would stay after the menu closes.
         SoundServices.Stop(LibraryServices.GetUiSoundDatabase().PauseSnapshot);
-        UiServices.FoldBuffs(World, immediately: false);
+        UiServices.FoldBuffs(World, false);
         UiServices.FoldTodo(World);
         // Every Mask2D holds a render target that is created on first draw. Each one must be
         // disposed here or its GPU memory leaks.
@@ -452,13 +453,13 @@ public partial class PauseMenu : StateMachine
 
         // Consumes the key that opened the menu, so the same press is not read again as a close on
         // the first Main frame.
-        Game.Input.Consume(RoadInputs.CloseMenu);
-        Game.Input.Consume(RoadInputs.Pause);
+        Game.Input.Consume(InputButtons.Cancel);
+        Game.Input.Consume(InputButtons.Cancel);
 
         Entity.SetCustomDraw(DrawPauseMenu);
         UiSoundDatabaseAsset ui = LibraryServices.GetUiSoundDatabase();
         SoundServices.Play(ui.Pause);
-        SoundServices.Play(ui.PauseSnapshot, SoundLayer.Ui, SoundProperties.Persist);
+        SoundServices.Play(ui.PauseSnapshot, SoundLayer.UI, SoundProperties.Persist);
 
         _open = Game.NowUnscaled;
 
@@ -540,11 +541,11 @@ public partial class PauseMenu : StateMachine
 
                 // The global close check runs after the tab routine. A tab routine that waited,
                 // for example for dialogue, has already used its frames.
-                if (Game.Input.Pressed(RoadInputs.CloseMenu) || Game.Input.Pressed(RoadInputs.Pause))
+                if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _close = Game.NowUnscaled;
                     yield return Wait.ForSeconds(0.10f);
-                    Game.Input.Consume(RoadInputs.CloseMenu);
+                    Game.Input.Consume(InputButtons.Cancel);
                     DestroyAndResume();
                 }
             }
@@ -556,7 +557,7 @@ public partial class PauseMenu : StateMachine
     /// </summary>
     private bool CheckCurrentTab()
     {
-        Point pressedTab = Game.Input.GetAxis(RoadInputs.ChangeTabs).PressedValue;
+        Point pressedTab = Game.Input.GetAxis(InputAxis.Ui).PressedValue;
         int startTabIndex = _currentTabIndex;
         // Wraps around. With 4 tabs, moving left from 0 gives 3, and moving right from 3 gives 0.
         _currentTabIndex = Calculator.WrapAround(_currentTabIndex + pressedTab.X, 0, _tabsDescription.Length - 1);
@@ -571,7 +572,7 @@ public partial class PauseMenu : StateMachine
             // tabs unfold it again only if it is not already unfolded.
             if (newTab == Tab.Status || newTab == Tab.Social)
             {
-                UiServices.FoldBuffs(World, immediately: true);
+                UiServices.FoldBuffs(World, true);
             }
             else if (!Entity.HasUnfoldBuff())
             {
@@ -728,8 +729,7 @@ public partial class PauseMenu : StateMachine
 
         UiServices.DrawUiBackgroundFade(
             render,
-            alphaMultiplier: appear * (1 - disappear),
-            bottomOnly: true
+            appear * (1 - disappear)
         );
 
         // BackOut overshoots, so the panel rises 25 px and bounces slightly past its resting

@@ -49,7 +49,7 @@ namespace Road.StateMachines
                     if (damage.TryGetDamageDealer() is DamageDealerComponent dealer)
                     {
                         var info = dealer.Info;
-                        info.Damage = damageValue;
+                        info = info with { Damage = damageValue };
                         // The info is a copied value, so it has to be written back to the dealer
                         // and the dealer set on the entity again.
                         dealer.Info = info;

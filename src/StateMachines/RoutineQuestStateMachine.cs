@@ -29,7 +29,7 @@ public abstract class RoutineQuestStateMachine : RoutineStateMachine
 
     protected override void OnStartImpl()
     {
-        var target = FetchRequiredActor(TargetNpc, context: nameof(OnStartImpl));
+        var target = FetchRequiredActor(TargetNpc, caller: nameof(OnStartImpl));
         if (ShowQuest)
         {
             // Only set when ShowQuest is true.
@@ -48,7 +48,7 @@ public abstract class RoutineQuestStateMachine : RoutineStateMachine
     {
         Advance();
 
-        var target = FetchRequiredActor(TargetNpc, context: nameof(OnAfterRecordPlayedModified));
+        var target = FetchRequiredActor(TargetNpc, caller: nameof(OnAfterRecordPlayedModified));
         target.RemoveWaitingForQuest();
     }
 
@@ -81,7 +81,7 @@ public abstract class RoutineQuestStateMachine : RoutineStateMachine
 
     protected Entity FetchRequiredActor()
     {
-        return FetchRequiredActor(TargetNpc, context: nameof(FetchRequiredActor));
+        return FetchRequiredActor(TargetNpc, caller: nameof(FetchRequiredActor));
     }
 
 }

@@ -11,7 +11,6 @@ using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
-using RoadGame.Resources;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Road.StateMachines
@@ -47,7 +46,7 @@ namespace Road.StateMachines
             player.SetVerticalPosition(3f, 80f);
             // Interacting with something in range drops the scooter, and the sword, dash and
             // sitting are blocked while riding.
-            player.SetSkillEquipped(new(
+            player.SetSkillEquipped(new SkillEquippedComponent(
                 SkillEquippedFlags.UnequipOnInteractWithRange
                     | SkillEquippedFlags.UseCustomWalkParticles
                     | SkillEquippedFlags.SupportLand,

@@ -34,6 +34,7 @@ using Murder.Utilities.Attributes;
 using Murder.Core.Dialogs;
 using Murder.Messages;
 using Bang;
+using Road.Core.Input;
 
 namespace Road.StateMachines;
 
@@ -126,7 +127,11 @@ public class SellItemsStateMachine : StateMachine
         // Runs before the wait so the lists and menus are ready for the first Draw call.
         Initialize();
         
-        yield return Wait.For(() => Game.NowUnscaled > _open, draw: Draw);
+        Entity.SetCustomDraw(Draw);
+        while (Game.NowUnscaled <= _open)
+        {
+            yield return Wait.NextFrame;
+        }
 
         var assets = LibraryServices.GetUiSkin();
         var settings = assets.UiSound;
@@ -145,7 +150,7 @@ public class SellItemsStateMachine : StateMachine
             // See if we switch menus based on availability
             browsingPlayer = ToggleBrowsingModeIfNeeded(browsingPlayer);
             
-            if (!PlayerInput.WasButtonJustPressed(GameplayButtons.SelectItem))
+            if (!PlayerInput.WasButtonJustPressed(InputButtons.Submit))
             {
                 // menu is a copy of the struct field, so Select and Scroll changes made through it
                 // do not reach _playerMenu or _sellMenu.

@@ -20,6 +20,12 @@ using Road.Services;
 using System.ComponentModel.DataAnnotations;
 using System.Numerics;
 using System.Runtime.InteropServices;
+using Bang;
+using Murder.Assets;
+using Murder.Assets.Graphics;
+using Bang.Entities;
+using Helpers = Murder.Helpers;
+using Utilities = Murder.Utilities;
 
 namespace Road.StateMachines;
 
@@ -179,7 +185,7 @@ public class ServerSwordTerminal : CutsceneStateMachine
                 Guid fallGuid = LibraryServices.TryGetAnimation(PlayerAnimation.FallSide);
                 // DontPersist together with OverridePrevious lets the later "stand_up" overload
                 // replace the fallen pose.
-                EntityServices.PlayAnimationOverload(player, ImmutableCollectionsMarshal.AsImmutableArray(["fall_back", "fallen"]), AnimationOverloadProperties.OverridePrevious | AnimationOverloadProperties.DontPersist, 0, fallGuid);
+                EntityServices.PlayAnimationOverload(player, ImmutableCollectionsMarshal.AsImmutableArray(["fall_back", "fallen"]), AnimationOverloadProperties.OverridePrevious, 0, fallGuid);
                 player.SendAnimationEventMessage("ouch");
                 yield return Wait.ForSeconds(1.5f);
 
@@ -379,7 +385,7 @@ public class ServerSwordTerminal : CutsceneStateMachine
                 Guid tiredGuid = LibraryServices.TryGetAnimation(PlayerAnimation.Tired);
                 // The loop animation only ends on timeout, so this wait always lasts the full 5s
                 // unless another animation completes sooner.
-                EntityServices.PlayAnimationOverload(player, ["tired_start", "tired_loop"], AnimationOverloadProperties.OverridePrevious | AnimationOverloadProperties.DontPersist, 0, tiredGuid);
+                EntityServices.PlayAnimationOverload(player, ["tired_start", "tired_loop"], AnimationOverloadProperties.OverridePrevious, 0, tiredGuid);
                 yield return Wait.ForMessage<AnimationCompleteMessage>(player, 5f);
 
                 // Show post-login dialog

@@ -20,6 +20,7 @@ using Murder.Helpers;
 using Road.Messages;
 using System;
 using Murder.Messages.Physics;
+using Bang.Components;
 
 namespace Road.StateMachines;
 

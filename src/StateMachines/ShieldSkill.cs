@@ -35,7 +35,7 @@ namespace Road.StateMachines
             );
             player.SetCanBeStunned();
             var @overload = LibraryServices.TryGetAnimation(PlayerAnimation.Shield);
-            EntityServices.PlayAnimationOverload(player, "pickup", overrideAnimation: @overload);
+            EntityServices.PlayAnimationOverload(player, "pickup", customSprite: @overload);
             // Wait up to 0.24 seconds of game time, and stop early if a stun lands.
             var waitFrames = Game.Now + 0.24f;
             while (Game.Now <= waitFrames && !player.HasStun())
@@ -65,7 +65,7 @@ namespace Road.StateMachines
             Entity.SendAnimationEventMessage("equip");
             // Attacking also drops the shield; unlike the scooter, this is on top of interacting
             // in range.
-            player.SetSkillEquipped(new(SkillEquippedFlags.UnequipOnInteractWithRange | SkillEquippedFlags.UnequipOnAttack,
+            player.SetSkillEquipped(new SkillEquippedComponent(SkillEquippedFlags.UnequipOnInteractWithRange | SkillEquippedFlags.UnequipOnAttack,
                 StopSelectedFlags.Sword | StopSelectedFlags.Dash | StopSelectedFlags.Sit));
         }
         protected override void UnequipImpl(Entity player)

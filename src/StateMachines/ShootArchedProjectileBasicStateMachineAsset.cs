@@ -1,7 +1,6 @@
 using Bang;
 using Bang.Interactions;
 using Bang.StateMachines;
-using Bang.UI;
 using Murder;
 using Murder.Assets;
 using Murder.Attributes;

@@ -78,8 +78,8 @@ public class SleepUntilNeverwayCutscene : CutsceneStateMachine
         
         _bed.PlaySpriteAnimation("sleeping");
         
-        SoundServices.Stop(SoundLayer.Gameplay, exceptThemes: true);
-        SoundServices.Stop(SoundLayer.UI, exceptThemes: true);
+        SoundServices.Stop(SoundLayer.World);
+        SoundServices.Stop(SoundLayer.UI);
         // A slow zoom to 1.4 over 15 seconds, still under way when the fade starts 7 seconds
         // later.
         RoadEffectServices.StartZoomFromCurrent(World, 1.4f, 15);

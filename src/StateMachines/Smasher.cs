@@ -12,14 +12,12 @@ using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Murder.Core;
 using Murder.Components;
-using Murder.ECS;
 using Bang;
 using Bang.Components;
 using Bang.Entities;
 using Road.Assets;
 using Road.Core;
 using Road.Messages;
-using Murder.Services.SpatialHashing;
 using Road.Services;
 
 namespace Road.StateMachines;
@@ -123,7 +121,7 @@ public class Smasher : StateMachine
                 Vector2 position = dmg.GetGlobalPosition();
                 // The tile is sampled 4 pixels above the position, so the blast is judged by the
                 // tile just over its base.
-                Point tile = (position - new Vector2(0f, 4f)).ToGridPoint();
+                Point tile = (position - new Vector2(0f, 4f)).ToGrid();
 
                 if (map.Map.GetGridMap(tile.X, tile.Y).CollisionType.HasFlag(16))
                 {

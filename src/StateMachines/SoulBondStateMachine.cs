@@ -6,7 +6,6 @@ using Murder;
 using Murder.Components;
 using Murder.Components.Graphics;
 using Murder.Core;
-using Murder.Core.Events;
 using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;

@@ -52,7 +52,7 @@ public abstract class StatusUiStateMachine : Bang.StateMachines.StateMachine
             _timeSinceOpen = Game.NowUnscaled;
         }
         float fadeIn = Calculator.ClampTime(Game.NowUnscaled - _timeSinceOpen, 0.52f);
-        float fadeInFast = Calculator.ClampTime(Game.NowUnscaled - _timeSinceOpen, 0.3f, easing: EaseKind.CubicOut);
+        float fadeInFast = Calculator.ClampTime(Game.NowUnscaled - _timeSinceOpen, 0.3f, easing: EaseKind.CubeOut);
 
         float fade;
         if (_exit)

@@ -213,7 +213,7 @@ public class SwordFightOnSnowTutorialStateMachine : StateMachine
                 Entity.SetAgent(speed, acceleration, 0.2f);
             }
 
-            Entity.SetPathfind(playerPosition, PathfindAlgorithmKind.LineOfSight);
+            Entity.SetPathfind(playerPosition, PathfindAlgorithmKind.Direct);
             // The path target is refreshed only once a second, so the player can drift away from
             // it between updates.
             yield return Wait.ForSeconds(1f);
@@ -407,10 +407,10 @@ public class SwordFightOnSnowTutorialStateMachine : StateMachine
         slash.SetGlobalPosition(position + DirectionHelper.ToVector(direction) * slashDistance);
         slash.SetDamageDealer(new DamageInfo(
             slashDamage,
-            priority: 0.55f,
-            elasticity: 0.1f,
-            vfxOnHit: default,
-            damageType: DamageType.Enemy
+            0.55f,
+            0.1f,
+            default,
+            DamageType.Enemy
         )
         {
             RecoilOnHit = 20

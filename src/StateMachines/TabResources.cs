@@ -25,7 +25,6 @@ using Road.Core.Inventory;
 using Road.Core.Npcs;
 using Road.Messages;
 using Road.Services;
-using Road.Utilities;
 
 namespace Road.StateMachines;
 

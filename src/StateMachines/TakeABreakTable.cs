@@ -12,14 +12,12 @@ using Murder.Serialization;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Utilities.CommonAttributes;
 using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
+using Road.Components.Interactions;
 using Road.Core;
-using Road.DataStructures;
 using Road.Services;
-using static Road.Messages.ChestMessages;
 using System.Collections.Immutable;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
@@ -132,13 +130,13 @@ public class TakeABreakTable : StateMachine
         {
             if (_availableDays != null && !save.Time.HasFlag(_availableDays.Value))
             {
-                Entity.SetInteractOnButtonPress(0, _localizedInteractionName, showsHighlight: true, new (ui.UiStrings.TextUnavailable, ui.NotAllowed.Guid));
+                Entity.SetInteractOnButtonPress(0, _localizedInteractionName, highlightOnRange: true, new (ui.UiStrings.TextUnavailable, ui.NotAllowed.Guid));
             }
             else if (!save.Time.HasFlag(_availableTime) && save.Time.Slot == TimeSlot.Night)
             {
                 var warningText = save.Time.Slot == TimeSlot.Never?
                      ui.UiStrings.TextOnCursed : ui.UiStrings.TextOnTooLate;
-                Entity.SetInteractOnButtonPress(0, _localizedInteractionName, showsHighlight: true, new(warningText, ui.NotAllowed.Guid));
+                Entity.SetInteractOnButtonPress(0, _localizedInteractionName, highlightOnRange: true, new(warningText, ui.NotAllowed.Guid));
             }
             else if (World.TryGetUniqueEntityStopDayTime() == null)
             {
@@ -148,7 +146,7 @@ public class TakeABreakTable : StateMachine
                 Entity.SetInteractOnButtonPress(
                     0, 
                     _localizedInteractionName, 
-                    showsHighlight: true, 
+                    highlightOnRange: true, 
                     new(ui.UiStrings.TextOnTooSoon, ui.NotAllowed.Guid));
             }
             else
@@ -193,13 +191,14 @@ public class TakeABreakTable : StateMachine
 
         const float StaminaThreshold = 1f;
 
-        // HideWhenFarAway and Requirements apply only to the interactive prompt. The warning
-        // prompts set in Idle do not carry Requirements.
+        // Requirements apply only to the interactive prompt. The warning prompts set in Idle do
+        // not carry Requirements.
         var interact = new InteractOnButtonPressComponent(
             2,
             new InteractionInfo(_localizedInteractionName, ui.Icons.Timer),
             !Rules.HasFlag(TakeABreakRules.DoNotHighlight),
-            HideWhenFarAway: true)
+            false,
+            InteractOnRangeProperties.None)
         {
             Requirements = Requirements
         };

@@ -495,7 +495,7 @@ public partial class TeleporterStateMachine : StateMachine
         for (int i = 0; i < places.Length - 1; i++)
         {
             MapPlaces place = places[i];
-            if (!asset.WorldMap.TryGetValue(place, out MapInfo? mapInfo))
+            if (!asset.WorldMap.TryGetValue(place, out MapInfo mapInfo))
             {
                 continue; // Undefined?
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;

@@ -14,7 +14,7 @@ public class ThomasGoToSellmartRoutine : RoutineStateMachine
     {
         // Go to the supermarket
         var actor = FetchRequiredActor(Core.NpcId.Thomas);
-        actor.SetPathfind(FetchRequiredAnchor("outside"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.AllRoadsLead);
+        actor.SetPathfind(FetchRequiredAnchor("outside"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.Astar);
         
         while (actor.IsMoving())
         {
@@ -56,7 +56,7 @@ public class ThomasGoToSellmartRoutine : RoutineStateMachine
                     break;
             }
 
-            actor.SetPathfind(FetchRequiredAnchor(sequence), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.AllRoadsLead);
+            actor.SetPathfind(FetchRequiredAnchor(sequence), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.Astar);
 
             while (actor.IsMoving())
             {

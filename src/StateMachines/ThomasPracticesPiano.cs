@@ -18,7 +18,7 @@ public class ThomasPracticesPiano : RoutineStateMachine
         // away.
         if (thomas.HasInCamera())
         {
-            thomas.SetPathfind(FetchRequiredAnchor("Home"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.AllRoadsLead);
+            thomas.SetPathfind(FetchRequiredAnchor("Home"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.Astar);
             while (thomas.IsMoving())
             {
                 yield return Wait.NextFrame;

@@ -13,7 +13,7 @@ public class ThomasSleepOverHisDeskRoutine : RoutineStateMachine
     protected override IEnumerator<Wait> Go()
     {
         var thomas = FetchRequiredActor(Core.NpcId.Thomas);
-        thomas.SetPathfind(FetchRequiredAnchor("before-desk"), Murder.Core.Ai.PathfindAlgorithmKind.AllRoadsLead);
+        thomas.SetPathfind(FetchRequiredAnchor("before-desk"), Murder.Core.Ai.PathfindAlgorithmKind.Astar);
 
         while (thomas.IsMoving())
         {

@@ -14,7 +14,7 @@ public class ThomasTakeCareOfChickenRoutine : RoutineStateMachine
     protected override IEnumerator<Wait> Go()
     {
         var thomas = FetchRequiredActor(Core.NpcId.Thomas);
-        thomas.SetPathfind(FetchRequiredAnchor("chicken1"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.AllRoadsLead);
+        thomas.SetPathfind(FetchRequiredAnchor("chicken1"), algorithm: Murder.Core.Ai.PathfindAlgorithmKind.Astar);
         while (thomas.IsMoving())
         {
             yield return Wait.NextFrame;
@@ -37,7 +37,7 @@ public class ThomasTakeCareOfChickenRoutine : RoutineStateMachine
                 yield return Wait.NextFrame;
             }
 
-            AnimationOverloadProperties properties = AnimationOverloadProperties.FrameInFPS | AnimationOverloadProperties.Loop;
+            AnimationOverloadProperties properties = AnimationOverloadProperties.Loop;
             EntityServices.PlayAnimationOverload(thomas, "feed-chickens", properties);
 
             // Feeds for 15 to 25 seconds before picking another spot.
@@ -58,7 +58,7 @@ public class ThomasTakeCareOfChickenRoutine : RoutineStateMachine
                 // animation again.
                 properties |= AnimationOverloadProperties.Flip;
             }
-            thomas.SetPathfind(destination, algorithm: Murder.Core.Ai.PathfindAlgorithmKind.ShortestPath);
+            thomas.SetPathfind(destination, algorithm: Murder.Core.Ai.PathfindAlgorithmKind.Astar);
         }
     }
 

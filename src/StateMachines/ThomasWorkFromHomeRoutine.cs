@@ -23,7 +23,7 @@ namespace Road.StateMachines
             var thomas = FetchRequiredActor(NpcId.Thomas, flags: NpcInitializeFlags.DoNotActivate);
 
             // Go to the table
-            thomas.SetPathfind(FetchRequiredAnchor("before-work"), PathfindAlgorithmKind.ClosestPath);
+            thomas.SetPathfind(FetchRequiredAnchor("before-work"), PathfindAlgorithmKind.Astar);
             // Wait for the pathfind to finish before sitting; facing and the work pose are only
             // set once he has arrived.
             while (thomas.IsMoving())

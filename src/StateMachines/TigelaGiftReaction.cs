@@ -84,7 +84,7 @@ public class TigelaGiftReaction : CutsceneStateMachine
         // Stored lower-cased so dialogue can place the item name mid-sentence.
         SaveServices.SetGameplayValue("GiftName", item.FetchFormattedItemName().ToLower());
 
-        GiveItemInteraction.Trigger(World, NpcId.Tigela, _gift, 1);
+        GiveItemInteraction.Trigger(World, NpcId.Tigela, _gift, 1, false);
 
         yield return Wait.ForSeconds(0.5f);
 

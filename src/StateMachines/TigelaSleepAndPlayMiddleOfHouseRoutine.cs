@@ -22,7 +22,7 @@ namespace Road.StateMachines
             while (true)
             {
                 // Go sleep
-                tigela.SetPathfind(FetchRequiredAnchor("sleep"), PathfindAlgorithmKind.Standard);
+                tigela.SetPathfind(FetchRequiredAnchor("sleep"), PathfindAlgorithmKind.Astar);
                 while (tigela.IsMoving())
                     yield return Wait.NextFrame;
                 // Set only after she reaches the sleep anchor, so dialogue treats her as asleep
@@ -41,7 +41,7 @@ namespace Road.StateMachines
                 yield return Wait.ForSeconds(2f);
 
                 // Go play
-                tigela.SetPathfind(FetchRequiredAnchor("play"), PathfindAlgorithmKind.Standard);
+                tigela.SetPathfind(FetchRequiredAnchor("play"), PathfindAlgorithmKind.Astar);
                 while (tigela.IsMoving())
                     yield return Wait.NextFrame;
 

@@ -32,7 +32,7 @@ namespace Road.StateMachines
             // out evenly.
             if (rand == 0)
             {
-                tigela.SetPathfind(FetchRequiredAnchor("sleep-window"), PathfindAlgorithmKind.Standard);
+                tigela.SetPathfind(FetchRequiredAnchor("sleep-window"), PathfindAlgorithmKind.Astar);
                 while (tigela.IsMoving())
                     yield return Wait.NextFrame;
             }
@@ -41,7 +41,7 @@ namespace Road.StateMachines
                 // Set before the walk so the flag is already on while she heads to the bed.
                 SaveServices.SetGameplayValue("IsTigelaSleepingOnBed", true);
 
-                tigela.SetPathfind(FetchRequiredAnchor("Climb-bed"), PathfindAlgorithmKind.Standard);
+                tigela.SetPathfind(FetchRequiredAnchor("Climb-bed"), PathfindAlgorithmKind.Astar);
                 while (tigela.IsMoving())
                     yield return Wait.NextFrame;
                 yield return Wait.ForSeconds(1f);
@@ -53,7 +53,7 @@ namespace Road.StateMachines
             }
             else if (rand == 2)
             {
-                tigela.SetPathfind(FetchRequiredAnchor("Climb-tools"), PathfindAlgorithmKind.Standard);
+                tigela.SetPathfind(FetchRequiredAnchor("Climb-tools"), PathfindAlgorithmKind.Astar);
                 while (tigela.IsMoving())
                     yield return Wait.NextFrame;
                 yield return Wait.ForSeconds(1f);
@@ -75,7 +75,7 @@ namespace Road.StateMachines
             var tigela = FetchRequiredActor(NpcId.Tigela, flags: NpcInitializeFlags.DoNotActivate);
 
             // Go sleep
-            EntityServices.PlayAnimationOverload(tigela, "sleeping", AnimationOverloadProperties.Interruptable | AnimationOverloadProperties.Loop, priority: 15);
+            EntityServices.PlayAnimationOverload(tigela, "sleeping", AnimationOverloadProperties.Interruptable | AnimationOverloadProperties.Loop);
             tigela.SetFreeMovement();
 
             RoadDialogueServices.PlayZzzEmote(tigela, World);

@@ -6,7 +6,6 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Components;
 using Murder.Core.Graphics;
-using Murder.Components.Cutscenes;
 using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;

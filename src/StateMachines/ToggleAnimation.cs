@@ -114,7 +114,7 @@ namespace Road.StateMachines
         {
             switch (_target)
             {
-                case TargetEntity.This:
+                case TargetEntity.Self:
                     return Entity;
 
                 case TargetEntity.Parent:

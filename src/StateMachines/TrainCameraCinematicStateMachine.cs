@@ -9,7 +9,6 @@ using Murder.Components;
 using Murder.Services;
 using Murder.Save;
 using Murder;
-using Murder.Prefabs;
 using Murder.Core.Sounds;
 using Murder.Utilities;
 using System.Numerics;
@@ -29,9 +28,7 @@ using Road.Systems;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;
 using Murder.Core.Physics;
-using Murder.Core.Animations;
 using Road.Assets;
-using Road.Configurations;
 using Bang;
 
 namespace Road.StateMachines;
@@ -423,7 +420,7 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
 
             Guid fallen = LibraryServices.TryGetAnimation(PlayerAnimation.FallSide);
 
-            player.PlayAnimationOverload(["fall_e", "fallen_e"], AnimationOverloadProperties.Repeat | AnimationOverloadProperties.ForceStart | AnimationOverloadProperties.LoadValues, 0, fallen);
+            player.PlayAnimationOverload(["fall_e", "fallen_e"], AnimationOverloadProperties.Loop | AnimationOverloadProperties.IgnoreProgress, 0, fallen);
 
             yield return Wait.ForSeconds(1.1f);
 
@@ -440,7 +437,7 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
 
             yield return Wait.ForSeconds(2f);
 
-            player.PlayAnimationOverload("stand_e", AnimationOverloadProperties.ForceStart | AnimationOverloadProperties.LoadValues, 0, fallen);
+            player.PlayAnimationOverload("stand_e", AnimationOverloadProperties.IgnoreProgress, 0, fallen);
 
             yield return Wait.ForMessage<AnimationCompleteMessage>(player, 1f);
         }
@@ -541,7 +538,7 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
             effectContext.Camera.Shake(1, 1);
 
             var eyesOnMeAnim = LibraryServices.TryGetAnimation(PlayerAnimation.LookBack);
-            player.PlayAnimationOverload(["startled", "startled_idle"], AnimationOverloadProperties.Repeat | AnimationOverloadProperties.ForceStart, 0, eyesOnMeAnim);
+            player.PlayAnimationOverload(["startled", "startled_idle"], AnimationOverloadProperties.Loop | AnimationOverloadProperties.IgnoreProgress, 0, eyesOnMeAnim);
 
             yield return Wait.ForSeconds(2.5f);
 
@@ -561,7 +558,7 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
             camera.Position = cursed2 - half;
 
             player.SetFacing(Direction.Up);
-            player.PlayAnimationOverload(["look_back", "fall_back"], AnimationOverloadProperties.ForceStart, 0, null);
+            player.PlayAnimationOverload(["look_back", "fall_back"], AnimationOverloadProperties.IgnoreProgress, 0, null);
 
             yield return Wait.ForSeconds(2.4f);
 

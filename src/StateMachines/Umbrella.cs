@@ -1,7 +1,6 @@
 using Bang.Entities;
 using Bang.Interactions;
 using Bang.StateMachines;
-using Bang.UI;
 using Murder;
 using Murder.Assets;
 using Murder.Attributes;
@@ -18,7 +17,6 @@ using Road.StateMachines.Skills;
 using Road.Services;
 using Murder.Messages;
 using Road.Core;
-using RoadGame.Resources;
 using Murder.Core.Sounds;
 using System.Diagnostics.CodeAnalysis;
 
@@ -40,7 +38,7 @@ public class Umbrella : EquippableSkillStateMachine
         player.SetGravityMultiplier(.6f);
 
         // The dash is not blocked here, unlike the scooter and the shield.
-        player.SetSkillEquipped(new(
+        player.SetSkillEquipped(new SkillEquippedComponent(
             SkillEquippedFlags.UnequipOnInteractWithRange
               | SkillEquippedFlags.SupportLand,
             StopSelectedFlags.Sword

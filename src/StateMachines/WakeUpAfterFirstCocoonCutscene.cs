@@ -92,9 +92,9 @@ namespace Road.StateMachines
 
                     Guid sword_animation = LibraryServices.TryGetAnimation(PlayerAnimation.LookSword);
 
-                    player.PlayAnimationOverload("sword-only", properties, animationLock: sword_animation);
+                    player.PlayAnimationOverload("sword-only", properties, customSprite: sword_animation);
                     // Waits at most 8 seconds for the look-at-sword animation before going on.
-                    yield return Wait.ForMessage<AnimationCompleteMessage>(player, overrideTimeoutTo: 8);
+                    yield return Wait.ForMessage<AnimationCompleteMessage>(player, timeout: 8);
 
                     // Runs inside both using blocks, so the freeze and border last until this
                     // dialogue ends.

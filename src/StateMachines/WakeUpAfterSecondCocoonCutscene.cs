@@ -71,7 +71,7 @@ namespace Road.StateMachines
 
                     // Player: "Huh, this is awkward."
                     Guid awkwardAnimation = LibraryServices.TryGetAnimation(PlayerAnimation.Awkward);
-                    player.PlayAnimationOverload("awkward_e", AnimationOverloadProperties.ToggleRunner, animationLock: awkwardAnimation);
+                    player.PlayAnimationOverload("awkward_e", AnimationOverloadProperties.ToggleRunner, customSprite: awkwardAnimation);
 
                     yield return Wait.ForSeconds(0.5f);
 

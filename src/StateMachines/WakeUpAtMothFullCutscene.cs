@@ -36,7 +36,7 @@ public class WakeUpAtMothFullCutscene : FullCutsceneStateMachine
         InitializeOnScreen();
 
         // Ambiences are stopped too, so the scene opens in silence.
-        SoundServices.StopAll(stopAmbiences: true);
+        SoundServices.StopAll();
         
         using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
         using var hideUi = new HideUiForCutscene(World);

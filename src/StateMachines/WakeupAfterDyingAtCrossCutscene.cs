@@ -47,7 +47,7 @@ namespace Road.StateMachines
             yield return Wait.NextFrame;
             // Bounded at 5 seconds so a bed that never reports its animation cannot hold the world
             // frozen.
-            yield return Wait.ForMessage<AnimationCompleteMessage>(bed, overrideTimeoutTo: 5);
+            yield return Wait.ForMessage<AnimationCompleteMessage>(bed, timeout: 5);
             yield return Wait.ForSeconds(2f);
         }
 

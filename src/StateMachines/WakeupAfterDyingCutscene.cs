@@ -51,7 +51,7 @@ namespace Road.StateMachines
             yield return Wait.NextFrame;
             // The 5 second timeout stops a missing animation message from leaving the cutscene
             // frozen.
-            yield return Wait.ForMessage<AnimationCompleteMessage>(bed, overrideTimeoutTo:5);
+            yield return Wait.ForMessage<AnimationCompleteMessage>(bed, timeout:5);
             yield return Wait.ForSeconds(2f);
         }
 

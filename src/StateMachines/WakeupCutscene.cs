@@ -13,6 +13,7 @@ using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
+using Bang;
 
 namespace Road.StateMachines;
 

@@ -20,6 +20,7 @@ using Road.Interactions;
 using Road.Messages;
 using Road.Systems;
 using System.ComponentModel.DataAnnotations;
+using Bang.Components;
 
 namespace Road.StateMachines;
 public class WatercoolerStateMachine : StateMachine

@@ -5,6 +5,7 @@ using Murder;
 using Murder.Utilities;
 using System;
 using System.Numerics;
+using Bang.Systems;
 
 namespace Road.Systems
 {

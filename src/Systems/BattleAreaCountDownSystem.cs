@@ -8,6 +8,7 @@ using Murder.Services;
 using Road.Components;
 using Road.Services;
 using System.Collections.Immutable;
+using Bang;
 
 namespace Road.Systems
 {
@@ -17,18 +18,18 @@ namespace Road.Systems
     [Watch(typeof(BattleAreaEnemyComponent))]
     public class BattleAreaCountDownSystem : IReactiveSystem
     {
-        public void OnAdded(World world, in ImmutableArray<Entity> entities)
+        public void OnAdded(World world, ImmutableArray<Entity> entities)
         {
         }
 
-        public void OnModified(World world, in ImmutableArray<Entity> entities)
+        public void OnModified(World world, ImmutableArray<Entity> entities)
         {
         }
 
         /// <summary>
         /// Each removed BattleAreaEnemy tag takes one off the owning area's counter.
         /// </summary>
-        public void OnRemoved(World world, in ImmutableArray<Entity> entities)
+        public void OnRemoved(World world, ImmutableArray<Entity> entities)
         {
             var roadAudio = LibraryServices.GetSoundDatabase();
 

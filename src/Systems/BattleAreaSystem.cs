@@ -11,7 +11,6 @@ using Murder.Services;
 using Road.Components;
 using Murder;
 using Road.Services;
-using Murder.Messages.Entities.Damage;
 
 namespace Road.Systems
 {

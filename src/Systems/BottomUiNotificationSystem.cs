@@ -19,6 +19,7 @@ using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
+using Road.Assets;
 
 namespace Road.Systems;
 

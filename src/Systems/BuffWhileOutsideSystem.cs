@@ -2,6 +2,7 @@ using Bang;
 using Bang.Contexts;
 using Murder;
 using Road.Services;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -3,7 +3,6 @@ using Bang.Contexts;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Murder;
 using Murder.Core.Input;

@@ -14,6 +14,7 @@ using Road.Core;
 using Road.Messages;
 using Road.Services;
 using System.Collections.Immutable;
+using Bang.Components;
 
 namespace Road.Systems
 {

@@ -2,7 +2,6 @@ using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
-using Microsoft.Xna.Framework;
 using Murder;
 using Murder.Components;
 using Murder.Messages;

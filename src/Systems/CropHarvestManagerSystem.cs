@@ -77,9 +77,9 @@ public class CropHarvestManagerSystem : IMessagerSystem
                         // NPC crops skip this, so they ripen without ever becoming harvestable by
                         // the player.
                         e.SetInteractOnButtonPress(2, new(RoadGame.Resources.Pickup, 
-                            tracker.DefaultProcessingTimeToPickupInSeconds, tracker.DefaultStaminaCostToPickup.Float), 
-                            holdButton: true, 
-                            vacuumUsableWIP: false, 
+                            tracker.DefaultProcessingTimeToPickupInSeconds, tracker.DefaultStaminaCostToPickup.Float, null), 
+                            true, 
+                            false, 
                             InteractOnRangeProperties.DropExperienceInMap | InteractOnRangeProperties.AllowInteractionFromBehind);
                     }
                 }

@@ -13,7 +13,6 @@ using Road.Components;
 using Road.Components.Damage;
 using Road.Components.Interactions;
 using Road.Core;
-using Road.Core.Blackboards.Sword;
 using Road.Messages;
 using Road.Services;
 

@@ -13,16 +13,13 @@ using Murder.Services;
 using Murder.Utilities;
 using Road;
 using Road.Assets;
-using Road.Check;
 using Road.Components;
 using Road.Components.Damage;
 using Road.Components.Interactions;
 using Road.Core;
-using Road.Features;
 using Road.Interactions;
 using Road.Messages;
 using Road.Services;
-using Microsoft.Xna.Framework;
 
 namespace Road.Systems;
 
@@ -43,7 +40,7 @@ internal class DamageSystem : IMessagerSystem
     {
         if (squish.SquishAmount > 0f)
         {
-            entity.SetSquish(EaseKind.CubicInOut, Game.Now, squish.SquishDuration, squish.SquishAmount);
+            entity.SetSquish(EaseKind.CubeInOut, Game.Now, squish.SquishDuration, squish.SquishAmount);
         }
 
         if (squish.ZVelocity != 0f)

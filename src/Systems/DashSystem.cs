@@ -34,7 +34,7 @@ internal class DashSystem : IFixedUpdateSystem, IReactiveSystem
     /// </summary>
     private static int _frameCount = 3;
     
-    public void OnAdded(World world, in ImmutableArray<Entity> entities)
+    public void OnAdded(World world, ImmutableArray<Entity> entities)
     {
         RoadSaveData save = SaveServices.GetOrCreateSave();
         foreach (var entity in entities)
@@ -81,13 +81,13 @@ internal class DashSystem : IFixedUpdateSystem, IReactiveSystem
         }
     }
 
-    public void OnModified(World world, in ImmutableArray<Entity> entities) { }
+    public void OnModified(World world, ImmutableArray<Entity> entities) { }
 
     /// <summary>
     /// Undoes OnAdded: re-enables the agent, resumes skills, clears scale and turns the dash
     /// particles off.
     /// </summary>
-    public void OnRemoved(World world, in ImmutableArray<Entity> entities)
+    public void OnRemoved(World world, ImmutableArray<Entity> entities)
     {
         foreach (var entity in entities)
         {

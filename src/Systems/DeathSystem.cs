@@ -461,7 +461,7 @@ class DeathSystem : IMessagerSystem
         if (!flags.HasFlag(GameOverProperties.SkipAdvanceDay))
         {
             swSounds = new StopPlayingSounds(world);
-            SoundServices.Stop(SoundLayer.World, instant: false);
+            SoundServices.Stop(SoundLayer.World, fadeOut: true);
         }
 
         yield return Wait.ForSeconds(2.5f);

@@ -7,6 +7,8 @@ using Murder.Components;
 using Road.Components;
 using System;
 using System.Numerics;
+using Bang.Systems;
+using Murder.Core.Sounds;
 
 namespace Road.Systems
 {

@@ -11,6 +11,7 @@ using Road.Components;
 using Road.Services;
 using System.Collections.Immutable;
 using System.Numerics;
+using Murder.Components;
 
 namespace Road.Systems;
 

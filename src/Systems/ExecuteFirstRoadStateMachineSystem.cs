@@ -4,6 +4,7 @@ using Bang.Entities;
 using Murder.Components;
 using Murder.Systems;
 using Road.Components;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -29,7 +29,7 @@ internal class FadeWhenTargetInAreaSystem : IMessagerSystem, IReactiveSystem {
             {
                 // On creation the area starts in its "target is outside" state, so scenery is
                 // shown until the target enters.
-                FadeWhenInAreaSystem.ApplyToEntity(world, entity, fade, true);
+                FadeWhenInAreaSystem.ApplyToEntity(world, entity, fade, true, 0);
             }
         }
     }

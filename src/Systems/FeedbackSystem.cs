@@ -5,7 +5,6 @@ using Bang.Systems;
 using Murder;
 using Murder.Assets;
 using Murder.Services;
-using Murder.Systems.Feedbacks;
 using Murder.Utilities;
 using Road.Components;
 

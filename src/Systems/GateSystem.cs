@@ -10,6 +10,7 @@ using Murder.Utilities;
 using Road.Components;
 using System.Numerics;
 using System.Collections.Immutable;
+using Bang;
 
 namespace Road.Systems
 {
@@ -22,7 +23,7 @@ namespace Road.Systems
     [Messager(typeof(OnCollisionMessage))]
     class GateSystem : IReactiveSystem, IMessagerSystem
     {
-        public void OnAdded(World world, in ImmutableArray<Entity> entities)
+        public void OnAdded(World world, ImmutableArray<Entity> entities)
         {
             // add starting colliders to gate entities
             foreach (var entity in entities)
@@ -124,7 +125,7 @@ namespace Road.Systems
             }
         }
 
-        public void OnModified(World world, in ImmutableArray<Entity> entities)
+        public void OnModified(World world, ImmutableArray<Entity> entities)
         {
             // update starting colliders to gate entities if changed
             foreach (var entity in entities)
@@ -135,7 +136,7 @@ namespace Road.Systems
             }
         }
 
-        public void OnRemoved(World world, in ImmutableArray<Entity> entities)
+        public void OnRemoved(World world, ImmutableArray<Entity> entities)
         {
             // remove starting colliders from nonexistent gate entities
             foreach (var entity in entities)

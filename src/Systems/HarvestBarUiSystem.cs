@@ -16,7 +16,6 @@ using Road.Components;
 using Road.Components.Harvest;
 using Road.Core;
 using Road.Services;
-using RoadGame.Resources;
 
 namespace Road.Systems;
 
@@ -283,7 +282,7 @@ public class HarvestBarUiSystem : IMurderRenderSystem
             {
                 icon += new Point(0, 2);
                 // The returned text size places the arrows on either side below.
-                size = RenderServices.DrawText(render.GameplayBatch, 11, Tutorial.Hold, t.TopCenter + new Point(0, 2), new DrawInfo()
+                size = RenderServices.DrawText(render.GameplayBatch, 11, RoadGame.Resources.Tutorial.Hold, t.TopCenter + new Point(0, 2), new DrawInfo()
                 {
                     Color = Palette.Colors[4] * distanceEntry * isClose,
                     Outline = Palette.Colors[1] * distanceEntry * isClose,

@@ -19,6 +19,7 @@ using Road.Core;
 using Road.Interactions;
 using Road.Messages;
 using Road.Services;
+using Murder.Core.Geometry;
 
 namespace Road.Systems;
 
@@ -193,7 +194,7 @@ public class HarvestManagerSystem : IStartupSystem, IMessagerSystem
         interaction.SetIgnoreBarRendering();
         
         // Set the interaction collider up
-        interaction.SetInteractOnButtonPress(0, b.Info with { Experience = null }, isInteractive: true, requireVictory: false, b.Requirements, InteractOnRangeProperties.DisableInteractionWhenSitting);
+        interaction.SetInteractOnButtonPress(0, b.Info with { Experience = null }, true, false, b.Requirements, InteractOnRangeProperties.DisableInteractionWhenSitting);
 
         // A collider without the Interactive layer is replaced, or the harvest prompt could not be
         // triggered.
@@ -214,7 +215,7 @@ public class HarvestManagerSystem : IStartupSystem, IMessagerSystem
         if (b.Flags.HasFlag(HarvestFlags.CanBeCutByDamage))
         {
             interaction.SetCanBeCut();
-            interaction.SetDamageReceiver(new()
+            interaction.SetDamageReceiver(new DamageReceiverComponent()
             {
                 Properties = DamageReceiverProperties.DoNotConnectHits
             });

@@ -5,7 +5,6 @@ using Bang.Entities;
 using Bang.Systems;
 using Murder;
 using Murder.Components;
-using Murder.Components.Rendering;
 using Murder.Core.Graphics;
 using Murder.Diagnostics;
 using Murder.Services;
@@ -18,7 +17,7 @@ using Road.Services;
 using Bang;
 using Murder.Messages;
 using Murder.Attributes;
-using Murder.ImGuiExtended;
+using Bang.Components;
 
 namespace Road.Systems;
 

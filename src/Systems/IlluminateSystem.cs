@@ -13,7 +13,6 @@ using Murder.Messages.Physics;
 using Murder.Messages;
 using Murder;
 
-using Bang.Core;
 
 using Road.Components;
 

@@ -19,7 +19,6 @@ using Road.Components.Harvest;
 using Road.Components.Interactions;
 using Road.Core;
 using Road.Services;
-using Road.Utilities;
 
 namespace Road.Systems;
 

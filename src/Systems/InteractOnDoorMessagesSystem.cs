@@ -7,6 +7,7 @@ using Murder.Services;
 using Murder.Utilities.Attributes;
 using Road.Components;
 using Road.Messages;
+using Bang.Components;
 
 namespace Road.Systems;
 

@@ -14,6 +14,7 @@ using Road.Core;
 using Bang.Components;
 using Road.Messages;
 using System.Numerics;
+using Road.Components;
 
 namespace Road.Systems;
 
@@ -83,7 +84,7 @@ public class InteractionUiWarningSystem : IMessagerSystem, IMurderRenderSystem
             RenderServices.DrawSprite(render.GameUiBatch, _icon, drawPosition, new(0.6f)
             {
                 Origin = new(0.5f, 0.5f),
-                Scale = new(1, 1) * Ease.BounceOut(delta)
+                Scale = new Vector2(1, 1) * Ease.BounceOut(delta)
             });
         }
         else
@@ -118,7 +119,7 @@ public class InteractionUiWarningSystem : IMessagerSystem, IMurderRenderSystem
             RenderServices.DrawSprite(render.GameUiBatch, _icon, drawPosition + new Vector2(0, -18 - bounds.Y), new(0.6f)
             {
                 Origin = _iconOrigin ?? new(0.5f, 0.5f),
-                Scale = new(1, 1) * Ease.BounceOut(delta),
+                Scale = new Vector2(1, 1) * Ease.BounceOut(delta),
                 Outline = _flags.HasFlag(InteractionUiWarningFlags.Outline) ? Palette.Colors[3] : null
             });
         }

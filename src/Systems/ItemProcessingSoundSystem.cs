@@ -33,7 +33,7 @@ namespace Road.Systems
                 {
                     // The sound follows the entity, and the position tracker records which event
                     // id belongs to it.
-                    SoundServices.Play(processingValue, entity, SoundLayer.World, SoundProperties.FolleowEntity);
+                    SoundServices.Play(processingValue, entity, SoundLayer.World, SoundProperties.Positional);
                     entity.SetSoundEventPositionTracker(processingValue);
                 }
             }
@@ -63,7 +63,7 @@ namespace Road.Systems
         {
             foreach (var entity in context.Entities)
             {
-                SoundServices.Stop(entity.GetProcessingItemSounds().Processing, fade: true, entity.EntityId);
+                SoundServices.Stop(entity.GetProcessingItemSounds().Processing, fadeOut: true, entity.EntityId);
                 entity.RemoveSoundEventPositionTracker();
             }
         }

@@ -84,7 +84,7 @@ namespace Road.Systems
                     {
                         if (soundsValue.Processing is SoundEventId id)
                         {
-                            SoundServices.Stop(id, fade: true, e.EntityId);
+                            SoundServices.Stop(id, fadeOut: true, e.EntityId);
                             // The sound id is cleared so the stop happens only once and the sound
                             // system no longer treats the item as having a processing sound.
                             e.SetProcessingItemSounds(soundsValue with { Processing = null });

@@ -38,7 +38,7 @@ internal class JobStatusSystem : IMurderRenderSystem
                 // it keeps moving while the game is paused.
                 Murder.Core.Geometry.Point drawPosition = entity.GetGlobalPosition().ToPoint() + new Murder.Core.Geometry.Point(0, -15 + MathF.Sin(Game.NowUnscaled) * 2);
                 UiServices.DrawTimeSlots(render.GameplayBatch, drawPosition, timeRemaining,
-                    RenderServices.YSort(drawPosition.Y + 30));
+                    RenderServices.YSort(drawPosition.Y + 30), 1f);
             }
         }
     }

@@ -9,7 +9,6 @@ using Bang.Systems;
 using Murder;
 using Murder.Assets;
 using Murder.Components;
-using Murder.Components.Graph;
 using Murder.Helpers;
 using Murder.Messages;
 using Murder.Messages.Physics;

@@ -15,6 +15,7 @@ using Road.Components;
 using Road.Services;
 using System.Collections.Generic;
 using System.Numerics;
+using Murder.Components;
 
 namespace Road.Systems;
 

@@ -6,7 +6,6 @@ using Bang.Entities;
 using Bang.Systems;
 using Murder;
 using Murder.Components;
-using Murder.Components.Graph;
 using Murder.Core.Geometry;
 using Murder.Diagnostics;
 using Murder.Services;

@@ -9,7 +9,6 @@ using Murder.Messages.Physics;
 using Murder.Utilities;
 using Road.Messages.Puzzle;
 using Road.Services;
-using static Murder.Utilities.CommonExtensions;
 
 namespace Road.Systems;
 

@@ -1,7 +1,6 @@
 using Bang.Entities;
 using Bang.Systems;
 using Murder.Components;
-using Murder.Components.Effects;
 using Murder.Messages.Physics;
 using Murder.Diagnostics;
 using Murder.Core.Geometry;
@@ -12,7 +11,7 @@ using Murder.Serialization;
 using Murder.Services;
 using Bang;
 using Murder.Messages;
-using Road.Utilities;
+using Bang.Components;
 
 namespace Road.Systems;
 

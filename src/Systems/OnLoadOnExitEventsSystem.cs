@@ -7,6 +7,7 @@ using Road.Assets;
 using Road.Core.Sounds;
 using Road.Messages;
 using Road.Services;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -3,7 +3,6 @@ using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
-using Bang.Util;
 using Murder;
 using Murder.Components;
 using Murder.Core.Graphics;

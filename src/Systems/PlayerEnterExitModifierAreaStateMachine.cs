@@ -56,7 +56,7 @@ public class PlayerEnterExitModifierAreaStateMachine : StateMachine
                 // Freeze player movement + AI so they stop moving
                 using (new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer))
                 {
-                    player.SetAnimationOverload(modifier.StartAnimation, freezeFirstFrame: false, loop: false);
+                    player.SetAnimationOverload(modifier.StartAnimation, loop: false);
                     // The player stays frozen until the overload animation reports completion, and
                     // only then is the sprite swapped.
                     yield return Wait.ForMessage<AnimationCompleteMessage>(player);
@@ -100,7 +100,7 @@ public class PlayerEnterExitModifierAreaStateMachine : StateMachine
                 // Freeze player movement + AI so they stop moving
                 using (new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer))
                 {
-                    player.SetAnimationOverload(modifier.EndAnimation, freezeFirstFrame: false, loop: false);
+                    player.SetAnimationOverload(modifier.EndAnimation, loop: false);
                     yield return Wait.ForMessage<AnimationCompleteMessage>(player);
                 }
             }
@@ -113,7 +113,7 @@ public class PlayerEnterExitModifierAreaStateMachine : StateMachine
 
             // This restores the standard player sprite, not a saved copy of the one replaced on
             // entry.
-            player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent());
+            player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(false));
 
             SkillServices.ResumeSelectedSkills(player, StopSelectedSkillOrigin.Map);
 

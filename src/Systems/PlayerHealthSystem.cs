@@ -4,7 +4,6 @@ using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
 using Murder;
-using Murder.Input;
 using Murder.Utilities;
 using Road.Components;
 using Road.Core;

@@ -4,7 +4,6 @@ using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
 using Murder.Components;
-using Murder.Input;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Components;

@@ -4,15 +4,14 @@ using Bang.Entities;
 using Murder;
 using Murder.Components;
 using Murder.Services;
-using Murder.Systems.Helpers;
 using Murder.Utilities;
 using Road.Components;
 using Road.Components.Skills;
-using Road.Components.Skills.DashSkill;
 using Road.Messages;
 using Road.Services;
 using Steamworks;
 using System.Collections.Generic;
+using Bang.Systems;
 
 namespace Road.Systems
 {

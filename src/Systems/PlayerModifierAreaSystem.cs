@@ -1,7 +1,6 @@
 using Bang;
 using Bang.Components;
 using Bang.Entities;
-using Bang.Messages;
 using Bang.Systems;
 using System.Collections.Immutable;
 using Murder;
@@ -12,10 +11,8 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Core.Geometry;
 using Road.Components;
-using Murder.Prefabs;
 using Murder.Assets;
 using System.Numerics;
-using Murder.Components.Cinematics;
 using Bang.StateMachines;
 using Murder.Diagnostics;
 

@@ -10,6 +10,8 @@ using Road.Services;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Bang.Components;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -7,6 +7,8 @@ using Murder.Services;
 using Road.Components;
 using Road.Messages;
 using System.Collections.Generic;
+using Bang.Components;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -6,13 +6,13 @@ using Murder.Assets;
 using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Messages;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Systems;
 using Murder.Utilities;
 using Road.Components;
 using Road.Services;
 using System.Numerics;
+using Bang.Systems;
 
 namespace Road.Systems
 {

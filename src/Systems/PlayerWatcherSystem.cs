@@ -1,6 +1,7 @@
 using Bang;
 using Bang.Contexts;
 using Road.Services;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -3,6 +3,7 @@ using Bang.Contexts;
 using Murder;
 using Road.Services;
 using System;
+using Bang.Systems;
 
 namespace Road.Systems
 {

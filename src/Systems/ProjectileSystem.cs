@@ -10,6 +10,7 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder;
 using Road.Components;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -4,7 +4,6 @@ using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
 using Murder.Components;
-using Murder.Components.Effects;
 using Murder.Core.Physics;
 using Murder.Diagnostics;
 using Murder.Utilities;

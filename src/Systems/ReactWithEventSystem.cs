@@ -8,6 +8,7 @@ using Murder.Services;
 using Murder.Utilities;
 using Road.Components;
 using Road.Services;
+using Bang.Systems;
 
 namespace Road.Systems
 {

@@ -11,6 +11,7 @@ using Road.Components;
 using Road.Components.Interactions;
 using Road.Services;
 using System.Collections.Immutable;
+using Murder.Services;
 
 namespace Road.Systems;
 

@@ -7,7 +7,6 @@ using Bang.Systems;
 using Microsoft.Xna.Framework.Input;
 using Murder;
 using Murder.Components;
-using Murder.Components.Cutscenes;
 using Murder.Diagnostics;
 using Murder.Messages;
 using Murder.Services;

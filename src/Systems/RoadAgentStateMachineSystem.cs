@@ -3,9 +3,9 @@ using Bang.Contexts;
 using Murder.Core;
 using Murder.Systems;
 using Road.Components;
-using Road.Components.Sequences;
 using Road.Services;
 using Road.StateMachines;
+using Bang.Systems;
 
 namespace Road.Systems
 {

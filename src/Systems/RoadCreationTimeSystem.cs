@@ -5,7 +5,6 @@ using Murder.Core;
 using Murder.Components;
 using Bang.Entities;
 using System.Collections.Immutable;
-using Bang.Core;
 using Murder;
 using Road.Components.Skills;
 
@@ -19,7 +18,7 @@ namespace Road.Systems;
 [Watch(typeof(ArchedProjectileComponent))]
 class RoadCreationTimeSystem : IReactiveSystem
 {
-    public void OnAdded(World world, in ImmutableArray<Entity> entities)
+    public void OnAdded(World world, ImmutableArray<Entity> entities)
     {
         foreach (var e in entities)
         {
@@ -28,11 +27,11 @@ class RoadCreationTimeSystem : IReactiveSystem
         }
     }
 
-    public void OnModified(World world, in ImmutableArray<Entity> entities)
+    public void OnModified(World world, ImmutableArray<Entity> entities)
     {
     }
 
-    public void OnRemoved(World world, in ImmutableArray<Entity> entities)
+    public void OnRemoved(World world, ImmutableArray<Entity> entities)
     {
     }
 }

@@ -19,7 +19,7 @@ public class RoadFadeScreenWithSolidColorSystem : FadeScreenWithSolidColorSystem
         // earlier snapshot from lingering.
         if (save.NotifySolidFade)
         {
-            SoundServices.Play(data.FadeScreenWithSolidColorSnapshot, SoundLayer.Ui, SoundProperties.Persist);
+            SoundServices.Play(data.FadeScreenWithSolidColorSnapshot, SoundLayer.UI, SoundProperties.Persist);
         }
         else
         {

@@ -2,10 +2,10 @@ using Bang;
 using Bang.Contexts;
 using Bang.Entities;
 using Murder.Components;
-using Murder.Components.StateMachines;
 using Murder.Systems;
 using Road.Components;
 using Road.StateMachines;
+using Bang.Systems;
 
 namespace Road.Systems
 {

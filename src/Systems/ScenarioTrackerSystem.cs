@@ -10,6 +10,7 @@ using System.Collections.Immutable;
 using Murder.Save;
 using Road.Components;
 using Road.Services;
+using Bang.Systems;
 
 namespace Road.Systems
 {

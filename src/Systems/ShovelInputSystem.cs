@@ -34,7 +34,7 @@ namespace Road.Systems
             // held.
             if (inputs.Button == 11 || inputs.Button == 1)
             {
-                if (inputs.InputStyle == InputStyle.Pressed)
+                if (inputs.InputStyle == InputStyle.Press)
                 {
                     // Spawn the shovel action at the agent's position.
                     RoadLibraryAsset roadLibrary = LibraryServices.GetRoadLibrary();

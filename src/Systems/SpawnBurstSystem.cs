@@ -10,6 +10,7 @@ using Murder.Services;
 using Murder.Utilities;
 using Road.Components;
 using System.Numerics;
+using Murder.Core;
 
 namespace Road.Systems;
 

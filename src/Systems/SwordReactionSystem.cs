@@ -35,6 +35,6 @@ public class SwordReactionSystem : IStartupSystem, IReactiveSystem
         }
     }
     
-    public void OnAdded(World world, in ImmutableArray<Entity> entities) { }
-    public void OnRemoved(World world, in ImmutableArray<Entity> entities) { }
+    public void OnAdded(World world, ImmutableArray<Entity> entities) { }
+    public void OnRemoved(World world, ImmutableArray<Entity> entities) { }
 }

@@ -38,11 +38,11 @@ internal class TextBalloonReactionSystem : IStartupSystem, IReactiveSystem
         }
     }
 
-    public void OnAdded(World world, in ImmutableArray<Entity> entities) { }
+    public void OnAdded(World world, ImmutableArray<Entity> entities) { }
 
-    public void OnModified(World world, in ImmutableArray<Entity> entities) => CheckAndTriggerRules(world);
+    public void OnModified(World world, ImmutableArray<Entity> entities) => CheckAndTriggerRules(world);
 
-    public void OnRemoved(World world, in ImmutableArray<Entity> entities) { }
+    public void OnRemoved(World world, ImmutableArray<Entity> entities) { }
 
     private void CheckAndTriggerRules(World world)
     {

@@ -1,7 +1,6 @@
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
-using Murder.Collections;
 using Murder.Components;
 using Murder.Diagnostics;
 using Murder.Messages;

@@ -10,7 +10,6 @@ using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
 using Road.Services;
-using Road.Utilities;
 using System.Collections.Immutable;
 
 namespace Road.Systems;

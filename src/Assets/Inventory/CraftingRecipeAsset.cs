@@ -108,7 +108,7 @@ public class CraftingRecipeAsset : GameAsset
     public DayTime? JobTime = null;
 
     [Tooltip("When this recipe will show on the list")]
-    public ShowRecipeWhen ShowRecipeWhen = ShowRecipeWhen.WorkbenchCraftsAndRequirements;
+    public ShowRecipeWhen ShowRecipeWhen = ShowRecipeWhen.Always;
 
     [Tooltip("Whether this requires other things that are not items")]
     public OtherRequirements? OtherRequirements = null;

@@ -11,7 +11,6 @@ using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Bang;
 using Bang.Contexts;
-using Bang.Events;
 using Bang.Interactions;
 using Bang.Systems;
 using Murder.Assets;

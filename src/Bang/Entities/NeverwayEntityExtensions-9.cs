@@ -8,6 +8,7 @@ using Road.Components.Effects;
 using Road.Components.Harvest;
 using Road.Components.Objects;
 using Road.Components.Util;
+using Road;
 
 namespace Bang.Entities;
 

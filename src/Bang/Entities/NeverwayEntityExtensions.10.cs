@@ -188,7 +188,7 @@ public static partial class NeverwayEntityExtensions
     /// health and maxHealth go through as given. Nothing here enforces health &lt;= maxHealth or
     /// non-negative values, so any such rule must live in HealthComponent.
     /// </summary>
-    public static void SetHealth(this Entity e, int health, int maxHealth, Road.Components.OnDeathAction onDeathAction)
+    public static void SetHealth(this Entity e, int health, int maxHealth, Road.Components.OnDeathAction onDeathAction = Road.Components.OnDeathAction.DoNothing)
     {
         e.AddOrReplaceComponent<Road.Components.HealthComponent>(new Road.Components.HealthComponent(health, maxHealth, onDeathAction), NeverwayComponentTypes.Health);
     }

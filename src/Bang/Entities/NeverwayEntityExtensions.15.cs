@@ -747,11 +747,10 @@ public static partial class NeverwayEntityExtensions
     }
     
     /// <summary>
-    /// The parameter is qualified with global:: because DisableCanBeKickedComponent is declared in
-    /// the global namespace; without the prefix it could bind to a same-named type in an imported
-    /// namespace.
+    /// The parameter is qualified because DisableCanBeKickedComponent is declared in the Road
+    /// namespace, which this file does not import.
     /// </summary>
-    public static Entity WithDisableCanBeKicked(this Entity e, global::DisableCanBeKickedComponent component)
+    public static Entity WithDisableCanBeKicked(this Entity e, Road.DisableCanBeKickedComponent component)
     {
         e.AddOrReplaceComponent(component, NeverwayComponentTypes.DisableCanBeKicked);
         return e;

@@ -1,9 +1,4 @@
 using Bang.Components;
-using Bang.Messages;
-using Neverway.ContentPipeline;
-using Neverway.Scene.Components;
-using Neverway.Scene;
-using Neverway.Core;
 
 namespace Bang.Entities;
 
@@ -869,10 +864,10 @@ public static partial class NeverwayEntityExtensions
     {
         // Built with new() rather than default, so any parameterless constructor on the message
         // runs.
-        e.SendMessage(NeverwayMessageTypes.AttemptedToAttackMessage, new Road.StateMachines.AttemptedToAttackMessage());
+        e.SendMessage(NeverwayMessageTypes.AttemptedToAttackMessage, new Road.Messages.AttemptedToAttackMessage());
     }
 
-    public static void SendAttemptedToAttackMessage(this Entity e, Road.StateMachines.AttemptedToAttackMessage message)
+    public static void SendAttemptedToAttackMessage(this Entity e, Road.Messages.AttemptedToAttackMessage message)
     {
         e.SendMessage(NeverwayMessageTypes.AttemptedToAttackMessage, message);
     }

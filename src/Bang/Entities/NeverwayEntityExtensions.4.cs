@@ -3,16 +3,13 @@ using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;
-using Bang.Traits;
 using Murder;
 using Murder.Assets;
 using Murder.Components;
 using Murder.Core;
-using Murder.Messages.Dialogues;
 using Murder.Core.Sounds;
 using Murder.Core.Graphics;
 using Murder.Diagnostics;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
@@ -20,7 +17,6 @@ using Murder.Save;
 using Bang.Interactions;
 using Bang.StateMachines;
 using Murder.Assets.Graphics;
-using Neverway.Components;
 
 namespace Bang.Entities
 {

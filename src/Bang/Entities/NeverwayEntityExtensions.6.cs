@@ -15,6 +15,95 @@ namespace Bang.Entities;
 public static partial class NeverwayEntityExtensions
 {
     /// <summary>
+    /// Same check-then-get shape, for the components from Key to RandomRotation.
+    /// </summary>
+    public static Road.Components.KeyComponent? TryGetKey(this Entity e) => e.HasKey() ? e.GetKey() : null;
+    public static Road.Components.KillOnDeathComponent? TryGetKillOnDeath(this Entity e) => e.HasKillOnDeath() ? e.GetKillOnDeath() : null;
+    public static Road.Components.LastUsedAtTimeSlotComponent? TryGetLastUsedAtTimeSlot(this Entity e) => e.HasLastUsedAtTimeSlot() ? e.GetLastUsedAtTimeSlot() : null;
+    public static Road.Components.LeanComponent? TryGetLean(this Entity e) => e.HasLean() ? e.GetLean() : null;
+    public static Road.Components.LineReactionComponent? TryGetLineReaction(this Entity e) => e.HasLineReaction() ? e.GetLineReaction() : null;
+    public static Road.Components.ListenMessageEventsOnVerticalPositionComponent? TryGetListenMessageEventsOnVerticalPosition(this Entity e) => e.HasListenMessageEventsOnVerticalPosition() ? e.GetListenMessageEventsOnVerticalPosition() : null;
+    public static Road.Components.LoadWithAnimationComponent? TryGetLoadWithAnimation(this Entity e) => e.HasLoadWithAnimation() ? e.GetLoadWithAnimation() : null;
+    public static Road.Components.LocationIdComponent? TryGetLocationId(this Entity e) => e.HasLocationId() ? e.GetLocationId() : null;
+    public static Road.Components.Effects.LongGrassComponent? TryGetLongGrass(this Entity e) => e.HasLongGrass() ? e.GetLongGrass() : null;
+    public static Road.Components.LookAtPlayerComponent? TryGetLookAtPlayer(this Entity e) => e.HasLookAtPlayer() ? e.GetLookAtPlayer() : null;
+    public static Road.Components.Tags.LunaNightmareComponent? TryGetLunaNightmare(this Entity e) => e.HasLunaNightmare() ? e.GetLunaNightmare() : null;
+    public static Road.Components.MagnecticKnifeComponent? TryGetMagnecticKnife(this Entity e) => e.HasMagnecticKnife() ? e.GetMagnecticKnife() : null;
+    public static Road.Components.MapRespawnerPropertiesComponent? TryGetMapRespawnerProperties(this Entity e) => e.HasMapRespawnerProperties() ? e.GetMapRespawnerProperties() : null;
+    public static Road.Components.MaximumNumberOfRespawnsForEnemyComponent? TryGetMaximumNumberOfRespawnsForEnemy(this Entity e) => e.HasMaximumNumberOfRespawnsForEnemy() ? e.GetMaximumNumberOfRespawnsForEnemy() : null;
+    public static Road.Components.MessagePromptComponent? TryGetMessagePrompt(this Entity e) => e.HasMessagePrompt() ? e.GetMessagePrompt() : null;
+    public static Road.Components.MinimapComponent? TryGetMinimap(this Entity e) => e.HasMinimap() ? e.GetMinimap() : null;
+    public static Road.Components.Effects.MirrorComponent? TryGetMirror(this Entity e) => e.HasMirror() ? e.GetMirror() : null;
+    public static Road.Components.MonicaPropComponent? TryGetMonicaProp(this Entity e) => e.HasMonicaProp() ? e.GetMonicaProp() : null;
+    public static Road.Components.MovingTrainComponent? TryGetMovingTrain(this Entity e) => e.HasMovingTrain() ? e.GetMovingTrain() : null;
+    public static Road.Components.NoRainAllowedComponent? TryGetNoRainAllowed(this Entity e) => e.HasNoRainAllowed() ? e.GetNoRainAllowed() : null;
+    public static Road.Components.NpcClothingComponent? TryGetNpcClothing(this Entity e) => e.HasNpcClothing() ? e.GetNpcClothing() : null;
+    public static Road.Components.NpcDoorComponent? TryGetNpcDoor(this Entity e) => e.HasNpcDoor() ? e.GetNpcDoor() : null;
+    public static Road.Components.NpcDoorForceCloseComponent? TryGetNpcDoorForceClose(this Entity e) => e.HasNpcDoorForceClose() ? e.GetNpcDoorForceClose() : null;
+    public static Road.Components.NpcDoorOpenTimesComponent? TryGetNpcDoorOpenTimes(this Entity e) => e.HasNpcDoorOpenTimes() ? e.GetNpcDoorOpenTimes() : null;
+    public static Road.Components.NpcIdComponent? TryGetNpcId(this Entity e) => e.HasNpcId() ? e.GetNpcId() : null;
+    public static Road.Components.NpcJobTrackerComponent? TryGetNpcJobTracker(this Entity e) => e.HasNpcJobTracker() ? e.GetNpcJobTracker() : null;
+    public static Road.Components.NpcMoveTrackerComponent? TryGetNpcMoveTracker(this Entity e) => e.HasNpcMoveTracker() ? e.GetNpcMoveTracker() : null;
+    public static Road.Components.NpcOptionsComponent? TryGetNpcOptions(this Entity e) => e.HasNpcOptions() ? e.GetNpcOptions() : null;
+    public static Road.Components.NpcPetIdComponent? TryGetNpcPetId(this Entity e) => e.HasNpcPetId() ? e.GetNpcPetId() : null;
+    public static Road.Components.NpcQuestTrackerComponent? TryGetNpcQuestTracker(this Entity e) => e.HasNpcQuestTracker() ? e.GetNpcQuestTracker() : null;
+    public static Road.Components.NpcReactWhenMessedTagComponent? TryGetNpcReactWhenMessedTag(this Entity e) => e.HasNpcReactWhenMessedTag() ? e.GetNpcReactWhenMessedTag() : null;
+    public static Road.Components.NpcUnstoppableComponent? TryGetNpcUnstoppable(this Entity e) => e.HasNpcUnstoppable() ? e.GetNpcUnstoppable() : null;
+    public static Road.Components.OnInteractionUnlockedComponent? TryGetOnInteractionUnlocked(this Entity e) => e.HasOnInteractionUnlocked() ? e.GetOnInteractionUnlocked() : null;
+    public static Road.Components.OnlyAllowPlantingComponent? TryGetOnlyAllowPlanting(this Entity e) => e.HasOnlyAllowPlanting() ? e.GetOnlyAllowPlanting() : null;
+    public static Road.Components.OnReactionComponent? TryGetOnReaction(this Entity e) => e.HasOnReaction() ? e.GetOnReaction() : null;
+    public static Road.Components.OpenOnStartComponent? TryGetOpenOnStart(this Entity e) => e.HasOpenOnStart() ? e.GetOpenOnStart() : null;
+    public static Road.Components.OverrideDistanceThresholdToShowUiComponent? TryGetOverrideDistanceThresholdToShowUi(this Entity e) => e.HasOverrideDistanceThresholdToShowUi() ? e.GetOverrideDistanceThresholdToShowUi() : null;
+    public static Road.Components.OverrideDropShadowComponent? TryGetOverrideDropShadow(this Entity e) => e.HasOverrideDropShadow() ? e.GetOverrideDropShadow() : null;
+    public static Road.Components.OverrideInteractionComponent? TryGetOverrideInteraction(this Entity e) => e.HasOverrideInteraction() ? e.GetOverrideInteraction() : null;
+    public static Road.Components.OverrideItemForSellShopSpriteComponent? TryGetOverrideItemForSellShopSprite(this Entity e) => e.HasOverrideItemForSellShopSprite() ? e.GetOverrideItemForSellShopSprite() : null;
+    public static Road.Components.OverrideOnSpeakAnimationComponent? TryGetOverrideOnSpeakAnimation(this Entity e) => e.HasOverrideOnSpeakAnimation() ? e.GetOverrideOnSpeakAnimation() : null;
+    public static Road.Components.OverrideSpeakerComponent? TryGetOverrideSpeaker(this Entity e) => e.HasOverrideSpeaker() ? e.GetOverrideSpeaker() : null;
+    public static Road.Components.OverrideSpeakerDefaultPortraitComponent? TryGetOverrideSpeakerDefaultPortrait(this Entity e) => e.HasOverrideSpeakerDefaultPortrait() ? e.GetOverrideSpeakerDefaultPortrait() : null;
+    public static Road.Components.OverrideStatusOnDamageComponent? TryGetOverrideStatusOnDamage(this Entity e) => e.HasOverrideStatusOnDamage() ? e.GetOverrideStatusOnDamage() : null;
+    public static Road.Components.OwnerComponent? TryGetOwner(this Entity e) => e.HasOwner() ? e.GetOwner() : null;
+    public static Road.Components.PaintingHouseComponent? TryGetPaintingHouse(this Entity e) => e.HasPaintingHouse() ? e.GetPaintingHouse() : null;
+    public static Road.Components.PaletteMaskComponent? TryGetPaletteMask(this Entity e) => e.HasPaletteMask() ? e.GetPaletteMask() : null;
+    public static Road.Components.PartialWorkComponent? TryGetPartialWork(this Entity e) => e.HasPartialWork() ? e.GetPartialWork() : null;
+    public static Road.Components.PartyDecorationComponent? TryGetPartyDecoration(this Entity e) => e.HasPartyDecoration() ? e.GetPartyDecoration() : null;
+    public static Road.Components.PauseDayTimeComponent? TryGetPauseDayTime(this Entity e) => e.HasPauseDayTime() ? e.GetPauseDayTime() : null;
+    public static Road.Components.PauseEnemyOnCutsceneComponent? TryGetPauseEnemyOnCutscene(this Entity e) => e.HasPauseEnemyOnCutscene() ? e.GetPauseEnemyOnCutscene() : null;
+    public static Road.Components.PauseMenuInfoComponent? TryGetPauseMenuInfo(this Entity e) => e.HasPauseMenuInfo() ? e.GetPauseMenuInfo() : null;
+    public static Road.Components.PendingCartComponent? TryGetPendingCart(this Entity e) => e.HasPendingCart() ? e.GetPendingCart() : null;
+    public static Road.Components.PendingItemEffectComponent? TryGetPendingItemEffect(this Entity e) => e.HasPendingItemEffect() ? e.GetPendingItemEffect() : null;
+    public static Road.Components.PersistentDamageAreaComponent? TryGetPersistentDamageArea(this Entity e) => e.HasPersistentDamageArea() ? e.GetPersistentDamageArea() : null;
+    public static Road.Components.PersistPositionOnLoadComponent? TryGetPersistPositionOnLoad(this Entity e) => e.HasPersistPositionOnLoad() ? e.GetPersistPositionOnLoad() : null;
+    public static Road.Components.PetIdComponent? TryGetPetId(this Entity e) => e.HasPetId() ? e.GetPetId() : null;
+    public static Road.Components.Pinball.PinballActorComponent? TryGetPinballActor(this Entity e) => e.HasPinballActor() ? e.GetPinballActor() : null;
+    public static Road.Components.Pinball.PinballFlipperComponent? TryGetPinballFlipper(this Entity e) => e.HasPinballFlipper() ? e.GetPinballFlipper() : null;
+    public static Road.Components.Pinball.PinballPlayerComponent? TryGetPinballPlayer(this Entity e) => e.HasPinballPlayer() ? e.GetPinballPlayer() : null;
+    public static Road.Components.Pinball.PinballRotationComponent? TryGetPinballRotation(this Entity e) => e.HasPinballRotation() ? e.GetPinballRotation() : null;
+    public static Road.Components.Harvest.PlantTileCandidateComponent? TryGetPlantTileCandidate(this Entity e) => e.HasPlantTileCandidate() ? e.GetPlantTileCandidate() : null;
+    public static Road.Components.PlayAmbienceOnRedAlertVisibleComponent? TryGetPlayAmbienceOnRedAlertVisible(this Entity e) => e.HasPlayAmbienceOnRedAlertVisible() ? e.GetPlayAmbienceOnRedAlertVisible() : null;
+    public static Road.Components.Damage.PlayAnimationOnDamageComponent? TryGetPlayAnimationOnDamage(this Entity e) => e.HasPlayAnimationOnDamage() ? e.GetPlayAnimationOnDamage() : null;
+    public static Road.Components.Damage.PlayAnimationOnParentOnDeathComponent? TryGetPlayAnimationOnParentOnDeath(this Entity e) => e.HasPlayAnimationOnParentOnDeath() ? e.GetPlayAnimationOnParentOnDeath() : null;
+    public static Road.Components.PlayerCloneComponent? TryGetPlayerClone(this Entity e) => e.HasPlayerClone() ? e.GetPlayerClone() : null;
+    public static Road.Components.PlayerComponent? TryGetPlayer(this Entity e) => e.HasPlayer() ? e.GetPlayer() : null;
+    internal static Road.Components.PlayerInsideComponent? TryGetPlayerInside(this Entity e) => e.HasPlayerInside() ? e.GetPlayerInside() : null;
+    public static Road.Components.PlayerModifierAreaComponent? TryGetPlayerModifierArea(this Entity e) => e.HasPlayerModifierArea() ? e.GetPlayerModifierArea() : null;
+    public static Road.Components.Agents.PlayerSlowdownAreaComponent? TryGetPlayerSlowdownArea(this Entity e) => e.HasPlayerSlowdownArea() ? e.GetPlayerSlowdownArea() : null;
+    public static Road.Components.PlayEventOnEmptyDialogueComponent? TryGetPlayEventOnEmptyDialogue(this Entity e) => e.HasPlayEventOnEmptyDialogue() ? e.GetPlayEventOnEmptyDialogue() : null;
+    public static Road.Components.PlayEventOnStartDialogueComponent? TryGetPlayEventOnStartDialogue(this Entity e) => e.HasPlayEventOnStartDialogue() ? e.GetPlayEventOnStartDialogue() : null;
+    public static Road.Components.PocketQuickSkillComponent? TryGetPocketQuickSkill(this Entity e) => e.HasPocketQuickSkill() ? e.GetPocketQuickSkill() : null;
+    public static Road.Components.PocketSkillComponent? TryGetPocketSkill(this Entity e) => e.HasPocketSkill() ? e.GetPocketSkill() : null;
+    public static Road.Components.PoisonAreaComponent? TryGetPoisonArea(this Entity e) => e.HasPoisonArea() ? e.GetPoisonArea() : null;
+    public static Road.Components.Effects.PopOutParticlesComponent? TryGetPopOutParticles(this Entity e) => e.HasPopOutParticles() ? e.GetPopOutParticles() : null;
+    public static Road.Components.Interactions.PotentialInteractionComponent? TryGetPotentialInteraction(this Entity e) => e.HasPotentialInteraction() ? e.GetPotentialInteraction() : null;
+    public static Road.Components.PrePartyDecorationComponent? TryGetPrePartyDecoration(this Entity e) => e.HasPrePartyDecoration() ? e.GetPrePartyDecoration() : null;
+    public static Road.Components.Util.PreviousNpcPositionComponent? TryGetPreviousNpcPosition(this Entity e) => e.HasPreviousNpcPosition() ? e.GetPreviousNpcPosition() : null;
+    public static Road.Components.ProcessingItemComponent? TryGetProcessingItem(this Entity e) => e.HasProcessingItem() ? e.GetProcessingItem() : null;
+    public static Road.Components.ProcessingItemSoundsComponent? TryGetProcessingItemSounds(this Entity e) => e.HasProcessingItemSounds() ? e.GetProcessingItemSounds() : null;
+    public static Road.Components.ProjectileComponent? TryGetProjectile(this Entity e) => e.HasProjectile() ? e.GetProjectile() : null;
+    public static Road.Components.PropagateNpcIdComponent? TryGetPropagateNpcId(this Entity e) => e.HasPropagateNpcId() ? e.GetPropagateNpcId() : null;
+    public static Road.Components.QueuePauseMenuOnResumeComponent? TryGetQueuePauseMenuOnResume(this Entity e) => e.HasQueuePauseMenuOnResume() ? e.GetQueuePauseMenuOnResume() : null;
+    public static Road.Components.RandomRotationComponent? TryGetRandomRotation(this Entity e) => e.HasRandomRotation() ? e.GetRandomRotation() : null;
+
+    /// <summary>
     /// Each TryGet helper here follows one rule: Has is checked before Get, so Get is only reached
     /// when the entity holds that component. Null always means "absent", never a stored value.
     /// Callers can tell a missing component apart from a present one whose fields hold defaults,

@@ -9,14 +9,13 @@ using Murder.Attributes;
 using Murder.Diagnostics;
 using Murder.Messages;
 using Murder.Utilities.Attributes;
-using static Murder.Core.GraphicsConstants;
 using Road.Components.Objects;
 using Road.Components;
 using Road.Components.Effects;
 using Road.Components.Damage;
 using Road.Core;
-using Road.Components.NPCs;
 using Road.Core.Inventory;
+using Road;
 
 #pragma warning disable
 #nullable enable
@@ -567,11 +566,11 @@ namespace Bang.Entities
         /// <summary>
         /// Adds a DamageDealerComponent and replaces it if it already exists.
         /// </summary>
-        public static void SetDamageDealer(this Entity e, DamageInfo damage, int duration, RemoveStyle remove)
+        public static void SetDamageDealer(this Entity e, DamageInfo damage, int duration, RemoveStyle onDurationEnd = RemoveStyle.Destroy)
         {
             // This overload omits currentDuration, so that value comes from the constructor.
             // Replacing an active dealer this way restarts it from whatever that default is.
-            e.AddOrReplaceComponent(new DamageDealerComponent(damage, duration, remove), NeverwayComponentTypes.DamageDealer);
+            e.AddOrReplaceComponent(new DamageDealerComponent(damage, duration, onDurationEnd), NeverwayComponentTypes.DamageDealer);
         }
         /// <summary>
         /// Adds a DamageDealerComponent and replaces it if it already exists.

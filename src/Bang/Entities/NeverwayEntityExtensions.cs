@@ -3,7 +3,6 @@ using Murder.Components;
 using Murder.Diagnostics;
 
 using Bang.Entities;
-using Neverway;
 using Road.Components;
 using Road.Components.Agents;
 using Road.Components.Graphics;
@@ -17,9 +16,9 @@ using Road.Components.Skills;
 using Road.Components.Damage;
 using Road.Components.Blueprints;
 using Road.Components.Harvest;
-using Murder.Components.Effects;
 using Road.Components.Ai;
 using Road.Systems;
+using Road;
 
 namespace Bang.Entities;
 

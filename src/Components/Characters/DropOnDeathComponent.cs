@@ -1,6 +1,9 @@
 using Road.Core.Inventory;
 using Murder.Core.Geometry;
 using Murder.Services;
+using Bang.Components;
+using System.Collections.Immutable;
+using Murder.Core;
 
 namespace Road.Components.Characters;
 

@@ -1,3 +1,5 @@
+using Bang.Components;
+
 namespace Road.Components.Damage;
 
 public readonly struct FeedbackOnHitComponent : IComponent

@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Attributes;
+using System.Collections.Immutable;
+
 namespace Road.Components.Damage;
 
 public readonly struct ForceCorpseOnKillComponent : IComponent

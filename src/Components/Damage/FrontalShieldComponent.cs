@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+using System.Numerics;
+
 namespace Road.Components.Damage;
 
 [EventMessages( "hit-shield")]

@@ -8,12 +8,12 @@ using Murder.Assets.Graphics;
 using Murder.Components;
 using Murder.Components.Graphics;
 using Murder.Diagnostics;
-using Murder.Systems.Graphics;
 using Road.Components;
 using Road.Components.Graphics;
 using Road.Components.Interactions;
 using Road.Components.Objects;
 using Road.Services;
+using Bang.Interactions;
 
 namespace Road.Components.Damage;
 

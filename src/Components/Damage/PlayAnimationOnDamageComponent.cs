@@ -2,6 +2,8 @@ using Bang.Components;
 using Murder.Components;
 using Murder.Assets.Graphics;
 using Murder.Diagnostics;
+using Murder.Attributes;
+using System.Collections.Immutable;
 
 namespace Road.Components.Damage;
 

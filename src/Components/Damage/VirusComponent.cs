@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+using Murder;
+
 namespace Road.Components.Damage;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using Murder.Components;
+using Bang.Components;
 
 namespace Road.Components.Dialogues;
 

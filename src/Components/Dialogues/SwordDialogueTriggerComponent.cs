@@ -1,5 +1,6 @@
 using Murder.Components;
 using Murder.Utilities.Attributes;
+using Bang.Components;
 
 namespace Road.Components.Dialogues;
 

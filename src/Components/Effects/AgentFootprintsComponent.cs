@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Attributes;
+using System.Numerics;
+
 namespace Road.Components.Effects;
 
 public readonly struct AgentFootprintsComponent : IComponent
@@ -18,4 +22,6 @@ public readonly struct AgentFootprintsComponent : IComponent
     /// </summary>
     [Tooltip("Scale of each footprint, avoid going higher than 2 or lower than 0.5")]
     public readonly float FootprintScale = 1f;
+
+    public AgentFootprintsComponent() { }
 }

@@ -1,3 +1,9 @@
+using Bang;
+using Bang.Components;
+using Murder.Attributes;
+using Murder.Utilities.Attributes;
+using System.Numerics;
+
 namespace Road.Components.Effects;
 
 [RuntimeOnly, DoNotPersistOnSave]

@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+using System.Collections.Immutable;
+
 namespace Road.Components.Effects;
 
 [EventMessages("kick")]
@@ -11,4 +15,6 @@ public readonly struct CanBeKickedComponent : IComponent
     /// Nullable, but the default is an empty array, not null.
     /// </summary>
     public readonly ImmutableArray<string>? PlayAnimation = ImmutableArray<string>.Empty;
+
+    public CanBeKickedComponent() { }
 }

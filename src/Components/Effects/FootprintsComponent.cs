@@ -1,4 +1,9 @@
 using Murder.Diagnostics;
+using Bang.Components;
+using Murder.Attributes;
+using Murder.Core.Graphics;
+using Murder.Utilities.Attributes;
+using Road.Core;
 
 namespace Road.Components.Effects;
 
@@ -37,4 +42,6 @@ public readonly struct FootprintStyle
     public readonly bool FadeScale = true;
 
     public readonly float YOffset = 0;
+
+    public FootprintStyle() { }
 }

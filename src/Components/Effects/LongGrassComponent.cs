@@ -1,3 +1,8 @@
+using Bang.Components;
+using Murder.Assets.Graphics;
+using Murder.Attributes;
+using System.Collections.Immutable;
+
 namespace Road.Components.Effects;
 
 public readonly struct LongGrassComponent : IComponent

@@ -1,3 +1,5 @@
+using Bang.Components;
+
 namespace Road.Components.Effects;
 
 /// <summary>
@@ -10,4 +12,6 @@ public readonly struct MirrorComponent : IComponent
     /// </summary>
     public readonly float YOffset = 0;
     public readonly float MaxDistance = 100;
+
+    public MirrorComponent() { }
 }

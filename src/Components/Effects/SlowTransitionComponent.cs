@@ -1,5 +1,8 @@
 using Murder.Diagnostics;
-using Road.Core.Extensions;
+using Bang.Components;
+using Murder.Attributes;
+using Murder.Utilities.Attributes;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Road.Components.Effects;
 

@@ -6,6 +6,7 @@ using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Murder.Core.Graphics;
 using Murder.Assets;
+using Bang.Components;
 
 namespace Road.Components.Effects;
 

@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+using System.Collections.Immutable;
+
 namespace Road.Components.Enemies;
 
 [RuntimeOnly]

@@ -1,3 +1,6 @@
+using Bang.Components;
+using System.Numerics;
+
 namespace Road.Components.Graphics;
 
 public readonly struct ScrollingOnlyComponent : IComponent

@@ -1,3 +1,10 @@
+using Bang.Components;
+using Murder.Core.Geometry;
+using Murder.Core.Graphics;
+using Murder.Utilities.Attributes;
+using System.Numerics;
+using Murder.Core;
+
 namespace Road.Components.Graphics;
 
 public readonly struct ScrollingSpriteComponent : IComponent

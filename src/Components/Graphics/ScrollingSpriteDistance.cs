@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+using System.Numerics;
+
 namespace Road.Components.Graphics;
 /// <summary>
 /// Runtime-only offset tracked while scrolling walls for depth.

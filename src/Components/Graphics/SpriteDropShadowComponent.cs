@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Assets.Graphics;
+using Murder.Attributes;
+
 namespace Road.Components.Graphics;
 public readonly struct SpriteDropShadowComponent : IComponent
 {

@@ -1,4 +1,6 @@
 using Bang.Components;
+using Murder.Attributes;
+using System.Numerics;
 
 namespace Road.Components.Harvest;
 

@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Attributes;
+using Road.Core;
+
 namespace Road.Components.Harvest;
 
 [HideInEditor]

@@ -12,7 +12,6 @@ using Murder.Core.Geometry;
 using Murder.Core.Graphics;
 using Murder.Core.Particles;
 using Murder.Diagnostics;
-using Murder.Systems.Graphics;
 using Road.Components;
 using Road.Components.Graphics;
 using Road.Components.Interactions;
@@ -24,6 +23,7 @@ using Murder.Helpers;
 using Murder.Serialization;
 using Murder.Utilities.Attributes;
 using Murder.Utilities;
+using Murder.Attributes;
 
 namespace Road.Components.Highway;
 

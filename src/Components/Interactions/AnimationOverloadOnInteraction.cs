@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Attributes;
+using Murder.Components;
+
 namespace Road.Components.Interactions;
 
 public readonly struct AnimationOverloadOnInteraction : IComponent
@@ -8,4 +12,6 @@ public readonly struct AnimationOverloadOnInteraction : IComponent
     /// </summary>
     [Tooltip("Animation to be overloaded whenever an interaction starts.")]
     public readonly AnimationOverloadComponent Overload = new() { };
+
+    public AnimationOverloadOnInteraction() { }
 }

@@ -1,3 +1,6 @@
+using Bang.Components;
+using Bang.Interactions;
+
 namespace Road.Components.Interactions;
 
 /// <summary>

@@ -1,3 +1,8 @@
+using Bang.Components;
+using Bang.Interactions;
+using Murder.Attributes;
+using System.Collections.Immutable;
+
 namespace Road.Components.Interactions;
 
 public readonly struct InteractOnMonsterCountComponent : IComponent

@@ -1,3 +1,8 @@
+using Bang.Components;
+using Murder.Attributes;
+using System.Numerics;
+using Murder;
+
 namespace Road.Components.Interactions;
 
 [DoNotPersistOnSave]

@@ -1,3 +1,6 @@
+using Bang.Components;
+using System.Collections.Immutable;
+
 namespace Road.Components.Interactions;
 
 public readonly struct IsEnemyComponent : IComponent

@@ -1,6 +1,8 @@
 using Murder.Core.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using Bang.Interactions;
+using Bang.Components;
+using Murder.Attributes;
 
 namespace Road.Components.Interactions;
 

@@ -2,6 +2,7 @@ using Bang.Entities;
 using Bang.Interactions;
 using Road.Core.Blackboards;
 using Road.Services;
+using Bang;
 
 namespace Road.Components.Interactions;
 
@@ -26,6 +27,6 @@ public readonly struct StartTutorialInteraction : IInteraction
             SaveServices.ResetTutorial(Tutorial);
         }
 
-        SaveServices.RequestTutorial(Tutorial, interruptIfExists: true);
+        SaveServices.RequestTutorial(Tutorial, true);
     }
 }

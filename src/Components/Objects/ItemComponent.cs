@@ -1,3 +1,6 @@
+using Bang.Components;
+using Murder.Utilities.Attributes;
+
 namespace Road.Components.Objects;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using Bang.Components;
+
 namespace Road.Components.Pinball;
 
 /// <summary>
@@ -31,4 +33,6 @@ public readonly struct PinballFlipperComponent : IComponent
     /// Side of the field; false means a right flipper unless changed in data.
     /// </summary>
     public readonly bool IsLeft = false;
+
+    public PinballFlipperComponent() { }
 }

@@ -1,3 +1,7 @@
+using Bang.Components;
+using Murder.Attributes;
+using Murder.Utilities.Attributes;
+
 namespace Road.Components.Pinball;
 
 /// <summary>

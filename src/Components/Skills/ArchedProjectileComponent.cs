@@ -1,3 +1,6 @@
+using Bang.Components;
+using System.Numerics;
+
 namespace Road.Components.Skills;
 
 /// <summary>

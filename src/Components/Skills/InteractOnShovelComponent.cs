@@ -1,9 +1,13 @@
+using Bang.Components;
+
 namespace Road.Components.Skills;
 
 public readonly struct InteractOnShovelComponent : IComponent 
 {
     /// <summary>
-    /// Priority stays 0 here because the struct declares no constructor to set it.
+    /// Priority defaults to 0.
     /// </summary>
     public readonly float Priority = 0;
+
+    public InteractOnShovelComponent() { }
 }

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Murder.Utilities;
 using Road.Assets;
-using Road.Core.Services;
 using Road.Services;
 using System.Collections.Immutable;
 

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Murder.Diagnostics;
 using Murder.Utilities;
-using Road.Core.Services;
 using System.Collections.Immutable;
 
 namespace Road.Core.Graphics;

@@ -14,8 +14,6 @@ using Murder.Serialization;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;
-using Road.Multiplayer;
-using Road.Multiplayer.Messages;
 using Road.Interactions;
 using Road.Services;
 using System.Collections.Immutable;
@@ -225,7 +223,7 @@ public readonly struct Item
     /// <summary>
     /// Sprite used in the hotbar.
     /// </summary>
-    public Portrait SmallInventoryIcon { init => _smallInventoryPortrait = value;  }
+    public Portrait SmallInventoryIcon { get => _smallInventoryPortrait; init => _smallInventoryPortrait = value; }
 
     /// <summary>
     /// Optional sprite used when displaying the item.

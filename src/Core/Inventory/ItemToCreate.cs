@@ -6,6 +6,8 @@ namespace Road.Core.Inventory;
 
 public readonly struct ItemToCreate
 {
+    public ItemToCreate() { }
+
     /// <summary>
     /// Asset guid of the item to spawn; empty until set.
     /// </summary>

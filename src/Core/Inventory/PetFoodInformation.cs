@@ -1,4 +1,3 @@
-using Road.Utilities;
 
 namespace Road.Core.Inventory;
 

@@ -20,6 +20,8 @@ namespace Road.Core.Npcs;
 /// </summary>
 public readonly struct Quest
 {
+    public Quest() { }
+
     /// <summary>
     /// Name of the routine, for debug purposes
     /// </summary>

@@ -10,6 +10,8 @@ namespace Road.Core.Skills;
 /// </summary>
 public readonly struct CharacterSkill
 {
+    public CharacterSkill() { }
+
     [Tooltip("Prefab with the skill behavior")]
     [GameAssetId(typeof(PrefabAsset), false)]
     public readonly Guid Guid;

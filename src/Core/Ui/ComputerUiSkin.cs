@@ -15,6 +15,8 @@ namespace Road.Core.Ui;
 /// </summary>
 public readonly struct ComputerUiSkin
 {
+    public ComputerUiSkin() { }
+
     [GameAssetId<SpriteAsset>]
     public readonly Guid CoinSelector;
 

@@ -9,6 +9,8 @@ namespace Road.Core.Ui;
 /// </summary>
 public readonly struct MapUiSkin
 {
+    public MapUiSkin() { }
+
     public readonly Portrait WorldMap = new();
     public readonly Portrait Cursor = new();
     public readonly Portrait BuildingIcon = new();

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Bang;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.Interactions;
 using Murder;
@@ -54,7 +53,7 @@ public readonly struct ApplyBuffInteraction
                 break;
             case ModifyBuffKind.RemoveAll:
                 // RemoveAll differs from Remove only by the removeAll flag passed to the save.
-                save.RemoveBuff(world, player, buff, removeAll: true);
+                save.RemoveBuff(world, player, buff, removeAllFromStack: true);
                 break;
         }
     }

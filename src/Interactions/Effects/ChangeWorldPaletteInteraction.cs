@@ -18,7 +18,7 @@ public readonly struct ChangeWorldPaletteInteraction : IInteraction
         if (worldPaletteEntity is not null)
         {
             var worldPalette      = worldPaletteEntity.GetWorldCustomPalette();
-            worldPalette.Palette  = newPalette;
+            worldPalette = worldPalette with { Palette = newPalette };
             
             worldPaletteEntity.SetWorldCustomPalette(worldPalette);
         }

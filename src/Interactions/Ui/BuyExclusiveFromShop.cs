@@ -13,7 +13,6 @@ using Murder.Utilities;
 using Road.Assets;
 using Road.Assets.Inventory;
 using Road.Components;
-using Road.Components.Inventory;
 using Road.Core.Inventory;
 using Road.Services;
 using System.Collections.Generic;

@@ -447,7 +447,7 @@ public readonly struct CraftingUiInteraction : IInteraction
         if (recipe.Kind == WorkbenchKind.Study)
         {
             var road = LibraryServices.GetRoadLibrary();
-            world.CompleteTodo(road.Todo.LearnManual);
+            ToDoServices.CompleteTodo(world, road.Todo.LearnManual);
         }
 
         // This runs after Replace, so the workbench's listener after the prefab swap is merged

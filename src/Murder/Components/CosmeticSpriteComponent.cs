@@ -1,12 +1,10 @@
 using Bang.Components;
 using System.Collections.Immutable;
-using Murder.Annotations;
 using Murder.Assets;
 using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Core;
 using Murder.Core.Geometry;
-using Murder.Prefabs;
 using Murder.Serialization;
 using Murder.Utilities;
 using System.Runtime.CompilerServices;

@@ -5,6 +5,7 @@ using Road.Data;
 using Road.Services;
 using System.Threading.Tasks;
 using static Murder.Services.FeedbackServices;
+using Road;
 
 namespace Murder.Services;
 
@@ -29,7 +30,7 @@ public static class RoadFeedbackServices
             var machineId = preferences.GetMachineId();
             _ = GenerateFunnyName(machineId);
 
-            var description = ReportServices.CreateSessionDescription();
+            var description = ReportServices.CreateSessionDescription(null, null, ReportServices.SessionDescriptionFlags.None);
             description += "\n\n# EXCEPTION MESSAGE:\n" + ex.Message;
 
             // FullName can be null for some generic or array types, so the short name is the

@@ -7,7 +7,6 @@ using Murder.Messages;
 using Murder.Services;
 using Road.Messages;
 using Road.Components;
-using Road.Userfiles;
 
 namespace Murder.Systems;
 

@@ -10,7 +10,6 @@ using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;
 using Murder.Diagnostics;
-using Murder.Systems.All;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;

@@ -1,22 +1,18 @@
 using Bang;
 using Bang.Components;
 using Bang.Entities;
-using Road.Assets.Sounds;
 using Murder;
 using Murder.Attributes;
 using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Utilities;
 using Road;
-using Road.Common;
 using Road.Components;
 using Road.Components.Player;
-using Road.Components.Shoot;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using System.Numerics;
 
 namespace Road.StateMachines.AiDecisions

@@ -3,11 +3,9 @@ using Bang.Components;
 using Bang.Entities;
 using Murder.Diagnostics;
 using Murder.Utilities;
-using Road.Common;
 using Road.Components;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Attributes;
 using Road.Components.Damage;
 

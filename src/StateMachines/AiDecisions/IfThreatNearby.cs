@@ -7,10 +7,8 @@ using Road.Components;
 using Road.Messages;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Attributes;
 using Murder.Core.Geometry;
-using Road.Common;
 using Road.Components.Damage;
 
 namespace Road.StateMachines.AiDecisions

@@ -14,9 +14,7 @@ using N = System.Numerics;
 using Road.Components;
 using Road.Messages;
 using Road.Services;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Core;
-using Murder.Common;
 using Road.Components.Damage;
 using Road.Components.Player;
 

@@ -13,7 +13,6 @@ using Bang.StateMachines;
 using Bang.Systems;
 using Bang.Entities;
 using Murder.Core.Ai;
-using Road.StateMachines.AiStates.Requirements;
 
 namespace Road.StateMachines.AiStates
 {
@@ -83,7 +82,7 @@ namespace Road.StateMachines.AiStates
 
                     entity.RemoveDisableParticleSystem();
                     float chargeStart = Game.Now;
-                    entity.SetAnimationOverload("walk", animationOffset: false);
+                    entity.SetAnimationOverload("walk", false);
 
                     delta = delta.Normalized();
 

@@ -7,10 +7,8 @@ using Murder.Utilities;
 using Road.Messages;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Attributes;
 using Murder.Core.Geometry;
-using Road.Common;
 using System.Numerics;
 
 namespace Road.StateMachines.AiStates

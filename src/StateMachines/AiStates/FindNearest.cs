@@ -4,10 +4,8 @@ using Bang.Entities;
 using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Utilities;
-using Road.Common;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Attributes;
 using N = System.Numerics;
 

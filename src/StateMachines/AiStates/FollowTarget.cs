@@ -8,10 +8,8 @@ using Murder.Utilities;
 using Road.Messages;
 using Road.Services;
 using Road.StateMachines.AiStates;
-using Road.StateMachines.AiStates.Requirements;
 using Murder.Attributes;
 using Murder.Core.Geometry;
-using Road.Common;
 using Road.Core;
 
 

@@ -9,7 +9,6 @@ using Murder;
 using Murder.Attributes;
 using Murder.Components;
 using Murder.Messages;
-using Murder.Prefabs;
 using Murder.Serialization;
 using Murder.Services;
 using Murder.Utilities;

@@ -65,7 +65,7 @@ public readonly struct StateWait : IAiSimpleState
         {
             needsToStall = false;
 
-            entity.SetAnimationOverload(WaitForAnimation, waitForComplete: false, avoidFacingPreservation: !UseFacingForAnimation);
+            entity.SetAnimationOverload(WaitForAnimation, false, !UseFacingForAnimation);
             // Waits a frame so the completion message of an earlier animation is not taken for
             // this one.
             yield return Wait.NextFrame;

@@ -7,6 +7,7 @@ using Road.Assets;
 using Road.Core;
 using Road.Services;
 using Road.Systems;
+using Bang.Entities;
 
 namespace Road.StateMachines.Computer;
 

@@ -8,7 +8,6 @@ using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;
 using Murder.Core.Input;
-using Murder.Core.Math;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Services;
@@ -128,7 +127,7 @@ namespace Road.StateMachines.Computer
 
             var save = SaveServices.GetOrCreateSave();
 
-            int fontHeight = RoadFontServices.GetFontHeight(RoadFonts.PixelFont, disregardLineGap: false);
+            int fontHeight = RoadFontServices.GetFontHeight(RoadFonts.PixelFont);
             int buttonLabelSpacing = fontHeight > 8 ? 4 : 0;
             int iconYOffset = fontHeight <= 8 ? 1 : 0;
 

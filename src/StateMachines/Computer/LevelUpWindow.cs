@@ -20,6 +20,7 @@ using Bang.Entities;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Computer;
 
@@ -181,7 +182,7 @@ public class LevelUpWindow : Window
         {
             // Cancel on the wheel is checked before the grid menu, so it closes the window instead
             // of being read as a menu cancel.
-            if (Game.Input.Pressed(PlayerButtons.Cancel)) // Go back to the Computer
+            if (Game.Input.Pressed(InputButtons.Cancel)) // Go back to the Computer
             {
                 return new(WindowAction.Close);
             }
@@ -626,7 +627,7 @@ public class LevelUpWindow : Window
 
                     if (localLocked)
                     {
-                        RenderServices.DrawText(batch, FontAsset.Tiny5, $"<glitch=0.2{i}>0x00000{i + 1}</glitch>", rect.TopLeft.ToVector2() + new System.Numerics.Vector2(2, 2), new DrawInfo(Palette.Colors[selected ? 3 : 1], sort: 0.75f));
+                        RenderServices.DrawText(batch, FontAsset.Tiny5, $"<glitch=0.2{i}>0x00000{i + 1}</glitch>", rect.TopLeft.ToVector2() + new System.Numerics.Vector2(2, 2), new DrawInfo(Palette.Colors[selected ? 3 : 1], depth: 0.75f));
                         RenderServices.DrawSprite(batch, computerSkin.Lock, rect.CenterPoint + new Point(0, 4), new DrawInfo(0.8f), AnimationInfo.Default);
                         RenderServices.DrawRectangle(batch, new Rectangle(rect.TopLeft, new(rect.Width, 10)), Palette.Colors[selected ? (canUnlock ? 7 : 12) : 2], sort: 0.75f);
 
@@ -663,7 +664,7 @@ public class LevelUpWindow : Window
                         {
                             DrawAbilityTooltip(skin, batch, false, i, moveMenuTime, rect, buff);
                         }
-                        RenderServices.DrawText(batch, FontAsset.Tiny5, buffName, rect.TopLeft.ToVector2() + new System.Numerics.Vector2(2, 2), new DrawInfo(Palette.Colors[1], sort: 0.75f));
+                        RenderServices.DrawText(batch, FontAsset.Tiny5, buffName, rect.TopLeft.ToVector2() + new System.Numerics.Vector2(2, 2), new DrawInfo(Palette.Colors[1], depth: 0.75f));
 
                     }
                 }
@@ -718,12 +719,12 @@ public class LevelUpWindow : Window
                 // spill out mid-animation.
                 if (smoothT >= 1)
                 {
-                    RenderServices.DrawText(batch, FontAsset.Tiny5, buffDescription, tooltip.TopLeft.ToVector2() + new System.Numerics.Vector2(5, 15), tooltip.Width - 10, new DrawInfo(Palette.Colors[3], sort: 0.25f));
+                    RenderServices.DrawText(batch, FontAsset.Tiny5, buffDescription, tooltip.TopLeft.ToVector2() + new System.Numerics.Vector2(5, 15), tooltip.Width - 10, new DrawInfo(Palette.Colors[3], depth: 0.25f));
                 }
             }
             else if (locked)
             {
-                RenderServices.DrawText(batch, FontAsset.Tiny5, $"Open <c=#{Palette.Colors[7]}>SOUL Software</c> at your computer to unlock this slot.", tooltip.TopLeft.ToVector2() + new System.Numerics.Vector2(5, 15), tooltip.Width - 12, new DrawInfo(Palette.Colors[2], sort: 0.25f));
+                RenderServices.DrawText(batch, FontAsset.Tiny5, $"Open <c=#{Palette.Colors[7]}>SOUL Software</c> at your computer to unlock this slot.", tooltip.TopLeft.ToVector2() + new System.Numerics.Vector2(5, 15), tooltip.Width - 12, new DrawInfo(Palette.Colors[2], depth: 0.25f));
             }
         }
     }

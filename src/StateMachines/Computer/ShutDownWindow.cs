@@ -4,7 +4,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Geometry;
 using Road.Core;
 using Road.Assets;
-using Collections.Pooled;
 using Murder;
 using Murder.Utilities;
 using Murder.Services;

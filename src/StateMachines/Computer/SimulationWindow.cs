@@ -4,7 +4,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Geometry;
 using Road.Core;
 using Road.Assets;
-using Collections.Pooled;
 using Murder;
 using Murder.Utilities;
 using Murder.Services;
@@ -39,7 +38,7 @@ public class SimulationWindow : Window
 
                 // Background music stops the moment the player confirms, not when the simulation
                 // starts.
-                SoundServices.Stop(Murder.Core.Sounds.SoundLayer.BGM, true);
+                SoundServices.Stop(Murder.Core.Sounds.SoundLayer.Music, true);
             }
         }
         else

@@ -15,7 +15,7 @@ using Bang.Systems;
 using Point = Murder.Core.Geometry.Point;
 using Road.Core;
 using Road.Services;
-using Murder.Events;
+using Murder.Core.Input;
 
 namespace Road.StateMachines.Computer
 {

@@ -20,7 +20,6 @@ using Murder.Core;
 using Bang.Components;
 using Murder.Utilities;
 using Murder.Core.Geometry;
-using Road.Utilities;
 using Murder.Helpers;
 using Bang.Systems;
 using Murder.Messages;

@@ -6,7 +6,6 @@ using Murder.Components;
 using Murder.Diagnostics;
 using Murder.Messages;
 using Murder.Services;
-using Murder.Tweening.Components;
 using Murder.Utilities;
 using Road.Components;
 using Road.Core.Blackboards;

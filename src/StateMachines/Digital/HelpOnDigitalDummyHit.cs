@@ -5,6 +5,9 @@ using Road.Components;
 using Road.Core;
 using Road.Messages;
 using Road.Services;
+using Bang.StateMachines;
+using Bang.Entities;
+using Murder.Diagnostics;
 
 namespace Road.StateMachines.Digital;
 

@@ -13,6 +13,7 @@ using Murder.Components;
 using Road.Core;
 using Road.Assets;
 using Road.Services;
+using Murder.Utilities;
 
 namespace Road.StateMachines.Effects;
 

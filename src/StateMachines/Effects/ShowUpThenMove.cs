@@ -1,5 +1,11 @@
 using Road.Core;
 using Murder.Messages;
+using Bang.StateMachines;
+using System.Numerics;
+using Bang.Entities;
+using Murder.Services;
+using Murder.Utilities;
+using Helpers = Murder.Helpers;
 
 namespace Road.StateMachines.Effects;
 

@@ -11,13 +11,13 @@ using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Utilities.Linq;
 using Road.Components;
 using Road.Messages;
 using Road.Services;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using Bang;
 
 namespace Road.StateMachines.Enemies;
 

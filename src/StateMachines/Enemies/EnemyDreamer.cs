@@ -18,7 +18,6 @@ using Road.Components;
 using Road.Services;
 using Bang.Components;
 using Bang.StateMachines;
-using Bang.DebugTools;
 using Murder.Messages;
 using Road.Core;
 using static Road.Services.RoadSoundServices;
@@ -147,7 +146,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
             yield break;
         }
         
-        Entity.SetPathfind(player.GetPosition().ToVector2(), PathfindAlgorithmKind.GreedyBfs);
+        Entity.SetPathfind(player.GetPosition().ToVector2(), PathfindAlgorithmKind.Astar);
         yield return Wait.ForSeconds(Game.Random.NextFloat(1,2));
         Entity.StopMoving();
         yield return Wait.ForSeconds(Game.Random.NextFloat(0.3f,0.5f));
@@ -164,7 +163,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
             _justJumped = false;
         }
 
-        Entity.PlayAnimationOverload("prepare", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.KeepLastFrame);
+        Entity.PlayAnimationOverload("prepare", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze);
         yield return Wait.NextFrame; // prepare animation needs a frame
         yield return Wait.ForMessage<AnimationCompleteMessage>(1);
 
@@ -207,7 +206,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
                     yield break;
                 }
                 
-                Entity.SetPathfind(player.GetPosition().ToVector2(), PathfindAlgorithmKind.DirectLineShortestTime);
+                Entity.SetPathfind(player.GetPosition().ToVector2(), PathfindAlgorithmKind.Direct);
                 yield return Wait.NextFrame;
             }
             // Disable and end
@@ -236,7 +235,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
     {
         for (int i = 0; i < 2; i++)
         {
-            Entity.PlayAnimationOverload("jump_prepare", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.KeepLastFrame);
+            Entity.PlayAnimationOverload("jump_prepare", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze);
             yield return Wait.NextFrame; // prepare animation needs a frame
             yield return Wait.ForMessage<AnimationCompleteMessage>(1f);
 
@@ -312,7 +311,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
 
             ((MonoWorld)World).Camera.Shake(0.2f, 0.2f);
             Entity.PlayAnimationOverload(["jump-hit", "idle_s"], AnimationOverloadProperties.IgnoreFacing);
-            Entity.SetSquish(EaseKind.PerfectSquash, Game.Now, 0.2f, 0.1f);
+            Entity.SetSquish(EaseKind.QuadOut, Game.Now, 0.2f, 0.1f);
 
             yield return Wait.ForSeconds(0.75f);
 
@@ -328,7 +327,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
 
     private IEnumerator<Wait> PlayThrowAnimation()
     {
-        Entity.PlayAnimationOverload("throw_s", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.KeepLastFrame);
+        Entity.PlayAnimationOverload("throw_s", AnimationOverloadProperties.IgnoreFacing | AnimationOverloadProperties.Freeze);
         yield return Wait.NextFrame; // prepare animation needs a frame
         yield return Wait.ForMessage<AnimationCompleteMessage>(1f);
         Entity.PlayAnimationOverload("no_weapon");
@@ -396,7 +395,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
 
     private IEnumerator<Wait> MoveTo(Vector2 target)
     {
-        Entity.SetPathfind(target, PathfindAlgorithmKind.GreedyBfs);
+        Entity.SetPathfind(target, PathfindAlgorithmKind.Astar);
 
         // Waits until both the move-to and the pathfind components are gone, which marks that the
         // move has finished.

@@ -13,7 +13,6 @@ using Road.Components;
 using Road.Services;
 using Bang.Components;
 using Bang.StateMachines;
-using Bang.DebugTools;
 using Murder.Messages;
 using Road.Core;
 using static Road.Services.RoadSoundServices;

@@ -10,8 +10,6 @@ using Bang.StateMachines;
 using System.Numerics;
 using Road.Core;
 using Road.Services;
-using firefly.Core;
-using Bang.DebugTools.Inspectors;
 using Microsoft.Xna.Framework.Input;
 
 namespace Road.StateMachines.Enemies;

@@ -162,7 +162,7 @@ public class EnemyFragment : EnemyStateMachine
             }
             else
             {
-                Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.AStarVector);
+                Entity.SetPathfind(targetPosition, PathfindAlgorithmKind.Astar);
             }
 
             // A grab may only start six seconds after the previous one began.
@@ -244,7 +244,7 @@ public class EnemyFragment : EnemyStateMachine
                 yield return Wait.NextFrame;
             }
 		
-            Entity.SetPathfind(startingPos, PathfindAlgorithmKind.AStarVector);
+            Entity.SetPathfind(startingPos, PathfindAlgorithmKind.Astar);
             // Keeps waiting until back within 10 units of the start; if that point cannot be
             // reached, this loop does not end.
             while(!startingPos.DistanceCheck(Entity.GetGlobalPosition(), 10f))
@@ -290,7 +290,7 @@ public class EnemyFragment : EnemyStateMachine
                 yield return Wait.NextFrame;
             }
 		
-            Entity.SetPathfind(startingPos, PathfindAlgorithmKind.AStarVector);
+            Entity.SetPathfind(startingPos, PathfindAlgorithmKind.Astar);
             while(!startingPos.DistanceCheck(Entity.GetGlobalPosition(), 10f))
             {
                 yield return Wait.NextFrame;
@@ -306,7 +306,7 @@ public class EnemyFragment : EnemyStateMachine
         Entity.RemovePushAway();
         Entity.RemoveDropShadow();
         Entity.RemoveCollider();
-        Entity.PlayAnimationOrSprite(["die", "dead"], AnimationOverloadProperties.FlipY | AnimationOverloadProperties.IgnoreProgress);
+        Entity.PlayAnimationOrSprite(["die", "dead"], AnimationOverloadProperties.IgnoreProgress);
         yield return Wait.NextFrame;
         yield return Wait.ForMessage<AnimationCompleteMessage>();
         // Ends the state machine; no other state runs after the death animation.
@@ -416,7 +416,7 @@ public class EnemyFragment : EnemyStateMachine
 
         // Land back on the floor
         Entity.SetSquish(EaseKind.QuadOut, Game.Now, 0.5f, 0.2f);
-        Entity.PlayAnimationOverload("stand_up", AnimationOverloadProperties.FlipY | AnimationOverloadProperties.IgnoreProgress | overloadProperties);
+        Entity.PlayAnimationOverload("stand_up", AnimationOverloadProperties.IgnoreProgress | overloadProperties);
         // A fixed one second of standing up before the agent is re-enabled.
         yield return Wait.ForSeconds(1);
         Entity.RemoveFlipSprite();
@@ -433,11 +433,11 @@ public class EnemyFragment : EnemyStateMachine
         if (Game.Random.FlipACoin())
         {
             Entity.SetStun(Game.Now, Game.Now + 2);
-            Entity.PlayAnimationOverload("fall", AnimationOverloadProperties.FlipY | AnimationOverloadProperties.IgnoreProgress);
+            Entity.PlayAnimationOverload("fall", AnimationOverloadProperties.IgnoreProgress);
             yield return Wait.NextFrame;
             yield return Wait.ForMessage<AnimationCompleteMessage>(1);
 
-            Entity.PlayAnimationOverload("stand_up", AnimationOverloadProperties.FlipY | AnimationOverloadProperties.IgnoreProgress);
+            Entity.PlayAnimationOverload("stand_up", AnimationOverloadProperties.IgnoreProgress);
             yield return Wait.NextFrame;
             yield return Wait.ForMessage<AnimationCompleteMessage>(1);
         }

@@ -3,7 +3,6 @@ using Bang.Components;
 using Bang.StateMachines;
 using Murder.Assets;
 using Murder.Components;
-using Murder.Components.AI;
 using Murder.Core;
 using Murder.Diagnostics;
 using Murder.Services;
@@ -17,7 +16,6 @@ using Murder.Attributes;
 using Bang.Entities;
 using Murder;
 using Murder.Messages;
-using Murder.Utilities.Physics;
 
 namespace Road.StateMachines.Enemies;
 
@@ -119,7 +117,7 @@ public class EnemyJumper : EnemyStateMachine
         float t = 0;
         Entity.SetMoveToPerfect(targetPosition, time, EaseKind.QuadInOut, MoveToPerfectSettings.JustFast);
 
-        EntityServices.PlayAnimationOverload(Entity, "jump", AnimationOverloadProperties.JustDontRepeat);
+        EntityServices.PlayAnimationOverload(Entity, "jump", AnimationOverloadProperties.Once);
         while (t < time)
         {
             t += Game.DeltaTime;
@@ -128,7 +126,7 @@ public class EnemyJumper : EnemyStateMachine
             Entity.SetVerticalPosition(Calculator.Parabola(t / time) * 16);
             yield return Wait.NextFrame;
         }
-        EntityServices.PlayAnimationOverload(Entity, "bounce", AnimationOverloadProperties.SkipRender);
+        EntityServices.PlayAnimationOverload(Entity, "bounce", AnimationOverloadProperties.HideComponents);
         yield return Wait.ForSeconds(0.5f);
     }
 
@@ -148,7 +146,7 @@ public class EnemyJumper : EnemyStateMachine
         Vector2 targetPosition = playerSearch.GetPosition().ToVector2();
         Entity.SetMoveToPerfect(targetPosition, time, EaseKind.QuadInOut, MoveToPerfectSettings.JustInstant);
 
-        EntityServices.PlayAnimationOverload(Entity, "jump", AnimationOverloadProperties.JustDontRepeat);
+        EntityServices.PlayAnimationOverload(Entity, "jump", AnimationOverloadProperties.Once);
 
         Entity.SendAnimationEventMessage("attack");
         float t = 0;
@@ -194,8 +192,8 @@ public class EnemyJumper : EnemyStateMachine
         }
 
         ((MonoWorld)this.World).Camera.Shake(0.2f, 0.2f);
-        EntityServices.PlayAnimationOverload(Entity, "hit", AnimationOverloadProperties.SkipRender);
-        Entity.SetSquish(EaseKind.OutElastic, Game.Now, 0.2f, 0.1f);
+        EntityServices.PlayAnimationOverload(Entity, "hit", AnimationOverloadProperties.HideComponents);
+        Entity.SetSquish(EaseKind.ElasticOut, Game.Now, 0.2f, 0.1f);
 
         yield return Wait.ForSeconds(0.75f);
         // After a leap, the detection range in Idle stays widened for the rest of this state

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -111,7 +110,7 @@ namespace Road.StateMachines.Enemies
                     // Look around a bit
                     Entity.StopMoving();
                     Entity.SetFacing(Direction.Down);
-                    Entity.PlayAnimationOverload("look_around", AnimationOverloadProperties.LOOP | AnimationOverloadProperties.RESUME_TRANSITION);
+                    Entity.PlayAnimationOverload("look_around", AnimationOverloadProperties.Loop);
                     timer = 3;
                     while (timer > 0)
                     {
@@ -164,7 +163,7 @@ namespace Road.StateMachines.Enemies
             Entity.RemoveAnimationOverload();
 
             Entity.PlayEmote("startled");
-            Entity.SetVerticalPosition(5, -50, lockedY: true);
+            Entity.SetVerticalPosition(5, -50, true);
             bool running = false;
             // Fear builds up on every frame spent near the player and triggers a Call. For
             // example, fleeing reaches 6 after about 6 seconds. Watching between 70 and 120 builds
@@ -246,7 +245,7 @@ namespace Road.StateMachines.Enemies
                         if (!IsAlert())
                         {
                             Entity.SendAnimationEventMessage("alert-start");
-                            Entity.PlayAnimationOverload("alert", AnimationOverloadProperties.OVERRIDE_BODY);
+                            Entity.PlayAnimationOverload("alert", AnimationOverloadProperties.OverridePrevious);
                         }
                         if (distance < 120)
                         {
@@ -302,9 +301,9 @@ namespace Road.StateMachines.Enemies
 
             _callFx?.Deactivate();
             Entity.PlayAnimationOverload("call", 
-                AnimationOverloadProperties.LOOP |
+                AnimationOverloadProperties.Loop |
                 AnimationOverloadProperties.RESUME_TRANSITION |
-                (facing.Flipped() ? AnimationOverloadProperties.FLIP_VERTICALLY : AnimationOverloadProperties.NONE));
+                (facing.Flipped() ? AnimationOverloadProperties.FLIP_VERTICALLY : AnimationOverloadProperties.None));
             yield return Wait.NextFrame;
             var player = World.TryGetUniqueEntityPlayer();
             if (player is not null)
@@ -382,10 +381,10 @@ namespace Road.StateMachines.Enemies
         {
             yield return Wait.ForSeconds(2);
 
-            Entity.SetVerticalPosition(5, -60, lockedY: true);
+            Entity.SetVerticalPosition(5, -60, true);
             
             Entity.PlayAnimationOverload("fall",
-                AnimationOverloadProperties.LOOP);
+                AnimationOverloadProperties.Loop);
             Entity.SetFacing(Direction.Right);
 
             yield return Wait.ForMessage<AnimationCompleteMessage>(1.5f);
@@ -399,7 +398,7 @@ namespace Road.StateMachines.Enemies
             Entity.StopMoving();
             Entity.TurnFaceTowards(Direction.Down, 0.15f);
             yield return Wait.ForSeconds(0.15f);
-            Entity.PlayAnimationOverload("alert", AnimationOverloadProperties.OVERRIDE_BODY);
+            Entity.PlayAnimationOverload("alert", AnimationOverloadProperties.OverridePrevious);
 
 
             yield return Wait.ForSeconds(2);

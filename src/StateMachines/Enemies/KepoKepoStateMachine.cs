@@ -1,3 +1,13 @@
+using Bang.Components;
+using Bang.StateMachines;
+using Murder.Core.Geometry;
+using Bang.Entities;
+using Murder;
+using Murder.Diagnostics;
+using Murder.Services;
+using System.Numerics;
+using Utilities = Murder.Utilities;
+
 namespace Road.StateMachines.Enemies;
 
 

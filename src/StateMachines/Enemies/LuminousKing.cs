@@ -1,6 +1,15 @@
 using Murder.Messages;
 using System;
 using System.Collections.Generic;
+using Bang.StateMachines;
+using Murder.Assets;
+using Murder.Attributes;
+using System.Numerics;
+using Bang;
+using Bang.Entities;
+using Murder;
+using Murder.Services;
+using Murder.Utilities;
 
 namespace Road.StateMachines.Enemies;
 

@@ -3,6 +3,14 @@ using Road.Services;
 using Murder.Messages;
 using Murder.Core.Graphics;
 using System;
+using Bang.StateMachines;
+using Murder.Assets;
+using Murder.Attributes;
+using Bang;
+using Bang.Entities;
+using Murder.Services;
+using Murder.Utilities;
+using System.Numerics;
 
 namespace Road.StateMachines.Enemies;
 

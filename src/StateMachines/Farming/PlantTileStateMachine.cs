@@ -25,6 +25,7 @@ using System.Numerics;
 using System.Runtime.InteropServices;
 using Bang.StateMachines;
 using Murder.Core.Sounds;
+using Murder.Assets;
     
 namespace Road.StateMachines.Farming;
 

@@ -13,7 +13,6 @@ using Road.Core;
 using Murder.Assets.Graphics;
 using Murder.Core;
 using Murder.Assets;
-using Murder.Core.Cutscene;
 using Murder.Core.Geometry;
 using Murder.Core.Dialogs;
 using Murder.Attributes;

@@ -8,7 +8,6 @@ using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Components;
 using Murder.Core;
-using Murder.Core.Cutscene;
 using Murder.Core.Dialogs;
 using Murder.Core.Geometry;
 using Murder.Diagnostics;

@@ -15,12 +15,12 @@ using Murder.Utilities.Attributes;
 using Road.Assets;
 using Road.Components.Effects;
 using Road.Core;
-using Road.Core.StateMachines;
 using Road.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Numerics;
+using Road.Core.Input;
 using Color = Murder.Core.Graphics.Color;
 
 namespace Road.StateMachines.Menu;
@@ -115,7 +115,7 @@ public class Credits : StateMachine
         yield return Wait.NextFrame;
         while (true)
         {
-            if (Game.Input.Pressed(Buttons.SwordAction))
+            if (Game.Input.Pressed(InputButtons.Attack))
             {
                 AdvancePage(1);
             }
@@ -123,7 +123,7 @@ public class Credits : StateMachine
             {
                 AdvancePage(Game.Input.GetAxis(SimpleAxes.MenuNavigate).IntValue.X);
             }
-            if (Game.Input.Pressed(Buttons.MenuBack))
+            if (Game.Input.Pressed(InputButtons.Cancel))
             {
                 break;
             }

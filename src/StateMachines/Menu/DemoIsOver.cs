@@ -19,6 +19,7 @@ using Road.Services;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Menu;
 
@@ -116,7 +117,7 @@ public partial class DemoIsOver : StateMachine
             // minimum time passes.
             while (Game.NowUnscaled - _startedAt < 8)
             {
-                if (Game.Input.Pressed(Buttons.MenuBack) || Game.Input.Pressed(Buttons.SwordAction))
+                if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Attack))
                 {
                     pressedSomething = true;
                 }
@@ -128,7 +129,7 @@ public partial class DemoIsOver : StateMachine
 
             while (!pressedSomething)
             {
-                if (Game.Input.Pressed(Buttons.MenuBack) || Game.Input.Pressed(Buttons.SwordAction))
+                if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Attack))
                 {
                     pressedSomething = true;
                 }
@@ -205,7 +206,7 @@ public partial class DemoIsOver : StateMachine
 
             yield return Wait.ForSeconds(1);
 
-            while (!Game.Input.Pressed(Buttons.MenuBack) && !Game.Input.Pressed(Buttons.SwordAction))
+            while (!Game.Input.Pressed(InputButtons.Cancel) && !Game.Input.Pressed(InputButtons.Attack))
             {
                 yield return Wait.NextFrame;
             }
@@ -262,7 +263,7 @@ public partial class DemoIsOver : StateMachine
     {
         while (true)
         {
-            if (Game.Input.Pressed(Buttons.MenuBack) || Game.Input.Pressed(Buttons.SwordAction))
+            if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Attack))
             {
                 yield return GoTo(End);
             }

@@ -9,11 +9,11 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Components;
-using Road.Helpers;
 using Road.Messages;
 using Road.Messages.Puzzle;
 using Road.Services;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Objects
 {
@@ -134,7 +134,7 @@ namespace Road.StateMachines.Objects
                     {
                         // Any press or an exit message leaves at once; otherwise movement must be
                         // held.
-                        if (!RoadInputServices.PressedAnything() && !_forceQuit && Game.Input.GetAxis(GameInput.Movement).Value is { } axis)
+                        if (!RoadInputServices.PressedAnything() && !_forceQuit && Game.Input.GetAxis(InputAxis.Movement).Value is { } axis)
                         {
                             // Letting go of the stick resets the hold timer.
                             if (axis == Vector2.Zero)

@@ -1,6 +1,5 @@
 using Bang.Components;
 using Bang.Entities;
-using Bang.Messages;
 using Bang.StateMachines;
 using Murder;
 using Murder.Core.Dialogs;
@@ -10,7 +9,6 @@ using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Components;
-using Road.Components.Actors;
 using Road.Core;
 using Road.Messages;
 using Road.Services;

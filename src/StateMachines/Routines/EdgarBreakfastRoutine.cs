@@ -7,6 +7,7 @@ using Road.Diagnostics;
 using Murder.Services;
 using Road.Services;
 using System.Collections.Generic;
+using Bang.Entities;
 
 namespace Road.StateMachines.Routines
 {

@@ -18,6 +18,8 @@ using Road.Messages;
 using System.Numerics;
 
 using Bang.Entities;
+using Bang;
+using Murder.Utilities;
 namespace Road.StateMachines.Scenes;
 
 /// <summary>
@@ -79,7 +81,7 @@ public class TransitionFromMugsToWorldAtPosition : StateMachine
         save.TrackCurrentWorld(_targetWorld);
 
         SaveServices.SetGameplayValue("VillageMusicPlaying", false);
-        SoundServices.StopAll(suppressDestructionDuration: true);
+        SoundServices.StopAll();
 
         // Preload next world.
         _nextWorld = Game.Data.CreateWorldInstanceFromSave(_targetWorld, ((MonoWorld)World).Camera);

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;

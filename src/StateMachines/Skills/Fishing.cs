@@ -25,6 +25,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Skills
 {
@@ -188,7 +189,7 @@ namespace Road.StateMachines.Skills
 
             // Both scopes are disposed when the block is left, which ends the cinematic border and
             // the player freeze before the camera is reset below.
-            using (var cinematic = new CinematicBorder(World, isOut: false))
+            using (var cinematic = new CinematicBorder(World))
             using (new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer))
             {
                 mainCamera.SetCameraFollow(true, Entity);
@@ -228,7 +229,7 @@ namespace Road.StateMachines.Skills
                     direction = DirectionHelper.FromVectorWith4Directions(gg);
 
                     fisher.SetFacing(direction);
-                    fisher.PlayAnimationOverload(["start", "idle"], AnimationOverloadProperties.KeepFacing, index: 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
+                    fisher.PlayAnimationOverload(["start", "idle"], AnimationOverloadProperties.IgnoreFacing, 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
                 }
 
                 // The hooked fish and the bobber are drawn from this child, so fishing cannot
@@ -244,7 +245,7 @@ namespace Road.StateMachines.Skills
 
                 while (true)
                 {
-                    if (Game.Input.Down(Buttons.Confirm))
+                    if (Game.Input.Down(InputButtons.Submit))
                     {
                         var diff = Game.Now - wait;
                         // Confirm only counts as a hook between the bite and 1.8 seconds after it.
@@ -282,7 +283,7 @@ namespace Road.StateMachines.Skills
                         break;
                     }
 
-                    if (Game.Input.Down(Buttons.Cancel))
+                    if (Game.Input.Down(InputButtons.Cancel))
                     {
                         fisher?.RemoveAnimationOverload();
                         Services.RoadEffectServices.StartZoomFromCurrent(World, 1f, 1f);
@@ -508,7 +509,7 @@ namespace Road.StateMachines.Skills
                     // input held this frame.
                     rod.Speed = 0f;
                     reelingIn = false;
-                    if (Game.Input.Down(Buttons.Confirm))
+                    if (Game.Input.Down(InputButtons.Submit))
                     {
                         if (poleAnimation != "pull")
                         {
@@ -517,7 +518,7 @@ namespace Road.StateMachines.Skills
                         }
 
                         _lastMovement = Game.NowUnscaled;
-                        fisher?.PlayAnimationOverload("pull", AnimationOverloadProperties.KeepFacing, 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
+                        fisher?.PlayAnimationOverload("pull", AnimationOverloadProperties.IgnoreFacing, 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
 
                         reelingIn = true;
                         // Holding confirm adds 0.4 tension per second against a passive decay of
@@ -555,10 +556,10 @@ namespace Road.StateMachines.Skills
                     {
                         poleAnimation = "idle";
 
-                        fisher?.PlayAnimationOverload("idle", AnimationOverloadProperties.KeepFacing, 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
+                        fisher?.PlayAnimationOverload("idle", AnimationOverloadProperties.IgnoreFacing, 0, Services.LibraryServices.GetRoadLibrary().PlayerFishingAnimation);
                     }
 
-                    if (Game.Input.Down(Buttons.Cancel))
+                    if (Game.Input.Down(InputButtons.Cancel))
                     {
                         Entity.SendAnimationEventMessage("cancel");
                         poleAnimStart = Game.NowUnscaled;
@@ -661,7 +662,7 @@ namespace Road.StateMachines.Skills
                             fish.BeingPulled = reelSpeed >= 1f;
                             if (reelSpeed > 0)
                             {
-                                SoundServices.Stop(soundReelingInFar, token:-1);
+                                SoundServices.Stop(soundReelingInFar, entityId: -1);
                                 SoundServices.Play(soundReelingInCloser, null);  
                                 
                                 // The last 0.1 of distance reels in at under half the speed. At
@@ -693,7 +694,7 @@ namespace Road.StateMachines.Skills
                             }
                             fish.BeingPulled = false;
                             
-                            SoundServices.Stop(soundReelingInCloser, token:-1);
+                            SoundServices.Stop(soundReelingInCloser, entityId: -1);
                             SoundServices.Play(soundReelingInFar, null);  
                             
                             // The fish gets tired
@@ -736,7 +737,7 @@ namespace Road.StateMachines.Skills
                             }
                             else
                             {
-                                SoundServices.Stop(soundWarning, token: - 1);
+                                SoundServices.Stop(soundWarning, entityId: -1);
                             }
                             
                             if (lineTension <= lowestLineTension)
@@ -776,9 +777,9 @@ namespace Road.StateMachines.Skills
                     
                     Services.RoadEffectServices.StartZoomFromCurrent(World, 1f, 0.2f);
                     
-                    SoundServices.Stop(soundReelingInFar, token:-1);
-                    SoundServices.Stop(soundReelingInCloser, token:-1);
-                    SoundServices.Stop(soundWarning, token: - 1);
+                    SoundServices.Stop(soundReelingInFar, entityId: -1);
+                    SoundServices.Stop(soundReelingInCloser, entityId: -1);
+                    SoundServices.Stop(soundWarning, entityId: -1);
                     
                     // Runs for success, cancel and line break alike. The pool and item outcome are
                     // settled here before the messages below.

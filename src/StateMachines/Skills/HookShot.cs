@@ -2,7 +2,6 @@ using Murder.Assets;
 using Murder.Components.Graphics;
 using Bang;
 using Bang.Components;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -26,7 +25,7 @@ using Murder.Core;
 using Road.Services;
 using Road.Messages;
 using Road.Components.Skills;
-using Road.Effects;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Skills;
 
@@ -95,7 +94,7 @@ public class HookShot : SkillStateMachine
 
         // Aiming lasts as long as the button is held; the cooldown is refreshed every frame so it
         // only starts counting down after release.
-        while (Game.Input.Down(RoadButtons.Action2))
+        while (Game.Input.Down(InputButtons.Attack))
         {
             StartCooldown(1f);
 
@@ -335,11 +334,11 @@ public class HookShot : SkillStateMachine
                     }
 
                     // maintain height with code
-                    context.player.SetVerticalPosition(2f, -1f, autoDisable: false);
+                    context.player.SetVerticalPosition(2f, -1f, false);
                     yield return Wait.NextFrame;
                 }
 
-                context.player.SetVerticalPosition(2f, -10f, autoDisable: true);
+                context.player.SetVerticalPosition(2f, -10f, true);
 
 
                 // change facing to landing direction
@@ -532,7 +531,7 @@ public class HookShot : SkillStateMachine
 
                 // Zig-zag amplitude is 5 units scaled by remaining range, so the wave flattens as
                 // the hook reaches full extension.
-                Vector2 difPerpendicular = (position - currentPosition).PerpendicularClockwise().Normalized() * 5 * targetHitAlpha;
+                Vector2 difPerpendicular = (position - currentPosition).PerpendicularRight().Normalized() * 5 * targetHitAlpha;
                 int waveColor = (int)Calculator.Lerp(4, 6, i / separation);
                 Vector2 posNode = Vector2.Lerp(position, currentPosition + new Vector2(0, -2), i / separation) + difPerpendicular * ((i % 2 == 0) ? 1 : -1) + offset;
 

@@ -2,7 +2,6 @@ using Murder.Assets;
 using Murder.Components.Graphics;
 using Bang;
 using Bang.Components;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -22,9 +21,7 @@ using Murder.Core;
 using Road.Services;
 using Road.Messages;
 using Road.Components.Skills;
-using Bang.Components.ViewComponents;
 using Road.StateMachines.Enemies;
-using Bang.Events;
 
 namespace Road.StateMachines.Skills;
 

@@ -2,7 +2,6 @@ using Murder.Assets;
 using Murder.Components.Graphics;
 using Bang;
 using Bang.Components;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -24,7 +23,6 @@ using Murder.Core;
 using Road.Services;
 using Road.Messages;
 using Road.Components.Skills;
-using Road.Effects;
 using Murder.Core.Sounds;
 using Road.Systems;
 

@@ -1,7 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Components.ViewComponents;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
@@ -19,7 +17,6 @@ using Road.Services;
 using System.Collections.Generic;
 using System.Numerics;
 using Bang.Systems;
-using Road.Utilities;
 using Road.Systems.Skills;
 
 namespace Road.StateMachines.Skills;

@@ -6,7 +6,6 @@ using Murder.Assets.Graphics;
 using Murder.Components.Graphics;
 using Murder.Core.Geometry;
 using Murder.Helpers;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
@@ -82,12 +81,12 @@ public class LungeStrike : SkillStateMachine
       int duration;  
       Vector2 velocity = player.GetFacing().Direction.ToVector() * _speed;
         player.SetVelocity(velocity);
-        player.SetVerticalPosition(0, -100, overrideSet: true);
+        player.SetVerticalPosition(0, -100, true);
         
         // animation
         player.RemoveFriction();
         
-          EntityServices.PlayAnimationOverload(player, hasDagger ? "lunge" : "roll", AnimationOverloadProperties.None, 0, overrideSprite:_animationSprite.Guid);
+          EntityServices.PlayAnimationOverload(player, hasDagger ? "lunge" : "roll", AnimationOverloadProperties.None, 0, customSprite:_animationSprite.Guid);
             yield return Wait.ForMs(100);
             
             duration = _duration - 100;

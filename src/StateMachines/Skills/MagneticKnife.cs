@@ -4,7 +4,6 @@ using Bang.StateMachines;
 using Murder.Assets;
 using Murder.Components;
 using Murder.Helpers;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities.Attributes;
 using Road.Components;
@@ -15,7 +14,6 @@ using Bang.Entities;
 using Murder;
 using Murder.Attributes;
 using Murder.Utilities;
-using Road.Utilities;
 using Vector2 = System.Numerics.Vector2;
 
 namespace Road.StateMachines.Skills;

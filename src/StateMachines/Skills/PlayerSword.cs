@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Components;
-using Bang.Diagnostics;
 using Bang.Entities;
 using Bang.StateMachines;
 using Bang.Systems;
@@ -9,7 +8,6 @@ using Murder.Assets;
 using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Components;
-using Murder.Components.Controllers;
 using Murder.Core;
 using Murder.Core.Dialogs;
 using Murder.Core.Graphics;
@@ -18,10 +16,8 @@ using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Helpers;
 using Murder.Messages;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Serialization;
-using Murder.Systems.Animations;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using Road.Assets;
@@ -33,6 +29,8 @@ using System.Collections.Immutable;
 using System.Numerics;
 using System.Runtime.InteropServices;
 using Murder.Save;
+using Road.Core.Ui;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Skills
 {
@@ -101,7 +99,7 @@ namespace Road.StateMachines.Skills
                     break;
                 case AgentInputMessage agm:
                     // Dash!
-                    if (agm.Button == (int)Buttons.Cancel)
+                    if (agm.Button == (int)InputButtons.Cancel)
                     {
                         _dashQueued = true;
                     }
@@ -328,7 +326,7 @@ namespace Road.StateMachines.Skills
                     }
                 }
 
-                if (Game.Input.Pressed(Buttons.Cancel))
+                if (Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _dashQueued = true;
                 }
@@ -358,7 +356,7 @@ namespace Road.StateMachines.Skills
                 float s = Calculator.ClampTime(Game.Now - start, time);
                 player.SetAgentSpeedMultiplier(1, Calculator.Lerp(1, 0.5f, s));
 
-                if (Game.Input.Pressed(Buttons.Cancel))
+                if (Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _dashQueued = true;
                 }
@@ -423,7 +421,7 @@ namespace Road.StateMachines.Skills
             {
                 float input = Game.Now - comboStart;
 
-                if (Game.Input.Pressed(Buttons.Cancel))
+                if (Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _dashQueued = true;
                 }
@@ -628,7 +626,7 @@ namespace Road.StateMachines.Skills
         }
         private void Dash(Entity player)
         {
-            player.SendAgentInputMessage((int)Buttons.Cancel, InputStyle.Press);
+            player.SendAgentInputMessage((int)InputButtons.Cancel, InputStyle.Press);
             ResetPlayerState(player);
         }
     }

@@ -147,7 +147,7 @@ namespace Road.StateMachines.Skills
                     if (!HasShield(hit.Entity, facing.Direction, out _, out _))
                     {
                         hit.Entity.SendDamageReceivedMessage(Entity.GetOwner().Owner, hit.Entity.EntityId, position, new Core.DamageInfo(info.GetInt(SkillInfoId.Damage)));
-                        hit.Entity.SendStunMessage(0.25f, 0.1f);
+                        hit.Entity.SendStunMessage(0.25f, 0.1f, false);
                     }
                     else
                     {
@@ -264,7 +264,7 @@ namespace Road.StateMachines.Skills
         {
             const float animationTime = 0.1f;
 
-            var position = Entity.GetPosition().Vector2;
+            var position = Entity.GetPosition().ToVector2();
             FacingComponent facing = Entity.GetFacing();
 
             if (_hitLocation is not null)

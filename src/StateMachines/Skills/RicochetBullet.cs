@@ -66,7 +66,7 @@ namespace Road.StateMachines.Skills
             // The short delay lets the previous bullet's hit show before this one picks a target.
             yield return Wait.ForMs(100);
 
-            Vector2 position = Entity.GetPosition().Vector2;
+            Vector2 position = Entity.GetPosition().ToVector2();
 
             if (TryFindClosestTarget(position, _excludeEntities, out Entity? entity, out Vector2? location))
             {
@@ -122,7 +122,7 @@ namespace Road.StateMachines.Skills
 
         private void DrawTrail(RenderContext render)
         {
-            var position = Entity.GetPosition().Vector2;
+            var position = Entity.GetPosition().ToVector2();
             FacingComponent facing = Entity.GetFacing();
 
             if (_hitLocation is not null)

@@ -108,7 +108,7 @@ namespace Road.StateMachines.Skills
             // to.
             player.AddDisableAgent();
 
-            player.PlayAnimationOverload(tile == null ? "fail" : "process", spriteOverload: _playerShovelSprite);
+            player.PlayAnimationOverload(tile == null ? "fail" : "process", customSprite: _playerShovelSprite);
 
             // This wait gives the animation a moment before colliding objects are checked and
             // removed.
@@ -151,7 +151,7 @@ namespace Road.StateMachines.Skills
                     }
                 }
 
-                SaveServices.CompleteTutorial(Tutorial.Shovel, inGame: true);
+                SaveServices.CompleteTutorial(Tutorial.Shovel, true);
             }
             
 

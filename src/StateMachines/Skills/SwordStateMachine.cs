@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Numerics;
 using System.Runtime.InteropServices;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Skills;
 
@@ -193,11 +194,11 @@ public class SwordStateMachine : StateMachine
             {
                 _lastMissCooldownAlert = Game.Now;
 
-                player.SetSquish(Murder.Utilities.EaseKind.ExpoEaseOut, Game.Now, 0.15f, 0.1f);
+                player.SetSquish(Murder.Utilities.EaseKind.ExpoOut, Game.Now, 0.15f, 0.1f);
                 HapticsServices.Vibrate(0.08f, 0.5f, 0.3f, Microsoft.Xna.Framework.PlayerIndex.One);
 
                 // Check for nearby enemies
-                if (CombatServices.IsNearbyEnemyAlive(World, player, except: -1))
+                if (CombatServices.IsNearbyEnemyAlive(World, player, -1))
                 {
                     ImageFlip cachedFlip = player.TryGetRenderedSpriteCache()?.ImageFlip ?? ImageFlip.None;
 
@@ -281,7 +282,7 @@ public class SwordStateMachine : StateMachine
         string attackAnimation = GetPlayerAttackAnimationName(save, library, combo: comboAttack);
 
         var animationId = LibraryServices.TryGetAnimation(playerAnimationId);
-        EntityServices.PlayAnimationOverload(player, [attackAnimation, "defend"], AnimationOverloadProperties.HideAnimationOnCommit, animationId: animationId);
+        EntityServices.PlayAnimationOverload(player, [attackAnimation, "defend"], AnimationOverloadProperties.HideComponents, customSprite: animationId);
 
         // Calculate cardinal
         (string currentCardinal, bool flipped) = DirectionHelper.ToCardinalFlipped(facing);
@@ -427,7 +428,7 @@ public class SwordStateMachine : StateMachine
 
             World.AddEntity(
                 new PositionComponent(player.GetGlobalPosition()),
-                new SpriteComponent(_glitchSprite, Vector2.Zero, ImmutableArray.Create($"error-{Game.Random.NextInt64(1, 3 + 1)}"), zIndex: 100),
+                new SpriteComponent(_glitchSprite, Vector2.Zero, ImmutableArray.Create($"error-{Game.Random.NextInt64(1, 3 + 1)}"), 100),
                 new DestroyOnAnimationCompleteComponent());
         }
     }
@@ -461,7 +462,7 @@ public class SwordStateMachine : StateMachine
 
         // While attack is held, a defend is armed once the attack animation is over. Dash presses
         // before that are queued.
-        while (Game.Input.Down(Buttons.Attack))
+        while (Game.Input.Down(InputButtons.Attack))
         {
             float now = Game.Now;
 
@@ -547,7 +548,7 @@ public class SwordStateMachine : StateMachine
                     if (SkillServices.CanDash(save, player))
                     {
                         SkillServices.ResumeSelectedSkills(player, StopSelectedSkillOrigin.Sword);
-                        player.SendAgentInputMessage(Buttons.Dash, InputStyle.Press);
+                        player.SendAgentInputMessage(InputButtons.Dash, InputStyle.Press);
 
                         yield return Wait.NextFrame;
 
@@ -639,7 +640,7 @@ public class SwordStateMachine : StateMachine
                             save.AmountSwordHitEnemy++;
                         }
 
-                        targetEntity.SendPostHitMessage(_comboCounter + 1, canSnapAim: true);
+                        targetEntity.SendPostHitMessage(_comboCounter + 1, true);
                     }
                 }
             }
@@ -660,7 +661,7 @@ public class SwordStateMachine : StateMachine
     {
         // Presses closer than 0.08s of unscaled time are ignored, so the slowed time scale does
         // not change the debounce.
-        if (Game.Input.Pressed(Buttons.Attack) && Game.NowUnscaled - _lastInput > 0.08f)
+        if (Game.Input.Pressed(InputButtons.Attack) && Game.NowUnscaled - _lastInput > 0.08f)
         {
             _lastInput = Game.NowUnscaled;
             _cachedInputs++;
@@ -681,7 +682,7 @@ public class SwordStateMachine : StateMachine
 
     private bool QueueDash()
     {
-        if (Game.Input.Pressed(Buttons.Dash))
+        if (Game.Input.Pressed(InputButtons.Dash))
         {
             _dashQueue++;
             return true;
@@ -910,10 +911,10 @@ public class SwordStateMachine : StateMachine
                 childCollider.SetDamageDealer(
                     new(
                         damage, 
-                        effectiveness: save.StunChance * (_comboCounter/2),
-                        stunTime: _stunDuration, 
-                        slash: _slashAnimation, 
-                        type: damageType)
+                        save.StunChance * (_comboCounter/2),
+                        _stunDuration, 
+                        _slashAnimation, 
+                        damageType)
                     {
                         RecoilOnHit = 20f,
                         FreezeFrame = true,
@@ -969,7 +970,7 @@ public class SwordStateMachine : StateMachine
     /// </summary>
     private void Dash(Entity player)
     {
-        player.SendAgentInputMessage(Buttons.Dash, InputStyle.Press);
+        player.SendAgentInputMessage(InputButtons.Dash, InputStyle.Press);
         ResetPlayerState(player);
     }
 

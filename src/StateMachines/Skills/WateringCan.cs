@@ -52,7 +52,7 @@ public class WateringCan : StateMachine
             yield break;
         }
 
-        var ui = LibraryServices.GetUiSkin(World);
+        var ui = LibraryServices.GetUiSkin();
         var saveData = SaveServices.GetOrCreateSave();
 
         // Stamina is checked before any animation starts, so a tired player is never frozen; the
@@ -67,12 +67,12 @@ public class WateringCan : StateMachine
         }
 
         // Make player stand still to perform the watering animation.
-        player.SetMoveTo(null);
+        player.RemoveMoveTo();
         player.SetVelocity(Vector2.Zero);
         // Disabled agent stays on until RevertState removes it, which also runs on interrupt or
         // skill cast messages.
         player.AddDisableAgent();
-        player.PlayAnimationOverload("process", 0, overloadSprite: _playerWateringCanSprite);
+        player.PlayAnimationOverload("process", 0, customSprite: _playerWateringCanSprite);
         player.SendAnimationEventMessage("water-action");
 
         yield return Wait.ForMessage<AnimationCompleteMessage>(player);
@@ -222,7 +222,7 @@ public class WateringCan : StateMachine
             }
         }
 
-        ToDoServices.CompleteTodo(world, LibraryServices.GetRoadLibrary().Todo.WaterPlants, triggerSceneTransition: false);
+        ToDoServices.CompleteTodo(world, LibraryServices.GetRoadLibrary().Todo.WaterPlants, false);
         SaveServices.SetStateValue("WateredCropsRecently", true);
     }
 

@@ -19,7 +19,6 @@ using Murder.Attributes;
 using Road.Core;
 using Road.Assets;
 using System.Numerics;
-using Murder.Components.Cutscene;
 
 
 namespace Road.StateMachines.Ui;

@@ -5,7 +5,6 @@ using Bang.StateMachines;
 using Murder;
 using Murder.Assets;
 using Murder.Components;
-using Murder.Components.Cutscene;
 using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Graphics;

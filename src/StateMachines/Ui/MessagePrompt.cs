@@ -20,7 +20,6 @@ using Road.Components;
 using Road.Core;
 using Road.Core.Inventory;
 using Road.Services;
-using RoadGame;
 
 namespace Road.StateMachines.Ui;
 
@@ -489,7 +488,7 @@ public class MessagePrompt : StateMachine
 	    }
 
 	    // The box is sorted at 0.7 so the rows at 0.6 to 0.65 and the text at 0.5 draw over it.
-	    RenderServices.Draw9Slice(render.UiBatch, tex, Rectangle.CenterRectangle(screenCenter.Point(), width, height), new DrawInfo(color, sort: 0.7f));
+	    RenderServices.Draw9Slice(render.UiBatch, tex, Rectangle.CenterRectangle(screenCenter.Point(), width, height), new DrawInfo(color, depth: 0.7f));
 
 	    // The button shrinks from 80 px to 60 px as closeT falls to 0.
 	    int buttonWidth = 80 - Calculator.RoundToInt((1 - closeT) * 20);

@@ -23,6 +23,8 @@ using Road.Core.Ui;
 using Road.Services;
 using System.Collections.Immutable;
 using System.Numerics;
+using Bang.Contexts;
+using Road.Core.Input;
 
 namespace Road.StateMachines.Ui;
 
@@ -258,8 +260,8 @@ public partial class TakeABreakUi : StateMachine
                 yield break;
             }
             else if (Game.Input.Pressed(ControllerInput.Cancel) ||
-                Game.Input.Pressed(GameInput.Interact) ||
-                Game.Input.Pressed(GameInput.SecondaryAttack) ||
+                Game.Input.Pressed(InputButtons.Interact) ||
+                Game.Input.Pressed(InputButtons.Attack) ||
                 Game.Input.Pressed(GameInput.SlotMachineStop) ||
                 Game.Input.Pressed(GameInput.SlotMachineRoute))
             {
@@ -766,7 +768,7 @@ public partial class TakeABreakUi : StateMachine
             timeUsed = c.TimeUsedInSlots;
         }
 
-        List<Murder.Services.MenuOption> activitiesAvailable = new();
+        List<MenuOption> activitiesAvailable = new();
         if (_id is BreakActivityLocationId id && roadLibrary.BreakActivitiesTracker.Asset.TryGetInfo(id) is BreakActivityLocationInfo breakActivityInfo)
         {
             // Options are only clickable when this returns 0. Any other value disables every entry
@@ -788,13 +790,13 @@ public partial class TakeABreakUi : StateMachine
         return MenuServices.CreateMenuInfo(activitiesAvailable);
     }
 
-    private List<Murder.Services.MenuOption> CreateActivityOptions(BreakActivityLocationInfo info, ImmutableArray<BreakActivityInfo> recipes)
+    private List<MenuOption> CreateActivityOptions(BreakActivityLocationInfo info, ImmutableArray<BreakActivityInfo> recipes)
     {
         bool canClick = _canBeUsedAfter == 0;
 
         var save = SaveServices.GetOrCreateSave();
 
-        List<Murder.Services.MenuOption> options = new(recipes.Length + 1);
+        List<MenuOption> options = new(recipes.Length + 1);
         ImmutableHashSet<Guid>.Builder availableBuilder = ImmutableHashSet.CreateBuilder<Guid>();
 
         const int maxActivities = 10;

@@ -1,5 +1,11 @@
 using Murder.Core.Physics;
 using Murder.Core.Geometry;
+using Bang;
+using Bang.Entities;
+using System.Collections.Immutable;
+using System.Numerics;
+using Bang.Systems;
+using Road.Components.Ai;
 
 namespace Road.Systems.Characters;
 

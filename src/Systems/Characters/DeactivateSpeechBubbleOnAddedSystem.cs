@@ -1,3 +1,9 @@
+using Bang;
+using Bang.Entities;
+using Road.Components.Characters;
+using System.Collections.Immutable;
+using Bang.Systems;
+using Road.Components;
 namespace Road.Systems.Characters;
 
 /// <summary>

@@ -1,3 +1,10 @@
+using Bang;
+using Bang.Contexts;
+using Bang.Entities;
+using Road.Components;
+using Road.Components.Characters;
+using System.Collections.Immutable;
+using Bang.Systems;
 namespace Road.Systems.Characters;
 
 /// <summary>

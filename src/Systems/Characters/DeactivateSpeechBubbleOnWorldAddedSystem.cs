@@ -1,3 +1,10 @@
+using Bang;
+using Bang.Entities;
+using Road.Components;
+using System.Collections.Immutable;
+using Bang.Systems;
+using Murder.Components;
+using Road.Components.Characters;
 namespace Road.Systems.Characters;
 
 /// <summary>

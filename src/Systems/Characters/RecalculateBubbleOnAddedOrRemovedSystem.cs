@@ -1,4 +1,8 @@
 using Murder.Components;
+using Bang;
+using Bang.Entities;
+using System.Collections.Immutable;
+using Bang.Systems;
 
 namespace Road.Systems.Characters;
 

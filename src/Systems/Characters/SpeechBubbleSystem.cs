@@ -2,6 +2,14 @@ using Murder.Components;
 using Murder.Core.Dialogs;
 using Murder.Diagnostics;
 using System.Runtime.CompilerServices;
+using Bang;
+using Bang.Entities;
+using Road.Components;
+using System.Collections.Immutable;
+using Bang.Systems;
+using Road.Components.Characters;
+using Road.Core.Npcs;
+using Road.Services;
 
 namespace Road.Systems.Characters;
 

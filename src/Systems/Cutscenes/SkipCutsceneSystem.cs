@@ -10,10 +10,8 @@ using Murder.Utilities;
 using Road.Assets;
 using Murder;
 using Murder.Services;
-using Murder.Systems.Graphics;
 using Murder.Core;
 using Road.Core;
-using Road.Utilities;
 using System.Collections.Immutable;
 
 namespace Road.Systems.Cutscenes;

@@ -7,6 +7,7 @@ using Road.Services;
 using Murder;
 using Murder.Assets;
 using Murder.Diagnostics;
+using Murder.Core;
 
 namespace Road.Systems.Diagnostics;
 
@@ -56,7 +57,7 @@ public partial class ApplyPendingStateSystem : IStartupSystem
         }
 
         // Notify that this slot has changed.
-        save.AdvanceTimeTo(world, save.Time.Day, save.Time.TimeRatio, force: true);
+        save.AdvanceTimeTo(world, save.Time.Day, save.Time.TimeRatio, forceNotify: true);
 
         // makes sure the buffs are on the entities iff the timing is right
         save.CheckTimeSensitiveBuffs(world);

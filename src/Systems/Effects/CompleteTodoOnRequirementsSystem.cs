@@ -58,7 +58,7 @@ namespace Road.Systems.Effects
             // Ok! We found matches, let's complete them.
             foreach ((Guid guid, bool notify) in guids)
             {
-                ToDoServices.CompleteTodo(world, guid, ignoreRequirements: true, silently: !notify);
+                ToDoServices.CompleteTodo(world, guid, force: true, hideNotification: !notify);
             }
         }
 

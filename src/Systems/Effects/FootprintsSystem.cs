@@ -71,9 +71,9 @@ public class FootprintsSystem : IMurderRenderSystem, IUpdateSystem
             if (entity.GetGlobalPositionIfValid() is Vector2 position)
             {
                 // Jitter within ±Variance, plus a fixed 3 px drop toward the feet.
-                position += new(Game.Random.NextFloat(-footprintComponent.Variance.X, footprintComponent.Variance.X),
+                position += new Vector2(Game.Random.NextFloat(-footprintComponent.Variance.X, footprintComponent.Variance.X),
                     3f + Game.Random.NextFloat(-footprintComponent.Variance.Y, footprintComponent.Variance.Y));
-                if (roadLibrary.Footsteps.TryGetValue(floorKind, out FootprintStyle? style))
+                if (roadLibrary.Footsteps.TryGetValue(floorKind, out FootprintStyle style))
                 {
                     // An agent with no earlier print spawns one at once; otherwise it waits until
                     // it has moved more than style.Interval from the last print.
@@ -127,7 +127,7 @@ public class FootprintsSystem : IMurderRenderSystem, IUpdateSystem
             {
                 continue;
             }
-            if (!roadLibrary.Footsteps.TryGetValue(footprint.Floor, out FootprintStyle? style))
+            if (!roadLibrary.Footsteps.TryGetValue(footprint.Floor, out FootprintStyle style))
             {
                 continue;
             }

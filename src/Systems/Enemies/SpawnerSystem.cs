@@ -1,3 +1,16 @@
+using Bang.Components;
+using Bang.Contexts;
+using Bang.Entities;
+using Road.Components;
+using System.Numerics;
+using Bang.Systems;
+using Murder;
+using Murder.Components;
+using Murder.Core;
+using Murder.Core.Geometry;
+using Murder.Services;
+using Murder.Utilities;
+
 namespace Road.Systems.Enemies;
 
 /// <summary>

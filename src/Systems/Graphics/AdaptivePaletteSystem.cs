@@ -11,6 +11,7 @@ using Bang.Components;
 using Murder.Assets.Graphics;
 using Road.Components.Graphics;
 using Road.Core.Graphics;
+using Murder.Components;
 
 namespace Road.Systems.Graphics;
 

@@ -10,7 +10,6 @@ using Road.Core;
 using System.Text.Json.Serialization;
 using System.Text.Json;
 using Murder.Utilities.Attributes;
-using Murder.Saving;
 using Murder.Assets;
 using Murder.Components;
 

@@ -9,6 +9,7 @@ using Road.Core;
 using Murder.Core.Sounds;
 using Bang.Components;
 using Murder.Assets.Graphics;
+using Murder.Components;
 
 namespace Road.Systems.Graphics;
 

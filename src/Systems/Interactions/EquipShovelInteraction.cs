@@ -12,7 +12,6 @@ using Murder.Components.Graphics;
 using Murder.Services;
 using Road.Core;
 using Murder.Core.Sounds;
-using Murder.Components.Cutscenes;
 using Road.Components.Interactions;
 
 namespace Road.Systems.Interactions;

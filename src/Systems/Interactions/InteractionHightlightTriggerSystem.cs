@@ -11,7 +11,6 @@ using System.Collections.Immutable;
 using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Components.Graphics;
-using Murder.Components.Physics;
 using Murder.Utilities.Attributes;
 using Road.Components;
 using Road.Services;

@@ -2,6 +2,7 @@ using Bang.Components;
 using Bang.Contexts;
 using Bang.Systems;
 using Road.Components;
+using Murder.Components;
 
 namespace Road.Systems.Npcs;
 

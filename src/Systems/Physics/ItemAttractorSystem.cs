@@ -101,7 +101,7 @@ internal class ItemAttractorSystem : IFixedUpdateSystem
                             {
                                 // Non-auto items stop being magnetic and nearly halt, so they
                                 // settle beside the magnet.
-                                item.Magnectic = false;
+                                item = item with { Magnectic = false };
                                 o.SetItem(item);
                                 o.RemoveFreeMovement();
                                 o.SetVelocity(o.TryGetVelocity()?.Velocity * 0.1f ?? Vector2.Zero);

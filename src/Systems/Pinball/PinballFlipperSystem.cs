@@ -42,7 +42,7 @@ public class PinballFlipperSystem : IFixedUpdateSystem, IMurderRenderSystem<Road
             var MaxSpeed = renderAngle - previousAngle;
 
             var vertices = cached.ToImmutableArray();
-            RenderServices.DrawPolygon(render.GameplayBatch, position, vertices, new(Color: Palette.Colors[3], YSort: RenderServices.YSort(position.Y)));
+            RenderServices.DrawPolygon(render.GameplayBatch, position, vertices, new DrawInfo(Palette.Colors[3], RenderServices.YSort(position.Y)));
             RenderServices.DrawPoints(render.GameplayBatch, Vector2.Zero, Vector2.One, vertices, Palette.Colors[1], RenderServices.YSort(position.Y + 2));
 
             // Computed but never read.

@@ -1,4 +1,3 @@
-using Bang.Attributes;
 using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;

@@ -1,5 +1,4 @@
 using Bang;
-using Bang.Attributes;
 using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;

@@ -13,6 +13,7 @@ using Murder.Utilities;
 using Road.Components;
 using Road.Core;
 using Road.Services;
+using Murder.Components;
 
 namespace Road.Systems.RenderSystems
 {

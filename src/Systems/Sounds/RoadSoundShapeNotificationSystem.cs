@@ -7,8 +7,6 @@ using Bang.Systems;
 using Murder;
 using Murder.Assets.Graphics;
 using Murder.Components;
-using Murder.Components.Physics;
-using Murder.Core.Collisions;
 using Murder.Core.Geometry;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
@@ -67,14 +65,14 @@ namespace Road.Systems.Sounds
                             {
                                 if (!isPlaying)
                                 {
-                                    SoundServices.Play(i.Id, e, i.Layer, SoundProperties.Diegetic);
+                                    SoundServices.Play(i.Id, e, i.Layer, SoundProperties.Positional);
                                 }
                             }
                             else
                             {
                                 if (isPlaying)
                                 {
-                                    SoundServices.Stop(i.Id, noFadeOut: true, entityId: e.EntityId);
+                                    SoundServices.Stop(i.Id, fadeOut: false, entityId: e.EntityId);
                                 }
                             }
                         }

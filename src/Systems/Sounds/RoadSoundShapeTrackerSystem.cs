@@ -13,14 +13,12 @@ using Murder.Assets.Graphics;
 using Murder.Diagnostics;
 using Murder.Helpers;
 using Murder.Services;
-using Murder.Systems.Graphics;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
 using System.Numerics;
 using System.Runtime.CompilerServices;
 using Murder.Systems.Sound;
 using Murder.Components.Graphics;
-using Murder.Components.Physics;
 using Road.Services;
 
 namespace Road.Systems.Sounds

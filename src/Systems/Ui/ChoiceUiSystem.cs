@@ -30,7 +30,7 @@ namespace Road.Systems.Ui
     [DoNotPause]
     public class ChoiceUiSystem : IUpdateSystem, IMurderRenderSystem, IReactiveSystem
     {
-        protected MenuInfo _menuInfo = null!;
+        protected MenuInfo _menuInfo = new();
 
         private bool _safetyBlock = false;
 

@@ -16,7 +16,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Helpers;
-using Murder.Messages.Sound;
 using Murder.Services;
 using Murder.Systems;
 using Murder.Utilities;

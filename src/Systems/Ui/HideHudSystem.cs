@@ -14,7 +14,6 @@ using Road.Components.Ui;
 using Road.Data;
 using Road.Messages;
 using Road.Services;
-using VelcroPhysics.Shared;
 
 namespace Road.Systems.Ui;
 

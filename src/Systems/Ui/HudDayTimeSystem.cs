@@ -20,7 +20,6 @@ using Murder.Assets;
 using System.Numerics;
 using Murder.Assets.Graphics;
 using Murder.Core.Input;
-using Murder.Messages.Serialization;
 using Murder.Services;
 using System.Security.Cryptography.X509Certificates;
 using Murder.Core.Sounds;

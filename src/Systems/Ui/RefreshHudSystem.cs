@@ -10,7 +10,6 @@ using Murder.Components;
 using Murder.Diagnostics;
 using Murder.Utilities;
 using Road.Services;
-using VelcroPhysics.Shared;
 
 namespace Road.Systems.Ui;
 

@@ -117,7 +117,7 @@ namespace Road.Systems.Ui
 
                 if (progress > 0.1f)
                 {
-                    render.UiBatch.DrawText(12, Resources.Tasks.TasksTitle, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
+                    render.UiBatch.DrawText(12, RoadGame.Resources.Tasks.TasksTitle, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
                     {
                         Origin = new Vector2(0.5f, 0),
                         Color = Palette.Colors[2],
@@ -200,7 +200,7 @@ namespace Road.Systems.Ui
                             float internalOffsetY = 0;
                             if (firstTodo.style == TodoChangedMessage.TodoChangedStyle.Complete)
                             {
-                                render.UiBatch.DrawText(12, Resources.Tasks.Done, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
+                                render.UiBatch.DrawText(12, RoadGame.Resources.Tasks.Done, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
                                 {
                                     Origin = new Vector2(0.5f, 0),
                                     Color = Palette.Colors[2],
@@ -241,7 +241,7 @@ namespace Road.Systems.Ui
                                     SoundServices.Play(uiSoundDatabase.TodoSounds.Blink);
                                     _showedNotification = true;
                                 }
-                                render.UiBatch.DrawText(12, Resources.Tasks.TasksTitle, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
+                                render.UiBatch.DrawText(12, RoadGame.Resources.Tasks.TasksTitle, position + new Vector2(50, tasksTitleOffset), new DrawInfo(_barColorModifier)
                                 {
                                     Origin = new Vector2(0.5f, 0),
                                     Color = Palette.Colors[2],

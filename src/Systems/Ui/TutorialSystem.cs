@@ -143,7 +143,7 @@ namespace Road.Systems.Ui
                 // HashSet.Add returns false on repeats, so each prompt notifies only the first
                 // time it appears; the AlwaysNotify entries skip this set.
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Sword);
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Attack, Resources.Tutorial.Attack, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Attack, RoadGame.Resources.Tutorial.Attack, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -152,7 +152,7 @@ namespace Road.Systems.Ui
             if (blackboard.Interact && !blackboard.InteractCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Interact);
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Interact, Resources.Tutorial.Interact, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Interact, RoadGame.Resources.Tutorial.Interact, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -161,7 +161,7 @@ namespace Road.Systems.Ui
             if (blackboard.UseItem && !blackboard.UseItemCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.UseItem);
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.UseItem, Resources.Tutorial.UseItem, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.UseItem, RoadGame.Resources.Tutorial.UseItem, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -169,7 +169,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.Equip && !blackboard.EquipCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.SwapTool, Resources.Tutorial.EquipItem, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.SwapTool, RoadGame.Resources.Tutorial.EquipItem, InputType.Button)
                 {
                     AlwaysNotify = true,
                 });
@@ -178,7 +178,7 @@ namespace Road.Systems.Ui
             if (blackboard.Shovel && !blackboard.ShovelCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Shovel);
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Attack, Resources.Tutorial.TillGround, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Attack, RoadGame.Resources.Tutorial.TillGround, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -187,7 +187,7 @@ namespace Road.Systems.Ui
             if (blackboard.Dash && !blackboard.DashCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Dash);
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Dash, Resources.Tutorial.Dash, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.Dash, RoadGame.Resources.Tutorial.Dash, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -195,7 +195,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.EquipBackpack && !blackboard.EquipBackpackCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.UseItem, Resources.Tutorial.UseBackpack, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.UseItem, RoadGame.Resources.Tutorial.UseBackpack, InputType.Button)
                 {
                     AlwaysNotify = true,
                 });
@@ -203,7 +203,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.MoveBike && !blackboard.MoveBikeCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.MoveBike, Resources.Tutorial.MoveBike, InputType.Axis)
+                _builder.Add(new ButtonTutorialInfo((int)RoadButtons.MoveBike, RoadGame.Resources.Tutorial.MoveBike, InputType.Axis)
                 {
                     AlwaysNotify = true,
                 });

@@ -9,7 +9,6 @@ using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Components.Pinball;
-using Road.Utilities;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Numerics;
@@ -152,7 +151,7 @@ public class PinballPhysicsSystem : IFixedUpdateSystem
             float angle = flipper.TryGetPinballRotation()?.Angle ?? flipperComponent.RestAngle;
             float previousAngle = flipper.TryGetPinballRotation()?.PreviousAngle ?? flipperComponent.RestAngle;
             float delta = angle - previousAngle;
-            float maxAnglePerStep = 15 * GameMath.Deg2Rad;
+            float maxAnglePerStep = 15 * Calculator.DegToRad;
             // Fast flipper swings are checked in slices of at most 15 degrees. With ii <=
             // iterations the loop runs one extra pass, and every pass tests the same angle.
             int iterations = Calculator.CeilToInt(MathF.Max(1, Math.Abs(delta / maxAnglePerStep)));

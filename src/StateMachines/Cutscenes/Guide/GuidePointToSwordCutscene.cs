@@ -1,5 +1,4 @@
 using Bang;
-using Bang.Collisions;
 using Bang.Components;
 using Bang.Entities;
 using Bang.StateMachines;
@@ -15,13 +14,12 @@ using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Components;
-using Road.Components.Rooms;
 using Road.Core;
 using Road.Core.Graphics;
-using Road.Messages.Cutscenes;
 using Road.Services;
-using Road.Systems.RiverSight;
 using System.Numerics;
+using Murder.Components;
+using Murder.Helpers;
 
 namespace Road.StateMachines.Cutscenes.Guide;
 

@@ -1,5 +1,4 @@
 using Bang;
-using Bang.Collisions;
 using Bang.Components;
 using Bang.Entities;
 using Bang.StateMachines;
@@ -15,13 +14,12 @@ using Murder.Messages;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Components;
-using Road.Components.Rooms;
 using Road.Core;
 using Road.Core.Graphics;
-using Road.Messages.Cutscenes;
 using Road.Services;
-using Road.Systems.RiverSight;
 using System.Numerics;
+using Murder.Components;
+using Murder.Helpers;
 
 namespace Road.StateMachines.Cutscenes.Guide;
 
@@ -43,7 +41,7 @@ public class MothReachCutscene : StateMachine
     public IEnumerator<Wait> Go()
     {
         using FreezeForCutscene _ = new(World, FreezeForCutsceneFlags.StopPlayer);
-        using CinematicBorder __ = new(World, EnableFastTransition: false);
+        using CinematicBorder __ = new(World);
 
         Entity selfEntity = Entity;
         selfEntity.SetCustomDraw(Draw);

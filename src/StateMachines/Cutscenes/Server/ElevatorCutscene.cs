@@ -12,6 +12,8 @@ using System.Numerics;
 using Murder.Core;
 using Murder.Utilities;
 using Murder.Helpers;
+using Murder.Attributes;
+using Murder.Messages;
 
 namespace Road.StateMachines.Cutscenes.Server;
 

@@ -16,6 +16,7 @@ using static Road.Services.SaveServices;
 using Murder.Services;
 using System;
 using System.Numerics;
+using Bang.Components;
 
 namespace Road.StateMachines.Cutscenes.Server;
 

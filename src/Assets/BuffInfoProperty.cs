@@ -1,0 +1,6 @@
+namespace Road.Assets;
+
+public enum BuffInfoProperty
+{
+    Neutral,
+}

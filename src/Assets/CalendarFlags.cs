@@ -1,0 +1,7 @@
+namespace Road.Assets;
+
+[Flags]
+public enum CalendarFlags
+{
+    None = 0,
+}

@@ -1,0 +1,8 @@
+namespace Road.Assets;
+
+public enum ClosenessLevelInternalKind
+{
+    Acquaintances,
+    Friends,
+    BestFriends,
+}

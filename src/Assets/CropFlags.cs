@@ -1,0 +1,7 @@
+namespace Road.Assets;
+
+[Flags]
+public enum CropFlags
+{
+    None = 0,
+}

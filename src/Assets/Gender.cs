@@ -1,0 +1,7 @@
+namespace Road.Assets;
+
+public enum Gender
+{
+    Female,
+    Male,
+}

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a dirty entity.
+/// </summary>
+public readonly struct DirtyComponent : IComponent { }

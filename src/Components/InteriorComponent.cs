@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks an interior area.
+/// </summary>
+public readonly struct InteriorComponent : IComponent { }

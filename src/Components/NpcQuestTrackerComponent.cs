@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks the npc quest tracker.
+/// </summary>
+public readonly struct NpcQuestTrackerComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a clone of the player.
+/// </summary>
+public readonly struct PlayerCloneComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a server that is off.
+/// </summary>
+public readonly struct ServerOffComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Skips all talk.
+/// </summary>
+public readonly struct SkipAllTalkComponent : IComponent { }

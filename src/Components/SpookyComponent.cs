@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a spooky monster.
+/// </summary>
+public readonly struct SpookyComponent : IComponent { }

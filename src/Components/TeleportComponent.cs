@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a teleport.
+/// </summary>
+public readonly struct TeleportComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a threat.
+/// </summary>
+public readonly struct ThreatComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a tv.
+/// </summary>
+public readonly struct TvComponent : IComponent { }

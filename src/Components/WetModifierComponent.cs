@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks a wet entity.
+/// </summary>
+public readonly struct WetModifierComponent : IComponent { }

@@ -1,0 +1,8 @@
+using Bang.Components;
+
+namespace Road.Components;
+
+/// <summary>
+/// Marks the workbench notification tracker.
+/// </summary>
+public readonly struct WorkbenchNotificationTrackerComponent : IComponent { }

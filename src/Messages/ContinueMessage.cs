@@ -1,0 +1,7 @@
+using Bang.Components;
+
+namespace Road.Messages;
+
+public readonly struct ContinueMessage : IMessage
+{
+}

@@ -1,0 +1,172 @@
+// Stand-in for the engine's asset base classes (Murder.Assets, Murder.Assets.Save), written from this game's calls.
+using System.Collections.Immutable;
+using System.Numerics;
+using System.Text.Json.Serialization;
+using Bang;
+using Bang.Components;
+using Bang.Entities;
+using Murder.Core;
+using Murder.Core.Graphics;
+using Murder.Save;
+
+namespace Murder.Assets
+{
+    /// <summary>Data the game keeps by Guid in <see cref="Game.Data"/>.</summary>
+    public abstract class GameAsset
+    {
+        public Guid Guid { get; set; } = Guid.NewGuid();
+        public string Name { get; set; } = string.Empty;
+
+        [JsonIgnore] public virtual char Icon => '\uf15b';
+        [JsonIgnore] public virtual string EditorFolder => "#";
+        [JsonIgnore] public virtual Vector4 EditorColor => new(1, 1, 1, 1);
+
+        /// <summary>Called after a change to the asset's data.</summary>
+        protected virtual void OnModified() { }
+    }
+
+    /// <summary>An entity template: the components it is created with.</summary>
+    public class PrefabAsset : GameAsset
+    {
+        public ImmutableArray<IComponent> Components { get; init; } = ImmutableArray<IComponent>.Empty;
+
+        public Entity CreateAndFetch(World world) => world.AddEntity(Components.ToArray());
+        public int Create(World world) => CreateAndFetch(world).EntityId;
+
+        /// <summary>Puts this prefab's components on an existing entity.</summary>
+        public void Replace(World world, Entity entity)
+        {
+            foreach (IComponent c in Components) entity.AddOrReplaceComponent(c, c.GetType());
+        }
+    }
+
+    [Flags]
+    public enum WorldFlags
+    {
+        None = 0,
+        IsDebugScene = 1,
+        IngameMapScene = 1 << 1,
+        IgnoreTransitionFromPreviousScenes = 1 << 2,
+        OnTransitionForceFade = 1 << 3
+    }
+
+    /// <summary>A map: the systems it runs and the entities it starts with.</summary>
+    public class WorldAsset : GameAsset
+    {
+        public ImmutableArray<(Type system, bool isActive)> Systems { get; init; } = ImmutableArray<(Type, bool)>.Empty;
+        public ImmutableArray<PrefabAsset> Instances { get; init; } = ImmutableArray<PrefabAsset>.Empty;
+        public WorldFlags Flags { get; init; }
+        public LocalizedString LocalizedWorldName { get; init; }
+        public int Order { get; init; }
+
+        /// <summary>Builds a world running this asset's systems, with its entities, known as <paramref name="worldGuid"/> (this asset by default).</summary>
+        /// <param name="skip">Instances not to create (removed in the save).</param>
+        public MonoWorld CreateInstance(Camera2D camera, ComponentsLookup lookup, Guid? worldGuid = null, IReadOnlySet<Guid>? skip = null)
+        {
+            var systems = Systems.Select(s => ((Bang.Systems.ISystem)Activator.CreateInstance(s.system)!, s.isActive)).ToList();
+            MonoWorld world = new(systems, camera, worldGuid ?? Guid, lookup);
+            foreach (PrefabAsset p in Instances)
+                if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
+            Game.Instance?.WorldProcessor.PostProcessEntitiesFirstTime(world, world.InstancesToEntities);
+            return world;
+        }
+    }
+
+    /// <summary>Events of a world, prepared when the world is built.</summary>
+    public class WorldEventsAsset : GameAsset
+    {
+        public virtual void Preprocess(World world, CreateWorldFlags flags) { }
+    }
+
+    /// <summary>The colours of the game's interface.</summary>
+    public readonly struct Theme
+    {
+        public Color Bg { get; init; }
+        public Color White { get; init; }
+    }
+
+    /// <summary>Project-wide settings.</summary>
+    public class GameProfile : GameAsset
+    {
+        public Theme Theme { get; init; }
+        /// <summary>Whether the game's image is smoothed when scaled to the window (false keeps pixels sharp).</summary>
+        public bool ScalingFilter { get; init; }
+        /// <summary>The world loaded after the preload, when set.</summary>
+        public Guid StartingScene { get; init; }
+        public Guid InputGraphics { get; init; }
+        public Guid UiSkin { get; init; }
+        public ImmutableArray<string> Fonts { get; init; } = ImmutableArray<string>.Empty;
+
+        /// <summary>The index of a font by name, or -1.</summary>
+        public int GetFontIndex(string name) => Fonts.IndexOf(name);
+    }
+
+    /// <summary>The state of one save slot.</summary>
+    public class SaveData : GameAsset
+    {
+        [JsonInclude] public int SaveSlot { get; private set; }
+        [JsonInclude] public float SaveVersion { get; private set; }
+        [JsonInclude] public string SaveName { get; private set; }
+        [JsonInclude] public BlackboardTracker BlackboardTracker { get; private set; }
+        [JsonInclude] public Guid? CurrentWorld { get; private set; }
+        [JsonInclude] public Dictionary<Guid, Guid> SavedWorlds { get; private set; } = new();
+
+        public SaveData(int saveSlot, float saveVersion, BlackboardTracker blackboardTracker)
+        {
+            SaveSlot = saveSlot;
+            SaveVersion = saveVersion;
+            BlackboardTracker = blackboardTracker;
+            SaveName = GetDefaultSaveName();
+        }
+
+        protected virtual string GetDefaultSaveName() => $"Slot {SaveSlot}";
+        public void ChangeSaveName(string name) => SaveName = name;
+
+        public virtual void OnBeforeSave(string overridePath) { }
+        public virtual void OnBeforeMapSwitch(Guid nextWorld) { }
+
+        /// <summary>Forgets the worlds kept in this save.</summary>
+        protected virtual void ClearAllWorlds() => SavedWorlds.Clear();
+
+        /// <summary>Records the world the player is in.</summary>
+        public void TrackCurrentWorld(Guid world) => CurrentWorld = world;
+
+        /// <summary>Entities of world assets removed in this save, by world: they are not created again.</summary>
+        [JsonInclude] public Dictionary<Guid, HashSet<Guid>> RemovedEntities { get; private set; } = new();
+
+        /// <summary>Keeps <paramref name="entity"/>, made from an instance of the world's asset, from being created again.</summary>
+        public void RecordRemovedEntityFromWorld(World world, Entity entity)
+        {
+            if (world is not MonoWorld m) return;
+            foreach (var (instance, id) in m.InstancesToEntities)
+            {
+                if (id != entity.EntityId) continue;
+                if (!RemovedEntities.TryGetValue(m.WorldAssetGuid, out HashSet<Guid>? removed)) RemovedEntities[m.WorldAssetGuid] = removed = new();
+                removed.Add(instance);
+            }
+        }
+    }
+}
+
+namespace Murder.Assets.Save
+{
+    /// <summary>The summary of a save shown in the save list.</summary>
+    public class SaveDataInfo
+    {
+        public float Version { get; set; }
+        public string Name { get; set; }
+
+        public SaveDataInfo(float version, string name) { Version = version; Name = name; }
+
+        /// <summary>The folder of a save slot: under <paramref name="overridePath"/> when given, else the game's save folder.</summary>
+        public static string GetFullPackedSaveDirectory(int slot, string? overridePath) =>
+            Path.Join(overridePath ?? Game.Data.SaveBasePath, $"{slot}");
+    }
+
+    /// <summary>Progress kept across save slots.</summary>
+    public class SaveDataTracker
+    {
+        public Dictionary<int, SaveDataInfo> Saves { get; set; } = new();
+        public virtual void OnBeforeSave() { }
+    }
+}

@@ -1,0 +1,334 @@
+// Stand-in for the engine's game loop (Murder.Game, IMurderGame, IPreloadGame, IShaderProvider), written from this
+// game's calls. It runs headless: no window, no graphics device, nothing is drawn.
+using System.Diagnostics;
+using System.Text.Json;
+using Bang;
+using Bang.Entities;
+using Microsoft.Xna.Framework.Graphics;
+using Murder.Assets;
+using Murder.Core;
+using Murder.Assets.Save;
+using Murder.Core.Graphics;
+using Murder.Core.Input;
+using Murder.Core.Sounds;
+using Murder.Data;
+using Murder.Diagnostics;
+using Murder.Save;
+
+namespace Murder
+{
+    /// <summary>What a game built on the engine gives it.</summary>
+    public interface IMurderGame
+    {
+        string Name { get; }
+        string SaveName { get; }
+        float Version { get; }
+        int GameWidth { get; }
+        int GameHeight { get; }
+        float Scale { get; }
+        bool CanSave { get; }
+        bool HasCursor { get; }
+        string FeedbackUrl { get; }
+        JsonSerializerOptions Options { get; }
+        ComponentsLookup ComponentsLookup { get; }
+
+        WorldProcessor CreateWorldProcessor();
+        IPreloadGame TryCreatePreload();
+        void Initialize();
+        Task LoadContentAsync();
+        void OnAfterContentLoaded();
+        void OnUpdate();
+        void OnClose();
+        void OnFatalException(Exception ex);
+        SaveDataTracker CreateSaveTracker();
+        SaveData CreateSaveData(int slot);
+        GameProfile CreateGameProfile();
+        GamePreferences CreateGamePreferences();
+        ISoundPlayer CreateSoundPlayer();
+        int GetDefaultFont();
+        int GetLocalizedFont(int index);
+        RenderContext CreateRenderContext(GraphicsDevice graphicsDevice, Camera2D camera, RenderContextFlags settings);
+    }
+
+    /// <summary>Runs before the game proper, until it is done.</summary>
+    public interface IPreloadGame : IDisposable
+    {
+        bool IsDone { get; }
+        void Update();
+        void Draw(RenderContext render);
+        /// <summary>True once the preload has finished closing.</summary>
+        bool WrapItUp();
+    }
+
+    public interface IShaderProvider
+    {
+        string[] Shaders { get; }
+    }
+
+    /// <summary>The running scene: its world and, with a graphics device, its render context.</summary>
+    public class Scene
+    {
+        public MonoWorld? World { get; internal set; }
+        /// <summary>Null here: there is no graphics device to render with.</summary>
+        public RenderContext? RenderContext { get; internal set; }
+    }
+
+    /// <summary>A stretch of time scaled by <see cref="Scale"/>, fading in over <see cref="FadeInDuration"/>.</summary>
+    public class TimeScaleRegion
+    {
+        public float Scale { get; }
+        public float FadeInDuration { get; private set; }
+        public TimeScaleRegion(float scale, float fadeInDuration = 0) { Scale = scale; FadeInDuration = fadeInDuration; }
+        public void CompleteFadeInDuration() => FadeInDuration = 0;
+    }
+
+    public class Game : IDisposable
+    {
+        public static Game Instance { get; private set; } = null!;
+        public static GameDataManager Data => Instance._data;
+        public static PlayerInput Input => Instance._input;
+        public static ISoundPlayer Sound => Instance._sound;
+        public static GameProfile Profile => Instance._profile;
+        public static GamePreferences Preferences => Instance._preferences;
+        public static SaveData? Save => Data.TryGetActiveSaveData();
+        public static Random Random { get; } = new();
+        /// <summary>Always null: the game runs without a graphics device.</summary>
+        public static GraphicsDevice GraphicsDevice => null!;
+        public static bool CanSave => Instance._game.CanSave;
+        public static string FeedbackUrl => Instance._game.FeedbackUrl;
+
+        /// <summary>Scaled game time, in seconds.</summary>
+        public static float Now => Instance._now;
+        public static float NowUnscaled => Instance._nowUnscaled;
+        public static float FixedNow => Instance._now;
+        public static float DeltaTime => Instance._delta;
+        public static float UnscaledDeltaTime => Instance._unscaledDelta;
+        public static float FixedDeltaTime => 1f / FixedFramesPerSecond;
+        public const int FixedFramesPerSecond = 60;
+
+        private readonly IMurderGame _game;
+        private readonly GameDataManager _data;
+        private readonly PlayerInput _input = new();
+        private GameProfile _profile = null!;
+        private GamePreferences _preferences = null!;
+        private ISoundPlayer _sound = null!;
+        private float _now, _nowUnscaled, _delta, _unscaledDelta;
+        private volatile bool _exit;
+        private Guid? _pendingWorld;
+        private MonoWorld? _pendingReplace;
+        private readonly List<TimeScaleRegion> _regions = new();
+
+        public Scene? ActiveScene { get; private set; }
+        public WorldProcessor WorldProcessor { get; }
+        public float TimeScale { get; set; } = 1;
+        public bool IsPaused { get; private set; }
+        public bool IsActive => true;
+        public bool Fullscreen { get; set; }
+        public bool StartedSkippingCutscene { get; set; }
+        public bool IsSkippingDeltaTimeOnUpdate { get; private set; }
+        /// <summary>Counts the fixed frames run since <see cref="Run"/> began.</summary>
+        public long FrameCount { get; private set; }
+        public bool IsRunning { get; private set; }
+
+        public Game(IMurderGame game)
+        {
+            Instance = this;
+            _game = game;
+            _data = new GameDataManager(game);
+            WorldProcessor = game.CreateWorldProcessor();
+        }
+
+        /// <summary>
+        /// Runs the game: <see cref="Begin"/>, the preload until it is done, the starting world if the data has one, fixed
+        /// frames until <see cref="Exit"/> (or Ctrl+C), then <see cref="Close"/>. Exceptions reach the caller.
+        /// </summary>
+        public void Run()
+        {
+            IsRunning = true;
+            ConsoleCancelEventHandler onCancel = (_, e) => { e.Cancel = true; Exit(); };
+            Console.CancelKeyPress += onCancel;
+            try
+            {
+                Begin();
+
+                IPreloadGame preload = _game.TryCreatePreload();
+                while (!_exit && !preload.IsDone) Tick(preload.Update);
+                while (!_exit && !preload.WrapItUp()) Tick(null);
+                preload.Dispose();
+
+                if (_profile.StartingScene != Guid.Empty && _data.TryGetAsset<WorldAsset>(_profile.StartingScene) is not null)
+                    QueueWorldTransition(_profile.StartingScene);
+                else
+                    GameLogger.Log("No starting world in the game data: running without a world. Ctrl+C stops the game.");
+
+                while (!_exit) Tick(null);
+
+                Close();
+            }
+            finally
+            {
+                Console.CancelKeyPress -= onCancel;
+                IsRunning = false;
+            }
+        }
+
+        /// <summary>Calls the game's start hooks in order: profile, preferences, save tracker, sound player, Initialize, LoadContentAsync, OnAfterContentLoaded.</summary>
+        public void Begin()
+        {
+            GameLogger.Log($"Starting {_game.Name} {_game.Version} (headless: no window, nothing is drawn).");
+            _profile = _game.CreateGameProfile();
+            _preferences = _data.Preferences = _data.TryFetchPreferences() ?? _game.CreateGamePreferences();
+            Fullscreen = _preferences.Fullscreen;
+            _data.Tracker = _data.LoadTracker() ?? _game.CreateSaveTracker();
+            _data.ChangeLanguage(_preferences.Language);
+            _sound = _game.CreateSoundPlayer();
+            _sound.Initialize(_data.PackedBinDirectoryPath);
+
+            _game.Initialize();
+            _data.LoadContent();
+            _game.LoadContentAsync().GetAwaiter().GetResult();
+            _game.OnAfterContentLoaded();
+        }
+
+        /// <summary>Exits the active world and calls the game's OnClose.</summary>
+        public void Close()
+        {
+            ActiveScene?.World?.Exit();
+            _game.OnClose();
+            GameLogger.Log("Game closed.");
+        }
+
+        /// <summary>Runs one fixed frame and waits until its time has passed (no wait while skipping ahead).</summary>
+        private void Tick(Action? preloadUpdate)
+        {
+            long start = Stopwatch.GetTimestamp();
+            Step(preloadUpdate);
+            if (IsSkippingDeltaTimeOnUpdate) return;
+            TimeSpan left = TimeSpan.FromSeconds(FixedDeltaTime) - Stopwatch.GetElapsedTime(start);
+            if (left > TimeSpan.Zero) Thread.Sleep(left);
+        }
+
+        /// <summary>Advances the clocks by one fixed frame and updates input, the game and the active world.</summary>
+        public void Step(Action? preloadUpdate = null)
+        {
+            float scale = TimeScale * _regions.Aggregate(1f, (s, r) => s * r.Scale);
+            _unscaledDelta = FixedDeltaTime;
+            _delta = IsPaused ? 0 : FixedDeltaTime * scale;
+            _nowUnscaled += _unscaledDelta;
+            _now += _delta;
+            FrameCount++;
+
+            _input.Update();
+            preloadUpdate?.Invoke();
+            _game.OnUpdate();
+            _sound?.Update();
+
+            ApplyWorldChanges();
+            if (ActiveScene?.World is MonoWorld world)
+            {
+                world.FixedUpdate();
+                world.Update();
+            }
+        }
+
+        /// <summary>Switches to the world queued this frame; the active save hears of the switch first.</summary>
+        private void ApplyWorldChanges()
+        {
+            MonoWorld? next = _pendingReplace;
+            _pendingReplace = null;
+            if (next is null && _pendingWorld is Guid guid)
+            {
+                _pendingWorld = null;
+                Data.TryGetActiveSaveData()?.OnBeforeMapSwitch(guid);
+                Data.TryGetActiveSaveData()?.TrackCurrentWorld(guid);
+                next = Data.CreateWorldInstanceFromSave(guid, new Camera2D(_game.GameWidth, _game.GameHeight));
+            }
+            else if (next is not null) Data.TryGetActiveSaveData()?.OnBeforeMapSwitch(next.WorldAssetGuid);
+            if (next is null) return;
+
+            ActiveScene?.World?.Exit();
+            ActiveScene = new Scene { World = next };
+            next.Start();
+        }
+
+        public void QueueWorldTransition(Guid world, bool ignoreSave = false) => _pendingWorld = world;
+
+        public void QueueReplaceWorldOnCurrentScene(MonoWorld world, bool disposeTheOldWorld = true) => _pendingReplace = world;
+
+        public void Pause() => IsPaused = true;
+        public void Resume() => IsPaused = false;
+
+        public void SkipDeltaTimeOnUpdate() => IsSkippingDeltaTimeOnUpdate = true;
+
+        /// <summary>Stops skipping; returns whether it was skipping.</summary>
+        public bool ResumeDeltaTimeOnUpdate()
+        {
+            bool was = IsSkippingDeltaTimeOnUpdate;
+            IsSkippingDeltaTimeOnUpdate = false;
+            StartedSkippingCutscene = false;
+            return was;
+        }
+
+        public TimeScaleRegion CreateTimeScaleRegion(float scale)
+        {
+            TimeScaleRegion region = new(scale);
+            _regions.Add(region);
+            return region;
+        }
+
+        public void RemoveTimeScaleRegion(TimeScaleRegion region) => _regions.Remove(region);
+
+        /// <summary>The size the game would have on screen.</summary>
+        public Microsoft.Xna.Framework.Point GetWindowSize() => new((int)(_game.GameWidth * _game.Scale), (int)(_game.GameHeight * _game.Scale));
+
+        public static void CommitPreferences() => Data.SavePreferences();
+
+        /// <summary>Asks the loop to stop; <see cref="Run"/> then calls OnClose and returns.</summary>
+        public void Exit() => _exit = true;
+
+        /// <summary>Hands a crash to the game (the caller has logged it).</summary>
+        public void OnUnhandledException(Exception ex) => _game.OnFatalException(ex);
+
+        public void Dispose()
+        {
+            _exit = true;
+            GameLogger.Log("Game disposed.");
+        }
+    }
+}
+
+namespace Murder.Core
+{
+    [Flags]
+    public enum CreateWorldFlags { None = 0, FromSave = 1 }
+
+    /// <summary>The world of a scene: a world with a camera, made from a world asset.</summary>
+    public class MonoWorld : World
+    {
+        public Camera2D Camera { get; }
+        public Guid WorldAssetGuid { get; }
+        /// <summary>The world asset's instance guids and the entity ids made from them.</summary>
+        public Dictionary<Guid, int> InstancesToEntities { get; } = new();
+
+        public MonoWorld(IList<(Bang.Systems.ISystem system, bool isActive)> systems, Camera2D camera, Guid worldAssetGuid, ComponentsLookup? lookup = null)
+            : base(systems, lookup)
+        {
+            Camera = camera;
+            WorldAssetGuid = worldAssetGuid;
+        }
+
+        protected internal override float Now => Game.Now;
+        protected internal override float NowUnscaled => Game.NowUnscaled;
+        protected override bool RunsWhilePaused(Bang.Entities.Entity e) => e.HasDoNotPause();
+    }
+
+    /// <summary>Work done on a world after its entities are first created.</summary>
+    public class WorldProcessor
+    {
+        /// <param name="instancesToEntities">The world asset's instance guids and the entity ids made from them.</param>
+        public void PostProcessEntitiesFirstTime(World world, Dictionary<Guid, int> instancesToEntities) =>
+            PostProcessEntitiesFirstTimeImpl(world, instancesToEntities);
+
+        protected virtual void PostProcessEntitiesFirstTimeImpl(World world, Dictionary<Guid, int> instancesToEntities) { }
+    }
+}
