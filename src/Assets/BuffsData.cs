@@ -1,7 +1,6 @@
 using Bang;
 using Bang.Components;
 using Bang.Entities;
-using Bang.Diagnostics;
 using System.Collections.Immutable;
 using Murder;
 using Road.Core;

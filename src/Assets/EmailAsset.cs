@@ -6,7 +6,6 @@ using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Components;
 using Murder.Core.Geometry;
-using Murder.Prefabs;
 using System.Numerics;
 using Murder.Utilities;
 using Road.Core;

@@ -9,7 +9,6 @@ using Murder.Core.Geometry;
 using Murder.Serialization;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Prefabs;
 using System.Numerics;
 using Road.Assets.Inventory;
 using Road.Components.Objects;

@@ -1,12 +1,9 @@
 using Murder;
 using Murder.Assets;
 using Murder.Diagnostics;
-using Murder.Editor.Attributes;
-using Murder.Editor.Utilities;
 using Murder.Save;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Utilities.Extensions;
 using Road.Assets.Inventory;
 using Road.Core;
 using Road.Core.Inventory;

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Murder.Assets;
 using Murder.Assets.Graphics;
 using Murder.Attributes;
-using Murder.Core.Stats;
 using Murder.Diagnostics;
 using Murder.Utilities;
 using System.Numerics;

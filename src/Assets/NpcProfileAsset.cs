@@ -4,7 +4,6 @@ using Murder.Assets;
 using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Components;
-using Murder.Components.Cosmetics;
 using Murder.Core;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;

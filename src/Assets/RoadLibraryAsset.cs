@@ -15,7 +15,6 @@ using Murder.Core.Geometry;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Core.Sounds;
-using Murder.Core.Localization;
 using Road.Components;
 using Road.Services;
 using Road.Core;

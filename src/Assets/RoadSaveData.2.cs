@@ -743,7 +743,7 @@ public partial class RoadSaveData : SaveData
         SetStamina(player, Stamina + increase, StaminaAlertStyle.NoAlert, kind);
     }
 
-    public void SpendStamina(World world, float value, StaminaAlertStyle style)
+    public void SpendStamina(World world, float value = 0, StaminaAlertStyle style = StaminaAlertStyle.AlertIfLow)
     {
         SetStamina(world, Stamina - value, style);
     }

@@ -23,6 +23,7 @@ using Road.Assets.Inventory;
 using Road.Core.Npcs;
 using Road.Core;
 using Road.Core.Inventory;
+using Road.Components;
 
 namespace Road.Assets;
 
@@ -325,6 +326,16 @@ public partial class RoadSaveData : SaveData
         // stored both as the last received amount and in the running total.
         int mortgagePoints = isRecommended ? 4 : 3;
         MortgagePointsReceived = mortgagePoints;
+
+        if (world.TryGetUniqueEntity<CardComponent>() is Entity card)
+        {
+            // The score feedback is spawned only when a unique card entity exists; otherwise the
+            // points are still granted.
+            Entity? feedback = SpawnUtility.SpawnPrefabWithId(world, card.Position, RoadInputGame.Tokens.ScoreCounter.PREFAB_GUID);
+            feedback.SetOwnerCard(card.EntityId);
+
+            feedback.SetScoreCounter(new(mortgagePoints));
+        }
 
         MortgagePoints += mortgagePoints;
 

@@ -8,7 +8,6 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Core;
 using Murder.Core.Geometry;
-using Murder.Prefabs;
 using System.Numerics;
 using Murder.Utilities;
 using Road.Core;

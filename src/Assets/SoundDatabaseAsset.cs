@@ -189,7 +189,7 @@ namespace Road.Assets
     }
 
     /// <summary>
-    /// With Event unset, the action applies to Layer instead. It defaults to ambience.
+    /// With Event unset, the action applies to Layer instead. It defaults to ambience music.
     /// </summary>
     public readonly struct StartSoundEventAction
     {
@@ -197,7 +197,7 @@ namespace Road.Assets
         public readonly SoundEventId? Event;
 
         [Tooltip("Only used if event is not specified and it should be applied to the layer instead")]
-        public readonly SoundLayer Layer = SoundLayer.Ambience;
+        public readonly SoundLayer Layer = SoundLayer.AmbienceMusic;
         public readonly SoundProperties Properties = SoundProperties.None;
 
         public StartSoundEventAction() { }

@@ -6,7 +6,6 @@ using Murder.Core.Graphics;
 using Murder.Data;
 using Murder.Components;
 using Murder.Save;
-using Murder.Prefabs;
 using System.Collections.Immutable;
 using System.Numerics;
 using Murder.Utilities;

@@ -3,7 +3,6 @@ using Murder.Assets;
 using Murder.Attributes;
 using Murder.Core;
 using Murder.Diagnostics;
-using Murder.Serialization.Converters;
 using Murder.Utilities;
 using System.Collections.Immutable;
 using System.Numerics;

@@ -1,10 +1,8 @@
 using Murder.Assets;
 using Murder.Attributes;
-using Murder.Editor.Utilities;
 using Murder.Save;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;
-using Murder.Utilities.Extensions;
 using Road.Core;
 using System.Collections.Immutable;
 using System.Numerics;

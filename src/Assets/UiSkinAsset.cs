@@ -7,7 +7,6 @@ using Murder.Attributes;
 using Murder.Core;
 using Murder.Core.Graphics;
 using Murder.Core.Input;
-using Murder.Prefabs;
 using Murder.Services;
 using Murder.Utilities;
 using Murder.Utilities.Attributes;

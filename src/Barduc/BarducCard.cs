@@ -15,7 +15,8 @@ public class BarducCard
     /// <summary>
     /// Spawn cards (the herald card) leave the game once played and stay in hand on a restock.
     /// </summary>
-    public readonly bool Disposable;
+    public bool Disposable => _disposable ??= Game.Data.TryGetAsset<BarducCardAsset>(CardAssetGuid)?.MoveType == MoveType.Spawn;
+    private bool? _disposable;
 
     public BoardLocation CurrentLocation;
     public bool FlippedHorizontally;
@@ -39,7 +40,6 @@ public class BarducCard
         CardAssetGuid = cardAssetGuid;
         CurrentLocation = location;
         Owner = owner;
-        Disposable = Game.Data.TryGetAsset<BarducCardAsset>(cardAssetGuid)?.MoveType == MoveType.Spawn;
     }
 
     internal void Highlight(bool highlighted)

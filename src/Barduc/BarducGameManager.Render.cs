@@ -69,11 +69,6 @@ namespace Road.Barduc
             {
                 render.UiBatch.DrawVerticalMenu(boardPosition, _playerActionsMenuStyle, _playerActionMenuInfo, 0.05f);
             }
-
-            if (_gameEndTime > 0f && _gameEndTime < float.MaxValue)
-            {
-                RenderQuit(render, _gameEndTime);
-            }
         }
 
         /// <summary>
@@ -91,8 +86,8 @@ namespace Road.Barduc
         }
 
         /// <summary>
-        /// The title screen: the boot box, the title and its menu, and in mode selection one icon per
-        /// mode, locked modes greyed out.
+        /// The title screen: the boot box, the title and its menu, in mode selection one icon per
+        /// mode (the locked icon for locked modes), and the closing box on quit.
         /// </summary>
         private void RenderMainMenu(RenderContext render)
         {

@@ -1796,7 +1796,7 @@ namespace Road.Barduc
             string text = _winner switch
             {
                 BarducTeam.Player => RoadGame.Resources.Barduc.VictoryText,
-                BarducTeam.Enemy => StringHelper.FormatSafe(RoadGame.Resources.Barduc.LostText, currentDifficulty),
+                BarducTeam.Enemy => ((string)RoadGame.Resources.Barduc.LostText).FormatSafe(currentDifficulty),
                 _ => RoadGame.Resources.Barduc.DrawText,
             };
 

@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Contexts;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.Interactions;
 using Murder;
@@ -11,8 +10,6 @@ using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Core.Smart;
 using Murder.Diagnostics;
-using Murder.Editor.Attributes;
-using Murder.Prefabs;
 using Murder.Save;
 using Murder.Services;
 using Murder.Utilities;

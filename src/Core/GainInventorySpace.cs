@@ -1,6 +1,5 @@
 using Bang;
 using Bang.Contexts;
-using Bang.Effects;
 using Bang.Entities;
 using Bang.Interactions;
 using Murder;
@@ -9,8 +8,6 @@ using Murder.Core.Geometry;
 using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
-using Murder.Editor.Attributes;
-using Murder.Prefabs;
 using Murder.Save;
 using Murder.Services;
 using Murder.Utilities;

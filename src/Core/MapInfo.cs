@@ -1,7 +1,6 @@
 using Murder.Components;
 using Murder.Core;
 using Murder.Core.Dialogs;
-using Murder.IO;
 using Murder.Services;
 using Murder.Utilities;
 using System;

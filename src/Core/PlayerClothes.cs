@@ -10,5 +10,10 @@ public enum PlayerClothes
     PlayerHoodieWithBackpack,
     PlayerCity,
     PlayerVirtual,
-    PlayerBloodied
+    PlayerBloodied,
+
+    /// <summary>
+    /// Wearing none of the outfits above; it has no bit in PlayerClothesFlags.
+    /// </summary>
+    None,
 }

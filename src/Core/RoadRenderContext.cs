@@ -1108,7 +1108,7 @@ public sealed class RoadRenderContext : RenderContext
     /// already taken, the two are merged. It returns false if `priority` is empty.
     /// OrderedPaletteLayers is not reset here.
     /// </summary>
-    public bool BakePaletteIfExists(int priority, int to, bool destroy)
+    public bool BakePaletteIfExists(int priority, int to, bool destroy = false)
     {
         if (PaletteLayers.ContainsKey(priority))
         {

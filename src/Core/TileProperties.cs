@@ -5,7 +5,6 @@ using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Core.Physics;
 using Murder.Diagnostics;
-using Murder.Editor.Attributes;
 using Murder.Utilities;
 using System.Text.Json.Serialization;
 

@@ -214,7 +214,7 @@ public class RenderContextSharedData : IDisposable
         switch (quality)
         {
             // Qualities not listed here leave the current technique unchanged.
-            case ShaderQuality.High:
+            case ShaderQuality.H264:
                 {
                     RoadGame.RenderContextSharedData.UseLUTPalette = FixedPaletteTechinique.Search;
                     break;

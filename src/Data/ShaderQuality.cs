@@ -7,4 +7,5 @@ public enum ShaderQuality
 {
     High,
     Cheaper,
+    H264,
 }

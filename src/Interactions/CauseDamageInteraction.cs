@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Entities;
 using Bang.Interactions;
 using Murder;

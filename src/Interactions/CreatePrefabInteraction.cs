@@ -7,8 +7,7 @@ using System.Collections.Immutable;
 namespace Road.Interactions;
 
 /// <summary>
-/// Holds only data, the prefab reference and a replace flag; this struct defines no Interact body
-/// of its own.
+/// Creates the prefab at the interacted entity, or replaces that entity with it.
 /// </summary>
 public readonly struct CreatePrefabInteraction : IInteraction
 {
@@ -24,5 +23,19 @@ public readonly struct CreatePrefabInteraction : IInteraction
 
     public CreatePrefabInteraction()
     {
+    }
+
+    public void Interact(Bang.World world, Entity interactor, Entity? interacted)
+    {
+        if (Replace && interacted is not null)
+        {
+            Murder.Services.AssetServices.ReplaceEntity(world, interacted, Prefab.Guid);
+            return;
+        }
+
+        if (Murder.Services.AssetServices.TryCreate(world, Prefab.Guid) is Entity created && interacted is not null)
+        {
+            created.SetGlobalPosition(interacted.GetGlobalPosition());
+        }
     }
 }

@@ -127,7 +127,7 @@ public readonly struct DropItemInteraction : IInteraction
 
                         if (dropItem.DuplicateCommon.TryGet() is ItemAsset commonDrop)
                         {
-                            ItemStack commonItem = new(commonDrop, 1);
+                            ItemStack commonItem = new(new AssetRef<ItemAsset>(commonDrop.Guid), 1);
                             ItemServices.DropInventory(world, source, ImmutableArray.Create(commonItem), toPosition, out _);
                         }
                     }

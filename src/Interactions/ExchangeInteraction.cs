@@ -245,6 +245,29 @@ public readonly partial struct BlueprintInteraction : IInteraction
 
     public BlueprintInteraction() { }
 
+    public void Interact(World world, Entity interactor, Entity? interacted)
+    {
+        if (interacted is null)
+        {
+            GameLogger.Error($"Blueprint won't work correctly if we don't have a reference to the workbench.");
+            return;
+        }
+
+        // The preview is the final asset; it takes the workbench's targets so its 'Blueprint Area'
+        // can be found, and the blueprint component starts the placement.
+        if (AssetServices.TryCreate(world, FinalAsset.Guid) is not Entity preview)
+        {
+            return;
+        }
+
+        preview.SetGlobalPosition(interacted.GetGlobalPosition());
+        if (interacted.TryGetIdTargetCollection() is Murder.Components.IdTargetCollectionComponent targets)
+        {
+            preview.SetIdTargetCollection(targets);
+        }
+        preview.SetBlueprint(BuildingAsset, Recipe);
+    }
+
     /// <summary>
     /// Parameter names are crossed over: wipGuid becomes BuildingAsset and previewGuid becomes
     /// FinalAsset. Recipe stays default.

@@ -6,7 +6,7 @@ using System.Collections.Immutable;
 namespace Road.Interactions;
 
 /// <summary>
-/// Carries only data; this type defines no Interact of its own.
+/// Writes each localized name into its fact.
 /// </summary>
 public readonly struct UnlockNameInteraction : IInteraction
 {
@@ -17,6 +17,15 @@ public readonly struct UnlockNameInteraction : IInteraction
     public readonly ImmutableArray<UnlockName> Names = ImmutableArray<UnlockName>.Empty;
 
     public UnlockNameInteraction() { }
+
+    public void Interact(Bang.World world, Bang.Entities.Entity interactor, Bang.Entities.Entity? interacted)
+    {
+        var save = Road.Services.SaveServices.GetOrCreateSave();
+        foreach (UnlockName name in Names)
+        {
+            save.BlackboardTracker.SetString(name.Fact.Blackboard, name.Fact.Name, name.Value);
+        }
+    }
 }
 
 public readonly struct UnlockName

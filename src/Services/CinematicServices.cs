@@ -197,7 +197,7 @@ internal static class CinematicServices
     /// <summary>
     /// Only starts the fade; the time skip itself runs later from SkipCutsceneRoutine.
     /// </summary>
-    public static void SkipCutscene(World world)
+    public static void SkipCutscene(this World world)
     {
         // to avoid double skipping
         if (Game.Instance.IsSkippingDeltaTimeOnUpdate || Game.Instance.StartedSkippingCutscene)
@@ -225,7 +225,7 @@ internal static class CinematicServices
     /// <summary>
     /// Resume must be done before
     /// </summary>
-    public static void ResumeFromCutscene(World world)
+    public static void ResumeFromCutscene(this World world)
     {
         // The fade out plays only when ResumeDeltaTimeOnUpdate returns true, so calling this with
         // no skip active shows no fade.

@@ -2,6 +2,7 @@ using Bang;
 using Bang.Entities;
 using Murder;
 using Murder.Assets;
+using Murder.Assets.Sounds;
 using Murder.Core;
 using Murder.Utilities;
 using Road.Assets;
@@ -32,6 +33,11 @@ public static class LibraryServices
 
     public static BuffsTrackerAsset GetBuffTracker() => Game.Data.GetAsset<BuffsTrackerAsset>(GetRoadLibrary().BuffsTracker);
     public static GiftTrackerAsset GetGiftTracker() => Game.Data.GetAsset<GiftTrackerAsset>(GetRoadLibrary().GiftTracker);
+
+    public static SpeakerEventsAsset GetPlayerEvents() => GetRoadLibrary().PlayerSpeakerEvents.Asset;
+    public static SpeakerEventsAsset GetSwordEvents() => GetRoadLibrary().SwordSpeakerEvents.Asset;
+
+    public static T FetchAsset<T>(Guid guid) where T : GameAsset => Game.Data.GetAsset<T>(guid);
 
     /// <summary>
     /// Returns a value to be displayed on the stamina requirement.

@@ -162,7 +162,7 @@ public static class MapServices
         return MapPlaces.World_Village;
     }
 
-    public static FloorKind GetFloorKindAt(World world, Entity e)
+    public static FloorKind GetFloorKindAt(this World world, Entity e)
     {
         // A per-entity footstep override takes precedence over forced effects, and both take
         // precedence over the map floor.
@@ -198,9 +198,9 @@ public static class MapServices
         return map.GetGridMap(pos.X, pos.Y).CollisionType;
     }
 
-    public static bool IsTileInterior(World world, Entity e) => IsTileInterior(world, e.GetGlobalPosition());
+    public static bool IsTileInterior(this World world, Entity e) => IsTileInterior(world, e.GetGlobalPosition());
 
-    public static bool IsTileInterior(World world, Vector2 position)
+    public static bool IsTileInterior(this World world, Vector2 position)
     {
         // Bit 512 marks interior tiles.
         if ((GetCollisionAt(world, position) & 512) != 0)

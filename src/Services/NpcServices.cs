@@ -36,7 +36,7 @@ namespace Road.Services;
 
 public static class NpcServices
 {
-    public static Entity InteractionTarget(Entity e) => e.TryFetchChild("Interaction") ?? e;
+    public static Entity InteractionTarget(this Entity e) => e.TryFetchChild("Interaction") ?? e;
 
     public static void SetPathfind(Entity e, Vector2 destination, PathfindAlgorithmKind algorithm)
     {
@@ -664,7 +664,7 @@ public static class NpcServices
         e.SendAnimationEventMessage(@event);
         // The highlight is cleared as the NPC speaks. The emote child then plays appear, idle and
         // hide, and is destroyed when the animation finishes.
-        e.RemoveDialogueBalloonHighlight();
+        RoadDialogueServices.RemoveDialogueBalloonHighlight(e);
 
         if (RoadDialogueServices.FetchEmoteTarget(e) is {} emoteTarget)
         {

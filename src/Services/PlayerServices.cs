@@ -43,7 +43,7 @@ public static class PlayerServices
     /// <summary>
     /// Gets or create a new player.
     /// </summary>
-    public static Entity GetOrCreatePlayer(World world) =>
+    public static Entity GetOrCreatePlayer(this World world) =>
         world.TryGetUniqueEntityPlayer() ?? CreatePlayer(world);
 
     /// <summary>

@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Components;
 using Bang.Entities;
 using Bang.StateMachines;

@@ -12,6 +12,9 @@ using Murder.Core.Input;
 using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Utilities;
+using Road.Core.Input;
+using Buttons = Road.Core.Input.InputButtons;
+using Axis = Road.Core.Input.InputAxis;
 
 namespace Road.Services;
 
@@ -19,29 +22,29 @@ public static partial class RoadInputServices
 {
     /// <summary>
     /// True while any of the five main buttons is held or the default axis is off zero.
-    /// Buttons.Back is not checked here, unlike PressedAnything.
+    /// Buttons.Erase is not checked here, unlike PressedAnything.
     /// </summary>
-    public static bool HasAnyInput() => Game.Input.Down(Buttons.Submit) || Game.Input.Down(Buttons.Cancel) || Game.Input.Down(Buttons.Forward) || Game.Input.Down(Buttons.Backward) || Game.Input.Down(Buttons.Hold) || Game.Input.GetAxis(Axis.Default).Value != Vector2.Zero;
+    public static bool HasAnyInput() => Game.Input.Down(Buttons.Submit) || Game.Input.Down(Buttons.Cancel) || Game.Input.Down(Buttons.Interact) || Game.Input.Down(Buttons.Dash) || Game.Input.Down(Buttons.Pick) || Game.Input.GetAxis(Axis.Movement).Value != Vector2.Zero;
 
-    public static bool HasTriedToMove() => Game.Input.GetAxis(Axis.Default).Value != Vector2.Zero;
+    public static bool HasTriedToMove() => Game.Input.GetAxis(Axis.Movement).Value != Vector2.Zero;
 
     /// <summary>
     /// Reads only this frame's presses and consumes nothing, so another system can still react to
     /// the same press.
     /// </summary>
-    public static bool PressedAnything() => Game.Input.Pressed(Buttons.Submit) || Game.Input.Pressed(Buttons.Cancel) || Game.Input.Pressed(Buttons.Forward) || Game.Input.Pressed(Buttons.Back);
+    public static bool PressedAnything() => Game.Input.Pressed(Buttons.Submit) || Game.Input.Pressed(Buttons.Cancel) || Game.Input.Pressed(Buttons.Interact) || Game.Input.Pressed(Buttons.Erase);
 
     /// <summary>
     /// The || stops at the first match, so when Cancel is pressed, Back is neither checked nor
     /// consumed this frame.
     /// </summary>
-    public static bool PressedExit() => Game.Input.PressedAndConsume(Buttons.Cancel) || Game.Input.PressedAndConsume(Buttons.Back);
+    public static bool PressedExit() => Game.Input.PressedAndConsume(Buttons.Cancel) || Game.Input.PressedAndConsume(Buttons.Erase);
 
     /// <summary>
     /// Short-circuit: only the first pressed button in this order is consumed, and any later one is
     /// left for other readers.
     /// </summary>
-    public static bool PressedAnythingAndConsume() => Game.Input.PressedAndConsume(Buttons.Submit) || Game.Input.PressedAndConsume(Buttons.Cancel) || Game.Input.PressedAndConsume(Buttons.Forward) || Game.Input.PressedAndConsume(Buttons.Back);
+    public static bool PressedAnythingAndConsume() => Game.Input.PressedAndConsume(Buttons.Submit) || Game.Input.PressedAndConsume(Buttons.Cancel) || Game.Input.PressedAndConsume(Buttons.Interact) || Game.Input.PressedAndConsume(Buttons.Erase);
 
     /// <summary>
     /// On keyboard, Forward also counts as confirm. On other devices only Submit does, unless any
@@ -52,7 +55,7 @@ public static partial class RoadInputServices
         bool forward;
         if (Game.Input.UsingKeyboard)
         {
-            forward = Game.Input.Pressed(Buttons.Forward) || Game.Input.Pressed(Buttons.Submit);
+            forward = Game.Input.Pressed(Buttons.Interact) || Game.Input.Pressed(Buttons.Submit);
         }
         else
         {
@@ -66,29 +69,38 @@ public static partial class RoadInputServices
     }
 
     /// <summary>
-    /// MenuUp and Hold count as forward only when PressedForward is called with any set to true.
+    /// OpenThirdMenu and Pick count as forward only when PressedForward is called with any set to true.
     /// </summary>
-    public static bool PressedAlternateForward() => Game.Input.Pressed(Buttons.Forward) || Game.Input.Pressed(Buttons.MenuUp) || Game.Input.Pressed(Buttons.Hold);
+    public static bool PressedAlternateForward() => Game.Input.Pressed(Buttons.Interact) || Game.Input.Pressed(Buttons.OpenThirdMenu) || Game.Input.Pressed(Buttons.Pick);
 
-    public static bool DownForward() => Game.Input.Down(Buttons.Forward) || Game.Input.Down(Buttons.Submit);
+    public static bool DownForward() => Game.Input.Down(Buttons.Interact) || Game.Input.Down(Buttons.Submit);
 
     /// <summary>
     /// The || stops at the first match, so if Forward is pressed, Submit is not consumed;
     /// ConsumeForward clears both.
     /// </summary>
-    public static bool PressedForwardAndConsume() => Game.Input.PressedAndConsume(Buttons.Forward) || Game.Input.PressedAndConsume(Buttons.Submit);
+    public static bool PressedForwardAndConsume() => Game.Input.PressedAndConsume(Buttons.Interact) || Game.Input.PressedAndConsume(Buttons.Submit);
 
     public static void ConsumeForward()
     {
-        Game.Input.Consume(Buttons.Forward);
+        Game.Input.Consume(Buttons.Interact);
         Game.Input.Consume(Buttons.Submit);
     }
 
-    public static bool PressedForwardWhileMoving() => Game.Input.Pressed(Buttons.Forward) || Game.Input.Pressed(Buttons.Submit);
+    /// <summary>
+    /// Consumes every button that confirms (see PressedForward).
+    /// </summary>
+    public static void ConsumeAccept()
+    {
+        Game.Input.Consume(Buttons.Submit);
+        Game.Input.Consume(Buttons.Interact);
+    }
+
+    public static bool PressedForwardWhileMoving() => Game.Input.Pressed(Buttons.Interact) || Game.Input.Pressed(Buttons.Submit);
 
     public static void ConsumeForwardWhileMoving()
     {
-        Game.Input.Consume(Buttons.Forward);
+        Game.Input.Consume(Buttons.Interact);
         Game.Input.Consume(Buttons.Submit);
     }
 
@@ -98,7 +110,7 @@ public static partial class RoadInputServices
     /// </summary>
     public static bool IsHoldingForwardForMoreThan(float time)
     {
-        var button = Game.Input.GetOrCreateButton(Buttons.Forward);
+        var button = Game.Input.GetOrCreateButton(Buttons.Interact);
         // Forward is only read as a hold on keyboard; on a gamepad only Submit can satisfy this.
         if (Game.Input.UsingKeyboard && button.Down && Game.NowUnscaled - button.LastPressed > time && !button.Consumed)
         {
@@ -369,6 +381,18 @@ public static partial class RoadInputServices
                 Game.Input.RegisterButton(Buttons.Cancel, MouseButtons.Right);
             }
         }
+    }
+
+    /// <summary>
+    /// Binds the movement axis to the first four keys (up, left, down, right) of the template's row
+    /// in KeyboardTemplateKeys, replacing its old binds.
+    /// </summary>
+    public static void RegisterAxis(KeyboardTemplate template)
+    {
+        ImmutableArray<Keys> keys = KeyboardTemplateKeys[(int)template];
+
+        Game.Input.ClearAxisBinds(Axis.Movement);
+        Game.Input.RegisterAxes(Axis.Movement, new InputButtonAxis(keys[0], keys[1], keys[2], keys[3]));
     }
 
     /// <summary>

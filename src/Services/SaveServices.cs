@@ -665,6 +665,22 @@ public static class SaveServices
         return e;
     }
 
+    /// <summary>
+    /// Entrance ids of the city and train worlds.
+    /// </summary>
+    public const string CITY_WORLD = "City";
+    public const string TRAIN_WORLD = "Train";
+
+    /// <summary>
+    /// Shows the save icon; it fades out once it gets an InteractMessage.
+    /// </summary>
+    public static Entity DisplaySave(World world)
+    {
+        return LibraryServices.GetRoadLibrary().SaveDisplay.Asset.CreateAndFetch(world);
+    }
+
+    public static bool DidSkipPretendCycle(RoadSaveData save) => save.GameplayBlackboard.SkippedLastCycleBeforeDone;
+
     public static void PushScenario(GameScenario scenario)
     {
         TryGetSave()?.PushScenario(scenario);
@@ -686,12 +702,12 @@ public static class SaveServices
         return TryGetSave()?.PopScenario(state) ?? false;
     }
 
-    public static void RequestTutorial(Tutorial tutorial, bool value)
+    public static void RequestTutorial(Tutorial tutorial, bool nexttick = true)
     {
         var roadBlackboard = GetOrCreateSave();
 
         // Handle resetting the tutorials only once
-        if (value)
+        if (nexttick)
         {
             // Equip and UseItem completions are cleared on a request until each has been prompted
             // twice, so they can show up to two times; afterwards a completed one stays hidden.
@@ -713,13 +729,13 @@ public static class SaveServices
 
         // Requesting a state that is already set is a no-op, so blackboard listeners do not fire
         // again.
-        if (roadBlackboard.TutorialBlackboard.IsRequested(tutorial) == value)
+        if (roadBlackboard.TutorialBlackboard.IsRequested(tutorial) == nexttick)
         {
             return;
         }
 
         // Do not show if it was already completed.
-        if (value && roadBlackboard.TutorialBlackboard.IsCompleted(tutorial))
+        if (nexttick && roadBlackboard.TutorialBlackboard.IsCompleted(tutorial))
         {
             return;
         }
@@ -749,7 +765,7 @@ public static class SaveServices
             return;
         }
 
-        GetOrCreateSave().BlackboardTracker.SetValue("Tutorial", fieldName, value);
+        GetOrCreateSave().BlackboardTracker.SetValue("Tutorial", fieldName, nexttick);
     }
 
     public static void ResetTutorial(Tutorial tutorial)

@@ -9,6 +9,8 @@ using Murder.Core;
 using Murder.Serialization;
 using Murder.Utilities;
 using Vector4 = Microsoft.Xna.Framework.Vector4;
+using Road.Core;
+using Road.Core.Graphics;
 
 namespace Road.Services;
 
@@ -66,5 +68,70 @@ public static class ShaderServices
     public static Vector4[] GetLastMainPaletteColorCache()
     {
         return _mainColorCache;
+    }
+
+    /// <summary>
+    /// Blends the palette layers over the base palette (lowest priority first, so higher ones win),
+    /// drops layers whose destruction fade is over, and hands the colours and the mask target to the
+    /// fixed palette shader.
+    /// </summary>
+    public static void UpdateFixedPaletteShader(RenderTarget2D mask, RoadRenderContext render)
+    {
+        float now = Game.NowUnscaled;
+        for (int i = 0; i < PaletteSize; i++)
+        {
+            _mainColorCache[i] = _maskColorCache[i] = ToVector(Palette.Colors[i % Palette.Colors.Length]);
+        }
+
+        ImmutableArray<int> order = render.OrderedPaletteLayers ?? render.PaletteLayers.Keys.OrderBy(k => -k).ToImmutableArray();
+        for (int o = order.Length - 1; o >= 0; o--)
+        {
+            if (!render.PaletteLayers.TryGetValue(order[o], out PaletteLayer layer))
+            {
+                continue;
+            }
+
+            float weight = layer.GetWeight(now);
+            if (layer.DestructionTime is float destroyedAt)
+            {
+                float left = layer.FadeTime <= 0 ? 0 : 1 - Calculator.Clamp01((now - destroyedAt) / layer.FadeTime);
+                if (left <= 0)
+                {
+                    render.RemovePaletteLayerImmediate(order[o]);
+                    continue;
+                }
+                weight *= left;
+            }
+
+            Vector4[]? cache = layer.Target switch { PaletteTarget.Main => _mainColorCache, PaletteTarget.Mask => _maskColorCache, _ => null };
+            if (cache is null)
+            {
+                continue;
+            }
+
+            for (int i = 0; i < Math.Min(PaletteSize, layer.Palette.ColorCount); i++)
+            {
+                cache[i] = Vector4.Lerp(cache[i], ToVector(layer.Palette.GetLerpedColor(i)), weight);
+            }
+        }
+
+        int darkest = 0;
+        for (int i = 1; i < PaletteSize; i++)
+        {
+            if (Luminance(_mainColorCache[i]) < Luminance(_mainColorCache[darkest]))
+            {
+                darkest = i;
+            }
+        }
+        Vector4 d = _mainColorCache[darkest];
+        DarkestColor = new Color(d.X, d.Y, d.Z, 1);
+
+        Effect? shader = Game.Data.CustomGameShaders.Length > 0 ? Game.Data.CustomGameShaders[0] : null;
+        shader.SetParameter("mainPalette", _mainColorCache.Select(c => new Microsoft.Xna.Framework.Vector3(c.X, c.Y, c.Z)).ToArray());
+        shader.SetParameter("maskPalette", _maskColorCache.Select(c => new Microsoft.Xna.Framework.Vector3(c.X, c.Y, c.Z)).ToArray());
+        shader.SetParameter("maskTexture", mask);
+
+        static Vector4 ToVector(Color c) => new(c.R, c.G, c.B, c.A);
+        static float Luminance(Vector4 c) => 0.299f * c.X + 0.587f * c.Y + 0.114f * c.Z;
     }
 }

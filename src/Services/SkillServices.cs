@@ -157,7 +157,7 @@ internal static class SkillServices
 
     }
 
-    public static Entity? TryFindCurrentlyPressing(World world)
+    public static Entity? TryFindCurrentlyPressing(this World world)
     {
         if (world.TryGetUniqueEntityCurrentlyPressingTracker() is Entity entity)
         {
@@ -170,7 +170,7 @@ internal static class SkillServices
     /// Only the Sword and Pocket_Hands slots have a unique skill entity. Every other slot returns
     /// null.
     /// </summary>
-    public static Entity? TryFindSkillEntity(World world, EquipmentSlot slot)
+    public static Entity? TryFindSkillEntity(this World world, EquipmentSlot slot)
     {
         switch (slot)
         {

@@ -17,6 +17,7 @@ using Murder.Serialization;
 using System;
 using Murder.Core.Dialogs;
 using Bang.StateMachines;
+using Bang.Interactions;
 
 namespace Road.Services;
 internal static class StoryServices
@@ -195,13 +196,51 @@ internal static class StoryServices
     public static void OnTimeAdvanceCheckForMothTracker(World world)
     {
         Entity? player = world.TryGetUniqueEntityPlayer();
-        RoadLibrary library = LibraryServices.GetRoadLibrary();
+        RoadLibraryAsset library = LibraryServices.GetRoadLibrary();
         RoadSaveData save = SaveServices.GetOrCreateSave();
-        RoadTimeOfDayComponent time = save.Time;
+        DayTime time = save.Time;
     }
 
     public static bool IsMothToday()
     {
         return false;
+    }
+
+    /// <summary>
+    /// A line of dialogue is on screen.
+    /// </summary>
+    public static bool IsSpeaking(World world) => world.TryGetUniqueLine() is not null;
+
+    /// <summary>
+    /// When every condition holds, starts the cutscene and runs the action. Returns whether it did.
+    /// </summary>
+    public static bool CheckAndPlay(World world, PlayOnlyWhen when)
+    {
+        foreach (ICondition condition in when.Conditions)
+        {
+            if (!condition.IsSatisfiedBy(world))
+            {
+                return false;
+            }
+        }
+
+        Entity? cutscene = when.Cutscene is IStateMachineComponent machine ? world.AddEntity(machine) : null;
+        if (when.Action is IInteractiveComponent action && world.TryGetUniqueEntityPlayer() is Entity player)
+        {
+            action.Interact(world, player, cutscene);
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Plays the conditional cutscenes of the world events as the world loads.
+    /// </summary>
+    public static void PreprocessCutscenes(World world, RoadWorldEventsAsset events)
+    {
+        foreach (PlayOnlyWhen when in events.ConditionalCutscenes)
+        {
+            CheckAndPlay(world, when);
+        }
     }
 }

@@ -30,6 +30,16 @@ namespace Road.Services;
 /// </summary>
 public static class TimeServices
 {
+    /// <summary>
+    /// Months are 21 days long (see ToDayOfMonth).
+    /// </summary>
+    public const int DaysPerMonth = 21;
+
+    /// <summary>
+    /// Slot durations are in minutes; this is one minute in seconds.
+    /// </summary>
+    public const int OneMinute = 60;
+
     public static readonly MonthsOfYear[] AllMonths =
     [
         MonthsOfYear.Spring,

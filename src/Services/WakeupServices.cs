@@ -177,6 +177,17 @@ public static class WakeupServices
         GameLogger.Log("\uF017 Finished waking up.");
     }
 
+    /// <summary>
+    /// Ends any wake-up at once: the after-wakeup flags are applied, the player is shown again and
+    /// the wake-up is marked finished (starting the village music when asked).
+    /// </summary>
+    public static void WakeupAll(World world, bool startMusic)
+    {
+        ApplyAfterWakeup(world);
+        world.TryGetUniqueEntityPlayer()?.RemoveAlpha();
+        OnFinished(world, startMusic ? WakeupFlags.StartMusic : WakeupFlags.None);
+    }
+
     public static void ActivateSwordByBed(World world, Entity bed)
     {
         RoadSaveData saveData = SaveServices.GetOrCreateSave();

@@ -50,7 +50,7 @@ public class AdvanceEndOfDayWithFadeOutStateMachine : StateMachine
         {
             Fiona.PlaySpriteAnimation("sleeping");
             Entity? player = World.TryGetUniqueEntityPlayer();
-            player?.SetPosition(Fiona.GetPosition() + new System.Numerics.Vector2(20, 0));
+            player?.SetPosition(Fiona.GetPosition().ToVector2() + new System.Numerics.Vector2(20, 0));
             player?.SetAlpha(0f);
             player?.SetFacing(Direction.Right);
         }

@@ -227,7 +227,7 @@ namespace Road.StateMachines
                                 RuntimeItem next = _feederItems[_feederMenu.Index];
 
                                 //set invisible items that we can't move
-                                if (initialSelectedWasResource == false && initialSelectedItem == next)
+                                if (initialSelectedWasResource == false && initialSelectedItem.Equals(next))
                                 {
                                     _feederMenu.SetDisabled(_feederMenu.Index);
                                 }
@@ -252,7 +252,7 @@ namespace Road.StateMachines
                                 sfx.BaseMenu.Play();
                                 RuntimeItem next = _playerItems[_playerMenu.Index];
                                 //set invisible items that we can't move
-                                if (initialSelectedWasResource == true && initialSelectedItem == next)
+                                if (initialSelectedWasResource == true && initialSelectedItem.Equals(next))
                                 {
                                     _playerMenu.SetDisabled(_playerMenu.Index);
                                 }

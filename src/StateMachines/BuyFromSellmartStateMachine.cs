@@ -38,7 +38,7 @@ namespace Road.StateMachines;
 /// Sellmart checkout. A StartMessage pays for the cart and plays the conveyor delivery; a
 /// StopMessage puts every cart item back on the shelves.
 /// </summary>
-public class BuyFromSellmartStateMachine : CutsceneStateMachine
+public partial class BuyFromSellmartStateMachine : CutsceneStateMachine
 {
     [Bang.Serialize] private readonly BuyFromSellmartFlags _flags;
 

@@ -29,6 +29,7 @@ using Road.StateMachines.Computer;
 using System.Collections.Immutable;
 using System.Numerics;
 using Road.Core.Input;
+using Localization = Murder.Assets.Localization;
 
 namespace Road.StateMachines;
 

@@ -183,7 +183,7 @@ public class DigitalTrainingComputerStart : CutsceneStateMachine
 
 
 		// Blinking text
-		if (Calculator.Blink(2f, elapsed))
+		if (Calculator.Blink(2f, true))
 		{
 			// Sends the blink event only on the first frame of each visible phase, not on every
 			// frame.

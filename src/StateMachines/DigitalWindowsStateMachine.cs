@@ -230,7 +230,7 @@ public class DigitalWindowsStateMachine : StateMachine
         }
 
         // Eases from last frame's position toward the target, so the move aside happens smoothly.
-        position = Calculator.LerpSmooth(_lerpLastPosition, position, Game.UnscaledDeltaTime);
+        position = Calculator.LerpSmooth(_lerpLastPosition, position, Game.UnscaledDeltaTime, 0.1f);
         _lerpLastPosition = position;
 
         float alpha = 1f;

@@ -402,7 +402,7 @@ namespace Road.StateMachines
                 _range = 1000;
                 // The beam length is recomputed every frame, so it shortens while something stands
                 // in the ray and grows back once the ray is clear.
-                if (PhysicsServices.Raycast(World, initialPosition, initialPosition + DirectionHelper.ToVector(direction) * _maxRange, entityRadius, 13, [Entity.EntityId], out var hit))
+                if (PhysicsServices.Raycast(World, initialPosition, initialPosition + DirectionHelper.ToVector(direction) * _maxRange, 13, [Entity.EntityId], out var hit))
                 {
                     // The drawn length stops short of the hit by the entity radius. For example, a
                     // hit 100 units away gives 100 - 12 = 88.

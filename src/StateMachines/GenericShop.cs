@@ -160,7 +160,7 @@ namespace Road.StateMachines
                     // soon as the last item is sold, so it never indexes an empty list after a
                     // purchase.
                     RuntimeItem selectedRuntimeItem = _runtimeItems[_leftMenuInfo.Selection];
-                    ushort price = selectedRuntimeItem.Item.Price;
+                    int price = selectedRuntimeItem.Item.Price;
                     // Affordability is checked for the whole quantity. With a price of 30, a
                     // quantity of 2 and 50 money, the confirm box logic is skipped this frame.
                     if (price * _currentQuantity <= save.Money)

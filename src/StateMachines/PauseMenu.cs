@@ -334,10 +334,10 @@ public partial class PauseMenu : StateMachine
         _pauseMenu = new MenuInfo(RoadGame.Resources.Menu.Resume, RoadGame.Resources.Menu.Options, RoadGame.Resources.Menu.Exit) { Sounds = _menuSounds };
         // Index 0 goes back and index 1 leaves. ConfirmExit switches on these positions. Go back
         // plays its own back sound, so its click sound is off.
-        _confirmExit = new MenuInfo(
+        _confirmExit = new MenuInfo([
             new MenuOption(RoadGame.Resources.Menu.GoBack) { SoundOnClick = false },
             new MenuOption(RoadGame.Resources.Menu.ExitTheGame)
-        )
+        ])
         { Sounds = _menuSounds };
 
         _buttonsTutorial = ImmutableArray.Create(

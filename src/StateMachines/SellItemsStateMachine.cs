@@ -508,7 +508,7 @@ public class SellItemsStateMachine : StateMachine
         
         var flags = ViewFlags.DrawItemName | ViewFlags.ShowItemSellPrice | ViewFlags.ShowFadedIfDisabled;
 
-        UiServices.DrawGridView(render, rect.AddPadding(top: -20), columns: 5, rows: 5, save.InventoryLimit, PlayerInventorySize(save), _playerItems, in _playerMenu, flags);
+        UiServices.DrawGridView(render, rect.AddPadding(top: -20), 5, 5, save.InventoryLimit, PlayerInventorySize(save), _playerItems, in _playerMenu, flags);
 
 
         if (_playerMenu.Scroll > 0)

@@ -302,7 +302,7 @@ public class SwordFightOnSnowTutorialStateMachine : StateMachine
         Entity.SetFacing(facing);
 
         // Effects for when the enemy hits a player...
-        World.StartZoom(1f, 1.025f, 0.1f);
+        RoadEffectServices.StartZoom(World, 1f, 1.025f, 0.1f);
 
         Entity.PlayAnimationOverload("attack");
 

@@ -85,9 +85,9 @@ public class WaitUntilKillEnemiesStateMachine : CutsceneStateMachine
         {
             Entity? collided = World.TryGetEntity(idCollided);
             
-            // Enemies without an IsEnemy component, and those whose threat is None or Knocker, do
+            // Enemies without an IsEnemy component, and those whose threat is Cute or Harmless, do
             // not have to be killed.
-            if (collided is null || collided.TryGetIsEnemy() is not {Threat: not ThreatKind.None and not ThreatKind.Knocker})
+            if (collided is null || collided.TryGetIsEnemy() is not {Threat: not ThreatKind.Cute and not ThreatKind.Harmless})
                 continue;
             
             _enemiesCache.Add(collided.EntityId);

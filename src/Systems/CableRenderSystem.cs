@@ -1,3 +1,4 @@
+using Bang.Entities;
 using Bang.Contexts;
 using Bang.Systems;
 using Murder;

@@ -19,6 +19,52 @@ namespace Road.Systems
     [Messager(typeof(AgentInputMessage))]
     internal partial class CharacterSkillSystem : IMessagerSystem
     {
+        public void OnMessage(World world, Entity entity, IMessage message)
+        {
+            AgentInputMessage input = (AgentInputMessage)message;
+            if (input.InputStyle != InputStyle.Press)
+            {
+                return;
+            }
+
+            // Attack swings the sword; using an item casts the pocket skill.
+            (Core.Inventory.EquipmentSlot slot, StopSelectedFlags stop) = input.Button switch
+            {
+                Core.Input.InputButtons.Attack => (Core.Inventory.EquipmentSlot.Sword, StopSelectedFlags.Sword),
+                Core.Input.InputButtons.UseItem => (Core.Inventory.EquipmentSlot.Pocket_Hands, StopSelectedFlags.Pocket),
+                _ => (Core.Inventory.EquipmentSlot.None, StopSelectedFlags.None)
+            };
+
+            if (slot == Core.Inventory.EquipmentSlot.None || entity.HasStopSelectedSkillOf(stop))
+            {
+                return;
+            }
+
+            RoadSaveData save = SaveServices.GetOrCreateSave();
+            if (save.TryGetSkillAt(slot) is not Core.Skills.CharacterSkill skill)
+            {
+                return;
+            }
+
+            // A second press puts away a pocket skill that is already out.
+            if (slot == Core.Inventory.EquipmentSlot.Pocket_Hands && SkillServices.TryFindSkillEntity(world, slot) is Entity current)
+            {
+                current.SendSkillCastMessage(SkillCastState.DeactivateAndDestroy);
+                return;
+            }
+
+            if (!CanTriggerSkill(save, slot, skill.SkillInfo.ContainsKey(Core.Skills.SkillInfoId.Stamina)))
+            {
+                return;
+            }
+
+            Entity? created = CreateSkill(world, entity, skill, slot);
+            if (slot == Core.Inventory.EquipmentSlot.Pocket_Hands)
+            {
+                created?.SendSkillCastMessage(SkillCastState.Activate);
+            }
+        }
+
         public static Entity? CreateSkill(World world, Entity player, Core.Skills.CharacterSkill skill, Core.Inventory.EquipmentSlot slot)
         {
             if (!player.HasPlayer() || !player.IsActive)

@@ -13,6 +13,7 @@ using Road.Core;
 using Road.Core.Sounds;
 using Road.Messages;
 using Road.Services;
+using Road.Core.Dialogs;
 
 namespace Road.Systems
 {
@@ -126,13 +127,13 @@ namespace Road.Systems
 
                     player.SendIsMidnightMessage();
 
-                    SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsMidnight, true);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsMidnight), true);
                     SaveServices.SetSoundValue(SoundBlackboardVariables.TimeOfDay, TimeOfDay.Night);
                 }
             }
             else if (save.GameplayBlackboard.IsMidnight)
             {
-                SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsMidnight, false);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsMidnight), false);
             }
         }
 
@@ -148,41 +149,41 @@ namespace Road.Systems
             {
                 // Activate only one time.
                 if (!save.GameplayBlackboard.IsMorning)
-                    SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsMorning, true);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsMorning), true);
             }
             else if (save.GameplayBlackboard.IsMorning)
             {
-                SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsMorning, false);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsMorning), false);
             }
             if (save.Time.Slot == TimeSlot.Afternoon)
             {
                 // Activate only one time.
                 if (!save.GameplayBlackboard.IsAfternoon)
-                    SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsAfternoon, true);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsAfternoon), true);
             }
             else if (save.GameplayBlackboard.IsAfternoon)
             {
-                SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsAfternoon, false);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsAfternoon), false);
             }
             if (save.Time.Slot == TimeSlot.Night)
             {
                 // Activate only one time.
                 if (!save.GameplayBlackboard.IsNight)
-                    SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsNight, true);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsNight), true);
             }
             else if (save.GameplayBlackboard.IsNight)
             {
-                SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsNight, false);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsNight), false);
             }
             if (save.Time.Slot == TimeSlot.Never)
             {
                 // Activate only one time.
                 if (!save.GameplayBlackboard.IsNever)
-                    SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsNever, true);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsNever), true);
             }
             else if (save.GameplayBlackboard.IsNever)
             {
-                SaveServices.SetGameplayValue(GameplayBlackboardVariables.IsNever, false);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsNever), false);
             }
             if (save.SoundBlackboard.TimeOfDay != timeOfDay)
             {

@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;

@@ -121,4 +121,51 @@ public class HudCartSystem : IReactiveSystem, IMurderRenderSystem, IMessagerSyst
     public void OnRemoved(World world, ImmutableArray<Entity> entities)
     {
     }
+
+    public void Draw(RenderContext render, Context context)
+    {
+        float now = Game.NowUnscaled;
+
+        // The cart slides in from the right once one exists, and back out once it is gone.
+        float shown;
+        if (context.HasAnyEntity)
+        {
+            shown = Ease.CubeOut(Calculator.ClampTime(now - _lastHide, 0.3f));
+            _lastUnhide = now;
+        }
+        else
+        {
+            shown = 1 - Ease.CubeIn(Calculator.ClampTime(now - _lastUnhide, 0.3f));
+        }
+
+        if (shown <= 0 || _lastCart is not CartComponent cart)
+        {
+            return;
+        }
+
+        // While item info is shown the cart retracts to the right to make room for it.
+        float retracted = _showingItemInfo ?
+            Ease.CubeOut(Calculator.ClampTime(now - _lastRetract, 0.3f)) :
+            1 - Ease.CubeOut(Calculator.ClampTime(now - _lastUnretract, 0.3f));
+
+        const float width = 80;
+        _lastHeight = Calculator.LerpSmooth(_lastHeight, 14 + cart.Items.Length * 14, Game.UnscaledDeltaTime, 0.1f);
+        Murder.Core.Geometry.Rectangle box = new(render.Camera.Size.X - (width + 4) * (shown - retracted), 40, width, _lastHeight);
+
+        UiSkinAsset skin = LibraryServices.GetUiSkin();
+        RenderServices.Draw9Slice(render.UiBatch, skin.Box.Item, box, new DrawInfo(0.9f));
+        for (int i = 0; i < cart.Items.Length; i++)
+        {
+            var stack = cart.Items[i];
+            if (stack.Item.TryAsset is not ItemAsset item)
+            {
+                continue;
+            }
+
+            Vector2 position = box.TopLeft + new Vector2(12, 14 + i * 14);
+            RenderServices.DrawPortrait(render.UiBatch, item.Item.SmallInventoryIcon, position, new DrawInfo(0.85f));
+            RenderServices.DrawText(render.UiBatch, 11, $"x{stack.Quantity}", position + new Vector2(12, -4),
+                new DrawInfo(0.85f) { Color = Road.Core.Palette.Colors[4], CultureInvariant = true });
+        }
+    }
 }

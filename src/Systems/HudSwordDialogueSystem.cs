@@ -117,7 +117,7 @@ internal class HudSwordDialogueSystem : IMessagerSystem, IUpdateSystem, IMurderR
         var pauseMenuInfo = context.World.TryGetUniquePauseMenuInfo();
         if (pauseMenuInfo is PauseMenuInfoComponent info)
         {
-            if (info.Current == State.Visible)
+            if (info.Current == PauseMenuInfoComponent.Style.Open)
             {
                 // Raise
                 delta = Ease.BackOut(Calculator.ClampTime(Game.NowUnscaled - info.Time, 0.3f));

@@ -1,3 +1,4 @@
+using Bang;
 using System.Numerics;
 using Bang.Components;
 using Bang.Contexts;

@@ -20,7 +20,7 @@ namespace Road.Systems
     public partial class ItemProcessingSystem : IFixedUpdateSystem, IMurderRenderSystem
     {
         /// <summary>
-        /// Kept across frames, keyed by an int id, and never read by the code shown here.
+        /// Per-entity times when the player came into or left display range (see DrawEntity).
         /// </summary>
         private readonly Dictionary<int, float> _playerEnterThresholdAt = new();
         private readonly Dictionary<int, float> _playerExitThresholdAt = new();

@@ -1,3 +1,5 @@
+using Murder.Utilities;
+using Bang;
 using Bang.Contexts;
 using Bang.Entities;
 using Bang.Systems;

@@ -6,6 +6,7 @@ using Bang.Entities;
 using Bang.Systems;
 using Murder;
 using Murder.Components;
+using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Diagnostics;
 using Murder.Services;
@@ -76,6 +77,32 @@ public class NpcPathfindOnLoadSystem : IStartupSystem
                     cRoute = node;
                 }
             }
+        }
+    }
+}
+
+public partial class NpcPathfindTrackerSystem
+{
+    /// <summary>
+    /// Records where the route starts and ends and how long walking it takes at the agent's
+    /// speed, one cell per route node, so NpcPathfindOnLoadSystem can place the NPC on load. An
+    /// agent that can't move is not tracked.
+    /// </summary>
+    private static void TrackEntities(ImmutableArray<Entity> entities)
+    {
+        foreach (Entity e in entities)
+        {
+            RouteComponent route = e.GetRoute();
+            float speed = e.GetAgent().Speed;
+            if (speed <= 0 || route.Nodes.Count == 0)
+            {
+                // It won't move: nothing to track.
+                continue;
+            }
+
+            float duration = route.Nodes.Count * Grid.CellSize / speed;
+            e.SetNpcMoveTracker(new NpcMoveTrackerComponent(
+                e.GetGlobalPosition(), route.Target.FromCellToVector2CenterPosition(), duration, Game.Now));
         }
     }
 }

@@ -1,3 +1,4 @@
+using Bang.Entities;
 using System.Collections.Generic;
 using Bang;
 using Bang.Components;

@@ -1,3 +1,4 @@
+using Bang.Entities;
 using Bang;
 using Bang.Contexts;
 using Murder;

@@ -84,7 +84,7 @@ public class RespawnEnemiesWithoutDayOnNotificationSystem : IStartupSystem, IMes
             respawnManager = new AllEnemiesRespawnerTrackerComponent(builder.ToImmutable());
             NeverwayEntityExtensions.SetAllEnemiesRespawnerTracker(trackerEntity, respawnManager);
             // Clears the death list so the same deaths are not respawned on the next reset.
-            NeverwayEntityExtensions.SetAllEnemiesDeathTracker(trackerEntity, ImmutableDictionary<int, EnemyDeathInfoComponent>.Empty);
+            NeverwayEntityExtensions.SetAllEnemiesDeathTracker(trackerEntity, ImmutableDictionary<int, EnemyDeathInfoComponent>.Empty, tracker.Value.LastDayTracked);
         }
         
         // Resync:

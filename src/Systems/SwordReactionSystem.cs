@@ -7,6 +7,7 @@ using Murder;
 using Murder.Assets;
 using Murder.Components;
 using Murder.Services;
+using Murder.Utilities;
 using Road.Assets;
 using Road.Components.Dialogues;
 using Road.Messages;
@@ -36,5 +37,46 @@ public class SwordReactionSystem : IStartupSystem, IReactiveSystem
     }
     
     public void OnAdded(World world, ImmutableArray<Entity> entities) { }
+
+    public void OnModified(World world, ImmutableArray<Entity> entities)
+    {
+        // Several state changes in one moment give a single reaction.
+        if (_lastTimeReactedWithEvent > 0 && _lastTimeReactedWithEvent == Game.Now)
+        {
+            return;
+        }
+
+        bool fangHere = Road.Services.SaveServices.GetOrCreateSave().GameplayBlackboard.IsFangHere;
+        bool frozen = world.TryGetUniqueEntityFreezeWorld() is not null;
+
+        foreach (RoadLibraryAsset.SwordReaction reaction in Road.Services.LibraryServices.GetRoadLibrary().SwordSettings.Reactions)
+        {
+            if (!reaction.IsValid(world) ||
+                (!fangHere && !reaction.Flags.HasFlag(RoadLibraryAsset.SwordReactionFlags.EvenWithFangNotAround)) ||
+                (frozen && !reaction.Flags.HasFlag(RoadLibraryAsset.SwordReactionFlags.EvenWhileFrozen)))
+            {
+                continue;
+            }
+
+            Guid character = reaction.Situation.Character;
+            if (_cooldownBetweenReactions.TryGetValue(character, out float availableAt) && Game.Now < availableAt)
+            {
+                continue;
+            }
+
+            if (world.TryGetUniqueEntitySword() is not Entity sword ||
+                !DialogueServices.HasDialogue(world, sword, reaction.Situation) ||
+                !Game.Random.TryWithChanceOf(reaction.Chance))
+            {
+                continue;
+            }
+
+            _cooldownBetweenReactions[character] = Game.Now + reaction.CooldownBetweenReactions;
+            _lastTimeReactedWithEvent = Game.Now;
+            SwordReactionInteraction.React(world, reaction.Situation);
+            return;
+        }
+    }
+
     public void OnRemoved(World world, ImmutableArray<Entity> entities) { }
 }

@@ -108,7 +108,7 @@ public class CraftingRecipeAsset : GameAsset
     public DayTime? JobTime = null;
 
     [Tooltip("When this recipe will show on the list")]
-    public ShowRecipeWhen ShowRecipeWhen = ShowRecipeWhen.Always;
+    public ShowRecipeWhen ShowRecipeWhen = ShowRecipeWhen.WorkbenchCraftsAndRequirements;
 
     [Tooltip("Whether this requires other things that are not items")]
     public OtherRequirements? OtherRequirements = null;
@@ -129,6 +129,8 @@ public class CraftingRecipeAsset : GameAsset
     public LocalizedString LocalizedDescription = new();
 
     public Portrait RecipeIcon = new();
+
+    public Portrait GetRecipeIcon() => RecipeIcon;
 
     public RecipeOutput Output = new();
 

@@ -24,4 +24,9 @@ public enum ShowRecipeWhen
     /// Show if it has at least one item in the <see cref="RecipeAsset.ItemRequirements"/>
     /// </summary>
     HasAtLeastOneRequirement,
+
+    /// <summary>
+    /// The default of <see cref="CraftingRecipeAsset.ShowRecipeWhen"/>.
+    /// </summary>
+    WorkbenchCraftsAndRequirements,
 }

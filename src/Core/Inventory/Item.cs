@@ -18,7 +18,6 @@ using Road.Interactions;
 using Road.Services;
 using System.Collections.Immutable;
 using Bang;
-using Murder.Components.Interactions;
 using Road.Core.Sounds;
 
 namespace Road.Core.Inventory;

@@ -322,13 +322,13 @@ public readonly struct NpcTalkToInteraction() : IInteraction
 
         action?.SendMessage<ContinueMessage>();
 
-        if (!world.ShouldShowBalloon(interacted!, out _, out _))
+        if (!RoadDialogueServices.ShouldShowBalloon(world, interacted!, out _, out _))
         {
             interactor!.RemoveIsInInteractionRange();
-            interacted!.RemoveHighlightOnRange();
+            RoadEffectServices.RemoveHighlightOnRange(interacted!);
         }
 
-        var baloonTarget = interacted!.FetchBalloonTarget();
+        var baloonTarget = RoadDialogueServices.FetchBalloonTarget(interacted!);
         // Delays the NPC's next balloon by 30 so it does not pop up right after talking.
         baloonTarget?.SetWaitForSecondsBefore(30);
     }

@@ -290,7 +290,7 @@ public class InstallWindow : Window
 
         if (_installing < 0)
         {
-            if (Game.Input.Pressed(Murder.Core.Input.GameActionType.MouseLeft))
+            if (Game.Input.Pressed(Murder.Core.Input.MurderInputButtons.LeftClick))
             {
                 // Storing the start time both switches to the progress view and anchors the ratio
                 // computed in DrawImpl.
@@ -319,7 +319,7 @@ public class InstallWindow : Window
                 return new WindowResult(WindowAction.Update);
             }
             // On click, close
-            else if (Game.Input.Pressed(Murder.Core.Input.GameActionType.MouseLeft))
+            else if (Game.Input.Pressed(Murder.Core.Input.MurderInputButtons.LeftClick))
             {
                 // Clearing InstallCD from the opened set lets this window be treated as unopened
                 // next time.

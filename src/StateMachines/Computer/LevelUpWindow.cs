@@ -89,14 +89,14 @@ public class LevelUpWindow : Window
         {
             SaveServices.SetGameplayValue(nameof(save.GameplayBlackboard.OpenedCrossSoftware), true);
             // Returning here skips the rest of input handling for this frame.
-            return new(WindowAction.QueueScreen, Resources[0]);
+            return new(WindowAction.Talk, Resources[0]);
         }
 
         // First time unlocking a slot? Comment on the Software.
         if (save.GameplayBlackboard.EquippedFangSoulbondFirstTime && !save.GameplayBlackboard.CommentedEquippedFangSoulbondFirstTime)
         {
             SaveServices.SetGameplayValue(nameof(save.GameplayBlackboard.CommentedEquippedFangSoulbondFirstTime), true);
-            return new(WindowAction.QueueScreen, Resources[1]);
+            return new(WindowAction.Talk, Resources[1]);
         }
         
         // If a slot was selected, then everything should be about that slot
@@ -437,7 +437,7 @@ public class LevelUpWindow : Window
                     int length = 6;
                     // Six cells per row. Each cell is 30 px with a 5 px gap, so index 7 is at
                     // column 1, row 1, at (40, 40).
-                    Point ability = new(i % length, (i / length).FloorToInt());
+                    Point ability = new(i % length, i / length);
 
                     bool selected = selectAbilityMenu.Selection == i;
                     var wheelItem = new Rectangle(ability.X * 35 + 5, ability.Y * 35 + 5, 30, 30).ToIntRectangle();

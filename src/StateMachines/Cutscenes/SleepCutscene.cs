@@ -101,7 +101,7 @@ public class SleepCutscene : CutsceneStateMachine
         }
 
         // Check if it is just a nap.
-        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.NoClothes;
+        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.None;
         bed.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(hasClothes));
         yield return Wait.ForSeconds(2.5f);
 
@@ -164,7 +164,7 @@ public class SleepCutscene : CutsceneStateMachine
 
         // The clothes are read before any animation or time change, so the sleep pose matches what
         // the player wore on the bed.
-        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.NoClothes; // We need it to keep this snapshot!
+        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.None; // We need it to keep this snapshot!
         chair.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(hasClothes));
 
         yield return Wait.ForSeconds(1);
@@ -197,7 +197,7 @@ public class SleepCutscene : CutsceneStateMachine
     {
         using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);
 
-        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.NoClothes; // We need it to keep this snapshot!
+        bool hasClothes = PlayerServices.GetPlayerClothes() is not PlayerClothes.None; // We need it to keep this snapshot!
         Entity chair = Entity.TryFetchParent()!;
         Entity player = World.GetUniqueEntityPlayer();
 
@@ -385,7 +385,7 @@ public class SleepCutscene : CutsceneStateMachine
         }
 
         // Just get up again.
-        if(PlayerServices.GetPlayerClothes() is PlayerClothes.NoClothes)
+        if(PlayerServices.GetPlayerClothes() is PlayerClothes.None)
         {
             bed.PlaySpriteAnimation("no-sleep");
         }

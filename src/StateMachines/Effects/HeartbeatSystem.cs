@@ -6,7 +6,7 @@ using Bang.Components;
 using Bang.Systems;
 using Bang.Entities;
 using Bang.Contexts;
-using Microsoft.Xna.Framework;
+using Murder;
 using Murder.Services;
 using Road.Components.Effects;
 using Murder.Components;

@@ -233,8 +233,8 @@ public partial class PlantTileStateMachine : StateMachine
     public static void AddCropAsChild(World world, Entity tile, CropData cropData)
     {
         var cropEntity = FarmServices.CreateCropBase(world);
-        // The crop receives the tile's "Plant" event as a child.
-        tile.AddChild(cropEntity.EntityId, donateEventFromParent: "Plant");
+        // The crop is added as the tile's "Plant" child.
+        tile.AddChild(cropEntity.EntityId, "Plant");
         
         // Grow sounds has to load in order, but we're forcing an order. 
         if (cropEntity.TryGetEventListener() is EventListenerComponent cropListeners)

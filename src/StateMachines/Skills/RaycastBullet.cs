@@ -279,7 +279,7 @@ namespace Road.StateMachines.Skills
                         render.GameplayBatch,
                         Vector2.Lerp(position, _hitLocation.Value, lerpOut),
                         _hitLocation.Value,
-                        Palette.Colors[(int)Color.White], 2f, RenderServices.YSort(position.Y + 4));
+                        Palette.Colors[(int)GamePalette.White], 2f, RenderServices.YSort(position.Y + 4));
                 }
             }
             else
@@ -293,7 +293,7 @@ namespace Road.StateMachines.Skills
                     render.GameplayBatch,
                     Vector2.Lerp(position, endPosition, lerpOut * lerpOut),
                     Vector2.Lerp(endPosition, position, 1 - lerpOut),
-                    Palette.Colors[(int)Color.White], 2f, RenderServices.YSort(position.Y - 2));
+                    Palette.Colors[(int)GamePalette.White], 2f, RenderServices.YSort(position.Y - 2));
             }
         }
 

@@ -137,7 +137,7 @@ namespace Road.StateMachines.Skills
                         render.GameplayBatch,
                         _hitLocation.Value,
                         Vector2.Lerp(position, _hitLocation.Value, lerpOut),
-                        Palette.Colors[(int)Color.White], 1f, RenderServices.YSort(position.Y + 4));
+                        Palette.Colors[(int)GamePalette.White], 1f, RenderServices.YSort(position.Y + 4));
                 }
             }
         }

@@ -341,7 +341,7 @@ public class SwordStateMachine : StateMachine
         _swingStart = false;
         while (Game.Now < lungeEnd)
         {
-            Vector2 currentMove = Game.Input.GetAxis().Value.NormalizedWithSanity();
+            Vector2 currentMove = Game.Input.GetAxis(InputAxis.Movement).Value.NormalizedWithSanity();
             Vector2 facingDirection = DirectionHelper.ToVector(facing).NormalizedWithSanity();
 
             bool movingAgainstFacing = Vector2.Dot(currentMove, facingDirection) < 0f;

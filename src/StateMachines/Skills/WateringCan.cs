@@ -191,7 +191,7 @@ public class WateringCan : StateMachine
 
             // Both deactivation and a new activation release the player the same way.
             case SkillCastMessage sk1 when sk1.State == SkillCastState.DeactivateAndDestroy:
-            case SkillCastMessage sk2 when sk2.State == SkillCastState.Activation:
+            case SkillCastMessage sk2 when sk2.State == SkillCastState.Activate:
                 RevertState();
                 break;
         }

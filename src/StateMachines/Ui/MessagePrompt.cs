@@ -163,20 +163,20 @@ public class MessagePrompt : StateMachine
 		    switch (MessageInfo.Style)
 		    {
 			    case MessageStyle.Returned:
-				    return StringHelper.FormatSafe(Resources.Items.NpcReturnedYou, save.GetNpcName(npcId));
+				    return StringHelper.FormatSafe(RoadGame.Resources.Items.NpcReturnedYou, save.GetNpcName(npcId));
 			    case MessageStyle.Reward:
-				    return StringHelper.FormatSafe(Resources.Items.NpcGiftedYou, save.GetNpcName(npcId));
+				    return StringHelper.FormatSafe(RoadGame.Resources.Items.NpcGiftedYou, save.GetNpcName(npcId));
 			    case MessageStyle.YouGaveItem:
 			    {
-				    return StringHelper.FormatSafe(Resources.Items.YouGaveItem, save.GetNpcName(npcId));
+				    return StringHelper.FormatSafe(RoadGame.Resources.Items.YouGaveItem, save.GetNpcName(npcId));
 			    }
 			    case MessageStyle.NpcGaveItem:
 			    {
-				    return StringHelper.FormatSafe(Resources.Items.NpcGaveYou, save.GetNpcName(npcId));
+				    return StringHelper.FormatSafe(RoadGame.Resources.Items.NpcGaveYou, save.GetNpcName(npcId));
 			    }
 			    case MessageStyle.Money:
 			    {
-				    return StringHelper.FormatSafe(Resources.Items.NpcGaveYou, save.GetNpcName(npcId));
+				    return StringHelper.FormatSafe(RoadGame.Resources.Items.NpcGaveYou, save.GetNpcName(npcId));
 			    }
 		    }
 	    }
@@ -185,23 +185,23 @@ public class MessagePrompt : StateMachine
 	    {
 		    case MessageStyle.Printed:
 		    {
-			    return Resources.Items.YouPrintedItem;
+			    return RoadGame.Resources.Items.YouPrintedItem;
 		    }
 		    case MessageStyle.Calendar:
 		    {
-			    return Resources.Items.CalendarEventUnlocked;
+			    return RoadGame.Resources.Items.CalendarEventUnlocked;
 		    }
 		    case MessageStyle.Map:
 		    {
-			    return Resources.Items.UnlockedGeneric;
+			    return RoadGame.Resources.Items.UnlockedGeneric;
 		    }
 		    case MessageStyle.Money:
 		    {
-			    return Resources.Items.YouGotItem;
+			    return RoadGame.Resources.Items.YouGotItem;
 		    }
 		    default:
 		    {
-			    return Resources.Items.YouGotItem;
+			    return RoadGame.Resources.Items.YouGotItem;
 		    }
 	    }
     }
@@ -437,7 +437,7 @@ public class MessagePrompt : StateMachine
 			    RenderServices.Draw9Slice(render.UiBatch, skin.Box.Item, new Rectangle(itemPosition.X - 10, itemPosition.Y - 10, 24, 20), new DrawInfo(0.65f));
 			    RenderServices.Draw9Slice(render.UiBatch, skin.Box.Item, new Rectangle(itemPosition.X + 16, itemPosition.Y - 10, width - 136, 20), new DrawInfo(0.65f));
 
-			    string text = StringHelper.FormatSafe(Resources.Items.XMoney, MessageInfo.Quantity);
+			    string text = StringHelper.FormatSafe(RoadGame.Resources.Items.XMoney, MessageInfo.Quantity);
 
 			    RenderServices.DrawText(render.UiBatch, 11, text,
 				    itemPosition + new Vector2(24, 0), width - 150, -1, new DrawInfo(0.6f)
@@ -502,7 +502,7 @@ public class MessagePrompt : StateMachine
 	    
 	    // Larger fonts (taller than 8 px) are raised 7 px instead of 4 px to stay centred on the
 	    // 18 px button.
-	    RenderServices.DrawText(render.UiBatch, 11, Resources.GotIt, buttonCenter + new Vector2(0, fontHeight > 8 ? -7 : -4), buttonWidth, new DrawInfo(0.5f)
+	    RenderServices.DrawText(render.UiBatch, 11, RoadGame.Resources.GotIt, buttonCenter + new Vector2(0, fontHeight > 8 ? -7 : -4), buttonWidth, new DrawInfo(0.5f)
 	    {
 		    Origin = new Vector2(0.5f, 0),
 		    Color = Palette.Colors[5] * closeT,

@@ -1,3 +1,4 @@
+using Murder.Utilities;
 using Murder.Core.Physics;
 using Murder.Core.Geometry;
 using Bang;

@@ -1,3 +1,4 @@
+using Murder.Services;
 using Murder.Components;
 using Murder.Core.Dialogs;
 using Murder.Diagnostics;

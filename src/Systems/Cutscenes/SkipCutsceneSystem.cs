@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Components;
 using Bang.Contexts;
 using Bang.Systems;

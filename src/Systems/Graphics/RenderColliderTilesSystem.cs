@@ -24,10 +24,42 @@ namespace Road.Systems.Graphics
     class RenderColliderTilesSystem : IMurderRenderSystem
     {
         /// <summary>
-        /// Bounding boxes that CheckForCollision tests against. Nothing shown here fills the list,
-        /// so until it is filled every check returns false.
+        /// Bounding boxes that CheckForCollision tests against, refilled by Draw each frame.
         /// </summary>
         private readonly List<IntRectangle> _boundingBoxesCache = new();
+
+        private readonly List<NodeInfo<Bang.Entities.Entity>> _nodesCache = new();
+
+        public void Draw(RenderContext render, Context context)
+        {
+            // Colliders in view on the tileset's layer (any layer without a tileset) fill the cache;
+            // then every tile in view is probed at its center.
+            Murder.Assets.Graphics.TilesetAsset? tileset = context.Entity.GetComponent<RenderCollidersAtTilesComponent>().Tileset.TryAsset;
+            Rectangle bounds = render.Camera.Bounds;
+
+            _nodesCache.Clear();
+            _boundingBoxesCache.Clear();
+            Quadtree.GetOrCreateUnique(context.World).GetCollisionEntitiesAt(bounds, _nodesCache);
+            foreach (NodeInfo<Bang.Entities.Entity> node in _nodesCache)
+            {
+                if (tileset is null || (node.EntityInfo.TryGetComponent(out ColliderComponent collider) && collider.HasLayer(tileset.CollisionLayer)))
+                {
+                    _boundingBoxesCache.Add(new IntRectangle(node.BoundingBox.X, node.BoundingBox.Y, node.BoundingBox.Width, node.BoundingBox.Height));
+                }
+            }
+
+            Point tile = tileset?.Size ?? new Point(Murder.Core.Grid.CellSize, Murder.Core.Grid.CellSize);
+            for (int y = (int)MathF.Floor(bounds.Y / tile.Y); y * tile.Y < bounds.Bottom; y++)
+            {
+                for (int x = (int)MathF.Floor(bounds.X / tile.X); x * tile.X < bounds.Right; x++)
+                {
+                    if (CheckForCollision(x * tile.X + tile.X / 2f, y * tile.Y + tile.Y / 2f))
+                    {
+                        render.DebugBatch.DrawRectangle(new Rectangle(x * tile.X, y * tile.Y, tile.X, tile.Y), Color.Red * 0.4f);
+                    }
+                }
+            }
+        }
 
         private bool CheckForCollision(float x, float y)
         {

@@ -194,7 +194,7 @@ public partial class ButtonInteractorSystem : IMessagerSystem, Bang.Systems.ISys
         float timeVibratrion = INTERACT_COOLDOWN;
         interactor.SetMoveToTarget(targetEntityId, 8, 18);
         interactor.SetMoveToMaxTime(Game.Now + maxTime);
-        interactor.StopSelectedSkills(StopSelectedSkillOrigin.Map);
+        interactor.StopSelectedSkills(StopSelectedSkillOrigin.Map, StopSelectedFlags.All);
 
         float elapsed = 0;
         while (true)
@@ -291,7 +291,7 @@ public partial class ButtonInteractorSystem : IMessagerSystem, Bang.Systems.ISys
         }
 
         entity.PauseAgent();
-        entity.StopSelectedSkills(StopSelectedSkillOrigin.Map);
+        entity.StopSelectedSkills(StopSelectedSkillOrigin.Map, StopSelectedFlags.All);
         entity.SetAnimationOverload(animate.Animation);
         entity.RemoveAgentImpulse();
         while (true)

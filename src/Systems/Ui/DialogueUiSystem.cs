@@ -280,6 +280,52 @@ public partial class DialogueUiSystem : IUpdateSystem, IMurderRenderSystem, IRea
 
     #region ==== RENDERING CODE ====
 
+    public void Draw(RenderContext render, Context context)
+    {
+        if (!context.HasAnyEntity || _data.Text is not RuntimeTextData text)
+        {
+            return;
+        }
+
+        UiSkinAsset skin = LibraryServices.GetUiSkin();
+        var cameraSize = render.Camera.Size;
+
+        // The text box sits at the bottom center, with a portrait at each end.
+        Murder.Core.Geometry.Rectangle box = new(cameraSize.X / 2f - _balloonSize.X / 2f, cameraSize.Y - _balloonSize.Y - 6, _balloonSize.X, _balloonSize.Y);
+        Vector2 leftSpritePosition = new(box.Left, cameraSize.Y);
+        Vector2 rightSpritePosition = new(box.Right, cameraSize.Y);
+
+        if (GetSpriteAssetForSpeaker(_leftSpeaker, _leftPortraitAnimationId) is SpeakerPortraitInfo left)
+        {
+            DrawPortrait(render, left, leftSpritePosition, 0.7f, isLeftSpeaker: true);
+        }
+
+        // While the right speaker swaps, its old portrait shows only under part of the effect.
+        bool drawRight = true;
+        if (_changingSpeaker is ChangingSpeaker changing && !changing.LeftSide)
+        {
+            drawRight = !DrawPortraitChangeSprite(render, skin, rightSpritePosition, 0.7f, changing);
+        }
+
+        if (drawRight && _rightSpeaker is Guid right && GetSpriteAssetForSpeaker(right, _rightPortraitAnimationId) is SpeakerPortraitInfo rightInfo)
+        {
+            DrawPortrait(render, rightInfo, rightSpritePosition, 0.7f, isLeftSpeaker: false);
+        }
+
+        DrawReactions(render, skin, leftSpritePosition, rightSpritePosition);
+
+        RenderServices.Draw9Slice(render.UiBatch, _data.CustomSpeakerTextBox ?? skin.DefaultTextBox.Sprite, box, new DrawInfo(0.6f));
+        if (!string.IsNullOrEmpty(_currentSpeakerDisplayName))
+        {
+            RenderServices.DrawText(render.UiBatch, text.Font, _currentSpeakerDisplayName, box.TopLeft + new Vector2(10, -12),
+                new DrawInfo(0.55f) { Color = Palette.Colors[4], Outline = Palette.Colors[1] });
+        }
+
+        // Only the letters typed so far are shown.
+        RenderServices.DrawText(render.UiBatch, text.Font, text.Text, box.TopLeft + new Vector2(12, 10), _width, _data.CurrentLength,
+            new DrawInfo(0.55f) { Color = Palette.Colors[1] });
+    }
+
     /// <summary>
     /// Draws the current reaction icon above the portrait it belongs to, and clears it once its
     /// animation completes.

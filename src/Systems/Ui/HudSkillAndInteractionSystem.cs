@@ -36,6 +36,37 @@ public class HudSkillAndInteractionSystem : IMurderRenderSystem
     private float _lastFreeze = 0;
     private float _lastUnfreeze = 0;
     private string _lastInteractionText = string.Empty;
+
+    public void Draw(RenderContext render, Bang.Contexts.Context context)
+    {
+        if (!context.HasAnyEntity || SaveServices.TryGetSave() is not RoadSaveData save)
+        {
+            return;
+        }
+
+        // The slot slides down out of view over 0.3 seconds during cinematics.
+        float freezeDelta;
+        if (context.World.TryGetUniqueEntityCinematicBorder() is not null)
+        {
+            freezeDelta = Ease.CubeInOut(Calculator.ClampTime(Game.NowUnscaled - _lastUnfreeze, 0.3f));
+            _lastFreeze = Game.NowUnscaled;
+        }
+        else
+        {
+            freezeDelta = Ease.CubeInOut(1 - Calculator.ClampTime(Game.NowUnscaled - _lastFreeze, 0.3f));
+            _lastUnfreeze = Game.NowUnscaled;
+        }
+
+        DynamicCtx ctx = new() { save = save, render = render, skin = LibraryServices.GetUiSkin() };
+        // The icon sits raised while the pocket skill is in use.
+        DynamicConstCtx constCtx = new() { activeItemLerp = save.IsPocketActive ? 1 : 0 };
+        Vector2 position = new(20, render.Camera.Size.Y - 20 + 40 * freezeDelta);
+
+        if (!DrawItem(position, ref ctx, ref constCtx))
+        {
+            RenderServices.DrawPortrait(render.UiBatch, ctx.skin.Hud.NoItem, position, new DrawInfo(0.91f));
+        }
+    }
     /// <summary>
     /// Quantities above 1 lift the icon 2 pixels and add an "xN" label drawn in front of it; a
     /// quantity of 1 or less shows the icon alone.

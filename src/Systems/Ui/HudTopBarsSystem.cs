@@ -70,6 +70,73 @@ internal class HudTopBarsSystem : IMurderRenderSystem, IMessagerSystem
     float _lerpedSleepBar = 0;
     float _previousSleepAmount = 0;
 
+    public void Draw(RenderContext render, Bang.Contexts.Context context)
+    {
+        if (!context.HasAnyEntity || SaveServices.TryGetSave() is not RoadSaveData save)
+        {
+            return;
+        }
+
+        float now = Game.NowUnscaled;
+
+        // The bars slide up out of view over 0.3 seconds during cinematics.
+        float freezeDelta;
+        if (context.World.TryGetUniqueEntityCinematicBorder() is not null)
+        {
+            freezeDelta = Ease.CubeInOut(Calculator.ClampTime(now - _lastUnfreeze, 0.3f));
+            _lastFreeze = now;
+        }
+        else
+        {
+            freezeDelta = Ease.CubeInOut(1 - Calculator.ClampTime(now - _lastFreeze, 0.3f));
+            _lastUnfreeze = now;
+        }
+
+        if (_previousHealth != save.Health)
+        {
+            if (save.Health < _previousHealth)
+            {
+                _healthBeforeLastDamage = _previousHealth;
+                _healthLastTimeDamaged = now;
+            }
+            else if (_previousHealth >= 0)
+            {
+                _healthBeforeHealed = _previousHealth;
+                _healthLastTimeHealed = now;
+            }
+            _previousHealth = save.Health;
+        }
+
+        // The shake and alert of a stamina change fade out over a second or less.
+        _shakeAmount = Math.Max(0, _shakeAmount - Game.UnscaledDeltaTime);
+        _alertAmount = Math.Max(0, _alertAmount - Game.UnscaledDeltaTime);
+
+        const float width = 60;
+        Vector2 position = new(8, 8 - 40 * freezeDelta);
+        float maxHealth = Math.Max(1, save.MaxHealthWithModifier);
+
+        // Health: the part just lost (or just healed) flashes white for a moment.
+        render.UiBatch.DrawRectangle(new Rectangle(position.X - 1, position.Y - 1, width + 2, 7), Palette.Colors[1], 0.92f);
+        render.UiBatch.DrawRectangle(new Rectangle(position.X, position.Y, width * save.Health / maxHealth, 5), Palette.Colors[8], 0.9f);
+        if (now - _healthLastTimeDamaged < HpBarFlashDuration)
+        {
+            render.UiBatch.DrawRectangle(new Rectangle(position.X + width * save.Health / maxHealth, position.Y,
+                width * Math.Max(0, _healthBeforeLastDamage - save.Health) / maxHealth, 5), Color.White, 0.91f);
+        }
+        else if (now - _healthLastTimeHealed < HpBarFlashDuration)
+        {
+            render.UiBatch.DrawRectangle(new Rectangle(position.X + width * _healthBeforeHealed / maxHealth, position.Y,
+                width * Math.Max(0, save.Health - _healthBeforeHealed) / maxHealth, 5), Color.White, 0.89f);
+        }
+
+        // Stamina: shakes after a drop and turns red while alerting or after a combo.
+        float shake = MathF.Sin(now * 80) * _shakeAmount * 3;
+        Color staminaColor = _alertAmount > 0 || now - _staminaComboFlash < 0.2f ? Palette.Colors[8] : Palette.Colors[4];
+        float staminaRatio = Math.Clamp(save.Stamina / Math.Max(1, save.MaxStaminaWithModifiers), 0, 1);
+        render.UiBatch.DrawRectangle(new Rectangle(position.X - 1 + shake, position.Y + 9, width + 2, 6), Palette.Colors[1], 0.92f);
+        render.UiBatch.DrawRectangle(new Rectangle(position.X + shake, position.Y + 10, width * staminaRatio, 4), staminaColor, 0.9f);
+    }
+
     public void OnMessage(World world, Entity entity, IMessage message)
     {
         if (message is not StaminaChangedMessage change)

@@ -305,6 +305,38 @@ internal class LevelUpFanfareSystem : IMurderRenderSystem, IMessagerSystem, ISta
             new DrawInfo(itemSort) { Scale = scaleV, Origin = new Vector2(0.5f, 0) });
     }
 
+    public void OnMessage(Bang.World world, Entity entity, IMessage message)
+    {
+        switch (message)
+        {
+            // Only a new level gets a banner; plain experience is shown by the experience bar.
+            case LevelExperienceUiMessage experience when experience.LeveledUp:
+                if (Game.Data.TryGetAsset<TraceAsset>(experience.Attribute) is TraceAsset trace)
+                {
+                    _nextInfo.Add(new FanfareInfo
+                    {
+                        Style = FanfareStyle.LevelUp,
+                        LevelName = trace.LocalizedAttributeName,
+                        Level = SaveServices.GetOrCreateSave().GetLevelForTrace(experience.Attribute)
+                    });
+                }
+                break;
+
+            case ItemFoundMessage found when !found.Properties.HasFlag(ItemFoundProperties.SkipNotification):
+                _nextInfo.Add(new FanfareInfo
+                {
+                    Style = found.FoundType switch
+                    {
+                        ItemFoundType.Bought => FanfareStyle.BoughtItem,
+                        ItemFoundType.Made => FanfareStyle.MadeItem,
+                        _ => FanfareStyle.FoundItem
+                    },
+                    Item = found.Item
+                });
+                break;
+        }
+    }
+
     public void Start(Context context)
     {
         // Empties the queue so no banners carry over at startup.

@@ -1,3 +1,4 @@
+using Bang;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Bang.Components;

@@ -53,126 +53,127 @@ namespace Bang.Entities
         public static int CustomDraw => ComponentsLookup.NextLookupId + 23;
         public static int CustomFadeScreenStyle => ComponentsLookup.NextLookupId + 24;
         public static int CustomTargetSpriteBatch => ComponentsLookup.NextLookupId + 25;
-        public static int DeactivateHighlightSprite => ComponentsLookup.NextLookupId + 26;
-        public static int DestroyAtTime => ComponentsLookup.NextLookupId + 27;
-        public static int DestroyOnAnimationComplete => ComponentsLookup.NextLookupId + 28;
-        public static int DisableAgent => ComponentsLookup.NextLookupId + 29;
-        public static int DisableEntity => ComponentsLookup.NextLookupId + 30;
-        public static int DisableParticleSystem => ComponentsLookup.NextLookupId + 31;
-        public static int DisableSceneTransitionEffects => ComponentsLookup.NextLookupId + 32;
-        public static int DoNotLoop => ComponentsLookup.NextLookupId + 33;
-        public static int DoNotPause => ComponentsLookup.NextLookupId + 34;
-        public static int DoNotPersistEntityOnSave => ComponentsLookup.NextLookupId + 35;
-        public static int EntityTracker => ComponentsLookup.NextLookupId + 36;
-        public static int EventListener => ComponentsLookup.NextLookupId + 37;
-        public static int Facing => ComponentsLookup.NextLookupId + 38;
-        public static int FacingTurn => ComponentsLookup.NextLookupId + 39;
-        public static int FadeScreen => ComponentsLookup.NextLookupId + 40;
-        public static int FadeScreenWithSolidColor => ComponentsLookup.NextLookupId + 41;
-        public static int FadeSprite => ComponentsLookup.NextLookupId + 42;
-        public static int FadeTransition => ComponentsLookup.NextLookupId + 43;
-        public static int FadeWhenInArea => ComponentsLookup.NextLookupId + 44;
-        public static int FadeWhenInCutscene => ComponentsLookup.NextLookupId + 45;
-        public static int FlashSprite => ComponentsLookup.NextLookupId + 46;
-        public static int FlipSprite => ComponentsLookup.NextLookupId + 47;
-        public static int FollowPosition => ComponentsLookup.NextLookupId + 48;
-        public static int FreeMovement => ComponentsLookup.NextLookupId + 49;
-        public static int FreezeWorld => ComponentsLookup.NextLookupId + 50;
-        public static int Friction => ComponentsLookup.NextLookupId + 51;
-        public static int GravityMultiplier => ComponentsLookup.NextLookupId + 52;
-        public static int GuidToIdTargetCollection => ComponentsLookup.NextLookupId + 53;
-        public static int HighlightSprite => ComponentsLookup.NextLookupId + 54;
-        public static int IdTargetCollection => ComponentsLookup.NextLookupId + 55;
-        public static int IdTarget => ComponentsLookup.NextLookupId + 56;
-        public static int IgnoreTriggersUntil => ComponentsLookup.NextLookupId + 57;
-        public static int IgnoreUntil => ComponentsLookup.NextLookupId + 58;
-        public static int ImmediatelyApplyEffects => ComponentsLookup.NextLookupId + 59;
-        public static int InCamera => ComponentsLookup.NextLookupId + 60;
-        public static int Indestructible => ComponentsLookup.NextLookupId + 61;
-        public static int InsideMovementModArea => ComponentsLookup.NextLookupId + 62;
-        public static int InstanceToEntityLookup => ComponentsLookup.NextLookupId + 63;
-        public static int InteractOnCollision => ComponentsLookup.NextLookupId + 64;
-        public static int InteractOnRuleMatch => ComponentsLookup.NextLookupId + 65;
-        public static int Interactor => ComponentsLookup.NextLookupId + 66;
-        public static int Invisible => ComponentsLookup.NextLookupId + 67;
-        public static int Line => ComponentsLookup.NextLookupId + 68;
-        public static int Map => ComponentsLookup.NextLookupId + 69;
-        public static int MoveTo => ComponentsLookup.NextLookupId + 70;
-        public static int MoveToMaxTime => ComponentsLookup.NextLookupId + 71;
-        public static int MoveToPerfect => ComponentsLookup.NextLookupId + 72;
-        public static int MoveToTarget => ComponentsLookup.NextLookupId + 73;
-        public static int MuteAllEvents => ComponentsLookup.NextLookupId + 74;
-        public static int MuteEvents => ComponentsLookup.NextLookupId + 75;
-        public static int Name => ComponentsLookup.NextLookupId + 76;
-        public static int OnEnterOnExit => ComponentsLookup.NextLookupId + 77;
-        public static int OnlyApplyOnRule => ComponentsLookup.NextLookupId + 78;
-        public static int OnlyApplyToTarget => ComponentsLookup.NextLookupId + 79;
-        public static int OnlyTriggerInteractionOn => ComponentsLookup.NextLookupId + 80;
-        public static int OverrideAgentSpeed => ComponentsLookup.NextLookupId + 81;
-        public static int OverrideReflection => ComponentsLookup.NextLookupId + 82;
-        public static int OverrideSituation => ComponentsLookup.NextLookupId + 83;
-        public static int OverrideYOffset => ComponentsLookup.NextLookupId + 84;
-        public static int ParticleSystemAngle => ComponentsLookup.NextLookupId + 85;
-        public static int ParticleSystem => ComponentsLookup.NextLookupId + 86;
-        public static int Pathfind => ComponentsLookup.NextLookupId + 87;
-        public static int PathfindStatus => ComponentsLookup.NextLookupId + 88;
-        public static int PauseStateMachineUpdate => ComponentsLookup.NextLookupId + 89;
-        public static int Position => ComponentsLookup.NextLookupId + 90;
-        public static int PrefabRef => ComponentsLookup.NextLookupId + 91;
-        public static int PushAway => ComponentsLookup.NextLookupId + 92;
-        public static int Quadtree => ComponentsLookup.NextLookupId + 93;
-        public static int Reflection => ComponentsLookup.NextLookupId + 94;
-        public static int RenderedSpriteCache => ComponentsLookup.NextLookupId + 95;
-        public static int Rotation => ComponentsLookup.NextLookupId + 96;
-        public static int Route => ComponentsLookup.NextLookupId + 97;
-        public static int RuleWatcher => ComponentsLookup.NextLookupId + 98;
-        public static int Scale => ComponentsLookup.NextLookupId + 99;
-        public static int Situation => ComponentsLookup.NextLookupId + 100;
-        public static int Skip => ComponentsLookup.NextLookupId + 101;
-        public static int SoundEventPositionTracker => ComponentsLookup.NextLookupId + 102;
-        public static int SoundShape => ComponentsLookup.NextLookupId + 103;
-        public static int SoundWatcher => ComponentsLookup.NextLookupId + 104;
-        public static int Speaker => ComponentsLookup.NextLookupId + 105;
-        public static int SpriteClippingRect => ComponentsLookup.NextLookupId + 106;
-        public static int Sprite => ComponentsLookup.NextLookupId + 107;
-        public static int SpriteFacing => ComponentsLookup.NextLookupId + 108;
-        public static int SpriteFrame => ComponentsLookup.NextLookupId + 109;
-        public static int SpriteOffset => ComponentsLookup.NextLookupId + 110;
-        public static int Squish => ComponentsLookup.NextLookupId + 111;
-        public static int StateWatcher => ComponentsLookup.NextLookupId + 112;
-        public static int StoryWatcher => ComponentsLookup.NextLookupId + 113;
-        public static int Strafing => ComponentsLookup.NextLookupId + 114;
-        public static int Texture => ComponentsLookup.NextLookupId + 115;
-        public static int ThreeSlice => ComponentsLookup.NextLookupId + 116;
-        public static int Tileset => ComponentsLookup.NextLookupId + 117;
-        public static int TimeScale => ComponentsLookup.NextLookupId + 118;
-        public static int Tint => ComponentsLookup.NextLookupId + 119;
-        public static int TrackDistanceWithParameter => ComponentsLookup.NextLookupId + 120;
-        public static int Tween => ComponentsLookup.NextLookupId + 121;
-        public static int Velocity => ComponentsLookup.NextLookupId + 122;
-        public static int VerticalPosition => ComponentsLookup.NextLookupId + 123;
-        public static int WindowRefreshTracker => ComponentsLookup.NextLookupId + 124;
+        public static int CutsceneAnchors => ComponentsLookup.NextLookupId + 26;
+        public static int DeactivateHighlightSprite => ComponentsLookup.NextLookupId + 27;
+        public static int DestroyAtTime => ComponentsLookup.NextLookupId + 28;
+        public static int DestroyOnAnimationComplete => ComponentsLookup.NextLookupId + 29;
+        public static int DisableAgent => ComponentsLookup.NextLookupId + 30;
+        public static int DisableEntity => ComponentsLookup.NextLookupId + 31;
+        public static int DisableParticleSystem => ComponentsLookup.NextLookupId + 32;
+        public static int DisableSceneTransitionEffects => ComponentsLookup.NextLookupId + 33;
+        public static int DoNotLoop => ComponentsLookup.NextLookupId + 34;
+        public static int DoNotPause => ComponentsLookup.NextLookupId + 35;
+        public static int DoNotPersistEntityOnSave => ComponentsLookup.NextLookupId + 36;
+        public static int EntityTracker => ComponentsLookup.NextLookupId + 37;
+        public static int EventListener => ComponentsLookup.NextLookupId + 38;
+        public static int Facing => ComponentsLookup.NextLookupId + 39;
+        public static int FacingTurn => ComponentsLookup.NextLookupId + 40;
+        public static int FadeScreen => ComponentsLookup.NextLookupId + 41;
+        public static int FadeScreenWithSolidColor => ComponentsLookup.NextLookupId + 42;
+        public static int FadeSprite => ComponentsLookup.NextLookupId + 43;
+        public static int FadeTransition => ComponentsLookup.NextLookupId + 44;
+        public static int FadeWhenInArea => ComponentsLookup.NextLookupId + 45;
+        public static int FadeWhenInCutscene => ComponentsLookup.NextLookupId + 46;
+        public static int FlashSprite => ComponentsLookup.NextLookupId + 47;
+        public static int FlipSprite => ComponentsLookup.NextLookupId + 48;
+        public static int FollowPosition => ComponentsLookup.NextLookupId + 49;
+        public static int FreeMovement => ComponentsLookup.NextLookupId + 50;
+        public static int FreezeWorld => ComponentsLookup.NextLookupId + 51;
+        public static int Friction => ComponentsLookup.NextLookupId + 52;
+        public static int GravityMultiplier => ComponentsLookup.NextLookupId + 53;
+        public static int GuidToIdTargetCollection => ComponentsLookup.NextLookupId + 54;
+        public static int HighlightSprite => ComponentsLookup.NextLookupId + 55;
+        public static int IdTargetCollection => ComponentsLookup.NextLookupId + 56;
+        public static int IdTarget => ComponentsLookup.NextLookupId + 57;
+        public static int IgnoreTriggersUntil => ComponentsLookup.NextLookupId + 58;
+        public static int IgnoreUntil => ComponentsLookup.NextLookupId + 59;
+        public static int ImmediatelyApplyEffects => ComponentsLookup.NextLookupId + 60;
+        public static int InCamera => ComponentsLookup.NextLookupId + 61;
+        public static int Indestructible => ComponentsLookup.NextLookupId + 62;
+        public static int InsideMovementModArea => ComponentsLookup.NextLookupId + 63;
+        public static int InstanceToEntityLookup => ComponentsLookup.NextLookupId + 64;
+        public static int InteractOnCollision => ComponentsLookup.NextLookupId + 65;
+        public static int InteractOnRuleMatch => ComponentsLookup.NextLookupId + 66;
+        public static int Interactor => ComponentsLookup.NextLookupId + 67;
+        public static int Invisible => ComponentsLookup.NextLookupId + 68;
+        public static int Line => ComponentsLookup.NextLookupId + 69;
+        public static int Map => ComponentsLookup.NextLookupId + 70;
+        public static int MoveTo => ComponentsLookup.NextLookupId + 71;
+        public static int MoveToMaxTime => ComponentsLookup.NextLookupId + 72;
+        public static int MoveToPerfect => ComponentsLookup.NextLookupId + 73;
+        public static int MoveToTarget => ComponentsLookup.NextLookupId + 74;
+        public static int MuteAllEvents => ComponentsLookup.NextLookupId + 75;
+        public static int MuteEvents => ComponentsLookup.NextLookupId + 76;
+        public static int Name => ComponentsLookup.NextLookupId + 77;
+        public static int OnEnterOnExit => ComponentsLookup.NextLookupId + 78;
+        public static int OnlyApplyOnRule => ComponentsLookup.NextLookupId + 79;
+        public static int OnlyApplyToTarget => ComponentsLookup.NextLookupId + 80;
+        public static int OnlyTriggerInteractionOn => ComponentsLookup.NextLookupId + 81;
+        public static int OverrideAgentSpeed => ComponentsLookup.NextLookupId + 82;
+        public static int OverrideReflection => ComponentsLookup.NextLookupId + 83;
+        public static int OverrideSituation => ComponentsLookup.NextLookupId + 84;
+        public static int OverrideYOffset => ComponentsLookup.NextLookupId + 85;
+        public static int ParticleSystemAngle => ComponentsLookup.NextLookupId + 86;
+        public static int ParticleSystem => ComponentsLookup.NextLookupId + 87;
+        public static int Pathfind => ComponentsLookup.NextLookupId + 88;
+        public static int PathfindStatus => ComponentsLookup.NextLookupId + 89;
+        public static int PauseStateMachineUpdate => ComponentsLookup.NextLookupId + 90;
+        public static int Position => ComponentsLookup.NextLookupId + 91;
+        public static int PrefabRef => ComponentsLookup.NextLookupId + 92;
+        public static int PushAway => ComponentsLookup.NextLookupId + 93;
+        public static int Quadtree => ComponentsLookup.NextLookupId + 94;
+        public static int Reflection => ComponentsLookup.NextLookupId + 95;
+        public static int RenderedSpriteCache => ComponentsLookup.NextLookupId + 96;
+        public static int Rotation => ComponentsLookup.NextLookupId + 97;
+        public static int Route => ComponentsLookup.NextLookupId + 98;
+        public static int RuleWatcher => ComponentsLookup.NextLookupId + 99;
+        public static int Scale => ComponentsLookup.NextLookupId + 100;
+        public static int Situation => ComponentsLookup.NextLookupId + 101;
+        public static int Skip => ComponentsLookup.NextLookupId + 102;
+        public static int SoundEventPositionTracker => ComponentsLookup.NextLookupId + 103;
+        public static int SoundShape => ComponentsLookup.NextLookupId + 104;
+        public static int SoundWatcher => ComponentsLookup.NextLookupId + 105;
+        public static int Speaker => ComponentsLookup.NextLookupId + 106;
+        public static int SpriteClippingRect => ComponentsLookup.NextLookupId + 107;
+        public static int Sprite => ComponentsLookup.NextLookupId + 108;
+        public static int SpriteFacing => ComponentsLookup.NextLookupId + 109;
+        public static int SpriteFrame => ComponentsLookup.NextLookupId + 110;
+        public static int SpriteOffset => ComponentsLookup.NextLookupId + 111;
+        public static int Squish => ComponentsLookup.NextLookupId + 112;
+        public static int StateWatcher => ComponentsLookup.NextLookupId + 113;
+        public static int StoryWatcher => ComponentsLookup.NextLookupId + 114;
+        public static int Strafing => ComponentsLookup.NextLookupId + 115;
+        public static int Texture => ComponentsLookup.NextLookupId + 116;
+        public static int ThreeSlice => ComponentsLookup.NextLookupId + 117;
+        public static int Tileset => ComponentsLookup.NextLookupId + 118;
+        public static int TimeScale => ComponentsLookup.NextLookupId + 119;
+        public static int Tint => ComponentsLookup.NextLookupId + 120;
+        public static int TrackDistanceWithParameter => ComponentsLookup.NextLookupId + 121;
+        public static int Tween => ComponentsLookup.NextLookupId + 122;
+        public static int Velocity => ComponentsLookup.NextLookupId + 123;
+        public static int VerticalPosition => ComponentsLookup.NextLookupId + 124;
+        public static int WindowRefreshTracker => ComponentsLookup.NextLookupId + 125;
     }
 
     /// <summary>Ids of the engine's messages, after its components.</summary>
     public static class MurderMessageTypes
     {
-        public static int AfterMessage => ComponentsLookup.NextLookupId + 125;
-        public static int AnimationCompleteMessage => ComponentsLookup.NextLookupId + 126;
-        public static int AnimationEventMessage => ComponentsLookup.NextLookupId + 127;
-        public static int FatalDamageMessage => ComponentsLookup.NextLookupId + 128;
-        public static int InteractMessage => ComponentsLookup.NextLookupId + 129;
-        public static int InteractorMessage => ComponentsLookup.NextLookupId + 130;
-        public static int IsInsideOfMessage => ComponentsLookup.NextLookupId + 131;
-        public static int NextDialogMessage => ComponentsLookup.NextLookupId + 132;
-        public static int OnCollisionMessage => ComponentsLookup.NextLookupId + 133;
-        public static int OnExitMessage => ComponentsLookup.NextLookupId + 134;
-        public static int OnReplacedMessage => ComponentsLookup.NextLookupId + 135;
-        public static int PathNotPossibleMessage => ComponentsLookup.NextLookupId + 136;
-        public static int PickChoiceMessage => ComponentsLookup.NextLookupId + 137;
-        public static int RefreshPreferencesMessage => ComponentsLookup.NextLookupId + 138;
-        public static int RevertMessage => ComponentsLookup.NextLookupId + 139;
-        public static int TouchedGroundMessage => ComponentsLookup.NextLookupId + 140;
+        public static int AfterMessage => ComponentsLookup.NextLookupId + 126;
+        public static int AnimationCompleteMessage => ComponentsLookup.NextLookupId + 127;
+        public static int AnimationEventMessage => ComponentsLookup.NextLookupId + 128;
+        public static int FatalDamageMessage => ComponentsLookup.NextLookupId + 129;
+        public static int InteractMessage => ComponentsLookup.NextLookupId + 130;
+        public static int InteractorMessage => ComponentsLookup.NextLookupId + 131;
+        public static int IsInsideOfMessage => ComponentsLookup.NextLookupId + 132;
+        public static int NextDialogMessage => ComponentsLookup.NextLookupId + 133;
+        public static int OnCollisionMessage => ComponentsLookup.NextLookupId + 134;
+        public static int OnExitMessage => ComponentsLookup.NextLookupId + 135;
+        public static int OnReplacedMessage => ComponentsLookup.NextLookupId + 136;
+        public static int PathNotPossibleMessage => ComponentsLookup.NextLookupId + 137;
+        public static int PickChoiceMessage => ComponentsLookup.NextLookupId + 138;
+        public static int RefreshPreferencesMessage => ComponentsLookup.NextLookupId + 139;
+        public static int RevertMessage => ComponentsLookup.NextLookupId + 140;
+        public static int TouchedGroundMessage => ComponentsLookup.NextLookupId + 141;
     }
 
     public static partial class MurderEntityExtensions
@@ -247,6 +248,7 @@ namespace Bang.Entities
         public static Entity SetCameraFollow(this Entity e, bool trackPlayer, Bang.Entities.Entity? target) { e.AddOrReplaceComponent(new Murder.Components.CameraFollowComponent(trackPlayer, target), MurderComponentTypes.CameraFollow); return e; }
         public static Entity SetCameraFollow(this Entity e, bool trackPlayer, CameraStyle style, Bang.Entities.Entity? target) { e.AddOrReplaceComponent(new Murder.Components.CameraFollowComponent(trackPlayer, style, target), MurderComponentTypes.CameraFollow); return e; }
         public static Entity SetCameraFollow(this Entity e, Point targetPosition) { e.AddOrReplaceComponent(new Murder.Components.CameraFollowComponent(targetPosition), MurderComponentTypes.CameraFollow); return e; }
+        public static Entity SetCameraFollow(this Entity e, Vector2 targetPosition) { e.AddOrReplaceComponent(new Murder.Components.CameraFollowComponent(targetPosition), MurderComponentTypes.CameraFollow); return e; }
         public static Murder.Components.CarveComponent GetCarve(this Entity e) => e.GetComponent<Murder.Components.CarveComponent>(MurderComponentTypes.Carve);
         [OverloadResolutionPriority(1)] public static Entity SetCarve(this Entity e, Murder.Components.CarveComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.Carve); return e; }
         public static Entity SetCarve(this Entity e, bool blockVision, bool obstacle, bool clearPath, int weight) { e.AddOrReplaceComponent(new Murder.Components.CarveComponent(blockVision, obstacle, clearPath, weight), MurderComponentTypes.Carve); return e; }
@@ -278,6 +280,7 @@ namespace Bang.Entities
         public static bool RemoveCustomDraw(this Entity e) => e.RemoveComponent(MurderComponentTypes.CustomDraw);
         [OverloadResolutionPriority(1)] public static Entity SetCustomTargetSpriteBatch(this Entity e, Murder.Components.CustomTargetSpriteBatchComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.CustomTargetSpriteBatch); return e; }
         public static Entity SetCustomTargetSpriteBatch(this Entity e, int targetBatch) { e.AddOrReplaceComponent(new Murder.Components.CustomTargetSpriteBatchComponent(targetBatch), MurderComponentTypes.CustomTargetSpriteBatch); return e; }
+        public static Murder.Components.Cutscenes.CutsceneAnchorsComponent? TryGetCutsceneAnchors(this Entity e) => e.HasComponent(MurderComponentTypes.CutsceneAnchors) ? e.GetComponent<Murder.Components.Cutscenes.CutsceneAnchorsComponent>(MurderComponentTypes.CutsceneAnchors) : null;
         [OverloadResolutionPriority(1)] public static Entity SetDeactivateHighlightSprite(this Entity e, Murder.Components.DeactivateHighlightSpriteComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.DeactivateHighlightSprite); return e; }
         public static Entity SetDeactivateHighlightSprite(this Entity e) { e.AddOrReplaceComponent(new Murder.Components.DeactivateHighlightSpriteComponent(), MurderComponentTypes.DeactivateHighlightSprite); return e; }
         public static Murder.Components.DestroyAtTimeComponent GetDestroyAtTime(this Entity e) => e.GetComponent<Murder.Components.DestroyAtTimeComponent>(MurderComponentTypes.DestroyAtTime);
@@ -647,7 +650,7 @@ namespace Bang
     /// </summary>
     public class MurderComponentsLookup : ComponentsLookup
     {
-        public static int MurderNextLookupId => NextLookupId + 141;
+        public static int MurderNextLookupId => NextLookupId + 142;
 
         public MurderComponentsLookup()
         {
@@ -679,6 +682,7 @@ namespace Bang
                 { typeof(Murder.Components.CustomDrawComponent), MurderComponentTypes.CustomDraw },
                 { typeof(Murder.Components.CustomFadeScreenStyleComponent), MurderComponentTypes.CustomFadeScreenStyle },
                 { typeof(Murder.Components.CustomTargetSpriteBatchComponent), MurderComponentTypes.CustomTargetSpriteBatch },
+                { typeof(Murder.Components.Cutscenes.CutsceneAnchorsComponent), MurderComponentTypes.CutsceneAnchors },
                 { typeof(Murder.Components.DeactivateHighlightSpriteComponent), MurderComponentTypes.DeactivateHighlightSprite },
                 { typeof(Murder.Components.DestroyAtTimeComponent), MurderComponentTypes.DestroyAtTime },
                 { typeof(Murder.Components.DestroyOnAnimationCompleteComponent), MurderComponentTypes.DestroyOnAnimationComplete },

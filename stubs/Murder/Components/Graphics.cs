@@ -16,7 +16,7 @@ namespace Murder.Components
         public readonly Vector2 Offset;
         public ImmutableArray<string> NextAnimations { get; init; }
         public int YSortOffset;
-        public readonly bool RotateWithFacing;
+        public bool RotateWithFacing { get; init; }
         public readonly OutlineStyle HighlightStyle;
         public int TargetSpriteBatch;
 
@@ -442,6 +442,7 @@ namespace Murder.Components
         public CameraFollowComponent(bool trackPlayer, Bang.Entities.Entity? target) : this(trackPlayer, CameraStyle.Perfect, target) { }
         public CameraFollowComponent(bool trackPlayer, CameraStyle style, Bang.Entities.Entity? target) { Enabled = trackPlayer; Style = style; SecondaryTarget = target; }
         public CameraFollowComponent(Point targetPosition) { Enabled = true; Style = CameraStyle.Perfect; TargetPosition = targetPosition; }
+        public CameraFollowComponent(Vector2 targetPosition) : this(new Point((int)MathF.Round(targetPosition.X), (int)MathF.Round(targetPosition.Y))) { }
     }
 }
 

@@ -432,3 +432,14 @@ namespace Murder.Components
         }
     }
 }
+
+namespace Murder.Components.Cutscenes
+{
+    /// <summary>Named points of a cutscene, relative to the entity that holds them.</summary>
+    public readonly struct CutsceneAnchorsComponent : IComponent
+    {
+        public readonly ImmutableDictionary<string, Murder.Core.Cutscenes.Anchor> Anchors;
+
+        public CutsceneAnchorsComponent(ImmutableDictionary<string, Murder.Core.Cutscenes.Anchor> anchors) => Anchors = anchors;
+    }
+}

@@ -50,6 +50,8 @@ namespace Murder.Assets
     /// <summary>An entity of a world asset.</summary>
     public readonly struct WorldAssetEntityInfo
     {
+        /// <summary>The world asset the entity lives in.</summary>
+        public readonly Guid World;
         public WorldAssetEntityInfo() { }
     }
 }

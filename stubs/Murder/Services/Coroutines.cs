@@ -32,7 +32,10 @@ namespace Murder.Services
         None = 0,
 
         /// <summary>Keeps running while the world is paused.</summary>
-        DoNotPause = 1
+        DoNotPause = 1,
+
+        /// <summary>Stops when the editor stops the game; there is no editor here.</summary>
+        StopAfterEditor = 1 << 1
     }
 
     public static class CoroutineServices

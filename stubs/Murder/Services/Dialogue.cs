@@ -48,6 +48,9 @@ namespace Murder.Assets
         public ImmutableDictionary<string, PortraitInfo> Portraits { get; init; } = ImmutableDictionary<string, PortraitInfo>.Empty;
         public string? DefaultPortrait { get; init; }
 
+        /// <summary>How much the portrait fades in (0 to 1).</summary>
+        public float fade { get; init; } = 1;
+
         /// <summary>The sounds this speaker plays on events.</summary>
         public Murder.Utilities.AssetRef<Murder.Assets.Sounds.SpeakerEventsAsset>? Events { get; init; }
     }
@@ -288,6 +291,8 @@ namespace Murder.Utilities
         public static bool IsSatisfied(this World world, ImmutableArray<ICondition> conditions) =>
             conditions.IsDefaultOrEmpty || conditions.All(c => c.IsSatisfiedBy(world));
 
+        public static bool IsSatisfied(this World world, ImmutableArray<CriterionNode> requirements) => Match(world, requirements);
+
         public static bool IsAnySatisfied(World world, ImmutableArray<ICondition> conditions) =>
             !conditions.IsDefaultOrEmpty && conditions.Any(c => c.IsSatisfiedBy(world));
 
@@ -411,7 +416,7 @@ namespace Murder.Services
         public static LineComponent CreateLine(Line line) => new(line, Game.NowUnscaled);
 
         /// <summary>Whether the situation has a dialog that would play now.</summary>
-        public static bool HasDialogue(World? world, Entity? e, SituationComponent situation) =>
+        public static bool HasDialogue(this World? world, Entity? e, SituationComponent situation) =>
             world is not null && CreateCharacterFrom(situation.Character, situation.Situation) is CharacterRuntime character &&
             character.HasContentOnNextDialogueLine(world, e);
 

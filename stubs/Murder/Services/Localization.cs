@@ -21,6 +21,9 @@ namespace Murder.Assets
         public override bool Equals(object? obj) => obj is LocalizedString other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(Id, OverrideText);
         public override string ToString() => this;
+
+        /// <summary>The text this string stands for (as the conversion to string gives it).</summary>
+        public string ToInvariantString() => this;
     }
 }
 
@@ -33,7 +36,9 @@ namespace Murder.Assets.Localization
         es = 2,
         Japanese = 3,
         pt_BR = 4,
-        Vaporwave = 5
+        Vaporwave = 5,
+        Ja = 6,
+        Jb = 7
     }
 
     /// <summary>The strings of one language, by id.</summary>

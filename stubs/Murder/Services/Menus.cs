@@ -12,6 +12,9 @@ namespace Murder.Core.Sounds
         public SoundEventId MenuSubmit;
         public SoundEventId MenuCancel;
         public SoundEventId TabSwitchChange;
+
+        /// <summary>Plays the selection-change sound.</summary>
+        public readonly void Play() => SoundServices.Play(SelectionChange);
     }
 }
 
@@ -113,7 +116,7 @@ namespace Murder.Core.Input
 
         public int Selection { get; private set; }
         public int PreviousSelection { get; private set; }
-        public float LastMoved { get; private set; }
+        public float LastMoved { get; set; }
         public float LastMovedSucessfully { get; private set; }
         public float LastPressed { get; private set; }
 
@@ -226,6 +229,14 @@ namespace Murder.Core.Input
         }
 
         public void Cancel() => Canceled = true;
+
+        /// <summary>Back to the first option, with nothing pressed or canceled.</summary>
+        public void Reset()
+        {
+            Selection = PreviousSelection = Scroll = AttemptedPressCurrentSelection = 0;
+            SmoothScroll = 0;
+            Canceled = false;
+        }
 
         public void Clamp() => Select(Selection);
 

@@ -301,3 +301,33 @@ public static class PhysicsServices
         }
     }
 }
+
+/// <summary>Collider helpers on the grid.</summary>
+public static class ColliderServices
+{
+    public static Vector2 GetCenterOf(Entity e) => e.FindCenter();
+
+    /// <summary>The bounds of each of the entity's collider shapes where the entity is; grown to whole cells when <paramref name="snapToGrid"/>.</summary>
+    public static IntRectangle[] GetCollidersBoundingBox(Entity e, bool snapToGrid)
+    {
+        if (e.TryGetCollider() is not ColliderComponent collider || collider.Shapes.IsDefaultOrEmpty ||
+            e.GetGlobalPositionIfValid() is not Vector2 position)
+        {
+            return [];
+        }
+
+        return collider.Shapes.Select(shape =>
+        {
+            Rectangle box = ((Rectangle)shape.GetBoundingBox()).AddPosition(position);
+            if (!snapToGrid) return (IntRectangle)box;
+
+            Vector2 topLeft = SnapToGrid(box.TopLeft);
+            Vector2 bottomRight = SnapToGrid(box.BottomRight + new Vector2(Grid.CellSize - 0.001f));
+            return new IntRectangle(topLeft, bottomRight - topLeft);
+        }).ToArray();
+    }
+
+    /// <summary>The top-left corner of the grid cell holding <paramref name="position"/>.</summary>
+    public static Vector2 SnapToGrid(Vector2 position) =>
+        new(MathF.Floor(position.X / Grid.CellSize) * Grid.CellSize, MathF.Floor(position.Y / Grid.CellSize) * Grid.CellSize);
+}

@@ -31,6 +31,13 @@ public static class SoundServices
     public static ValueTask PlaySnapshot(SoundEventId id) =>
         PlayEvent(id, null, SoundLayer.Snapshot, SoundProperties.Persist);
 
+    /// <summary>Plays <paramref name="id"/> at <paramref name="position"/> in the world.</summary>
+    public static ValueTask RequestSound(this Bang.World world, SoundEventId id, Vector2 position) =>
+        Player is ISoundPlayer player && !id.IsGuidEmpty
+            ? player.PlayEvent(id, SoundLayer.World, SoundProperties.Positional,
+                new SoundSpatialAttributes { Position = new Vector3(position, 0), Forward = Vector3.UnitZ, Up = Vector3.UnitY }, -1)
+            : default;
+
     private static ValueTask PlayEvent(SoundEventId id, Entity? target, SoundLayer layer, SoundProperties properties, params SoundParameter[] parameters)
     {
         if (Player is not ISoundPlayer player || id.IsGuidEmpty)

@@ -122,7 +122,8 @@ public enum SoundLayer
     World,
     Cutscene,
     Speech,
-    Snapshot
+    Snapshot,
+    AmbienceMusic
 }
 
 [Flags]

@@ -51,8 +51,8 @@ public class MothReachCutscene : StateMachine
         // The player starts at the "fiona" anchor. Later moves are offset from this point.
         player.SetPosition(first);
 
-        AssetGuid animGuid = LibraryServices.TryGetAnimation(PlayerAnimation.VomitWhileDefrag);
-        EntityServices.PlayAnimationOverload(player, "vomit_recover", AnimationOverloadProperties.OriginEnd, overrideAnimation: animGuid);
+        Guid animGuid = LibraryServices.TryGetAnimation(PlayerAnimation.VomitWhileDefrag);
+        EntityServices.PlayAnimationOverload(player, "vomit_recover", AnimationOverloadProperties.OriginEnd, customSprite: animGuid);
         player.SetFacing(Direction.Up);
         
         // Zooms in to 1.15 over 0.75, then eases back to 1 over 3 after the noise.
@@ -98,10 +98,10 @@ public class MothReachCutscene : StateMachine
         Entity camera = World.GetUniqueEntityCameraFollow();
         player.SetFacing(Direction.Up);
 
-        AssetGuid lookBack = LibraryServices.TryGetAnimation(PlayerAnimation.LookBack);
+        Guid lookBack = LibraryServices.TryGetAnimation(PlayerAnimation.LookBack);
         EntityServices.PlayAnimationOverload(player,
             ["startled", "look_back"],
-            AnimationOverloadProperties.Character | AnimationOverloadProperties.OriginEnd, overrideAnimation: lookBack);
+            AnimationOverloadProperties.Character | AnimationOverloadProperties.OriginEnd, customSprite: lookBack);
 
         Vector2 cameraPosition = CinematicServices.GetAnchorPosition(selfEntity, "camera");
         camera.SetCameraFollow(cameraPosition.ToPoint());
@@ -136,10 +136,10 @@ public class MothReachCutscene : StateMachine
             EntityServices.PlaySpriteAnimation(child, new[] { "hands_reach" });
         }
         
-        AssetGuid fall = LibraryServices.TryGetAnimation(PlayerAnimation.Fall);
+        Guid fall = LibraryServices.TryGetAnimation(PlayerAnimation.Fall);
         EntityServices.PlayAnimationOverload(player,
             ["fall_back", "fallen"],
-            AnimationOverloadProperties.CharacterOnly | AnimationOverloadProperties.OriginEnd, overrideAnimation: fall);
+            AnimationOverloadProperties.CharacterOnly | AnimationOverloadProperties.OriginEnd, customSprite: fall);
 
         // The player slides 5 units down from the start anchor over 2, easing in, as the fall
         // plays.

@@ -99,8 +99,13 @@ public static class DirectionHelper
     /// <summary>The direction from <paramref name="from"/> to <paramref name="to"/>.</summary>
     public static Direction LookAtEntity(Entity from, Entity to) => FromVector(to.GetGlobalPosition() - from.GetGlobalPosition());
 
-    /// <summary>Turns <paramref name="e"/> to face <paramref name="target"/>.</summary>
-    public static void Face(Entity e, Entity target) => e.SetFacing(LookAtEntity(e, target));
+    /// <summary>Turns <paramref name="e"/> to face <paramref name="target"/>; returns the new facing.</summary>
+    public static Direction Face(this Entity e, Entity target)
+    {
+        Direction direction = LookAtEntity(e, target);
+        e.SetFacing(direction);
+        return direction;
+    }
 
     public static Direction Random() => (Direction)System.Random.Shared.Next(8);
     public static Direction RandomCardinal() => (Direction)(System.Random.Shared.Next(4) * 2);

@@ -81,12 +81,18 @@ namespace Murder.Core.Graphics
                     case "shake": p = p with { Properties = p.Properties | RuntimeLetterPropertiesFlag.Shake }; break;
                     case "glitch": p = p with { Properties = p.Properties | RuntimeLetterPropertiesFlag.Glitch, Glitch = value }; break;
                     case "wait": p = p with { Properties = p.Properties | RuntimeLetterPropertiesFlag.WaitForSpeaker }; break;
-                    case "c": if (arg.StartsWith('#')) p = p with { Color = Color.FromHex(arg) }; break;
+                    case "c": if (TryHex(arg) is Color c) p = p with { Color = c }; break;
                     default: builder.Append(m.Value); continue; // not a text tag: keep it as written
                 }
                 letters[at] = p;
             }
             builder.Append(text, last, text.Length - last);
+
+            static Color? TryHex(string hex)
+            {
+                string h = hex.TrimStart('#');
+                return (h.Length is 6 or 8) && h.All(Uri.IsHexDigit) ? Color.FromHex(h) : null;
+            }
 
             data = new RuntimeTextData { Font = font, Text = builder.ToString(), HiRes = settings.HiRes, MaxWidth = settings.MaxWidth, Letters = letters.ToImmutable() };
             _cache[(font, text, settings)] = data;

@@ -1,0 +1,107 @@
+using Microsoft.Xna.Framework.Graphics;
+using Murder;
+using Murder.Assets;
+using SDL2;
+
+namespace Road.StateMachines;
+
+public partial class OptionsStateMachine
+{
+    /// <summary>
+    /// The tabs, in the order GetTabOptionsMainMenu lists them.
+    /// </summary>
+    private enum OptionsTabs
+    {
+        General,
+        SoundTab,
+        VideoTab,
+        GameplayTab
+    }
+
+    /// <summary>
+    /// Rows of the General tab, by their place in the tab list (the title row is 0).
+    /// </summary>
+    private enum GeneralOptions
+    {
+        Credits = 1,
+        Language = 2,
+        SendCrashReports = 3,
+        ResetInputs = 4,
+        ResetSettings = 5
+    }
+
+    /// <summary>
+    /// Rows of the Video tab; the Resolution row is matched by its label instead.
+    /// </summary>
+    private enum VideoOptions
+    {
+        Fullscreen = 1,
+        PixelScaling = 2,
+        ShaderQuality = 3
+    }
+
+    /// <summary>
+    /// Rows of the Gameplay tab; row 1 is Controls.
+    /// </summary>
+    private enum GameplayOptions
+    {
+        ScreenShake = 2,
+        TextSpeed = 3,
+        Haptics = 4,
+        CoopAssistMode = 5
+    }
+
+    /// <summary>
+    /// A screen size, written as "WIDTHxHEIGHT" in the preferences and on the Resolution row.
+    /// </summary>
+    private readonly struct ResolutionData
+    {
+        public readonly int Width;
+        public readonly int Height;
+
+        public ResolutionData(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        /// <summary>
+        /// Reads an SDL display mode (taken as object so the SDL binding stays out of signatures).
+        /// </summary>
+        public static bool TryParse(object displayMode, out ResolutionData resolution)
+        {
+            resolution = displayMode is SDL.SDL_DisplayMode mode ? new(mode.w, mode.h) : default;
+            return resolution.Width > 0 && resolution.Height > 0;
+        }
+
+        public override string ToString() => $"{Width}x{Height}";
+    }
+
+    /// <summary>
+    /// The distinct fullscreen sizes the display offers, smallest first.
+    /// </summary>
+    private SettingData[] GetFullscreenResolutions()
+    {
+        return GraphicsAdapter.DefaultAdapter.SupportedDisplayModes
+            .Select(mode => new ResolutionData(mode.Width, mode.Height).ToString())
+            .Distinct()
+            .Select(label => new SettingData(new LocalizedString(label), 0f))
+            .ToArray();
+    }
+
+    /// <summary>
+    /// Loads the input bindings kept in the preferences, so the menu starts from what was saved.
+    /// </summary>
+    private void LoadSave()
+    {
+        Game.Input.LoadFromPreferences(Game.Preferences);
+    }
+
+    /// <summary>
+    /// Writes the preferences after an option changed.
+    /// </summary>
+    private void SaveData()
+    {
+        Game.Data.SavePreferences();
+    }
+}
