@@ -56,6 +56,15 @@ public class RoadGame : IMurderGame, IShaderProvider
     public static RoadSaveDataTracker SaveTracker => (RoadSaveDataTracker)Game.Data.Tracker;
     public static RoadGamePreferences Preferences => (RoadGamePreferences)Game.Preferences;
 
+    /// <summary>
+    /// Applies a change to the preferences, then applies and writes them.
+    /// </summary>
+    public static void ChangePreferences(Action<RoadGamePreferences> change)
+    {
+        change(Preferences);
+        Preferences.OnPreferencesChanged();
+    }
+
     public bool CanSave => !DEMO;
 
     public bool HasCursor => false;

@@ -12,6 +12,12 @@ public static class AssetNameExtensions
     public static string FetchName(this BreakActivityAsset asset) =>
         asset.LocalizedActivityName is LocalizedString name ? LocalizationServices.GetLocalizedString(name) ?? asset.Name : asset.Name;
 
+    /// <summary>
+    /// Null when the activity has no description.
+    /// </summary>
+    public static string? FetchDescription(this BreakActivityAsset asset) =>
+        asset.LocalizedDescription.TryGetLocalizedString();
+
     public static string FetchName(this CraftingRecipeAsset asset) =>
         LocalizationServices.GetLocalizedString(asset.LocalizedRecipeName) ?? asset.Name;
 }

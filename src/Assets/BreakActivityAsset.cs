@@ -21,6 +21,7 @@ public class BreakActivityAsset : GameAsset
     public readonly Portrait SmallIcon = new Portrait();
 
     public readonly LocalizedString? LocalizedActivityName;
+    public readonly LocalizedString? LocalizedDescription;
     public readonly Inventory.OtherRequirements? OtherRequirements;
     /// <summary>
     /// Unless set otherwise, the activity is offered only in the morning and the afternoon.

@@ -51,6 +51,7 @@ public class ItemLocalizationResources
 {
     public readonly LocalizedString Drop = new("Drop");
     public readonly LocalizedString CannotBeDropped = new("This item cannot be dropped");
+    public readonly LocalizedString NoItem = new("No item");
     public readonly LocalizedString Common = new("Common");
     public readonly LocalizedString Uncommon = new("Uncommon");
     public readonly LocalizedString Unique = new("Unique");
@@ -193,6 +194,13 @@ public class MenuLocalizationResources
     public readonly LocalizedString SendCrashReportsTooltip = new("Automatically send crash logs to<3c092a9a-49b7-47e8-9aa7-3a9ed0b57484>and upon exiting the<3c092a9a-49b7-47e8-9aa7-3a9ed0b57484>while a crash was detected.\n\nReports are anonymized.\nExample: " +
         "'SampleGamer' becomes 'User'");
     public readonly LocalizedString ResetSettings = new("Reset settings");
+    public readonly LocalizedString ResetInputs = new("Reset inputs");
+    public readonly LocalizedString Resolution = new("Resolution");
+    public readonly LocalizedString CoopAssistMode = new("Co-op assist mode");
+    /// <summary>
+    /// Has no text until the editor assigns one.
+    /// </summary>
+    public readonly LocalizedString CoopAssistModeTooltip;
 
     public readonly LocalizedString Everything = new("Everything");
     public readonly LocalizedString Sound = new("Sound");

@@ -1,4 +1,5 @@
 using Bang;
+using Bang.Entities;
 using Murder;
 using Murder.Assets;
 using Murder.Assets.Graphics;
@@ -309,6 +310,19 @@ namespace Road.Assets
                 return clothesInfo;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Dresses the entity in place: the clothes' agent sprite, when they have one, and their kind.
+        /// </summary>
+        public void ApplyClothesWithSprite(Bang.Entities.Entity e, NpcClothesInfo info)
+        {
+            if (info.SpriteInfo is AgentSpriteInfo sprite)
+            {
+                e.SetAgentSprite(RoadEntityServices.GetAgentSpriteForNpc(sprite));
+            }
+
+            e.SetNpcClothing(info.Clothes);
         }
 
         public CosmeticInfo? FetchCosmeticInfo(Cosmetic cosmetic)

@@ -127,6 +127,21 @@ public partial class RoadSaveData : SaveData
     public bool LoadedFromGame = false;
 
     /// <summary>
+    /// The time the advance-time prompt last showed for, and whether it has finished showing;
+    /// true while no prompt is pending.
+    /// </summary>
+    [JsonIgnore]
+    public DayTime LastTimePrompted;
+    [JsonIgnore]
+    public bool LastTimePromptFinished = true;
+
+    /// <summary>
+    /// Sell value of the items moved to the sell chest, counted while selling.
+    /// </summary>
+    [JsonIgnore]
+    public int Sellcoins = 0;
+
+    /// <summary>
     /// Breaking activities this character has unlocked so far.
     /// </summary>
     [Serialize]
@@ -809,6 +824,8 @@ public partial class RoadSaveData : SaveData
         // running total of gold earned.
         Road.Services.SaveServices.SetGameplayValue("TotalMoney", GoldPoints);
     }
+
+    public bool HasGold(int amount) => GoldPoints >= amount;
 
     /// <summary>
     /// A purchase either succeeds completely or changes nothing. With 10 gold, spending 12 returns

@@ -3,6 +3,8 @@ using Murder.Attributes;
 using Murder.Components;
 using Murder.Core.Dialogs;
 using Murder.Core.Smart;
+using Murder.Core.Sounds;
+using System.Collections.Immutable;
 
 namespace Road.Assets
 {
@@ -27,5 +29,14 @@ namespace Road.Assets
 
         [Tooltip("Amount of time to show each letter")]
         public readonly SmartFloat TimePerLetter = new();
+
+        /// <summary>
+        /// Sound events by animation event name, for each portrait animation that has its own.
+        /// </summary>
+        public readonly ImmutableDictionary<string, ImmutableDictionary<string, SoundEventId>> PortraitEvents =
+            ImmutableDictionary<string, ImmutableDictionary<string, SoundEventId>>.Empty;
+
+        public ImmutableDictionary<string, SoundEventId>? TryFetchEventsForPortrait(string portrait) =>
+            PortraitEvents.TryGetValue(portrait, out var events) ? events : null;
     }
 }

@@ -97,6 +97,17 @@ namespace Road.Assets
         public readonly LocalizedString GotIt;
         public readonly LocalizedString Or;
         public readonly LocalizedString DefaultVillageName;
+        public readonly LocalizedString WriteTheNameOfVillage;
+
+        /// <summary>
+        /// Rows of the on-screen keyboard used to name the village; a space marks an empty slot.
+        /// </summary>
+        public readonly ImmutableArray<string> KeyboardReference = ImmutableArray<string>.Empty;
+
+        /// <summary>
+        /// Rows in X and the longest row's length in Y.
+        /// </summary>
+        public Murder.Core.Geometry.Point KeyboardReferenceSize => new(KeyboardReference.Length, KeyboardReference.IsEmpty ? 0 : KeyboardReference.Max(r => r.Length));
       
         public override string EditorFolder => "#\uF566Ui";
  

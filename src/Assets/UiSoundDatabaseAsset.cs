@@ -114,6 +114,11 @@ namespace Road.Assets
         public readonly SoundEventId ShopSell;
         public readonly SoundEventId ShopSellTotal;
         public readonly SoundEventId ShopBuy;
+        public readonly SoundEventId ShopMenuSound;
+        public readonly SoundEventId ShopQuantityChange;
+        public readonly SoundEventId ShopConfirmSelected;
+        public readonly SoundEventId ShopError;
+        public readonly SoundEventId ShopCancel;
 
         public readonly SoundEventId LevelUp;
         public readonly SoundEventId LevelUpSkill;

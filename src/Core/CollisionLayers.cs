@@ -14,4 +14,9 @@ public class CollisionLayers : CollisionLayersBase
     public const int WATER = 1 << 12;
 
     public const int BLOCK_ALERT = 1 << 13;
+
+    /// <summary>
+    /// Colliders that the player can interact with, such as harvest prompts.
+    /// </summary>
+    public const int INTERACTIVE = 1 << 14;
 }

@@ -353,7 +353,7 @@ public class Commands : ICommands
     {
         StringBuilder b = new StringBuilder();
         // Returns an empty string when the gameplay blackboard isn't tracked.
-        var info = Game.Save.BlackboardTracker.FindBlackboard(RoadStrings.BlackboardGameplay);
+        var info = Game.Save.BlackboardTracker.FindBlackboard(GameplayBlackboard.BlackboardName);
         if (info is null)
         {
             return string.Empty;

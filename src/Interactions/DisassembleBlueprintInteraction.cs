@@ -26,7 +26,7 @@ public readonly struct DisassembleBlueprintInteraction : IInteraction
         }
 
         // Imitate what the game was doing to calculate this.
-        var box = target.GetBoundingBox();
+        var box = target.GetColliderBoundingBox();
         Vector2 center = box.Center;
         // Snaps the area centre to a grid anchored at the box's top-left corner, so placement
         // aligns with that area rather than the world origin.

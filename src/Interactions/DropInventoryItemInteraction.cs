@@ -39,7 +39,7 @@ namespace Road.Interactions
             SaveServices.GetOrCreateSave().RemoveItem(world, Item, 1);
             // The inventory count drops by one before the item's own drop action runs, so that
             // action sees the reduced inventory.
-            itemInfo.DoDropAction(world, interactor);
+            itemInfo.DoDropAction(world, interactor, interacted);
         }
 
         /// <summary>

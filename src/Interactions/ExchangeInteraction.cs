@@ -62,7 +62,7 @@ public readonly struct AddToCartInteraction : IInteraction
         if (player.TryGetCart() is not CartComponent cartComponent)
         {
             // A new cart starts with a single stack for this item.
-            cartComponent = new CartComponent([new(component.Item)]);
+            cartComponent = new CartComponent([new(new(component.Item), 1)]);
             player.SetCart(cartComponent);
         }
         else
@@ -92,7 +92,7 @@ public readonly struct AddToCartInteraction : IInteraction
                 // we didn't have this item in the inventory, so lets add one of it
                 player.SetCart(cartComponent with
                 {
-                    Items = cartComponent.Items.Add(new(component.Item))
+                    Items = cartComponent.Items.Add(new(new(component.Item), 1))
                 });
             }
         }

@@ -35,7 +35,7 @@ public readonly struct HarvestInteraction : IInteraction
             DropChance drop = drops[i];
             // Entries with no item are skipped without logging, so an empty slot in the drop table
             // is harmless.
-            if (drop.ItemGuid == Guid.Empty)
+            if (drop.ItemStack.Item.Guid == Guid.Empty)
             {
                 continue;
             }
@@ -45,15 +45,15 @@ public readonly struct HarvestInteraction : IInteraction
                 continue;
             }
 
-            if (Game.Data.GetAsset<ItemAsset>(drop.ItemGuid) is not ItemAsset itemAsset)
+            if (Game.Data.GetAsset<ItemAsset>(drop.ItemStack.Item.Guid) is not ItemAsset itemAsset)
             {
                 GameLogger.Error("Unable to retrieve an item from reward");
                 continue;
             }
 
-            // Quantity comes from NextInt over the entry's min/max; a zero result is reported and
-            // yields nothing for that entry.
-            int quantity = Game.Random.NextInt(drop.MinQuantity, drop.MaxQuantity);
+            // Quantity comes from the entry's stack; a zero quantity is reported and yields nothing
+            // for that entry.
+            int quantity = drop.ItemStack.Quantity;
             if (quantity == 0)
             {
                 GameLogger.Error($"Zero quantity droped on {source.EntityId}");

@@ -42,8 +42,7 @@ public static class AgentServices
 
         Direction target = DirectionHelper.LookAtEntity(from, to);
 
-        // Sitting entities keep their facing; the 0.2 value is passed for when the target
-        // direction equals the current one.
-        from.TurnFaceTowards(target, overrideOnSameDirection: 0.2f);
+        // Sitting entities keep their facing; others turn towards the target over 0.2 seconds.
+        from.TurnFaceTowards(target, duration: 0.2f);
     }
 }

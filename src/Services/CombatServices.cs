@@ -158,7 +158,7 @@ internal static class CombatServices
             }
 
             // Check distance.
-            System.Numerics.Vector2? position = entity.TryGetPosition()?.Vector2;
+            System.Numerics.Vector2? position = entity.TryGetPosition()?.ToVector2();
             // && binds tighter than ||, so an enemy with line of sight counts even if it is
             // farther than the limit or has no position.
             if (position is Vector2 pos && (pos - targetPosition).LengthSquared() < distanceLimit 

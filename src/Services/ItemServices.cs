@@ -537,9 +537,9 @@ public static partial class ItemServices
     {
         return slot switch
         {
-            EquipmentSlot.Helmet => (int)slot - 1,
-            EquipmentSlot.Chest => (int)slot - 1,
-            EquipmentSlot.Boots => (int)slot - 1,
+            EquipmentSlot.Armour_Hat => (int)slot - 1,
+            EquipmentSlot.Armour_Chest => (int)slot - 1,
+            EquipmentSlot.Armour_Boots => (int)slot - 1,
             _ => -1
         };
     }
@@ -548,9 +548,9 @@ public static partial class ItemServices
     {
         return slot switch
         {
-            EquipmentSlot.Helmet => true,
-            EquipmentSlot.Chest => true,
-            EquipmentSlot.Boots => true,
+            EquipmentSlot.Armour_Hat => true,
+            EquipmentSlot.Armour_Chest => true,
+            EquipmentSlot.Armour_Boots => true,
             _ => false
         };
     }
@@ -559,11 +559,9 @@ public static partial class ItemServices
     {
         return slot switch
         {
-            EquipmentSlot.Helmet => true,
-            EquipmentSlot.Chest => true,
-            EquipmentSlot.Boots => true,
-            EquipmentSlot.Sunglasses => true,
-            EquipmentSlot.Backpack => true,
+            EquipmentSlot.Armour_Hat => true,
+            EquipmentSlot.Armour_Chest => true,
+            EquipmentSlot.Armour_Boots => true,
             _ => false
         };
     }
@@ -601,7 +599,7 @@ public static partial class ItemServices
         }
     }
 
-    public static bool AddItemToInventory(World world, Entity target, Guid guid)
+    public static bool AddItemToInventory(this World world, Entity target, Guid guid)
     {
         var item = new AcquiredItemInformation(guid)
         {

@@ -59,6 +59,13 @@ public static class LibraryServices
         return res.Exhausting;
     }
 
+    /// <summary>
+    /// Whether the entity is a break activity spot of the given location, read from its
+    /// BreakActivityIdComponent; false when it has none.
+    /// </summary>
+    public static bool IsSpecificBreakActivity(Entity e, BreakActivityLocationId location) =>
+        e.TryGetBreakActivityId()?.Id == location;
+
     public static NpcProfileAsset? TryGetNpcProfile(NpcId id)
     {
         // Returns null both when the id has no entry in the library and when the entry points at

@@ -65,7 +65,7 @@ public static class MapServices
             _ => Vector2.Zero
         };
 
-    public static string ToWaypointName(MapPlaces place) =>
+    public static string ToWaypointName(this MapPlaces place) =>
         place switch
         {
             MapPlaces.World_Lagoon => "Dark Lagoon",
@@ -234,10 +234,10 @@ public static class MapServices
     }
 
     /// <summary>
-    /// Relies on the wall kinds from CornerWallBL to VCenterWall being declared contiguously in
-    /// FloorKind; reordering the enum changes this result.
+    /// Relies on the indoor kinds from IndoorBathroom to IndoorBalcony being declared contiguously
+    /// in FloorKind; reordering the enum changes this result.
     /// </summary>
-    public static bool IsIndoor(FloorKind floor) => floor == FloorKind.IndoorFloor || (floor >= FloorKind.CornerWallBL && floor <= FloorKind.VCenterWall);
+    public static bool IsIndoor(FloorKind floor) => floor == FloorKind.IndoorFloor || (floor >= FloorKind.IndoorBathroom && floor <= FloorKind.IndoorBalcony);
 
     public static void TriggerTransition(World world, Entity player, Entity? exitEntity, TransitionInfo info)
     {

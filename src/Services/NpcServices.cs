@@ -46,7 +46,7 @@ public static class NpcServices
     /// <summary>
     /// Return the NPC with the <paramref name="target"/>.
     /// </summary>
-    public static Entity? FindEntityWithNpcId(World world, NpcId target)
+    public static Entity? FindEntityWithNpcId(this World world, NpcId target)
     {
         // Returns the first match. If two entities share an id, which one comes back depends on
         // enumeration order.

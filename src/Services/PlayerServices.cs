@@ -218,7 +218,7 @@ public static class PlayerServices
     /// <summary>
     /// Whether or not a character clothes is within the requirements of a skill.
     /// </summary>
-    public static bool IsMet(ClothesRequirement clothes)
+    public static bool IsMet(this ClothesRequirement clothes)
     {
         RoadSaveData save = SaveServices.GetOrCreateSave();
         PlayerClothes current = (PlayerClothes)save.GameplayBlackboard.FionaClothes;
@@ -282,7 +282,7 @@ public static class PlayerServices
     /// <summary>
     /// Whether or not a character clothes is within the requirements of a skill.
     /// </summary>
-    public static bool IsMet(BuffsRequirements buffs)
+    public static bool IsMet(this BuffsRequirements buffs)
     {
         var save = Road.Services.SaveServices.GetOrCreateSave();
 
@@ -648,7 +648,7 @@ public static class PlayerServices
             case ThreatKind.Harmless:
                 break;
 
-            case ThreatKind.Generic:
+            case ThreatKind.Common:
             default:
                 id = Game.Random.Next(4) switch
                 {

@@ -347,7 +347,7 @@ namespace Road.Services
             return emote;
         }
 
-        public static Entity? TryFetchEmote(Entity e)
+        public static Entity? TryFetchEmote(this Entity e)
         {
             if (e.TryFetchChild("Emote") is Entity emote)
             {

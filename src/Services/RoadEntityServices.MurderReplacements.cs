@@ -344,7 +344,7 @@ public static class RoadEntityServices
     /// The first cosmetic creates the component from info; later ones are added to the existing
     /// component.
     /// </summary>
-    public static void UseCosmetic(Entity e, CosmeticInfo info)
+    public static void UseCosmetic(this Entity e, CosmeticInfo info)
     {
         CosmeticSpriteComponent cosmeticSprite;
         if (e.TryGetCosmeticSprite() is CosmeticSpriteComponent newCosmeticSprite)

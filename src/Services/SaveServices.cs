@@ -633,6 +633,22 @@ public static class SaveServices
         return save.GetExperienceRatioForLevelUp(attribute, modifierExperience);
     }
 
+    /// <summary>
+    /// Grants info's amount of experience in its trace to target. Returns false, granting nothing,
+    /// when info has no trace or no amount; newLevel tells whether a new level was reached.
+    /// </summary>
+    public static bool IncreaseExperience(this Entity target, World world, ExperienceInfo info, out bool newLevel)
+    {
+        newLevel = false;
+        if (info.Trace == Guid.Empty || info.Amount == 0)
+        {
+            return false;
+        }
+
+        newLevel = GainExperience(world, target, info.Trace, info.Amount);
+        return true;
+    }
+
     public static bool GainExperience(World world, Entity? target, Guid attribute, int experience)
     {
         // An empty attribute guid is refused before any save is touched.

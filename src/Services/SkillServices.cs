@@ -54,7 +54,7 @@ internal static class SkillServices
 
     public static Entity ShootProjecile(World world, Guid projectileGuid, Vector2 startPosition, Factions faction, int owner, Vector2 direction)
     {
-        var projectile = world.GetEntity(Game.Data.GetAsset<PrefabAsset>(projectileGuid).Create(world, null));
+        var projectile = world.GetEntity(Game.Data.GetAsset<PrefabAsset>(projectileGuid).Create(world));
         // Spawns 8 units above the start and pushes out along the direction times 5. The direction
         // is not normalized here, so a caller passing a raw distance moves the spawn point by five
         // times that distance.

@@ -1,3 +1,4 @@
+using Road.Core.Blackboards;
 using Bang.Entities;
 using Road.Core;
 using Road.Core.Dialogs;
@@ -35,8 +36,8 @@ public struct TalkContextTracker : IDisposable
     /// </summary>
     public static void Track(Guid character)
     {
-        SaveServices.SetSelfValue(character, nameof(CharacterBlackboard.TalkedToday), true);
-        SaveServices.AddSelfValue(character, nameof(CharacterBlackboard.TotalTimesTalkedToday), 1);
-        SaveServices.SetSelfValue(character, nameof(CharacterBlackboard.TalkedSinceTimeSlot), true);
+        SaveServices.SetSelfValue(character, nameof(SelfBlackboard.TalkedToday), true);
+        SaveServices.AddSelfValue(character, nameof(SelfBlackboard.TotalTimesTalkedToday), 1);
+        SaveServices.SetSelfValue(character, nameof(SelfBlackboard.TalkedSinceTimeSlot), true);
     }
 }

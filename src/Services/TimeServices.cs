@@ -1,3 +1,4 @@
+using Road.Core.Input;
 using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
@@ -519,7 +520,7 @@ public static class TimeServices
         // Gives a short delay after the stamp before input can close the calendar.
         yield return Wait.ForSeconds(1f);
 
-        while (!Game.Input.Pressed(Controls.UI_Back))
+        while (!Game.Input.Pressed(InputButtons.Cancel))
         {
             yield return Wait.NextFrame;
         }

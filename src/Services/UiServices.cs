@@ -36,8 +36,13 @@ using Murder.Assets.Input;
 
 namespace Road.Services;
 
-public static class UiServices
+public static partial class UiServices
 {
+    /// <summary>
+    /// A location is shown only when it has both the icon and the workbench name that are drawn.
+    /// </summary>
+    private static bool CanDisplay(this BreakActivityLocationInfo info) => info.SmallIcon.HasValue && info.WorkbenchName.HasValue;
+
     [Flags]
     public enum InstantEffectsFilter
     {
@@ -976,7 +981,7 @@ public static class UiServices
 
             // Fades a buff that would have no effect. For Replace, the buff is already owned. For
             // StackAll, the owned count already exceeds the allowed maximum.
-            if (style.HasFlag(BuffListStyle.FadeIfAlreadyPresent) && ((buff.Modifier.Stack is PassiveModifier.StackStyle.Replace && data.HasBuff(buff.Guid))
+            if (style.HasFlag(BuffListStyle.FadeIfAlreadyPresent) && ((buff.Modifier.Stack is PassiveModifier.StackStyle.DoNotStack && data.HasBuff(buff.Guid))
                 || (buff.Modifier.Stack is PassiveModifier.StackStyle.StackAll && data.UniqueModifiers.TryGetValue(buff.Guid, out int count) && count > buff.Modifier.MaximumStackAllowed)))
             {
                 isFading = true;
@@ -1091,7 +1096,7 @@ public static class UiServices
                 var offset = new Point(inner_box.X + 12, inner_box.Y + height + 7);
                 int verticalOffset = 16 + distanceFromTopLeft;
 
-                batch.DrawPortrait(breakActivityAsset.GetRecipeIcon(), offset, new DrawInfo(sort));
+                batch.DrawPortrait(breakActivityAsset.SmallIcon, offset, new DrawInfo(sort));
 
                 int textHeight = distanceFromTopLeft;
 
@@ -2155,7 +2160,7 @@ public static class UiServices
         // Title
         {
             // Before any story progression the year shown is 77 rather than the saved year.
-            int saveDay = (data.GameplayBlackboard.StoryProgression == RoadStoryProgression.None ? 77 : data.Time.Year);
+            int saveDay = (data.GameplayBlackboard.StoryProgression == 0 ? 77 : data.Time.Year);
             
             var text = StringHelper.FormatSafe(RoadGame.Resources.Time.DayXOfY, data.DayOnMonth, $"<c=#{Palette.Colors[PaletteColor.InteriorDisabledField]}>{data.Month}</c>", $"<c=#{Palette.Colors[PaletteColor.InteriorDisabledField]}>{saveDay}</c>");
 

@@ -67,7 +67,7 @@ public class AcquireCasseteCutscene : CutsceneStateMachine
             // The item is granted only after the open animation completes.
             yield return Wait.ForMessage<AnimationCompleteMessage>();
             
-            World.AddItemToInventory(player, CasseteItem);
+            ItemServices.AddItemToInventory(World, player, CasseteItem);
 
             // Play the sound
             SoundServices.Play(LibraryServices.GetSoundDatabase().DefaultAcquireItem);

@@ -186,7 +186,7 @@ namespace Road.StateMachines
                         break;
                     }
 
-                    if (Game.Input.RepeatedPressed(Buttons.Up))
+                    if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y < 0)
                     {
                         if (_selectedInventory)
                         {
@@ -198,7 +198,7 @@ namespace Road.StateMachines
                         }
                         sfx.BaseMenu.Play();
                     }
-                    else if (Game.Input.RepeatedPressed(Buttons.Down))
+                    else if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y > 0)
                     {
                         if (_selectedInventory)
                         {
@@ -210,7 +210,7 @@ namespace Road.StateMachines
                         }
                         sfx.BaseMenu.Play();
                     }
-                    else if (Game.Input.Pressed(Buttons.Right))
+                    else if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X > 0)
                     {
                         // Sets the chosen side first. The helper returns true only when the feeder
                         // has no enabled entries, and in that case the move is skipped.
@@ -238,7 +238,7 @@ namespace Road.StateMachines
                             }
                         }
                     }
-                    else if (Game.Input.Pressed(Buttons.Left))
+                    else if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X < 0)
                     {
                         // The inventory counterpart. The helper returns true when the inventory
                         // has enabled entries, so a normal Left press skips the move step.

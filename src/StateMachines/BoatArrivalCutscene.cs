@@ -58,7 +58,7 @@ public class BoatArrivalCutscene : CutsceneStateMachine
         SaveServices.SetGameplayValue("StoryProgression", 1);
         // The player is refreshed after the flags change, so it picks up the new progression
         // values.
-        World.RefreshPlayer();
+        RoadEntityServices.RefreshPlayer(World);
 
         // Reset our stamina
         save.SetStamina(World, save.MaxStaminaWithModifiers * 0.22f, StaminaAlertStyle.NoAlert);

@@ -326,7 +326,7 @@ public partial class BuyFromSellmartStateMachine : CutsceneStateMachine
     {
         if (!_initialized)
         {
-            var entity = World.FindLocation(Components.WorldLocation.Sellmart);
+            var entity = NpcServices.FindLocation(World, Components.WorldLocation.Sellmart);
             if (entity is not null)
             {
                 _locationEntity = entity.EntityId;

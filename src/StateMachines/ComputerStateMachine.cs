@@ -284,7 +284,7 @@ public partial class ComputerStateMachine : StateMachine
         bool didOpenSomething = false;
         
         int old = _selectedSoftware;
-        _selectedSoftware += Game.Input.GetAxis((int)PlayerButtons.Vertical).PressedValue.Y;
+        _selectedSoftware += Game.Input.GetAxis(InputAxis.Ui).PressedValue.Y;
         // Selection wraps, so moving up from the first icon lands on the last.
         _selectedSoftware = Calculator.WrapAround(_selectedSoftware, 0, _software.Count - 1);
 

@@ -1,6 +1,7 @@
 using Bang.StateMachines;
 using Murder.Messages;
 using Road.Core;
+using Road.Core.Dialogs;
 using Road.Messages;
 using Road.Services;
 using Bang;
@@ -46,7 +47,7 @@ public class DigitalTrainingChangeClothesCutscene : CutsceneStateMachine
             // costs nothing.
             if (SaveServices.GetOrCreateSave().GameplayBlackboard.FionaClothes != id)
             {
-                SaveServices.SetGameplayValue(RoadSaveData.Vars.FionaClothes, id);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.FionaClothes), id);
                 RoadEffectServices.SetGlitch(0.3f);
                 var player = World.TryGetUniqueEntityPlayer();
                 if (player is not null)

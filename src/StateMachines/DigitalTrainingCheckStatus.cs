@@ -2,6 +2,7 @@ using Bang.StateMachines;
 using Murder;
 using Road.Assets;
 using Road.Core;
+using Road.Core.Dialogs;
 using Road.Services;
 
 namespace Road.StateMachines;
@@ -45,7 +46,7 @@ public class DigitalTrainingCheckStatus : StateMachine
                 }
                 if (Game.Now > _triedHittingFangCooldown + CooldownForReset)
                 {
-                    SaveServices.SetGameplayValue(RoadSaveData.Vars.TriedHittingWithSwordOnFang, 0);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.TriedHittingWithSwordOnFang), 0);
                     _triedHittingFangCooldown = -1;
                 }
             }
@@ -58,7 +59,7 @@ public class DigitalTrainingCheckStatus : StateMachine
 
             if (save.HasItem(roadLibrary.Quests.WateringCan) && !save.GameplayBlackboard.HasWateringCanForMonica)
             {
-                SaveServices.SetGameplayValue(RoadSaveData.Vars.HasWateringCanForMonica, true);
+                SaveServices.SetGameplayValue(nameof(GameplayBlackboard.HasWateringCanForMonica), true);
             }
 
             if (save.GameplayBlackboard.DiedRecentlyAtTrainingArea)
@@ -69,7 +70,7 @@ public class DigitalTrainingCheckStatus : StateMachine
                 }
                 if (Game.Now > _diedCooldown + 45)
                 {
-                    SaveServices.SetGameplayValue(RoadSaveData.Vars.DiedRecentlyAtTrainingArea, false);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.DiedRecentlyAtTrainingArea), false);
                     _diedCooldown = -1;
                 }
             }
@@ -82,7 +83,7 @@ public class DigitalTrainingCheckStatus : StateMachine
                 }
                 if (Game.Now > _triedExitCooldown + 5)
                 {
-                    SaveServices.SetGameplayValue(RoadSaveData.Vars.TriedExitingEarlyAtTrainingArea, false);
+                    SaveServices.SetGameplayValue(nameof(GameplayBlackboard.TriedExitingEarlyAtTrainingArea), false);
                     _triedExitCooldown = -1;
                 }
             }

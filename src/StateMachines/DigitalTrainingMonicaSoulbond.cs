@@ -40,8 +40,8 @@ public partial class DigitalTrainingMonicaSoulbond : CutsceneStateMachine
     {
         Entity tile = FetchRequiredTarget("tile");
         Entity? water = tile.TryFetchChild("Water");
-        Entity? fang = World.FindEntityWithNpcId(NpcId.Sword);
-        Entity? monica = World.FindEntityWithNpcId(NpcId.Monica);
+        Entity? fang = NpcServices.FindEntityWithNpcId(World, NpcId.Sword);
+        Entity? monica = NpcServices.FindEntityWithNpcId(World, NpcId.Monica);
         Entity? player = World.TryGetUniqueEntityPlayer();
 
         // Safeguard

@@ -206,7 +206,7 @@ public partial class DisassembleBlueprintStateMachine : StateMachine
 			{
 				Point offset = Point.Zero;
 
-				VirtualAxis axis = Game.Input.GetAxis(VirtualAxes.Cursor);
+				VirtualAxis axis = Game.Input.GetAxis(InputAxis.Ui);
 
 				if (axis.PressedX)
 				{

@@ -303,7 +303,7 @@ public class EndOfDaySummary : StateMachine
             {
                 n = Ease.BackOut(Calculator.ClampTime(Game.NowUnscaled - startTime, 0.5f));
             }
-            string str = Game.Input.UsingKeyboard ? Tutorial.PressAnyKeyboardKey : Tutorial.PressAnyControllerKey;
+            string str = Game.Input.UsingKeyboard ? RoadGame.Resources.Tutorial.PressAnyKeyboardKey : RoadGame.Resources.Tutorial.PressAnyControllerKey;
             var value = RenderServices.DrawText(render.UiBatch, 11, str, new System.Numerics.Vector2(render.Camera.Width / 2f, render.Camera.Height + 12 - 32f * n), new DrawInfo(0.04f)
             {
                 Origin = new System.Numerics.Vector2(0.5f, 0.5f),

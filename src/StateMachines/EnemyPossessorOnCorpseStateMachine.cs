@@ -31,7 +31,7 @@ using System.Runtime.InteropServices;
 namespace Road.StateMachines
 {
     [EventMessages("stun", "recover")]
-    public class EnemyPossessorOnCorpseStateMachine : EnemyStateMachine
+    public partial class EnemyPossessorOnCorpseStateMachine : EnemyStateMachine
     {
         /// <summary>
         /// The current state is not saved. A loaded entity starts again from Idle, which the

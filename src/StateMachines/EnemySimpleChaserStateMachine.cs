@@ -115,7 +115,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
     {
         _isIdle = false;
         
-        var targetEntity = World.GetValidTarget(_target);
+        var targetEntity = AiServices.GetValidTarget(World, _target);
         // The knockback points away from the target at 240 units; with no valid target the stun
         // has no push.
         Vector2 direction = targetEntity is not null ? 
@@ -155,7 +155,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
         // each attack does not spam alerts.
         if(Game.Now > _timeSinceLastAlert + 3)
         {
-            World.Alert(targetPosition, siblingsRange: 64, _target);
+            AiServices.Alert(World, targetPosition, 64, _target);
             _timeSinceLastAlert = Game.Now;
         }
 
@@ -171,7 +171,7 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
         {
             yield return Wait.NextFrame;
 
-            var target = World.GetValidTarget(_target);
+            var target = AiServices.GetValidTarget(World, _target);
             if (target is not null)
             {
                 targetPosition = target.GetGlobalPosition().ToPoint();

@@ -36,7 +36,7 @@ public abstract class EnemyStateMachine : StateMachine
     {
         // The enemy list is fetched once and reused, so it reflects the faction passed on the
         // first call.
-        _cacheEnemies ??= World.FilterEnemies(faction);
+        _cacheEnemies ??= AiServices.FilterEnemies(World, faction);
         
         // A zero or negative sight distance means unlimited range: the nearest enemy is taken
         // without a vision check.
@@ -47,7 +47,7 @@ public abstract class EnemyStateMachine : StateMachine
             if (target is not null)
                 return target.EntityId;
         }
-        else if (World.TryFindNearestWithSight(Entity.GetGlobalPosition(), SightDistance, _cacheEnemies, SightMask) is Entity target)
+        else if (AiServices.TryFindNearestWithSight(World, Entity.GetGlobalPosition(), SightDistance, _cacheEnemies, SightMask) is Entity target)
         {
             return target.EntityId;
         }

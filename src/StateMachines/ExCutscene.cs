@@ -420,8 +420,8 @@ public class ExCutscene : CutsceneStateMachine
         save.RemoveCalendarEvent(library.Calendar.PickThingsWork);
         // The sword tutorial is completed and then requested again, which starts it fresh on the
         // island.
-        SaveServices.CompleteTutorial(Blackboards.Tutorial.Sword);
-        SaveServices.RequestTutorial(Blackboards.Tutorial.Sword);
+        SaveServices.CompleteTutorial(Core.Blackboards.Tutorial.Sword);
+        SaveServices.RequestTutorial(Core.Blackboards.Tutorial.Sword);
         
         save.HealPlayerInstantly(World, save.MaxHealthWithModifier);
         

@@ -676,7 +676,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
             footstep.RemoveDisableParticleSystem();
         }
         
-        Faction faction = actor.GetFaction();
+        var faction = actor.GetFaction();
         
         while(true)
         {

@@ -30,7 +30,7 @@ public class FindTeleporterOnServer : CutsceneStateMachine
     private IEnumerator<Wait> WaitUntilFound()
     {
         // Cutscene start
-        var player = FetchTarget("player")!;
+        var player = EntityServices.FetchTarget(Entity, World, "player")!;
         var staffReference = FetchReference<ArrowStaffOfDirectingReferenceComponent>();
 
         // The elevator is re-enabled only when a staff reference is found; otherwise the cutscene

@@ -128,18 +128,18 @@ namespace Road.StateMachines
 
                 while (true)
                 {
-                    FrameInput xaxis = Game.Input.GetFrameInput(FrameAction.MenuRight);
+                    VirtualAxis xaxis = Game.Input.GetAxis(MurderInputAxis.Ui);
                     // The horizontal value is only recorded on a frame that takes over the axis or
                     // when the stick is centered. Holding a direction therefore steps the quantity
                     // once, not every frame.
-                    if (xaxis.HijacksAxis() || xaxis.Vector2.X == 0)
+                    if (xaxis.PressedX || xaxis.Value.X == 0)
                     {
                         _lastXInput = xaxis.IntValue.X;
                     }
 
-                    FrameInput yaxis = Game.Input.GetFrameInput(FrameAction.MenuDown);
+                    VirtualAxis yaxis = Game.Input.GetAxis(MurderInputAxis.Ui);
 
-                    if (yaxis.PressedRepeat)
+                    if (yaxis.Tick.Y > 0)
                     {
                         SoundServices.Play(sounds.ShopMenuSound);
                         _leftMenuInfo.Select(_leftMenuInfo.Next());
@@ -148,14 +148,14 @@ namespace Road.StateMachines
                         _currentQuantity = 1;
                     }
 
-                    if (yaxis.ReleasedRepeat)
+                    if (yaxis.Tick.Y < 0)
                     {
                         SoundServices.Play(sounds.ShopMenuSound);
                         _leftMenuInfo.Select(_leftMenuInfo.Previous());
                         _currentQuantity = 1;
                     }
 
-                    FrameInput frameInput = Game.Input.GetFrameInput(FrameAction.MenuSelect);
+                    VirtualButton frameInput = Game.Input.GetOrCreateButton(MurderInputButtons.Submit);
                     // This assumes the chest is not empty when the shop opens. The loop leaves as
                     // soon as the last item is sold, so it never indexes an empty list after a
                     // purchase.
@@ -163,11 +163,11 @@ namespace Road.StateMachines
                     int price = selectedRuntimeItem.Item.Price;
                     // Affordability is checked for the whole quantity. With a price of 30, a
                     // quantity of 2 and 50 money, the confirm box logic is skipped this frame.
-                    if (price * _currentQuantity <= save.Money)
+                    if (price * _currentQuantity <= save.GoldPoints)
                     {
                         // IF we are not confirming that we want to buy an item, and the save has
                         // some money. Then we can start the confirmation.
-                        if (!_confirming && !frameInput.HijacksAccept(true))
+                        if (!_confirming && !frameInput.Down)
                         {
                             _confirming = true;
                             _showConfirmationStart = Game.NowUnscaled;
@@ -175,7 +175,7 @@ namespace Road.StateMachines
 
                         // The upper bound is integer division, so with 50 money and a price of 30
                         // the quantity stops at 1. A price of zero would divide by zero here.
-                        if (_confirming && _lastXInput > 0 && _currentQuantity < save.Money / price)
+                        if (_confirming && _lastXInput > 0 && _currentQuantity < save.GoldPoints / price)
                         {
                             SoundServices.Play(sounds.ShopQuantityChange);
                             _currentQuantity++;
@@ -198,7 +198,7 @@ namespace Road.StateMachines
                             if (Buy(save, selectedRuntimeItem))
                             {
                                 // We have bought the item, so we can cancel the confirm menu.
-                                SoundServices.Play(sounds.ShopConfirm);
+                                SoundServices.Play(sounds.ShopBuy);
 
                                 // Buying can remove the last stack from the chest, and then there
                                 // is nothing left to select, so the shop closes itself.
@@ -226,7 +226,7 @@ namespace Road.StateMachines
                             _pressedConfirmationStart = -1;
                             _confirming = false;
                         }
-                        else if (_confirming && frameInput.HijacksAccept(false))
+                        else if (_confirming && frameInput.Pressed)
                         {
                             _pressedConfirmationStart = Game.NowUnscaled;
                             SoundServices.Play(sounds.ShopConfirmSelected);
@@ -238,8 +238,8 @@ namespace Road.StateMachines
                     }
 
                     // Pressed to go back?
-                    FrameInput closeInput = Game.Input.GetFrameInput(FrameAction.MenuCancel);
-                    FrameInput submitInput = Game.Input.GetFrameInput(FrameAction.Submit);
+                    VirtualButton closeInput = Game.Input.GetOrCreateButton(MurderInputButtons.Cancel);
+                    VirtualButton submitInput = Game.Input.GetOrCreateButton(MurderInputButtons.Submit);
                     // While the confirm box is open, Submit is ignored so it cannot close the
                     // whole shop. Cancel backs out of the box first and only closes the shop on a
                     // second press.
@@ -434,7 +434,7 @@ namespace Road.StateMachines
             // row.
             int memory = _leftMenuInfo.Selection;
             // Up to 8 rows are visible at a time.
-            _leftMenuInfo = MenuServices.CreateMenuInfo(_runtimeItems.Select(i => i.Metadata.Name), 8);
+            _leftMenuInfo = MenuServices.CreateMenuInfo(_runtimeItems.Select(i => i.UpperCaseName), 8);
             _leftMenuInfo.Select(memory);
         }
 

@@ -98,8 +98,7 @@ public class HunterFionaClashFullCutscene : StateMachine
         });
 
         // Shake is set again every frame, so it lasts as long as the draw is attached.
-        render.Camera.ShakeIntensity = 0.5f;
-        render.Camera.ShakeTime = 1f;
+        render.Camera.Shake(0.5f, 1f);
 
         // Safe bounds is for editor
         render.GameUiBatch.DrawRectangle(render.Camera.SafeBounds, Palette.Colors[1] * 0.5f);

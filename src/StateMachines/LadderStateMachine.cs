@@ -138,7 +138,7 @@ namespace Road.StateMachines
                         break;
                     }
 
-                    var input = Game.Input.GetAxis(Input.GameInputAxis.ClimbVertical).Value;
+                    var input = Game.Input.GetAxis(Road.Core.Input.InputAxis.Movement).Value;
                     // A negative axis Y means up, matching screen coordinates where up is smaller
                     // Y.
                     if (input.Y < 0)

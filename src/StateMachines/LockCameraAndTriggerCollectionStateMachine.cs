@@ -75,11 +75,12 @@ public class LockCameraAndTriggerCollectionStateMachine : CutsceneStateMachine
         // Pan to targets
         foreach (TargetInteractionInfo info in LockTargets)
         {
+            Entity target;
             try
             {
-                // GetEntityWith throws when no name matches (case-insensitive); the lookup only
-                // verifies the target exists, and missing ones are skipped.
-                Entity target = World.GetEntityWith<NameComponent>(t => (info.Target.AsSpan().Equals(t.Name, StringComparison.InvariantCultureIgnoreCase)));
+                // GetEntityWith throws when no name matches (case-insensitive); missing ones are
+                // skipped.
+                target = World.GetEntityWith<NameComponent>(t => (info.Target.AsSpan().Equals(t.Name, StringComparison.InvariantCultureIgnoreCase)));
             }
             catch (Exception)
             {
@@ -87,8 +88,7 @@ public class LockCameraAndTriggerCollectionStateMachine : CutsceneStateMachine
                 continue;
             }
 
-            // The camera follows by name, not by the found entity.
-            cameraEntity.SetCameraFollow(true, CameraStyle.Loose, info.Target);
+            cameraEntity.SetCameraFollow(true, CameraStyle.Loose, target);
             yield return Wait.ForSeconds(info.WaitSeconds);
             foreach (IInteractiveComponent a in info.InteractOnLock)
             {

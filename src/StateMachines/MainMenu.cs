@@ -216,7 +216,7 @@ public partial class MainMenu : StateMachine
             yield return Wait.NextFrame;
             // Either Confirm or the interface button dismisses the prompt. It is consumed so the
             // menu does not also receive it.
-            if (Game.Input.PressedAndConsume(InputButtons.Submit) || Game.Input.PressedAndConsume(PlayerButtons.Interface))
+            if (Game.Input.PressedAndConsume(InputButtons.Submit) || Game.Input.PressedAndConsume(InputButtons.Interface))
             {
                 prefs.PressedStart = true;
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().MainMenu.LogoClick);

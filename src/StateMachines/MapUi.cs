@@ -31,7 +31,7 @@ namespace Road.StateMachines;
 /// <summary>
 /// Map cursor over the known places. It owns the map mask and frees it in Dispose.
 /// </summary>
-public class MapUi : IDisposable
+public partial class MapUi : IDisposable
 {
     /// <summary>
     /// Falls back to World_Village when the selection is past the end of the list, for example when

@@ -83,7 +83,7 @@ public class MonsterHarmless : EnemyStateMachine
             // entity with a threat.
             if (_isIdle)
             {
-                Entity? target = World.GetValidTarget(attackedBy.Attacker);
+                Entity? target = AiServices.GetValidTarget(World, attackedBy.Attacker);
                 if (target is not null && target.HasThreat())
                 {
                     _target = attackedBy.Attacker;
@@ -98,7 +98,7 @@ public class MonsterHarmless : EnemyStateMachine
     {
         _isIdle = false;
 
-        var targetEntity = World.GetValidTarget(_target);
+        var targetEntity = AiServices.GetValidTarget(World, _target);
         // The knockback of 240 points away from the target, or there is none when no target
         // exists.
         Vector2 direction = targetEntity is not null ?
@@ -177,7 +177,7 @@ public class MonsterHarmless : EnemyStateMachine
         _isIdle = false;
 
         var targetPosition = Entity.GetGlobalPosition().ToPoint();
-        World.Alert(targetPosition, siblingsRange: 64, _target);
+        AiServices.Alert(World, targetPosition, 64, _target);
 
         float updatePathtime = 0;
         float maxPatience = 50;
@@ -187,7 +187,7 @@ public class MonsterHarmless : EnemyStateMachine
         {
             yield return Wait.NextFrame;
 
-            var target = World.GetValidTarget(_target);
+            var target = AiServices.GetValidTarget(World, _target);
             if (target is not null)
             {
                 targetPosition = target.GetGlobalPosition().ToPoint();

@@ -81,7 +81,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
         yield return Wait.NextFrame;
 
         // See if we're next to Gunter.
-        Entity? gunter = World.FindEntityWithNpcId(NpcId.Gunter);
+        Entity? gunter = NpcServices.FindEntityWithNpcId(World, NpcId.Gunter);
         // Gunter only joins when active and within a distance of 2 of the player; otherwise the
         // nap is solo.
         if (gunter != null && gunter.IsActive && IsCloseBy(player, gunter, 2))
@@ -131,7 +131,7 @@ public class MugsBreakCutscene : CutsceneStateMachine
     {
         // Gunter's anchor is read from the parent entity, so this state needs one.
         Entity myEntity = Entity.TryFetchParent()!;
-        Entity? gunter = World.FindEntityWithNpcId(NpcId.Gunter);
+        Entity? gunter = NpcServices.FindEntityWithNpcId(World, NpcId.Gunter);
 
         if (myEntity is null || gunter == null)
         {

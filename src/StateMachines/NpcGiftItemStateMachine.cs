@@ -195,7 +195,7 @@ public partial class NpcGiftItemStateMachine : CutsceneStateMachine
             }
 
             // Exit
-            if (Game.Input.PressedAndConsume(InputButtons.Cancel) || Game.Input.GetAxis(PlayerInput.Axis.Pointer).Pressed)
+            if (Game.Input.PressedAndConsume(InputButtons.Cancel) || Game.Input.GetAxis(InputAxis.Pointer).Pressed)
             {
                 break;
             }

@@ -90,11 +90,18 @@ public partial class OptionsStateMachine
     }
 
     /// <summary>
-    /// Loads the input bindings kept in the preferences, so the menu starts from what was saved.
+    /// Loads the rows of the tab the menu is on from the saved preferences, so Update starts from
+    /// what was saved and has rows to compare against.
     /// </summary>
     private void LoadSave()
     {
-        Game.Input.LoadFromPreferences(Game.Preferences);
+        _optionsMenu = (OptionsTabs)_tabsMenu.Index switch
+        {
+            OptionsTabs.SoundTab => GetSoundOptions(),
+            OptionsTabs.VideoTab => GetVideoOptions(),
+            OptionsTabs.GameplayTab => GetGameplayOptions(),
+            _ => GetGeneralOptionsMainMenu()
+        };
     }
 
     /// <summary>

@@ -228,7 +228,7 @@ public partial class OptionsStateMachine : StateMachine
             if (videoResolutions.Length == 0)
             {
                 RoadGame.Preferences.SetFullScreen(false);
-                RoadGame.Game.CommitPreferences();
+                Game.CommitPreferences();
             }
             // This is re-read because the fallback above may have changed preferences.
             currentResolution = RoadGame.Preferences.CurrentResolutionOption;
@@ -243,7 +243,7 @@ public partial class OptionsStateMachine : StateMachine
                     displayMode,
                     out ResolutionData nativeResolution);
                 RoadGame.Preferences.CurrentResolutionOption = currentResolution = nativeResolution.ToString();
-                RoadGame.Game.CommitPreferences();
+                Game.CommitPreferences();
             }
         }
 
@@ -308,7 +308,7 @@ public partial class OptionsStateMachine : StateMachine
 
             // The callback takes an index into `options`, which has no leading blank row, while
             // the menu rows are shifted by one.
-            MurderMenuHelpers.IncreaseIndexOnFloatOption(_optionsMenu, index => options[index].Float is not null);
+            MurderMenuHelpers.IncreaseIndexOnFloatOption(ref _optionsMenu, index => options[index].Float is not null);
 
             // Index 0 is the title row, so the scan starts at 1. Tabs with cycling settings keep
             // fixed padding and horizontal tabs. Other tabs fit the padding to the screen width.
@@ -397,11 +397,11 @@ public partial class OptionsStateMachine : StateMachine
                                 case (int)GeneralOptions.SendCrashReports:
                                     RoadGame.ChangePreferences(preferences =>
                                     {
-                                        preferences.ChangeSendCrashData(!preferences.SendCrashData);
+                                        preferences.SetSendCrashData(!preferences.SendCrashData);
                                     });
                                     _optionsMenu.SetEntrySound(OptionSound.Submit, _optionsMenu.Index);
                                     _optionsMenu.PlaySfx();
-                                    RoadGame.SendMessage(new RefreshPreferencesMessage());
+                                    Game.SendMessage(new RefreshPreferencesMessage());
                                     break;
                                 case (int)GeneralOptions.Language:
                                     // Moves forward one language. Vaporwave is skipped while local
@@ -409,7 +409,7 @@ public partial class OptionsStateMachine : StateMachine
                                     LanguageId next = Game.Data.PickLanguage(
                                         RoadGame.Preferences.Language, 1, ignoreLanguages: RoadGame.Preferences.LocalMP == true ? [LanguageId.Vaporwave] : []
                                         );
-                                    RoadGame.ChangePreferences(preferences => preferences.ChangeLanguage(next));
+                                    RoadGame.ChangePreferences(preferences => preferences.SetLanguage(next));
                                     _optionsMenu.SetEntrySound(OptionSound.Submit, _optionsMenu.Index);
                                     // The label is read again after ChangeLanguage, so the row
                                     // shows the new language's own name.
@@ -447,12 +447,12 @@ public partial class OptionsStateMachine : StateMachine
                     if (_optionsMenu.Options[_optionsMenu.Index].Float is not null)
                     {
                         int direction = 0;
-                        if (Game.Input.RepeatedPressed(Buttons.Left))
+                        if (Game.Input.GetAxis(InputAxis.Ui).Tick.X < 0)
                         {
                             direction = -1;
                         }
                         // If both directions repeat on the same frame, Right wins.
-                        if (Game.Input.RepeatedPressed(Buttons.Right))
+                        if (Game.Input.GetAxis(InputAxis.Ui).Tick.X > 0)
                         {
                             direction = 1;
                         }
@@ -480,13 +480,13 @@ public partial class OptionsStateMachine : StateMachine
                                 switch (_optionsMenu.Options[_optionsMenu.Index].Label)
                                 {
                                     case var n when n == RoadGame.Resources.Menu.Everything:
-                                        preferences.ChangeAllVolume(value); break;
+                                        preferences.SetAllVolume(value); break;
                                     case var n when n == RoadGame.Resources.Menu.Sound:
-                                        preferences.ChangeSoundVolume(value); break;
+                                        preferences.SetSoundVolume(value); break;
                                     case var n when n == RoadGame.Resources.Menu.Music:
-                                        preferences.ChangeMusicVolume(value); break;
+                                        preferences.SetMusicVolume(value); break;
                                     case var n when n == RoadGame.Resources.Menu.Voice:
-                                        preferences.ChangeVoiceVolume(value); break;
+                                        preferences.SetVoiceVolume(value); break;
                                 }
                                 // Normalize runs after every volume change, inside the same
                                 // preference update.
@@ -506,7 +506,7 @@ public partial class OptionsStateMachine : StateMachine
                             SaveData();
                         }
                     }
-                    else if (Game.Input.Pressed(Buttons.Right))
+                    else if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X > 0)
                     {
                         switch ((OptionsTabs)_tabsMenu.Index)
                         {
@@ -525,7 +525,7 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.SetChecked(control, !currentFullscreen);
                                             RoadGame.ChangePreferences(preferences =>
                                             {
-                                                preferences.ChangeFullscreen(!currentFullscreen);
+                                                preferences.SetFullScreen(!currentFullscreen);
                                             });
                                             _optionsMenu.SetEntrySound(OptionSound.Submit, control);
                                             _optionsMenu.PlaySfx();
@@ -549,7 +549,7 @@ public partial class OptionsStateMachine : StateMachine
                                                     // With no fullscreen modes available, fullscreen is
                                                     // undone at once and no Resolution row is added.
                                                     RoadGame.Preferences.SetFullScreen(false);
-                                                    RoadGame.Game.CommitPreferences();
+                                                    Game.CommitPreferences();
 
                                                     _optionsMenu = _optionsMenu with
                                                     {
@@ -575,7 +575,7 @@ public partial class OptionsStateMachine : StateMachine
                                             // Right steps forward and Left steps back. Both wrap
                                             // around the ends of the table.
                                             SettingData next = ChooseNextSetting(_scalingSettings, _optionsMenu.Options[control].Setting, 1);
-                                            RoadGame.ChangePreferences(preferences => preferences.ChangeScalingKind((ScalingKind)next.Scaling));
+                                            RoadGame.ChangePreferences(preferences => preferences.SetScalingKind((ScalingKind)next.Scaling));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -590,7 +590,7 @@ public partial class OptionsStateMachine : StateMachine
                                             int control = (int)VideoOptions.ShaderQuality + 1;
                                             SettingData next = ChooseNextSetting(_shaderQualitySettings, _optionsMenu.Options[control].Setting, 1);
                                             RoadGame.ChangePreferences(preferences =>
-                                            preferences.ChangeShaderQuality((ShaderQuality)next.Shader!));
+                                            preferences.SetShaderQuality((ShaderQuality)next.Shader!));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -613,7 +613,7 @@ public partial class OptionsStateMachine : StateMachine
                                             // The resolution is written and committed directly
                                             // instead of through ChangePreferences.
                                             RoadGame.Preferences.CurrentResolutionOption = next.Label;
-                                            RoadGame.Game.CommitPreferences();
+                                            Game.CommitPreferences();
 
                                             _optionsMenu = _optionsMenu with
                                             {
@@ -648,7 +648,7 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.PlaySfx(false);
                                             int control = (int)GameplayOptions.TextSpeed + 1;
                                             SettingData next = ChooseNextSetting(_textSpeedSettings, _optionsMenu.Options[control].Setting, 1);
-                                            RoadGame.ChangePreferences(preferences => preferences.TextSpeed = next.Float!.Value);
+                                            RoadGame.ChangePreferences(preferences => preferences.SetTextSpeedMultiplier(next.Float!.Value));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -679,8 +679,8 @@ public partial class OptionsStateMachine : StateMachine
 
                                                 // The result of TryGetActiveSlot is not checked, so
                                                 // slot keeps whatever value the call left.
-                                                RoadGame.Game.Data.TryGetActiveSlot(out int slot);
-                                                RoadGame.Game.Input.ShakeController(slot, intensity, 0.5f);
+                                                Game.Data.TryGetActiveSlot(out int slot);
+                                                Game.Input.ShakeController(slot, intensity, 0.5f);
                                             }
                                         }
                                         break;
@@ -704,7 +704,7 @@ public partial class OptionsStateMachine : StateMachine
                                 break;
                         }
                     }
-                    else if (Game.Input.Pressed(Buttons.Left))
+                    else if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X < 0)
                     {
                         switch ((OptionsTabs)_tabsMenu.Index)
                         {
@@ -721,7 +721,7 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.SetChecked(control, !currentFullscreen);
                                             RoadGame.ChangePreferences(preferences =>
                                             {
-                                                preferences.ChangeFullscreen(!currentFullscreen);
+                                                preferences.SetFullScreen(!currentFullscreen);
                                             });
                                             _optionsMenu.SetEntrySound(OptionSound.Submit, control);
                                             _optionsMenu.PlaySfx();
@@ -741,7 +741,7 @@ public partial class OptionsStateMachine : StateMachine
                                                 else
                                                 {
                                                     RoadGame.Preferences.SetFullScreen(false);
-                                                    RoadGame.Game.CommitPreferences();
+                                                    Game.CommitPreferences();
 
                                                     _optionsMenu = _optionsMenu with
                                                     {
@@ -765,7 +765,7 @@ public partial class OptionsStateMachine : StateMachine
                                             // Cycling left from the first entry wraps to the last
                                             // one. For example, Auto goes to 3x.
                                             SettingData next = ChooseNextSetting(_scalingSettings, _optionsMenu.Options[control].Setting, -1);
-                                            RoadGame.ChangePreferences(preferences => preferences.ChangeScalingKind((ScalingKind)next.Scaling!));
+                                            RoadGame.ChangePreferences(preferences => preferences.SetScalingKind((ScalingKind)next.Scaling!));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -780,7 +780,7 @@ public partial class OptionsStateMachine : StateMachine
                                             int control = (int)VideoOptions.ShaderQuality + 1;
                                             SettingData next = ChooseNextSetting(_shaderQualitySettings, _optionsMenu.Options[control].Setting, -1);
                                             RoadGame.ChangePreferences(preferences =>
-                                            preferences.ChangeShaderQuality((ShaderQuality)next.Shader!));
+                                            preferences.SetShaderQuality((ShaderQuality)next.Shader!));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -797,7 +797,7 @@ public partial class OptionsStateMachine : StateMachine
                                             SettingData next = ChooseNextSetting(resolutions, _optionsMenu.Options[_optionsMenu.Index].Setting, -1);
 
                                             RoadGame.Preferences.CurrentResolutionOption = next.Label;
-                                            RoadGame.Game.CommitPreferences();
+                                            Game.CommitPreferences();
 
                                             _optionsMenu = _optionsMenu with
                                             {
@@ -832,7 +832,7 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.PlaySfx(false);
                                             int control = (int)GameplayOptions.TextSpeed + 1;
                                             SettingData next = ChooseNextSetting(_textSpeedSettings, _optionsMenu.Options[control].Setting, -1);
-                                            RoadGame.ChangePreferences(preferences => preferences.TextSpeed = next.Float!.Value);
+                                            RoadGame.ChangePreferences(preferences => preferences.SetTextSpeedMultiplier(next.Float!.Value));
                                             _optionsMenu = _optionsMenu with
                                             {
                                                 Options = MurderMenuHelpers.SetActive(_optionsMenu.Options, index: control, visibleLabel: next.Label)
@@ -857,8 +857,8 @@ public partial class OptionsStateMachine : StateMachine
                                             {
                                                 float intensity = Math.Clamp(next.Float >= 2 ? 1 / next.Float!.Value : next.Float!.Value, .15f, 1);
 
-                                                RoadGame.Game.Data.TryGetActiveSlot(out int slot);
-                                                RoadGame.Game.Input.ShakeController(slot, intensity, 0.5f);
+                                                Game.Data.TryGetActiveSlot(out int slot);
+                                                Game.Input.ShakeController(slot, intensity, 0.5f);
                                             }
                                         }
                                         break;
@@ -892,18 +892,8 @@ public partial class OptionsStateMachine : StateMachine
                         _optionsMenu.SetSelectable(false);
                         _tabsMenu.PlaySfx(true);
 
-                        // Returns to whichever menu opened the options. In game, that is the pause
-                        // menu for the selected save slot, or slot 0 if none is selected.
-                        if (this.IsPlayingGame)
-                        {
-                            var selectedSlot = World.TryGetUnique<SelectedSaveSlotComponent>()?.Slot ?? 0;
-                            yield return RoadServices.FetchViewMenu().OpenMenu(RoadGame.StateMachines.StartPauseMenu(selectedSlot), fade: true).WaitUntilDone();
-                        }
-                        else
-                        {
-                            yield return RoadServices.FetchViewMenu().OpenMenu(RoadGame.StateMachines.StartMainMenu(), fade: true).WaitUntilDone();
-                        }
-                        // Ends this machine after the next menu has opened.
+                        // Ends this machine: the menu that opened the options (the pause menu or
+                        // the main menu) waits for it to end and then takes over again.
                         yield break;
                     }
                 }
@@ -912,11 +902,11 @@ public partial class OptionsStateMachine : StateMachine
                 _optionsMenu.SetSelectable(false);
                 // Navigation is checked after the action handlers, so one frame can change a value
                 // and also move the focus.
-                if (Game.Input.RepeatedPressed(Buttons.Up))
+                if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y < 0)
                 {
                     _optionsMenu.MoveY(-1);
                 }
-                else if (Game.Input.RepeatedPressed(Buttons.Down))
+                else if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y > 0)
                 {
                     _optionsMenu.MoveY(1);
                 }
@@ -938,7 +928,7 @@ public partial class OptionsStateMachine : StateMachine
                     {
                         // Once a skip direction is chosen it stays the same. This stops the loop
                         // from going back and forth between two blank rows.
-                        if (Game.Input.RepeatedPressed(Buttons.Down) || (skipDirection > 0))
+                        if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y > 0 || (skipDirection > 0))
                         {
                             skipDirection = 1;
                             _optionsMenu.Index = (_optionsMenu.Index + 1) % _optionsMenu.Options.Length;

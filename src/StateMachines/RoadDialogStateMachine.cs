@@ -36,7 +36,7 @@ public class RoadDialogStateMachine : DialogStateMachine
         using var ___ = new TalkContextTracker(situation.Character);
 
         // Records "none" when the situation has no name.
-        SaveServices.RecordJourney(ThirdParty.JourneyKind.TalkStart, situation.Situation ?? "none");
+        SaveServices.RecordJourney(ThirdParty.JourneyKind.Talk, situation.Situation ?? "none");
         
         yield return Wait.ForRoutine(Talk());
     }

@@ -116,7 +116,7 @@ namespace Road.StateMachines
                 var database = LibraryServices.GetUiSkin();
                 warning = new InteractionUiWarningMessage(database.NotAllowed.Guid)
                 {
-                    BlinkingText = Interaction.Warning_OnWater
+                    BlinkingText = RoadGame.Resources.Interaction.Warning_OnWater
                 };
                 return false;
             }

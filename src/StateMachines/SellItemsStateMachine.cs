@@ -297,10 +297,10 @@ public class SellItemsStateMachine : StateMachine
                 
                 // Throws if the menu index is past the end of the list.
                 var item = sellItems[index];
-                int amount = item.Available;
+                int amount = item.Quantity;
                 // With one item or none, the whole stack moves and both menus jump to their next
                 // enabled option.
-                if (item.Available <= 1)
+                if (item.Quantity <= 1)
                 {
                     // We are selling the last of the item in our inventory / location.
                     sellMenu.Index = sellMenu.NextAvailableOption(1, 5);
@@ -312,12 +312,12 @@ public class SellItemsStateMachine : StateMachine
                     var selection = _sellItems[index];  
                     // A stack of more than one moves about half, rounded up. For example 5 / 1.8 =
                     // 2.78, which becomes 3.
-                    amount = Calculator.RoundToInt(Math.Ceiling(item.Available / 1.8f));
+                    amount = Calculator.RoundToInt(Math.Ceiling(item.Quantity / 1.8f));
 
                     if (browsingPlayer)
                     {
                         var playerItem = _playerItems[index];
-                        playerItem.Available -= amount;
+                        playerItem.Quantity -= amount;
                         _playerItems[index] = playerItem;
                         
                         bool inserted = false;
@@ -326,9 +326,9 @@ public class SellItemsStateMachine : StateMachine
                             var sellItem = _sellItems[i];
                             // Merges into a stack with the same Guid, and otherwise appends a new
                             // entry.
-                            if (sellItem.Guid == selection.Guid)
+                            if (sellItem.AssetGuid == selection.AssetGuid)
                             {
-                                sellItem.Available += amount;
+                                sellItem.Quantity += amount;
                                 _sellItems[i] = sellItem;
                                 inserted = true;
                                 break;
@@ -337,13 +337,13 @@ public class SellItemsStateMachine : StateMachine
                         
                         if (!inserted)
                         {
-                            _sellItems.Add(selection with { Available = amount });
+                            _sellItems.Add(selection with { Quantity = amount });
                         }
                     }
                     else
                     {
                         var sellItem = _sellItems[index];
-                        sellItem.Available -= amount;
+                        sellItem.Quantity -= amount;
                         _sellItems[index] = sellItem;
                         
                         // Find the player one
@@ -352,9 +352,9 @@ public class SellItemsStateMachine : StateMachine
                         for (int i = 0; i < _playerItems.Count; ++i)
                         {
                             var playerItem = _playerItems[i];
-                            if (playerItem.Guid == selection.Guid)
+                            if (playerItem.AssetGuid == selection.AssetGuid)
                             {
-                                playerItem.Available += amount;
+                                playerItem.Quantity += amount;
                                 _playerItems[i] = playerItem;
                                 inserted = true;
                                 break;
@@ -363,7 +363,7 @@ public class SellItemsStateMachine : StateMachine
                         
                         if (!inserted)
                         {
-                            _playerItems.Add(selection with { Available = amount });
+                            _playerItems.Add(selection with { Quantity = amount });
                         }
                     }
                 }

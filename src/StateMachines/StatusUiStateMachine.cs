@@ -110,9 +110,7 @@ public abstract class StatusUiStateMachine : Bang.StateMachines.StateMachine
         render.GameUiBatch.Draw9Slice(skin.NpcMenuUi.ChoicesTitle, new IntRectangle(new Point(titleRenderPosition.X, titleRenderPosition.Y + 1), new(nameWidth, nameHeight)), new DrawInfo(0.75f) { Color = Color.White * fade, Origin = new(0.5f, 0) });
 
         var selectionOrigin = menuPosition - new Point(0, sizeOfTitle + (titleHeight > 8 ? 1 : 0));
-        var menuStyle = skin.BasicMenuStyle;
-        menuStyle.Origin = new(0, 0.5f);
-        menuStyle.ExtraVerticalSpace = titleHeight > 8 ? 4 : 7;
+        var menuStyle = skin.BasicMenuStyle with { Origin = new(0, 0.5f), ExtraVerticalSpace = titleHeight > 8 ? 4 : 7 };
         Point menuOrigin = new(bgPosition.X + 37, selectionOrigin.Y);
         var drawInfo = render.GameUiBatch.DrawVerticalMenu(ref menuOrigin, ref menuStyle, ref _menuInfo, 0.72f);
 

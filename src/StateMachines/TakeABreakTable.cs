@@ -84,7 +84,7 @@ public class TakeABreakTable : StateMachine
                 var takeBreakUi = World.AddEntity(new IComponent[]
                 {
                     new StateMachineComponent<TakeABreakUi>(new TakeABreakUi(Entity.EntityId) { LinkedChest = _linkedChest, StartingActivities = _startingActivities }),
-                    new UiComponent()
+                    new RenderUiComponent()
                 });
                 if (Entity.TryGetBreakActivityId() is BreakActivityIdComponent breakActivityId)
                 {

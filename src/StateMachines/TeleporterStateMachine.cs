@@ -280,7 +280,7 @@ public partial class TeleporterStateMachine : StateMachine
             // check still runs on that frame.
             if (lastSelected != _map!.SelectedPlace)
             {
-                _map.TargetArea = _map.SelectedPlace.GetMapAreaForPlace();
+                _map.TargetArea = MapServices.GetMapAreaForPlace(_map.SelectedPlace);
             }
 
             if (Game.Input.Pressed(CancelButton) || Game.Input.Pressed(MenuButton))

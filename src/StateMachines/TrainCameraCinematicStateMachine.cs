@@ -600,7 +600,7 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
         // Buffs are cleared before the trauma buff is added further down, so the only buff the
         // player carries home is the new one.
         save.RemoveAllTimeSensitiveBuffs(World, true);
-        SaveServices.SetGameplayValue(nameof(SaveProperties.SawNeverway), true);
+        SaveServices.SetGameplayValue(nameof(Road.Core.Dialogs.GameplayBlackboard.SawNeverway), true);
 
         var trains = World.GetEntitiesWith(typeof(MovingTrainComponent));
         foreach (var train in trains)

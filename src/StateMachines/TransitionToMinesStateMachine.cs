@@ -13,6 +13,7 @@ using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Core;
+using Road.Core.Input;
 using Road.Messages;
 using Road.Services;
 using System.Numerics;
@@ -131,7 +132,7 @@ namespace Road.StateMachines
                     break;
                 }
 
-                if (_places.Canceled || Game.Input.Pressed(GameButtons.UI_World) || Game.Input.Pressed(GameButtons.UI_Map))
+                if (_places.Canceled || Game.Input.Pressed(InputButtons.UI_World) || Game.Input.Pressed(InputButtons.UI_Map))
                 {
                     break;
                 }
@@ -216,8 +217,7 @@ namespace Road.StateMachines
 
             // Draw the menu of places
             var offsetVoteMenu = newPoint + new Point(0, 2);
-            var menuStyleCentered = skin.BasicMenuStyle;
-            menuStyleCentered.Origin = new(0.5f, 0);
+            var menuStyleCentered = skin.BasicMenuStyle with { Origin = new(0.5f, 0) };
 
             render.UiBatch.DrawVerticalMenu(ref offsetVoteMenu, ref menuStyleCentered, ref _places);
         }

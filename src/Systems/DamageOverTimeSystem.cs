@@ -40,7 +40,7 @@ internal class DamageOverTimeSystem : IFixedUpdateSystem
             }
 
             // Each tick lands once the invulnerability of the previous one has worn off.
-            if (!entity.HasTemporaryInvulnerability())
+            if (entity.TryGetTemporaryInvulnerability() is not { HasExpired: false })
             {
                 int attacker = source.TryGetOwner()?.Owner ?? source.EntityId;
                 entity.SendDamageReceivedMessage(attacker, entity.EntityId, source.GetGlobalPosition(), dealer.Info);

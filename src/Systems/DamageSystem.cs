@@ -39,7 +39,7 @@ internal class DamageSystem : IMessagerSystem
     public void OnMessage(World world, Entity entity, IMessage message)
     {
         DamageReceivedMessage damage = (DamageReceivedMessage)message;
-        if (entity.HasTemporaryInvulnerability())
+        if (entity.TryGetTemporaryInvulnerability() is { HasExpired: false })
         {
             return;
         }

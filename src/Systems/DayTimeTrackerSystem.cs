@@ -128,7 +128,7 @@ namespace Road.Systems
                     player.SendIsMidnightMessage();
 
                     SaveServices.SetGameplayValue(nameof(GameplayBlackboard.IsMidnight), true);
-                    SaveServices.SetSoundValue(SoundBlackboardVariables.TimeOfDay, TimeOfDay.Night);
+                    SaveServices.SetSoundValue(nameof(SoundBlackboard.TimeOfDay), TimeOfDay.Night);
                 }
             }
             else if (save.GameplayBlackboard.IsMidnight)
@@ -187,7 +187,7 @@ namespace Road.Systems
             }
             if (save.SoundBlackboard.TimeOfDay != timeOfDay)
             {
-                SaveServices.SetSoundValue(SoundBlackboardVariables.TimeOfDay, timeOfDay);
+                SaveServices.SetSoundValue(nameof(SoundBlackboard.TimeOfDay), timeOfDay);
             }
         }
 

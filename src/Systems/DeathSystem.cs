@@ -163,7 +163,7 @@ class DeathSystem : IMessagerSystem
             bool isLowOnHealth = save.Health <= 1;
 
             // Always track enemy kill, in-case a future trophy cares for them. 
-            ThreatKind kind = root.TryGetIsEnemy()?.Threat ?? ThreatKind.Unknown;
+            ThreatKind kind = root.TryGetIsEnemy()?.Threat ?? ThreatKind.Common;
             // This check only matters for enemy kills; wasEnemy short-circuits it when nothing was
             // killed by the player.
             bool isNearbyEnemyAlive = wasEnemy && player is not null && CombatServices.IsNearbyEnemyAlive(world, player, root.EntityId);

@@ -1,3 +1,4 @@
+using Murder.Services;
 using Bang.Entities;
 using Bang;
 using Bang.Contexts;
@@ -60,7 +61,7 @@ namespace Road.Systems
                 // Rounding to two decimals limits the precision of the value written to the
                 // parameter.
                 sample = float.Round(sample, 2);
-                SaveServices.TrySetValue(params_.Parameter, sample);
+                SoundServices.SetGlobalParameter(params_.Parameter, sample);
             }
         }
     }

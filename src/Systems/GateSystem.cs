@@ -1,3 +1,4 @@
+using Murder.Core.Physics;
 using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;
@@ -36,15 +37,15 @@ namespace Road.Systems
                     case Murder.Core.Orientation.Down:
                         // The box is 8 pixels deep across the gate, and Size sets its length along
                         // it.
-                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, (int)gate.Size, 8), (int)Layers.Walls, Murder.Core.Graphics.Color.Green);
+                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, (int)gate.Size, 8), CollisionLayersBase.SOLID, Murder.Core.Graphics.Color.Green);
                         break;
 
                     case Murder.Core.Orientation.Right:
-                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, 8, (int)gate.Size), (int)Layers.Walls, Murder.Core.Graphics.Color.Green);
+                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, 8, (int)gate.Size), CollisionLayersBase.SOLID, Murder.Core.Graphics.Color.Green);
                         break;
 
                     case Murder.Core.Orientation.DownRight:
-                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, (int)gate.Size, (int)gate.Size), (int)Layers.Walls, Murder.Core.Graphics.Color.Green);
+                        entity.SetCollider(new Murder.Core.Geometry.BoxShape(Vector2.One * 0.5f, Murder.Core.Geometry.Point.Zero, (int)gate.Size, (int)gate.Size), CollisionLayersBase.SOLID, Murder.Core.Graphics.Color.Green);
                         break;
                 }
             }
@@ -132,7 +133,7 @@ namespace Road.Systems
             {
                 // The collider is reset to a default box and not rebuilt from the gate's
                 // orientation.
-                entity.SetCollider(new Murder.Core.Geometry.BoxShape(), (int)Layers.Walls, Murder.Core.Graphics.Color.Green);
+                entity.SetCollider(new Murder.Core.Geometry.BoxShape(), CollisionLayersBase.SOLID, Murder.Core.Graphics.Color.Green);
             }
         }
 

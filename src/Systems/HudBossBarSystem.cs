@@ -38,12 +38,12 @@ public class HudBossBarSystem : IMurderRenderSystem
     public void Draw(RenderContext render, Context context)
     {
         // Only the first entity is used, so with several bosses in view the others get no bar.
-        var imAsset = ((Observer)context).Entities;
+        var imAsset = context.Entities;
 
         if (imAsset.Length == 0)
             return;
 
-        var bossEntity = ((Observer)context).Entities[0];
+        var bossEntity = context.Entities[0];
 
         if (!bossEntity.IsInCamera(context.World))
             return;

@@ -1,3 +1,4 @@
+using Blackboards = Road.Core.Blackboards;
 using Bang;
 using Bang.Components;
 using Bang.Contexts;

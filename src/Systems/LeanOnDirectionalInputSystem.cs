@@ -191,7 +191,7 @@ public class LeanOnDirectionalInputSystem : IUpdateSystem
             }
 
             var animation = LibraryServices.TryGetAnimation(leanComponent.Animation);
-            player.PlayAnimationOverload(leanComponent.Animations, properties, animation:animation);
+            player.PlayAnimationOverload(leanComponent.Animations, properties, customSprite: animation);
 
             if (isLoop)
             {

@@ -20,7 +20,7 @@ class RoadMapInitializerSystem : MapInitializerSystem
             return;
 
         // Process
-        if (properties.Kind == FloorKind.None)
+        if (properties.Kind == FloorKind.Default)
             return;
 
         map.SetFloorAt(x, y, (int)properties.Kind);

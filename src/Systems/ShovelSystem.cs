@@ -1,3 +1,4 @@
+using Road.Core;
 using Bang;
 using Bang.Components;
 using Bang.Contexts;
@@ -71,7 +72,7 @@ namespace Road.Systems
 
             // Only grass can be dug. On any other floor the preview is destroyed and the candidate
             // is cleared, so a new one is made when the player comes back to grass.
-            if (map.FloorAt(pointToCheck) != (int)TilesetLayer.Grass)
+            if (map.FloorAt(pointToCheck) != (int)FloorKind.Grass)
             {
                 if (plantTileCandidateComponent is PlantTileCandidateComponent plantTileCandidateComponentValue)
                 {

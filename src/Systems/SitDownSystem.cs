@@ -1,3 +1,4 @@
+using Road.Core.Input;
 using Bang;
 using Bang.Components;
 using Bang.Contexts;
@@ -145,7 +146,7 @@ namespace Road.Systems
                 return false;
             }
 
-            Vector2 direction = Game.Input.GetAxis(GameButton.Movement).Value;
+            Vector2 direction = Game.Input.GetAxis(InputAxis.Movement).Value;
             if (direction.HasValue())
             {
                 Direction currentDirection = DirectionHelper.FromVectorWith4Directions(direction);

@@ -61,7 +61,7 @@ internal class TextBalloonReactionSystem : IStartupSystem, IReactiveSystem
             Entity? monologueEntity;
             switch (reactWithDialogueComponent.Kind)
             {
-                case ReactWithDialogueKind.Text:
+                case ReactWithDialogueKind.Balloon:
                     // Skip when no dialogue fits this situation in the current state.
                     if (!DialogueServices.HasDialogue(world, entity, reactWithDialogueComponent.Situation))
                     {

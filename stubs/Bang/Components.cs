@@ -41,5 +41,11 @@ namespace Bang.Components
 
         public Vector2 ToVector2() => new(X, Y);
         public Point ToPoint() => ToVector2().ToPoint();
+
+        /// <summary>The position itself: a component alone knows no parent.</summary>
+        public Vector2 GetGlobal() => ToVector2();
+
+        /// <summary>A position component at the given local position.</summary>
+        public PositionComponent WithLocal(Vector2 local) => new(local);
     }
 }

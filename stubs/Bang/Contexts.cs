@@ -71,6 +71,9 @@ namespace Bang.Contexts
 
         public bool HasAnyEntity => !Entities.IsEmpty;
 
+        /// <summary>The context's single entity; null when it has none.</summary>
+        public Entity? TryGetUniqueEntity() => Entities.IsEmpty ? null : Entities[0];
+
         /// <summary>The first matching entity; there must be one.</summary>
         public Entity Entity => Entities.IsEmpty ? throw new InvalidOperationException("The context has no entity.") : Entities[0];
     }

@@ -101,10 +101,11 @@ namespace Bang.Entities
         public void SendMessage<T>(int index, T message) where T : IMessage
         {
             if (IsDestroyed) return;
-            _messages[index] = message;
-            _world.OnMessageSent(this, message);
-            if (IsActive && _components.TryGetValue(0, out IComponent? c) && c is IStateMachineComponent { Machine: not null } machine) machine.Machine.ReceiveMessage(message);
-            MessageReceived?.Invoke(this, index, message);
+            IMessage boxed = message; // one object, so a routine can tell a message it already had
+            _messages[index] = boxed;
+            _world.OnMessageSent(this, boxed);
+            if (IsActive && _components.TryGetValue(0, out IComponent? c) && c is IStateMachineComponent { Machine: not null } machine) machine.Machine.ReceiveMessage(boxed);
+            MessageReceived?.Invoke(this, index, boxed);
         }
 
         public void SendMessage<T>(T message) where T : IMessage => SendMessage(_world.Lookup.MessageId(message.GetType()), message);
@@ -114,6 +115,7 @@ namespace Bang.Entities
         public bool HasMessage<T>() where T : IMessage => HasMessage(_world.Lookup.MessageId(typeof(T)));
         public bool RemoveMessage(int index) => _messages.Remove(index);
         internal void ClearMessages() => _messages.Clear();
+        internal IMessage? TryGetMessage(int index) => _messages.TryGetValue(index, out IMessage? m) ? m : null;
 
         public void Activate()
         {
@@ -167,6 +169,14 @@ namespace Bang.Entities
         }
 
         public bool RemoveChild(string name) => ChildId(name) is int id && RemoveChild(id);
+
+        /// <summary>Gives the child named <paramref name="name"/> a new name; false when there is no such child.</summary>
+        public bool RenameChild(string name, string newName)
+        {
+            if (ChildId(name) is not int id) return false;
+            _childNames[id] = newName;
+            return true;
+        }
 
         public bool HasChild(int id) => _childNames.ContainsKey(id);
         public bool HasChild(string name) => ChildId(name) is not null;

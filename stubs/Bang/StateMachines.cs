@@ -51,6 +51,7 @@ namespace Bang.StateMachines
         private int _frames;
         private bool _arrived;
         private Entity? _listening;
+        private IMessage? _consumed;
 
         protected World World { get; private set; } = null!;
         protected Entity Entity { get; private set; } = null!;
@@ -59,6 +60,9 @@ namespace Bang.StateMachines
         public string Name => _state?.Method.Name ?? string.Empty;
 
         protected virtual bool PersistStateOnSave => true;
+
+        /// <summary>The message that ended the last <see cref="Wait.ForMessage{T}(Entity?, float?)"/>; null when it timed out.</summary>
+        protected IMessage? LastMessage { get; private set; }
 
         protected virtual void OnStart() { }
         protected virtual void OnMessage(IMessage message) { }
@@ -131,6 +135,7 @@ namespace Bang.StateMachines
 
                 if (_routines.Count == 0) return;
                 if (_wait is not null && !WaitIsOver()) return;
+                if (_wait?.Kind == WaitKind.Message) _consumed = LastMessage;
                 _wait = null;
                 Listen(null);
 
@@ -169,7 +174,10 @@ namespace Bang.StateMachines
             if (w.Kind == WaitKind.Message)
             {
                 Entity target = w.Target ?? Entity;
-                _arrived = target.HasMessage(World.Lookup.MessageId(w.Message!));
+                // A message of this frame counts, unless it is the one that ended the previous wait.
+                IMessage? present = target.TryGetMessage(World.Lookup.MessageId(w.Message!));
+                _arrived = present is not null && !ReferenceEquals(present, _consumed);
+                LastMessage = _arrived ? present : null;
                 Listen(target);
             }
         }
@@ -192,7 +200,7 @@ namespace Bang.StateMachines
 
         private void OnTargetMessage(Entity e, int index, IMessage message)
         {
-            if (_wait?.Message is Type t && t.IsInstanceOfType(message)) _arrived = true;
+            if (!_arrived && _wait?.Message is Type t && t.IsInstanceOfType(message)) (_arrived, LastMessage) = (true, message);
         }
     }
 

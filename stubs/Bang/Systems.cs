@@ -20,6 +20,9 @@ namespace Bang.Systems
         void OnDeactivated(Context context);
     }
 
+    /// <summary>A system that ticks the state machines itself: while one runs, the world doesn't tick them.</summary>
+    public interface IStateMachineRunnerSystem : ISystem { }
+
     /// <summary>Registered with a world but never drawn: there is no graphics device.</summary>
     public interface IRenderSystem : ISystem { }
 

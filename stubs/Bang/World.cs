@@ -23,7 +23,7 @@ namespace Bang
         {
             public required ISystem System;
             public required Context Context;
-            public bool Active, Started, RunsWhilePaused;
+            public bool Active, Started, RunsWhilePaused, FiltersStateMachines;
             public ImmutableHashSet<int> Watching = [];
             public Type[] Messages = [];
             public readonly List<Entity>[] Pending = [new(), new(), new(), new(), new()];
@@ -64,6 +64,8 @@ namespace Bang
                     RunsWhilePaused = t.IsDefined(typeof(DoNotPauseAttribute), true) || t.IsDefined(typeof(IncludeOnPauseAttribute), true),
                     Watching = t.GetCustomAttributes<WatchAttribute>(true).SelectMany(a => a.Types).Select(Lookup.Id).ToImmutableHashSet(),
                     Messages = [.. t.GetCustomAttributes<MessagerAttribute>(true).SelectMany(a => a.Types)],
+                    FiltersStateMachines = t.GetCustomAttributes<FilterAttribute>(true).Any(f =>
+                        f.Filter is ContextAccessorFilter.AllOf or ContextAccessorFilter.AnyOf && f.Types.Contains(typeof(IStateMachineComponent))),
                 };
                 _systems.Add(info);
             }
@@ -96,6 +98,9 @@ namespace Bang
         /// <summary>Entities, active or not, that have all the given components.</summary>
         public ImmutableArray<Entity> GetActivatedAndDeactivatedEntitiesWith(params Type[] components) =>
             [.. _entities.Values.Where(e => components.All(e.HasComponent))];
+
+        /// <summary>Entities that are deactivated (and not destroyed).</summary>
+        public ImmutableArray<Entity> GetAllDeactivatedEntities() => [.. _entities.Values.Where(e => e.IsDeactivated)];
 
         public int GetOrCreateContextIdFrom(ContextAccessorFilter filter, params Type[] components)
         {
@@ -172,7 +177,9 @@ namespace Bang
             foreach (SystemInfo s in Running)
                 if (s.System is IUpdateSystem u) u.Update(s.Context);
 
-            foreach (Entity e in _entities.Values.ToArray())
+            // A running system that ticks state machines (a runner, or one that filters on them) takes the world's place.
+            bool runnerRan = Running.Any(s => s.System is IStateMachineRunnerSystem || s.FiltersStateMachines);
+            foreach (Entity e in runnerRan ? Array.Empty<Entity>() : _entities.Values.ToArray())
             {
                 if (!e.IsActive || !e.HasComponent(0) || e.GetComponent<IComponent>(0) is not IStateMachineComponent { Machine: not null } sm) continue;
                 if (IsPaused && !RunsWhilePaused(e) && !sm.Machine.GetType().IsDefined(typeof(DoNotPauseAttribute), true)) continue;
@@ -191,12 +198,13 @@ namespace Bang
             Flush();
         }
 
-        private bool _exited;
+        /// <summary>Whether the world has begun to exit.</summary>
+        public bool IsExiting { get; private set; }
 
         public virtual void Exit()
         {
-            if (_exited) return;
-            _exited = true;
+            if (IsExiting) return;
+            IsExiting = true;
             foreach (SystemInfo s in _systems.Where(s => s.Active).ToArray())
                 if (s.System is IExitSystem x) x.Exit(s.Context);
         }

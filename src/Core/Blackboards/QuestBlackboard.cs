@@ -33,5 +33,6 @@ namespace Road.Core.Blackboards
         public readonly bool IsBeachOkToGo;
         public readonly bool FoundSword;
         public readonly int StopDataMiningStoryState;
+        public readonly bool HasPlayerSeenOpus;
     }
 }

@@ -66,6 +66,7 @@ public partial class GameplayBlackboard
     public readonly int TotalOfUnlockedSoulbonds;
     public readonly int TotalTimesDiedInsideSimulation;
     public readonly int TriedHittingWithSwordOnFang;
+    public readonly int WateredMonicaCrop;
     public readonly int ZealotCharm;
 
     public readonly ClosenessLevelInternalKind AuroraCloseness;
@@ -178,6 +179,7 @@ public partial class GameplayBlackboard
     public readonly bool ShouldWakeUp;
     public readonly bool ShowAdvanceTimeUiPrompt;
     public readonly bool SkippedLastCycleBeforeDone;
+    public readonly bool SleptAtNight;
     public readonly bool SoldAnything;
     public readonly bool StaminaIsLow;
     public readonly bool StartedSleep;

@@ -11,4 +11,5 @@ public class InputAxis : MurderInputAxis
     /// Custom axis codes sit beside the base axis constants and must not collide with them.
     /// </summary>
     public const int Fishing = 10;
+    public const int Pointer = 11;
 }

@@ -40,4 +40,12 @@ public class InputButtons : MurderInputButtons
 
    public const int LeftFlipper = 15;
    public const int RightFlipper = 16;
+
+   /// <summary>
+   /// Bound from the player's controls, like Interact or Dash.
+   /// </summary>
+   public const int LookAt = 19;
+   public const int Interface = 20;
+   public const int UI_World = 21;
+   public const int UI_Map = 22;
 }

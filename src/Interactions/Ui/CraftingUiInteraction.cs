@@ -389,7 +389,7 @@ public readonly struct CraftingUiInteraction : IInteraction
                 }
 
                 var recipeIcon = recipe.GetRecipeIcon();
-                if (recipeIcon.HasValue)
+                if (recipeIcon.HasImage)
                 {
                     workbench.SetHasIcon(recipeIcon);
                 }
@@ -413,7 +413,8 @@ public readonly struct CraftingUiInteraction : IInteraction
                         new InteractionInfo(recipe.LocalizedRecipeName, processingTime,
                             recipe.Output.Info.TotalStaminaCost.Float, recipe.Output.Info.Experience ?? new ExperienceInfo()),
                         true,
-                        !icon.HasValue),
+                        !icon.HasImage,
+                        Road.Components.Interactions.InteractOnRangeProperties.None),
                     new InteractiveComponent<CompleteRecipeInteraction>(new CompleteRecipeInteraction(recipe.Guid)),
                     new CraftingItemsComponent(recipe.Requirements, _idlePrefab.Guid, _returnItemOnComplete));
 
@@ -428,7 +429,7 @@ public readonly struct CraftingUiInteraction : IInteraction
 
                 if (icon.HasImage)
                 {
-                    workbench.SetHasIcon(icon, outputInfo.Icon is null ? HasIconKind.FromRecipe : HasIconKind.Specific);
+                    workbench.SetHasIcon(icon, HasIconKind.None);
                 }
                 
                 if (_ignoreRecipesAfterCompleted is not null && _ignoreRecipesAfterCompleted.Value.Contains(recipe.Guid))

@@ -9,6 +9,7 @@ using Murder.Attributes;
 using Murder.Core;
 using Murder.Core.Geometry;
 using Murder.Services;
+using Murder.Utilities;
 using Bang;
 using Murder.Components;
 using Murder.Diagnostics;
@@ -104,7 +105,7 @@ public readonly struct ModifyTileInteraction : IInteraction
 
         // The area is taken before the camera wait, so the cells that change are the ones under
         // the entity when the tileset was resolved.
-        IntRectangle boundingArea = interacted.GetBoundingBox().ToGrid();
+        IntRectangle boundingArea = interacted.GetColliderBoundingBox().ToGrid();
 
         bool waitUntilExitCamera = !flags.HasFlag(ModifyTileFlags.TriggerWhileOnCamera);
 

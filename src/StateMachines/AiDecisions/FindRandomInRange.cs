@@ -72,7 +72,7 @@ namespace Road.StateMachines.AiDecisions
             if (_candidatescache.Count == 0)
                 return false;
 
-            targetId = _candidatescache.PopRandom(Game.Random).EntityId;
+            targetId = _candidatescache.GetRandom(Game.Random).EntityId;
 
             return true;
         }

@@ -146,7 +146,7 @@ public class InstallWindow : Window
     protected override void DrawImpl(Batch2D batch)
     {
         var resources = RoadGame.Resources.Computer;
-        RoadFontServices.GetFontHeight(RoadFonts.PixelFont);
+        RoadFontServices.GetFontHeight((int)RoadFonts.PixelFont);
 
         // This could happen, in which case we just show a message.
         if (!_cdGuid.HasValue)
@@ -154,7 +154,7 @@ public class InstallWindow : Window
             // Nothing else is drawn when no disc qualifies. UpdateImpl likewise ignores clicks in
             // that case.
             RenderServices.DrawText(batch,
-                RoadFonts.PixelFont,
+                (int)RoadFonts.PixelFont,
                 resources.InstallNoCdDetected,
                 Rectangle.Size / 2f,
                 new DrawInfo(0.5f)
@@ -184,7 +184,7 @@ public class InstallWindow : Window
             string text = StringHelper.FormatSafe(resources.InstallAreYouSure, $"<c=#{Palette.Colors[MurderColor.Cyan]}>{_name}</c>");
 
             RenderServices.DrawText(batch, 
-                RoadFonts.PixelFont,
+                (int)RoadFonts.PixelFont,
                 text,
                 area.TopLeft + new Point(1, 5),
                 (int)area.Width - 11,
@@ -196,7 +196,7 @@ public class InstallWindow : Window
             );
 
             RenderServices.DrawText(batch,
-                RoadFonts.PixelFont,
+                (int)RoadFonts.PixelFont,
                 resources.SubmitText,
                 area.TopLeft + new Point(1, 45),
                 (int)area.Width - 10,
@@ -245,7 +245,7 @@ public class InstallWindow : Window
             if (ratio == 1)
             {
                 RenderServices.DrawText(batch,
-                    RoadFonts.PixelFont,
+                    (int)RoadFonts.PixelFont,
                     resources.InstallEjectCd,
                     area.TopLeft + new Point(2, 70),
                     new DrawInfo(0.5f)
@@ -267,7 +267,7 @@ public class InstallWindow : Window
                 // Grab installation files for the effect of installing stuff.
                 string file = files[Calculator.FloorToInt(ratio * files.Length)];
                 RenderServices.DrawText(batch,
-                    RoadFonts.PixelFont,
+                    (int)RoadFonts.PixelFont,
                     StringHelper.FormatSafe(resources.InstallCopying, "\n\n" + file),
                     area.TopLeft + new Point(2, 70),
                     new DrawInfo(0.5f) {

@@ -54,7 +54,7 @@ public class ShutDownWindow : Window
     {
         if (_shuttingDown < 0)
         {
-            if (Game.Input.Pressed(Murder.Core.Input.GameInput.Direction))
+            if (Game.Input.GetAxis(Road.Core.Input.InputAxis.Ui).Pressed)
             {
                 SoundServices.Play(Sounds.Select);
 

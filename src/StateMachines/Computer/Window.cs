@@ -121,12 +121,12 @@ namespace Road.StateMachines.Computer
                 // The title sits 22 pixels in from the left border. It is moved up 3 pixels when
                 // the tiny font is taller than 8, so it still fits the 9-pixel title bar.
                 Point iconPosition = Rectangle.TopLeft + new Point(_borderLeft + 22, 3);
-                if (RoadFontServices.GetFontHeight(MurderFonts.Tiny10) > 8)
+                if (RoadFontServices.GetFontHeight(FontAsset.Tiny5) > 8)
                 {
                     iconPosition.Y -= 3;
                 }
 
-                Point offset = RenderServices.DrawText(batch, MurderFonts.Tiny10, Title, 
+                Point offset = RenderServices.DrawText(batch, FontAsset.Tiny5, Title, 
                     iconPosition,
                     new DrawInfo(0.5f) { Color = Palette.Colors[1], Origin = Vector2.Zero });
 

@@ -222,7 +222,7 @@ public class SleepCutscene : CutsceneStateMachine
         // The frame waits around the StartedSleep/SleptAtNight write let other systems pick up the
         // flag before the animation starts.
         yield return Wait.NextFrame;
-        SaveServices.SetGameplayValue(GameplayKeys.SleptAtNight, true);
+        SaveServices.SetGameplayValue(nameof(Road.Core.Dialogs.GameplayBlackboard.SleptAtNight), true);
         yield return Wait.NextFrame;
 
         chair.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(hasClothes));

@@ -51,10 +51,7 @@ public class EnemyDreamerHelper : Bang.StateMachines.StateMachine
 
         var position = Entity.GetPosition().ToVector2();
         // Shows the heal amount as floating text, for example "+10" when MaxHealth is 10.
-        World.DrawText(position, $"+{health.MaxHealth}", new()
-        {
-            Color = Palette.Colors[7]
-        });
+        CombatServices.SpawnTextEffect(World, $"+{health.MaxHealth}", position, Palette.Colors[7]);
         
 
         yield return GoTo(ShootRoutine);

@@ -162,7 +162,7 @@ namespace Road.StateMachines.Enemies
             Entity.StopMoving();
             Entity.RemoveAnimationOverload();
 
-            Entity.PlayEmote("startled");
+            Entity.PlayStartledEmote(World);
             Entity.SetVerticalPosition(5, -50, true);
             bool running = false;
             // Fear builds up on every frame spent near the player and triggers a Call. For
@@ -309,7 +309,7 @@ namespace Road.StateMachines.Enemies
             if (player is not null)
             {
                 // Alert other enemies. 
-                World.Alert(Entity.GetGlobalPosition(), 400, player.EntityId);
+                AiServices.Alert(World, Entity.GetGlobalPosition(), 400, player.EntityId);
             }
 
             // This runs on World and not inside this routine, so the effect goes on even if the
@@ -347,13 +347,13 @@ namespace Road.StateMachines.Enemies
         private IEnumerator<Wait> Stun()
         {
             Vector2 impulse = Vector2.Zero;
-            if (World.GetValidTarget(_target) is Entity e)
+            if (AiServices.GetValidTarget(World, _target) is Entity e)
             {
                 // Knockback points away from the current target at 240 units.
                 impulse = -(e.GetGlobalPosition() - Entity.GetGlobalPosition()).Normalized() * 240;
             }
 
-            yield return Wait.ForRoutine(Entity.StunState(impulse));
+            yield return Wait.ForRoutine(CombatServices.StunState(Entity, impulse));
 
 
             yield return GoTo(Idle);
@@ -370,7 +370,7 @@ namespace Road.StateMachines.Enemies
 
                 // A stun is added on top of the incoming one: +0.5 chance and +0.3 seconds of
                 // duration. A message with zero chance is ignored completely.
-                if (Entity.TryToStun(msg, msg.Chance + 0.5f, msg.Duration + 0.3f))
+                if (AiServices.TryToStun(Entity, msg, msg.Chance + 0.5f, msg.Duration + 0.3f))
                 {
                     Transition(Stun);
                 }

@@ -119,9 +119,9 @@ public class Credits : StateMachine
             {
                 AdvancePage(1);
             }
-            if (Game.Input.GetAxis(SimpleAxes.MenuNavigate).PressedX)
+            if (Game.Input.GetAxis(InputAxis.Ui).PressedX)
             {
-                AdvancePage(Game.Input.GetAxis(SimpleAxes.MenuNavigate).IntValue.X);
+                AdvancePage(Game.Input.GetAxis(InputAxis.Ui).IntValue.X);
             }
             if (Game.Input.Pressed(InputButtons.Cancel))
             {

@@ -253,8 +253,8 @@ public partial class DemoIsOver : StateMachine
         {
             // Exponential smoothing toward the stick. The two portraits use different rates (0.05,
             // 0.075), which gives a parallax lag.
-            _fionaAxis = Vector2.Lerp(_fionaAxis, Game.Input.GetAxis(SimpleAxes.LeftAnalog).Value, 0.05f);
-            _fangAxis = Vector2.Lerp(_fangAxis, Game.Input.GetAxis(SimpleAxes.LeftAnalog).Value, 0.075f);
+            _fionaAxis = Vector2.Lerp(_fionaAxis, Game.Input.GetAxis(InputAxis.Movement).Value, 0.05f);
+            _fangAxis = Vector2.Lerp(_fangAxis, Game.Input.GetAxis(InputAxis.Movement).Value, 0.075f);
             yield return Wait.NextFrame;
         }
     }

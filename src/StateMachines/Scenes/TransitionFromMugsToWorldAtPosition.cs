@@ -63,7 +63,7 @@ public class TransitionFromMugsToWorldAtPosition : StateMachine
         if (!string.IsNullOrEmpty(_bypassIfTargetActive))
         {
             var target = EntityServices.FetchTarget(Entity, World, _bypassIfTargetActive);
-            if (target is null || target.HasActivated())
+            if (target is null || target.IsActive)
             {
                 Entity.Deactivate();
                 return;
@@ -151,7 +151,7 @@ public class TransitionFromMugsToWorldAtPosition : StateMachine
 
             // The day advance is applied to the next world, not the one being left.
             save.AdvanceToMidnight(_nextWorld!);
-            save.SetSoundValue("IsNeverway", false);
+            SaveServices.SetSoundValue("IsNeverway", false);
             Entity.SetDisableSceneTransitionEffects();
 
             // Run outro transition

@@ -498,7 +498,7 @@ namespace Road.StateMachines.Skills
                 while (true)
                 {
                     float reelSpeed = 0;
-                    VirtualAxis stick = Game.Input.GetOrCreateAxis(Buttons.Pointer);
+                    VirtualAxis stick = Game.Input.GetOrCreateAxis(InputAxis.Fishing);
 
                     if (stick.Pressed)
                     {

@@ -112,7 +112,7 @@ public class HookShot : SkillStateMachine
             }
 
             // change orientation if needed
-            var facingVector = Game.Input.GetAxis(RoadInput.MoveAxis).Value;
+            var facingVector = Game.Input.GetAxis(InputAxis.Movement).Value;
             if (facingVector.HasValue())
 
             {

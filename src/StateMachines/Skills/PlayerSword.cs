@@ -165,7 +165,7 @@ namespace Road.StateMachines.Skills
             // below zero.
             if (save.TempStamina <= 0.01)
             {
-                player.Sweat(World);
+                PlayerServices.Sweat(player, World);
                 player.SendStaminaChangedMessage(save.Stamina, save.TempStamina, StaminaAlertStyle.AlwaysAlert);
                 yield break;
             }
@@ -338,7 +338,7 @@ namespace Road.StateMachines.Skills
             {
                 if (Game.Random.TryWithChanceOf(50))
                 {
-                    World.StartGlitch(0.3f, 0.1f);
+                    RoadEffectServices.StartGlitch(World, 0.3f, 0.1f);
                 }
                 World.AddEntity(new PositionComponent(position), new SpriteComponent(_glitchSprite.Guid, Vector2.Zero, [ $"error-{Game.Random.NextInt64(3) + 1}"], 100, false, OutlineStyle.Full, 0), new DestroyOnAnimationCompleteComponent());
             }
@@ -350,7 +350,7 @@ namespace Road.StateMachines.Skills
             float start = Game.Now;
             float time = 0.6f;
             // Check if the player is pressing the input
-            while (Game.Input.Down(Buttons.LookAt))
+            while (Game.Input.Down(InputButtons.LookAt))
             {
                 // Speed eases from 1 to 0.5 over the 0.6 s hold; for example 0.3 s in gives 0.75.
                 float s = Calculator.ClampTime(Game.Now - start, time);
@@ -379,7 +379,7 @@ namespace Road.StateMachines.Skills
                 _totalComboCount = 0; // Tiny advantage to the player :>
                 _perfectHitCount += 1;
                 player.SendAnimationEventMessage("combo-strike");
-                World.StartZoom(1f, 1.02f, 0.1f);
+                RoadEffectServices.StartZoom(World, 1f, 1.02f, 0.1f);
                 save.SetTempStamina(player, save.Stamina);
                 player.SendStaminaChangedMessage(save.Stamina, save.TempStamina, StaminaAlertStyle.Combo);
                 World.CreateQuickSprite(new QuickSpriteInfo(_swordFxPerfect)
@@ -426,7 +426,7 @@ namespace Road.StateMachines.Skills
                     _dashQueued = true;
                 }
 
-                if (Game.Input.Pressed(Buttons.LookAt) && 
+                if (Game.Input.Pressed(InputButtons.LookAt) && 
                     !tapped)
                 {
                     // Tapping too early, lost the bet, shouldn't attack for the next combo!

@@ -749,7 +749,7 @@ public class SwordStateMachine : StateMachine
         // Show sweat drop for strong or last attacks
         if (newTempValue < _spendStamina * 1.2f)
         {
-            player.Sweat(World);
+            PlayerServices.Sweat(player, World);
         }
 
         // Start regular cooldown
@@ -784,7 +784,7 @@ public class SwordStateMachine : StateMachine
 
         if (!HasEnoughStamina(save))
         {
-            player.Sweat(World);
+            PlayerServices.Sweat(player, World);
             return false;
         }
 

@@ -85,8 +85,7 @@ public class WateringCan : StateMachine
             yield break;
         }
 
-        // A selected overworld action direction wins over the player's facing.
-        var direction= World.TryGetUniqueRoadGlobalsEntity()?. GetOverworldActionSelection()?.Direction ?? player.GetFacing().Direction;
+        var direction= player.GetFacing().Direction;
 
         // Each direction needs a matching particle child; a missing entry ends the cast without
         // watering.
@@ -120,7 +119,7 @@ public class WateringCan : StateMachine
                 // Watering this crop sets a save value to 1 instead of adding to a count.
                 if (npcCrop.Id == Core.NpcId.Monica)
                 {
-                saveData.AddValue("WateredMonicaCrop", 1);
+                SaveServices.SetGameplayValue(nameof(Road.Core.Dialogs.GameplayBlackboard.WateredMonicaCrop), 1);
                 }
             }
             target.SetWet(saveData.Time);

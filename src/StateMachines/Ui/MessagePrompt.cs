@@ -215,7 +215,7 @@ public class MessagePrompt : StateMachine
 	    World.Resume();
 	    if (_pauseOnExit)
 	    {
-		    LibraryServices.GetPausePrefab().Create(World, null);
+		    LibraryServices.GetPausePrefab().Create(World);
 	    }
     }
 

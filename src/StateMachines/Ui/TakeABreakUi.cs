@@ -139,7 +139,7 @@ public partial class TakeABreakUi : StateMachine
                 // Save effects with Confirm button, but show prompt AFTER it 
                 bool fadeToNextSlot = false;
                 if (World.TryGetEntity(_activityEntityId) is Entity activityEntity &&
-                    activityEntity.TryGetBreakActivityLocation() is BreakActivityLocationComponent act &&
+                    activityEntity.TryGetBreakActivityId() is BreakActivityIdComponent act &&
                     LibraryServices.IsSpecificBreakActivity(activityEntity, BreakActivityLocationId.Porch))
                 {
                     // On the porch, the next slot is faded to only when the previous pretend cycle
@@ -259,14 +259,14 @@ public partial class TakeABreakUi : StateMachine
                 _failClick = Game.NowUnscaled;
                 yield break;
             }
-            else if (Game.Input.Pressed(ControllerInput.Cancel) ||
+            else if (Game.Input.Pressed(InputButtons.Cancel) ||
                 Game.Input.Pressed(InputButtons.Interact) ||
                 Game.Input.Pressed(InputButtons.Attack) ||
                 Game.Input.Pressed(GameInput.SlotMachineStop) ||
                 Game.Input.Pressed(GameInput.SlotMachineRoute))
             {
                 if (World.TryGetEntity(_activityEntityId) is Entity entity &&
-                    entity.TryGetBreakActivityLocation() is BreakActivityLocationComponent location &&
+                    entity.TryGetBreakActivityId() is BreakActivityIdComponent location &&
                     LibraryServices.IsSpecificBreakActivity(entity, BreakActivityLocationId.Porch))
                 {
                     // Cancelling on the porch waits for any pending time prompt to finish before
@@ -292,7 +292,7 @@ public partial class TakeABreakUi : StateMachine
             }
             else
             {
-                if (Game.Input.Pressed(ControllerInput.Submit) &&
+                if (Game.Input.Pressed(InputButtons.Submit) &&
                     !_showConfirmation &&
                     Game.NowUnscaled - _failClick > 0.16666f)
                 {
@@ -347,7 +347,7 @@ public partial class TakeABreakUi : StateMachine
 
         while (true)
         {
-            if (Game.Input.Pressed(ControllerInput.Cancel))
+            if (Game.Input.Pressed(InputButtons.Cancel))
             {
                 break;
             }

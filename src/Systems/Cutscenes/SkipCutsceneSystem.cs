@@ -1,3 +1,4 @@
+using Road.Core.Input;
 using Bang;
 using Bang.Components;
 using Bang.Contexts;
@@ -77,12 +78,12 @@ class SkipCutsceneSystem : IUpdateSystem, IMurderRenderSystem<RoadRenderContext>
 
         // Release is checked before press so a release and press in the same frame restart the
         // hold.
-        if (Game.Input.Released(SkipCutsceneServices.SkipCutsceneControl))
+        if (Game.Input.Released(InputButtons.Skip))
         {
             _startedPressing = float.MaxValue;
         }
 
-        if (Game.Input.Pressed(SkipCutsceneServices.SkipCutsceneControl))
+        if (Game.Input.Pressed(InputButtons.Skip))
         {
             SoundServices.Play(LibraryServices.GetUiSoundDatabase().SkippingCutscene);
             _startedPressing = Game.NowUnscaled;
@@ -102,9 +103,9 @@ class SkipCutsceneSystem : IUpdateSystem, IMurderRenderSystem<RoadRenderContext>
             _startedPressing = float.MaxValue;
             _startedSkip = true;
             context.World.SkipCutscene();
-            Game.Input.Consume(SkipCutsceneServices.SkipCutsceneControl);
-            Game.Input.Consume(MurderInputControls.Confirm);
-            Game.Input.Consume(MurderInputControls.Cancel);
+            Game.Input.Consume(InputButtons.Skip);
+            Game.Input.Consume(InputButtons.Submit);
+            Game.Input.Consume(InputButtons.Cancel);
         }
     }
 

@@ -102,7 +102,7 @@ public class DamageColliderSystem : IFixedUpdateSystem, IMessagerSystem
             return;
         }
 
-        if (receiver.HasTemporaryInvulnerability())
+        if (receiver.TryGetTemporaryInvulnerability() is { HasExpired: false })
         {
             return;
         }

@@ -1,3 +1,4 @@
+using Road.Core.Input;
 using Bang;
 using Bang.Contexts;
 using Bang.Entities;
@@ -245,7 +246,7 @@ public partial class ButtonInteractorSystem : IMessagerSystem, Bang.Systems.ISys
         interactor.ResumeSelectedSkills(StopSelectedSkillOrigin.Map);
 
         // Holding Interact retries the pickup once the walk ends.
-        if (Game.Input.Down(Keys.Interact, true))
+        if (Game.Input.Down(InputButtons.Interact, true))
         {
             TryToPickupNearbyItem(world, interactor, pressButtonOnFail: false);
         }
@@ -310,7 +311,7 @@ public partial class ButtonInteractorSystem : IMessagerSystem, Bang.Systems.ISys
         entity.ResumeSelectedSkills(StopSelectedSkillOrigin.Map);
         yield return Wait.ForSeconds(0.1f); // A little leeway time
 
-        if (Game.Input.Down(Keys.Interact, true))
+        if (Game.Input.Down(InputButtons.Interact, true))
         {
             TryToPickupNearbyItem(world, entity, pressButtonOnFail: false);
         }

@@ -15,7 +15,7 @@ internal class PinballGravitySystem : IFixedUpdateSystem
         foreach (var e in context.Entities)
         {
             // Constant downward pull of 200 units per second squared on every pinball actor.
-            e.AddVelocity(new Vector2(0, 200 * Game.FixedDeltaTime));
+            PhysicsServices.AddVelocity(e, new Vector2(0, 200 * Game.FixedDeltaTime));
         }
     }
 }

@@ -1,3 +1,5 @@
+using Blackboards = Road.Core.Blackboards;
+using Road.Core.Input;
 using Bang;
 using Bang.Contexts;
 using Bang.Entities;
@@ -294,9 +296,9 @@ public partial class InventorySelectorSystem : IMurderRenderSystem<RoadRenderCon
         // would disagree.
         int length = Math.Max(_itemsCache.Length, 4);
 
-        Vector2 axis = Game.Input.GetAxis(InputGameButtons.Aim).Value;
+        Vector2 axis = Game.Input.GetAxis(InputAxis.Movement).Value;
         // Holding Equip during the closing fade does not reopen the wheel until the fade ends.
-        bool down = Game.Input.Down(InputGameButtons.Equip) && !_stopShowing.HasValue;
+        bool down = Game.Input.Down(InputButtons.EquipItem) && !_stopShowing.HasValue;
 
         if (!cutsceneActive && down)
         {
@@ -424,7 +426,7 @@ public partial class InventorySelectorSystem : IMurderRenderSystem<RoadRenderCon
 
                 // Pressing Attack closes the wheel and forwards the press, so the player can
                 // attack directly from the selector.
-                if (Game.Input.Down(InputGameButtons.Attack))
+                if (Game.Input.Down(InputButtons.Attack))
                 {
                     Entity? entity = context.TryGetUniqueEntity();
                     if (entity is not null)
@@ -432,7 +434,7 @@ public partial class InventorySelectorSystem : IMurderRenderSystem<RoadRenderCon
                         StopSelector(context, sounds);
 
                         // We are using our sword.
-                        entity.SendAgentInputMessage(InputGameButtons.Attack, InputStyle.Press);
+                        entity.SendAgentInputMessage(InputButtons.Attack, InputStyle.Press);
                     }
                 }
             }
@@ -465,6 +467,30 @@ public partial class InventorySelectorSystem : IMurderRenderSystem<RoadRenderCon
                     SlowDown(context.World, Calculator.Lerp(0.3f, 1, stopTime));
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// Builds the tooltip of the selected item: its name over its description, drawn into a mask
+    /// sized to fit both.
+    /// </summary>
+    private void CreateDescriptionBox(RoadRenderContext render, RuntimeItem item)
+    {
+        const int width = 130;
+        string name = item.Item.FetchFormattedItemName();
+        string description = RoadDialogueServices.GetItemDescription(item.Item);
+
+        int nameHeight = MurderFontServices.GetLineHeight(11, name, width - 8);
+        int descriptionHeight = string.IsNullOrEmpty(description) ? 0 : MurderFontServices.GetLineHeight(11, description, width - 8) + 4;
+
+        _descriptionBox?.Dispose();
+        _descriptionBox = new Murder.Core.Mask2D(width, nameHeight + descriptionHeight + 8, Palette.Colors[1]);
+
+        Batch2D batch = _descriptionBox.Begin();
+        batch.DrawText(11, name, new Vector2(4, 4), width - 8, new DrawInfo(0.5f) { Color = Palette.Colors[4] });
+        if (descriptionHeight > 0)
+        {
+            batch.DrawText(11, description, new Vector2(4, 8 + nameHeight), width - 8, new DrawInfo(0.5f) { Color = Palette.Colors[3] });
         }
     }
 

@@ -1,3 +1,4 @@
+using Road.Core.Input;
 using Bang;
 using Bang.Contexts;
 using Bang.Entities;
@@ -61,7 +62,7 @@ namespace Road.Systems.Ui
             bool hasNoBlockingEntities = context.World.TryGetUniqueEntityBlockDialogueAdvanceOrCancel() == null;
 
             var uiSounds = LibraryServices.GetUiSoundDatabase();
-            if (canSelect && hasNoBlockingEntities && Game.Input.Pressed(GameButtons.Backstep))
+            if (canSelect && hasNoBlockingEntities && Game.Input.Pressed(InputButtons.Cancel))
             {
                 SoundServices.Play(uiSounds.DialogueSounds.ClickFailed);
             }
@@ -122,7 +123,7 @@ namespace Road.Systems.Ui
                     }
                 }
 
-                var verticalAxis = Game.Input.GetAxis(GameAxis.UiVertical);
+                var verticalAxis = Game.Input.GetAxis(InputAxis.Ui);
                 if (_acceptedOn == -1 && verticalAxis.Pressed)
                 {
                     // Moving the selection cancels any hold in progress, so a hold always confirms
@@ -243,8 +244,7 @@ namespace Road.Systems.Ui
             int verticalSpace = pixelFontHeight > 8 ? 2 : skin.BasicMenuStyle.ExtraVerticalSpace;
 
             var boxSize = new Vector2(32, 32) + actualTitleDrawing;
-            var actualSkin = skin.BasicMenuStyle;
-            actualSkin.ExtraVerticalSpace = verticalSpace;
+            var actualSkin = skin.BasicMenuStyle with { ExtraVerticalSpace = verticalSpace };
             Point menuOrigin = new Point(center.X, minimumY + (pixelFontHeight > 8 ? 6 : 5));
             DrawMenuInfo info = RenderServices.DrawVerticalMenu(
                 render.UiBatch,

@@ -16,6 +16,7 @@ using Murder.Core.Graphics;
 using Murder.Core.Sounds;
 using Murder.Diagnostics;
 using Murder.Helpers;
+using Murder.Messages;
 using Murder.Services;
 using Murder.Systems;
 using Murder.Utilities;
@@ -81,7 +82,7 @@ public partial class DialogueUiSystem : IUpdateSystem, IMurderRenderSystem, IRea
 
         // Input is ignored while the in-game pause menu is open, unless that menu allows dialogue
         // to progress or a forced pause menu exists.
-        bool ignoreDueToPauseMenu = forcePauseMenu is not null && forcePauseMenu.GetPauseMenuInfo().Current == PauseMenuState.Ingame && !forcePauseMenu.HasAllowToProgressDialogue() && context.World.TryGetUniqueForcePauseMenu() is null;
+        bool ignoreDueToPauseMenu = forcePauseMenu is not null && forcePauseMenu.GetPauseMenuInfo().Current == PauseMenuInfoComponent.Style.Open && !forcePauseMenu.HasAllowToProgressDialogue() && context.World.TryGetUniqueForcePauseMenu() is null;
 
         // With an automatic next line, a plain forward press does not count; only a forward press
         // while moving does.
@@ -932,7 +933,7 @@ public partial class DialogueUiSystem : IUpdateSystem, IMurderRenderSystem, IRea
             {
                 text = $"<glitch={glitch}/>{text}";
             }
-            var rdata = RoadRenderServices.GetTextData(text, _width, width); //Note: 3 will hardcode it 2 lines, useful for normal dialog, not for stuff like textboxes
+            var rdata = RoadRenderServices.GetTextData(text, _width, width, 3); //Note: 3 will hardcode it 2 lines, useful for normal dialog, not for stuff like textboxes
 
             _data.Text = rdata;
             _data.TimeSinceLastLetterDisplayed = 0;

@@ -159,7 +159,7 @@ internal class HudTopBarsSystem : IMurderRenderSystem, IMessagerSystem
             return;
         }
 
-        if (change.AlertStyle != StaminaAlertStyle.NeverAlert)
+        if (change.AlertStyle != StaminaAlertStyle.NoAlert)
         {
             // Shakes on the first message, on any stamina drop, or when forced; the sound also
             // plays when stamina is below 2.

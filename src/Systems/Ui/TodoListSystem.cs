@@ -72,7 +72,7 @@ namespace Road.Systems.Ui
             if (onlyTodo is not null)
             {
                 showing = onlyTodo.GetShowTodo();
-                if (showing.Value.Style == ShowTodoComponent.FoldStyle.Folding)
+                if (showing.Value.Style == ShowTodoComponent.FoldStyle.Folded)
                 {
                     if (!_isShowing)
                     {

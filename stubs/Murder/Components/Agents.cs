@@ -143,6 +143,8 @@ namespace Murder.Components
         }
     }
 
+    [Flags] public enum MoveToPerfectSettings { None = 0, Constant = 1, JustFast = 2, JustInstant = 4 }
+
     /// <summary>Moves an entity to a point in a fixed time, along an ease.</summary>
     public readonly struct MoveToPerfectComponent : IComponent
     {
@@ -151,13 +153,14 @@ namespace Murder.Components
         public readonly float StartTime;
         public readonly float Duration;
         public readonly EaseKind EaseKind;
+        public readonly MoveToPerfectSettings Settings;
 
-        public MoveToPerfectComponent(Vector2 target, float time, EaseKind ease = EaseKind.Linear)
-            : this(target, null, Game.Now, time, ease) { }
+        public MoveToPerfectComponent(Vector2 target, float time, EaseKind ease = EaseKind.Linear, MoveToPerfectSettings settings = MoveToPerfectSettings.None)
+            : this(target, null, Game.Now, time, ease, settings) { }
 
-        public MoveToPerfectComponent(Vector2 target, Vector2? startPosition, float startTime, float duration, EaseKind ease)
+        public MoveToPerfectComponent(Vector2 target, Vector2? startPosition, float startTime, float duration, EaseKind ease, MoveToPerfectSettings settings = MoveToPerfectSettings.None)
         {
-            Target = target; StartPosition = startPosition; StartTime = startTime; Duration = duration; EaseKind = ease;
+            Target = target; StartPosition = startPosition; StartTime = startTime; Duration = duration; EaseKind = ease; Settings = settings;
         }
     }
 

@@ -77,103 +77,107 @@ namespace Bang.Entities
         public static int FlashSprite => ComponentsLookup.NextLookupId + 47;
         public static int FlipSprite => ComponentsLookup.NextLookupId + 48;
         public static int FollowPosition => ComponentsLookup.NextLookupId + 49;
-        public static int FreeMovement => ComponentsLookup.NextLookupId + 50;
-        public static int FreezeWorld => ComponentsLookup.NextLookupId + 51;
-        public static int Friction => ComponentsLookup.NextLookupId + 52;
-        public static int GravityMultiplier => ComponentsLookup.NextLookupId + 53;
-        public static int GuidToIdTargetCollection => ComponentsLookup.NextLookupId + 54;
-        public static int HighlightSprite => ComponentsLookup.NextLookupId + 55;
-        public static int IdTargetCollection => ComponentsLookup.NextLookupId + 56;
-        public static int IdTarget => ComponentsLookup.NextLookupId + 57;
-        public static int IgnoreTriggersUntil => ComponentsLookup.NextLookupId + 58;
-        public static int IgnoreUntil => ComponentsLookup.NextLookupId + 59;
-        public static int ImmediatelyApplyEffects => ComponentsLookup.NextLookupId + 60;
-        public static int InCamera => ComponentsLookup.NextLookupId + 61;
-        public static int Indestructible => ComponentsLookup.NextLookupId + 62;
-        public static int InsideMovementModArea => ComponentsLookup.NextLookupId + 63;
-        public static int InstanceToEntityLookup => ComponentsLookup.NextLookupId + 64;
-        public static int InteractOnCollision => ComponentsLookup.NextLookupId + 65;
-        public static int InteractOnRuleMatch => ComponentsLookup.NextLookupId + 66;
-        public static int Interactor => ComponentsLookup.NextLookupId + 67;
-        public static int Invisible => ComponentsLookup.NextLookupId + 68;
-        public static int Line => ComponentsLookup.NextLookupId + 69;
-        public static int Map => ComponentsLookup.NextLookupId + 70;
-        public static int MoveTo => ComponentsLookup.NextLookupId + 71;
-        public static int MoveToMaxTime => ComponentsLookup.NextLookupId + 72;
-        public static int MoveToPerfect => ComponentsLookup.NextLookupId + 73;
-        public static int MoveToTarget => ComponentsLookup.NextLookupId + 74;
-        public static int MuteAllEvents => ComponentsLookup.NextLookupId + 75;
-        public static int MuteEvents => ComponentsLookup.NextLookupId + 76;
-        public static int Name => ComponentsLookup.NextLookupId + 77;
-        public static int OnEnterOnExit => ComponentsLookup.NextLookupId + 78;
-        public static int OnlyApplyOnRule => ComponentsLookup.NextLookupId + 79;
-        public static int OnlyApplyToTarget => ComponentsLookup.NextLookupId + 80;
-        public static int OnlyTriggerInteractionOn => ComponentsLookup.NextLookupId + 81;
-        public static int OverrideAgentSpeed => ComponentsLookup.NextLookupId + 82;
-        public static int OverrideReflection => ComponentsLookup.NextLookupId + 83;
-        public static int OverrideSituation => ComponentsLookup.NextLookupId + 84;
-        public static int OverrideYOffset => ComponentsLookup.NextLookupId + 85;
-        public static int ParticleSystemAngle => ComponentsLookup.NextLookupId + 86;
-        public static int ParticleSystem => ComponentsLookup.NextLookupId + 87;
-        public static int Pathfind => ComponentsLookup.NextLookupId + 88;
-        public static int PathfindStatus => ComponentsLookup.NextLookupId + 89;
-        public static int PauseStateMachineUpdate => ComponentsLookup.NextLookupId + 90;
-        public static int Position => ComponentsLookup.NextLookupId + 91;
-        public static int PrefabRef => ComponentsLookup.NextLookupId + 92;
-        public static int PushAway => ComponentsLookup.NextLookupId + 93;
-        public static int Quadtree => ComponentsLookup.NextLookupId + 94;
-        public static int Reflection => ComponentsLookup.NextLookupId + 95;
-        public static int RenderedSpriteCache => ComponentsLookup.NextLookupId + 96;
-        public static int Rotation => ComponentsLookup.NextLookupId + 97;
-        public static int Route => ComponentsLookup.NextLookupId + 98;
-        public static int RuleWatcher => ComponentsLookup.NextLookupId + 99;
-        public static int Scale => ComponentsLookup.NextLookupId + 100;
-        public static int Situation => ComponentsLookup.NextLookupId + 101;
-        public static int Skip => ComponentsLookup.NextLookupId + 102;
-        public static int SoundEventPositionTracker => ComponentsLookup.NextLookupId + 103;
-        public static int SoundShape => ComponentsLookup.NextLookupId + 104;
-        public static int SoundWatcher => ComponentsLookup.NextLookupId + 105;
-        public static int Speaker => ComponentsLookup.NextLookupId + 106;
-        public static int SpriteClippingRect => ComponentsLookup.NextLookupId + 107;
-        public static int Sprite => ComponentsLookup.NextLookupId + 108;
-        public static int SpriteFacing => ComponentsLookup.NextLookupId + 109;
-        public static int SpriteFrame => ComponentsLookup.NextLookupId + 110;
-        public static int SpriteOffset => ComponentsLookup.NextLookupId + 111;
-        public static int Squish => ComponentsLookup.NextLookupId + 112;
-        public static int StateWatcher => ComponentsLookup.NextLookupId + 113;
-        public static int StoryWatcher => ComponentsLookup.NextLookupId + 114;
-        public static int Strafing => ComponentsLookup.NextLookupId + 115;
-        public static int Texture => ComponentsLookup.NextLookupId + 116;
-        public static int ThreeSlice => ComponentsLookup.NextLookupId + 117;
-        public static int Tileset => ComponentsLookup.NextLookupId + 118;
-        public static int TimeScale => ComponentsLookup.NextLookupId + 119;
-        public static int Tint => ComponentsLookup.NextLookupId + 120;
-        public static int TrackDistanceWithParameter => ComponentsLookup.NextLookupId + 121;
-        public static int Tween => ComponentsLookup.NextLookupId + 122;
-        public static int Velocity => ComponentsLookup.NextLookupId + 123;
-        public static int VerticalPosition => ComponentsLookup.NextLookupId + 124;
-        public static int WindowRefreshTracker => ComponentsLookup.NextLookupId + 125;
+        public static int ForceAnimationOnChance => ComponentsLookup.NextLookupId + 50;
+        public static int FreeMovement => ComponentsLookup.NextLookupId + 51;
+        public static int FreezeWorld => ComponentsLookup.NextLookupId + 52;
+        public static int Friction => ComponentsLookup.NextLookupId + 53;
+        public static int GravityMultiplier => ComponentsLookup.NextLookupId + 54;
+        public static int GuidToIdTargetCollection => ComponentsLookup.NextLookupId + 55;
+        public static int HighlightSprite => ComponentsLookup.NextLookupId + 56;
+        public static int IdTargetCollection => ComponentsLookup.NextLookupId + 57;
+        public static int IdTarget => ComponentsLookup.NextLookupId + 58;
+        public static int IgnoreTriggersUntil => ComponentsLookup.NextLookupId + 59;
+        public static int IgnoreUntil => ComponentsLookup.NextLookupId + 60;
+        public static int ImmediatelyApplyEffects => ComponentsLookup.NextLookupId + 61;
+        public static int InCamera => ComponentsLookup.NextLookupId + 62;
+        public static int Indestructible => ComponentsLookup.NextLookupId + 63;
+        public static int InsideMovementModArea => ComponentsLookup.NextLookupId + 64;
+        public static int InstanceToEntityLookup => ComponentsLookup.NextLookupId + 65;
+        public static int InteractOnCollision => ComponentsLookup.NextLookupId + 66;
+        public static int InteractOnRuleMatch => ComponentsLookup.NextLookupId + 67;
+        public static int Interactor => ComponentsLookup.NextLookupId + 68;
+        public static int Invisible => ComponentsLookup.NextLookupId + 69;
+        public static int Line => ComponentsLookup.NextLookupId + 70;
+        public static int Map => ComponentsLookup.NextLookupId + 71;
+        public static int MoveTo => ComponentsLookup.NextLookupId + 72;
+        public static int MoveToMaxTime => ComponentsLookup.NextLookupId + 73;
+        public static int MoveToPerfect => ComponentsLookup.NextLookupId + 74;
+        public static int MoveToTarget => ComponentsLookup.NextLookupId + 75;
+        public static int MuteAllEvents => ComponentsLookup.NextLookupId + 76;
+        public static int MuteEvents => ComponentsLookup.NextLookupId + 77;
+        public static int Name => ComponentsLookup.NextLookupId + 78;
+        public static int OnEnterOnExit => ComponentsLookup.NextLookupId + 79;
+        public static int OnlyApplyOnRule => ComponentsLookup.NextLookupId + 80;
+        public static int OnlyApplyToTarget => ComponentsLookup.NextLookupId + 81;
+        public static int OnlyTriggerInteractionOn => ComponentsLookup.NextLookupId + 82;
+        public static int OverrideAgentSpeed => ComponentsLookup.NextLookupId + 83;
+        public static int OverrideReflection => ComponentsLookup.NextLookupId + 84;
+        public static int OverrideSituation => ComponentsLookup.NextLookupId + 85;
+        public static int OverrideSpriteFacing => ComponentsLookup.NextLookupId + 86;
+        public static int OverrideYOffset => ComponentsLookup.NextLookupId + 87;
+        public static int ParticleSystemAngle => ComponentsLookup.NextLookupId + 88;
+        public static int ParticleSystem => ComponentsLookup.NextLookupId + 89;
+        public static int Pathfind => ComponentsLookup.NextLookupId + 90;
+        public static int PathfindStatus => ComponentsLookup.NextLookupId + 91;
+        public static int PauseStateMachineUpdate => ComponentsLookup.NextLookupId + 92;
+        public static int Position => ComponentsLookup.NextLookupId + 93;
+        public static int PrefabRef => ComponentsLookup.NextLookupId + 94;
+        public static int PreviouslyPlayedCutscenes => ComponentsLookup.NextLookupId + 95;
+        public static int PushAway => ComponentsLookup.NextLookupId + 96;
+        public static int Quadtree => ComponentsLookup.NextLookupId + 97;
+        public static int Reflection => ComponentsLookup.NextLookupId + 98;
+        public static int RenderedSpriteCache => ComponentsLookup.NextLookupId + 99;
+        public static int Rotation => ComponentsLookup.NextLookupId + 100;
+        public static int Route => ComponentsLookup.NextLookupId + 101;
+        public static int RuleWatcher => ComponentsLookup.NextLookupId + 102;
+        public static int Scale => ComponentsLookup.NextLookupId + 103;
+        public static int Situation => ComponentsLookup.NextLookupId + 104;
+        public static int Skip => ComponentsLookup.NextLookupId + 105;
+        public static int SoundEventPositionTracker => ComponentsLookup.NextLookupId + 106;
+        public static int SoundShape => ComponentsLookup.NextLookupId + 107;
+        public static int SoundWatcher => ComponentsLookup.NextLookupId + 108;
+        public static int Speaker => ComponentsLookup.NextLookupId + 109;
+        public static int SpriteClippingRect => ComponentsLookup.NextLookupId + 110;
+        public static int Sprite => ComponentsLookup.NextLookupId + 111;
+        public static int SpriteFacing => ComponentsLookup.NextLookupId + 112;
+        public static int SpriteFrame => ComponentsLookup.NextLookupId + 113;
+        public static int SpriteOffset => ComponentsLookup.NextLookupId + 114;
+        public static int Squish => ComponentsLookup.NextLookupId + 115;
+        public static int StateWatcher => ComponentsLookup.NextLookupId + 116;
+        public static int StoryWatcher => ComponentsLookup.NextLookupId + 117;
+        public static int Strafing => ComponentsLookup.NextLookupId + 118;
+        public static int Texture => ComponentsLookup.NextLookupId + 119;
+        public static int ThreeSlice => ComponentsLookup.NextLookupId + 120;
+        public static int TileGrid => ComponentsLookup.NextLookupId + 121;
+        public static int Tileset => ComponentsLookup.NextLookupId + 122;
+        public static int TimeScale => ComponentsLookup.NextLookupId + 123;
+        public static int Tint => ComponentsLookup.NextLookupId + 124;
+        public static int TrackDistanceWithParameter => ComponentsLookup.NextLookupId + 125;
+        public static int Tween => ComponentsLookup.NextLookupId + 126;
+        public static int Velocity => ComponentsLookup.NextLookupId + 127;
+        public static int VerticalPosition => ComponentsLookup.NextLookupId + 128;
+        public static int WindowRefreshTracker => ComponentsLookup.NextLookupId + 129;
     }
 
     /// <summary>Ids of the engine's messages, after its components.</summary>
     public static class MurderMessageTypes
     {
-        public static int AfterMessage => ComponentsLookup.NextLookupId + 126;
-        public static int AnimationCompleteMessage => ComponentsLookup.NextLookupId + 127;
-        public static int AnimationEventMessage => ComponentsLookup.NextLookupId + 128;
-        public static int FatalDamageMessage => ComponentsLookup.NextLookupId + 129;
-        public static int InteractMessage => ComponentsLookup.NextLookupId + 130;
-        public static int InteractorMessage => ComponentsLookup.NextLookupId + 131;
-        public static int IsInsideOfMessage => ComponentsLookup.NextLookupId + 132;
-        public static int NextDialogMessage => ComponentsLookup.NextLookupId + 133;
-        public static int OnCollisionMessage => ComponentsLookup.NextLookupId + 134;
-        public static int OnExitMessage => ComponentsLookup.NextLookupId + 135;
-        public static int OnReplacedMessage => ComponentsLookup.NextLookupId + 136;
-        public static int PathNotPossibleMessage => ComponentsLookup.NextLookupId + 137;
-        public static int PickChoiceMessage => ComponentsLookup.NextLookupId + 138;
-        public static int RefreshPreferencesMessage => ComponentsLookup.NextLookupId + 139;
-        public static int RevertMessage => ComponentsLookup.NextLookupId + 140;
-        public static int TouchedGroundMessage => ComponentsLookup.NextLookupId + 141;
+        public static int AfterMessage => ComponentsLookup.NextLookupId + 130;
+        public static int AnimationCompleteMessage => ComponentsLookup.NextLookupId + 131;
+        public static int AnimationEventMessage => ComponentsLookup.NextLookupId + 132;
+        public static int FatalDamageMessage => ComponentsLookup.NextLookupId + 133;
+        public static int InteractMessage => ComponentsLookup.NextLookupId + 134;
+        public static int InteractorMessage => ComponentsLookup.NextLookupId + 135;
+        public static int IsInsideOfMessage => ComponentsLookup.NextLookupId + 136;
+        public static int NextDialogMessage => ComponentsLookup.NextLookupId + 137;
+        public static int OnCollisionMessage => ComponentsLookup.NextLookupId + 138;
+        public static int OnExitMessage => ComponentsLookup.NextLookupId + 139;
+        public static int OnReplacedMessage => ComponentsLookup.NextLookupId + 140;
+        public static int PathNotPossibleMessage => ComponentsLookup.NextLookupId + 141;
+        public static int PickChoiceMessage => ComponentsLookup.NextLookupId + 142;
+        public static int RefreshPreferencesMessage => ComponentsLookup.NextLookupId + 143;
+        public static int RevertMessage => ComponentsLookup.NextLookupId + 144;
+        public static int TouchedGroundMessage => ComponentsLookup.NextLookupId + 145;
     }
 
     public static partial class MurderEntityExtensions
@@ -361,6 +365,7 @@ namespace Bang.Entities
         [OverloadResolutionPriority(1)] public static Entity SetFollowPosition(this Entity e, Murder.Components.FollowPositionComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.FollowPosition); return e; }
         public static Entity SetFollowPosition(this Entity e, int entityId, Vector2 initialPosition, FollowPositionFacingProperties facing = FollowPositionFacingProperties.None) { e.AddOrReplaceComponent(new Murder.Components.FollowPositionComponent(entityId, initialPosition, facing), MurderComponentTypes.FollowPosition); return e; }
         public static bool RemoveFollowPosition(this Entity e) => e.RemoveComponent(MurderComponentTypes.FollowPosition);
+        public static bool RemoveForceAnimationOnChance(this Entity e) => e.RemoveComponent(MurderComponentTypes.ForceAnimationOnChance);
         public static bool HasFreeMovement(this Entity e) => e.HasComponent(MurderComponentTypes.FreeMovement);
         public static Murder.Components.FreeMovementComponent? TryGetFreeMovement(this Entity e) => e.HasComponent(MurderComponentTypes.FreeMovement) ? e.GetComponent<Murder.Components.FreeMovementComponent>(MurderComponentTypes.FreeMovement) : null;
         [OverloadResolutionPriority(1)] public static Entity SetFreeMovement(this Entity e, Murder.Components.FreeMovementComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.FreeMovement); return e; }
@@ -441,8 +446,8 @@ namespace Bang.Entities
         public static Murder.Components.MoveToPerfectComponent GetMoveToPerfect(this Entity e) => e.GetComponent<Murder.Components.MoveToPerfectComponent>(MurderComponentTypes.MoveToPerfect);
         public static bool HasMoveToPerfect(this Entity e) => e.HasComponent(MurderComponentTypes.MoveToPerfect);
         [OverloadResolutionPriority(1)] public static Entity SetMoveToPerfect(this Entity e, Murder.Components.MoveToPerfectComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.MoveToPerfect); return e; }
-        public static Entity SetMoveToPerfect(this Entity e, Vector2 target, float time, EaseKind ease = EaseKind.Linear) { e.AddOrReplaceComponent(new Murder.Components.MoveToPerfectComponent(target, time, ease), MurderComponentTypes.MoveToPerfect); return e; }
-        public static Entity SetMoveToPerfect(this Entity e, Vector2 target, Vector2? startPosition, float startTime, float duration, EaseKind ease) { e.AddOrReplaceComponent(new Murder.Components.MoveToPerfectComponent(target, startPosition, startTime, duration, ease), MurderComponentTypes.MoveToPerfect); return e; }
+        public static Entity SetMoveToPerfect(this Entity e, Vector2 target, float time, EaseKind ease = EaseKind.Linear, MoveToPerfectSettings settings = MoveToPerfectSettings.None) { e.AddOrReplaceComponent(new Murder.Components.MoveToPerfectComponent(target, time, ease, settings), MurderComponentTypes.MoveToPerfect); return e; }
+        public static Entity SetMoveToPerfect(this Entity e, Vector2 target, Vector2? startPosition, float startTime, float duration, EaseKind ease, MoveToPerfectSettings settings = MoveToPerfectSettings.None) { e.AddOrReplaceComponent(new Murder.Components.MoveToPerfectComponent(target, startPosition, startTime, duration, ease, settings), MurderComponentTypes.MoveToPerfect); return e; }
         public static bool RemoveMoveToPerfect(this Entity e) => e.RemoveComponent(MurderComponentTypes.MoveToPerfect);
         public static Murder.Components.MoveToTargetComponent GetMoveToTarget(this Entity e) => e.GetComponent<Murder.Components.MoveToTargetComponent>(MurderComponentTypes.MoveToTarget);
         [OverloadResolutionPriority(1)] public static Entity SetMoveToTarget(this Entity e, Murder.Components.MoveToTargetComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.MoveToTarget); return e; }
@@ -476,6 +481,7 @@ namespace Bang.Entities
         public static Entity SetOverrideSituation(this Entity e, SituationOrigin origin, SituationComponent situation) { e.AddOrReplaceComponent(new Murder.Components.OverrideSituationComponent(origin, situation), MurderComponentTypes.OverrideSituation); return e; }
         public static Entity SetOverrideSituation(this Entity e, ImmutableArray<(SituationOrigin Origin, SituationComponent Situation)> stack) { e.AddOrReplaceComponent(new Murder.Components.OverrideSituationComponent(stack), MurderComponentTypes.OverrideSituation); return e; }
         public static bool RemoveOverrideSituation(this Entity e) => e.RemoveComponent(MurderComponentTypes.OverrideSituation);
+        public static Murder.Components.OverrideSpriteFacingComponent? TryGetOverrideSpriteFacing(this Entity e) => e.HasComponent(MurderComponentTypes.OverrideSpriteFacing) ? e.GetComponent<Murder.Components.OverrideSpriteFacingComponent>(MurderComponentTypes.OverrideSpriteFacing) : null;
         [OverloadResolutionPriority(1)] public static Entity SetOverrideYOffset(this Entity e, Murder.Components.OverrideYOffsetComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.OverrideYOffset); return e; }
         public static Entity SetOverrideYOffset(this Entity e, float yOffset) { e.AddOrReplaceComponent(new Murder.Components.OverrideYOffsetComponent(yOffset), MurderComponentTypes.OverrideYOffset); return e; }
         public static bool RemoveOverrideYOffset(this Entity e) => e.RemoveComponent(MurderComponentTypes.OverrideYOffset);
@@ -505,6 +511,9 @@ namespace Bang.Entities
         public static Entity SetPosition(this Entity e, Vector2 v) { e.AddOrReplaceComponent(new Bang.Components.PositionComponent(v), MurderComponentTypes.Position); return e; }
         public static Murder.Components.PrefabRefComponent GetPrefabRef(this Entity e) => e.GetComponent<Murder.Components.PrefabRefComponent>(MurderComponentTypes.PrefabRef);
         public static Murder.Components.PrefabRefComponent? TryGetPrefabRef(this Entity e) => e.HasComponent(MurderComponentTypes.PrefabRef) ? e.GetComponent<Murder.Components.PrefabRefComponent>(MurderComponentTypes.PrefabRef) : null;
+        public static Murder.Components.PreviouslyPlayedCutscenesComponent? TryGetPreviouslyPlayedCutscenes(this Entity e) => e.HasComponent(MurderComponentTypes.PreviouslyPlayedCutscenes) ? e.GetComponent<Murder.Components.PreviouslyPlayedCutscenesComponent>(MurderComponentTypes.PreviouslyPlayedCutscenes) : null;
+        [OverloadResolutionPriority(1)] public static Entity SetPreviouslyPlayedCutscenes(this Entity e, Murder.Components.PreviouslyPlayedCutscenesComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.PreviouslyPlayedCutscenes); return e; }
+        public static Entity SetPreviouslyPlayedCutscenes(this Entity e) { e.AddOrReplaceComponent(new Murder.Components.PreviouslyPlayedCutscenesComponent(), MurderComponentTypes.PreviouslyPlayedCutscenes); return e; }
         public static Murder.Components.PushAwayComponent GetPushAway(this Entity e) => e.GetComponent<Murder.Components.PushAwayComponent>(MurderComponentTypes.PushAway);
         public static bool RemovePushAway(this Entity e) => e.RemoveComponent(MurderComponentTypes.PushAway);
         public static Murder.Components.ReflectionComponent GetReflection(this Entity e) => e.GetComponent<Murder.Components.ReflectionComponent>(MurderComponentTypes.Reflection);
@@ -567,6 +576,7 @@ namespace Bang.Entities
         public static bool RemoveStrafing(this Entity e) => e.RemoveComponent(MurderComponentTypes.Strafing);
         public static Murder.Components.TextureComponent? TryGetTexture(this Entity e) => e.HasComponent(MurderComponentTypes.Texture) ? e.GetComponent<Murder.Components.TextureComponent>(MurderComponentTypes.Texture) : null;
         public static Murder.Components.ThreeSliceComponent GetThreeSlice(this Entity e) => e.GetComponent<Murder.Components.ThreeSliceComponent>(MurderComponentTypes.ThreeSlice);
+        public static Murder.Components.TileGridComponent GetTileGrid(this Entity e) => e.GetComponent<Murder.Components.TileGridComponent>(MurderComponentTypes.TileGrid);
         [OverloadResolutionPriority(1)] public static Entity SetTimeScale(this Entity e, Murder.Components.TimeScaleComponent component) { e.AddOrReplaceComponent(component, MurderComponentTypes.TimeScale); return e; }
         public static Entity SetTimeScale(this Entity e, float value) { e.AddOrReplaceComponent(new Murder.Components.TimeScaleComponent(value), MurderComponentTypes.TimeScale); return e; }
         public static bool RemoveTimeScale(this Entity e) => e.RemoveComponent(MurderComponentTypes.TimeScale);
@@ -650,7 +660,7 @@ namespace Bang
     /// </summary>
     public class MurderComponentsLookup : ComponentsLookup
     {
-        public static int MurderNextLookupId => NextLookupId + 142;
+        public static int MurderNextLookupId => NextLookupId + 146;
 
         public MurderComponentsLookup()
         {
@@ -706,6 +716,7 @@ namespace Bang
                 { typeof(Murder.Components.FlashSpriteComponent), MurderComponentTypes.FlashSprite },
                 { typeof(Murder.Components.FlipSpriteComponent), MurderComponentTypes.FlipSprite },
                 { typeof(Murder.Components.FollowPositionComponent), MurderComponentTypes.FollowPosition },
+                { typeof(Murder.Components.ForceAnimationOnChanceComponent), MurderComponentTypes.ForceAnimationOnChance },
                 { typeof(Murder.Components.FreeMovementComponent), MurderComponentTypes.FreeMovement },
                 { typeof(Murder.Components.FreezeWorldComponent), MurderComponentTypes.FreezeWorld },
                 { typeof(Murder.Components.FrictionComponent), MurderComponentTypes.Friction },
@@ -741,6 +752,7 @@ namespace Bang
                 { typeof(Murder.Components.OverrideAgentSpeedComponent), MurderComponentTypes.OverrideAgentSpeed },
                 { typeof(Murder.Components.OverrideReflectionComponent), MurderComponentTypes.OverrideReflection },
                 { typeof(Murder.Components.OverrideSituationComponent), MurderComponentTypes.OverrideSituation },
+                { typeof(Murder.Components.OverrideSpriteFacingComponent), MurderComponentTypes.OverrideSpriteFacing },
                 { typeof(Murder.Components.OverrideYOffsetComponent), MurderComponentTypes.OverrideYOffset },
                 { typeof(Murder.Components.ParticleSystemAngleComponent), MurderComponentTypes.ParticleSystemAngle },
                 { typeof(Murder.Components.ParticleSystemComponent), MurderComponentTypes.ParticleSystem },
@@ -749,6 +761,7 @@ namespace Bang
                 { typeof(Murder.Components.PauseStateMachineUpdateComponent), MurderComponentTypes.PauseStateMachineUpdate },
                 { typeof(Bang.Components.PositionComponent), MurderComponentTypes.Position },
                 { typeof(Murder.Components.PrefabRefComponent), MurderComponentTypes.PrefabRef },
+                { typeof(Murder.Components.PreviouslyPlayedCutscenesComponent), MurderComponentTypes.PreviouslyPlayedCutscenes },
                 { typeof(Murder.Components.PushAwayComponent), MurderComponentTypes.PushAway },
                 { typeof(Murder.Components.QuadtreeComponent), MurderComponentTypes.Quadtree },
                 { typeof(Murder.Components.ReflectionComponent), MurderComponentTypes.Reflection },
@@ -774,6 +787,7 @@ namespace Bang
                 { typeof(Murder.Components.StrafingComponent), MurderComponentTypes.Strafing },
                 { typeof(Murder.Components.TextureComponent), MurderComponentTypes.Texture },
                 { typeof(Murder.Components.ThreeSliceComponent), MurderComponentTypes.ThreeSlice },
+                { typeof(Murder.Components.TileGridComponent), MurderComponentTypes.TileGrid },
                 { typeof(Murder.Components.TilesetComponent), MurderComponentTypes.Tileset },
                 { typeof(Murder.Components.TimeScaleComponent), MurderComponentTypes.TimeScale },
                 { typeof(Murder.Components.TintComponent), MurderComponentTypes.Tint },

@@ -443,3 +443,38 @@ namespace Murder.Components.Cutscenes
         public CutsceneAnchorsComponent(ImmutableDictionary<string, Murder.Core.Cutscenes.Anchor> anchors) => Anchors = anchors;
     }
 }
+
+namespace Murder.Components
+{
+    /// <summary>A grid of tiles of the world's map, over <see cref="Rectangle"/>.</summary>
+    public readonly struct TileGridComponent : IComponent
+    {
+        public readonly TileGrid Grid;
+        public readonly IntRectangle Rectangle;
+
+        public TileGridComponent(Point origin, int width, int height)
+        {
+            Grid = new TileGrid(origin, width, height);
+            Rectangle = new IntRectangle(origin.X, origin.Y, width, height);
+        }
+    }
+
+    /// <summary>Facings that replace the sprite's own ones.</summary>
+    public readonly struct OverrideSpriteFacingComponent : IComponent
+    {
+        public readonly ImmutableList<string> Faces;
+
+        public OverrideSpriteFacingComponent(ImmutableList<string> faces) => Faces = faces;
+    }
+
+    /// <summary>Marks an entity that forces an animation now and then.</summary>
+    public readonly struct ForceAnimationOnChanceComponent : IComponent { }
+
+    /// <summary>Cutscenes already played on an entity.</summary>
+    public readonly struct PreviouslyPlayedCutscenesComponent : IComponent
+    {
+        public ImmutableHashSet<string> Played { get; init; } = ImmutableHashSet<string>.Empty;
+
+        public PreviouslyPlayedCutscenesComponent() { }
+    }
+}

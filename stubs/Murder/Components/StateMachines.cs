@@ -110,4 +110,29 @@ namespace Murder.Interactions
             if (Message is not null) target?.SendMessage(Message);
         }
     }
+
+    /// <summary>Starts the interacted entity's dialogue on a child entity that runs a <see cref="Murder.StateMachines.DialogStateMachine"/>.</summary>
+    public readonly struct TalkToInteraction : IInteraction
+    {
+        public const string DIALOGUE_CHILD = "Dialogue";
+
+        public void Interact(World world, Entity interactor, Entity? interacted)
+        {
+            if (interacted is not null) CreateDialogueChild(world, interacted);
+        }
+
+        public static Entity? TryFetchDialogueChild(Entity? e) => e?.TryFetchChild(DIALOGUE_CHILD);
+
+        /// <summary>A child of <paramref name="interacted"/> that says its situation, or null when it has none.</summary>
+        public static Entity? CreateDialogueChild(World world, Entity interacted)
+        {
+            if (interacted.TryGetSituation() is not SituationComponent situation) return null;
+            TryFetchDialogueChild(interacted)?.Destroy();
+
+            Entity dialogue = world.AddEntity(situation);
+            dialogue.SetStateMachine(new StateMachineComponent<Murder.StateMachines.DialogStateMachine>());
+            interacted.AddChild(dialogue.EntityId, DIALOGUE_CHILD);
+            return dialogue;
+        }
+    }
 }

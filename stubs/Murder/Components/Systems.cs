@@ -21,7 +21,7 @@ namespace Murder.Systems
 {
     /// <summary>Runs the state machines of its context once a frame, skipping those <see cref="ShouldUpdate"/> turns down.</summary>
     [Filter(ContextAccessorFilter.AllOf, typeof(IStateMachineComponent))]
-    public class StateMachineSystem : IUpdateSystem
+    public class StateMachineSystem : IUpdateSystem, IStateMachineRunnerSystem
     {
         public virtual void Update(Context context)
         {

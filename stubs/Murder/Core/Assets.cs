@@ -33,10 +33,10 @@ namespace Murder.Assets
         public Entity CreateAndFetch(World world) => world.AddEntity(Components.ToArray());
         public int Create(World world) => CreateAndFetch(world).EntityId;
 
-        /// <summary>Puts this prefab's components on an existing entity.</summary>
-        public void Replace(World world, Entity entity)
+        /// <summary>Puts this prefab's components, then <paramref name="extra"/>, on an existing entity.</summary>
+        public void Replace(World world, Entity entity, params IComponent[] extra)
         {
-            foreach (IComponent c in Components) entity.AddOrReplaceComponent(c, c.GetType());
+            foreach (IComponent c in Components.Concat(extra)) entity.AddOrReplaceComponent(c, c.GetType());
         }
     }
 
@@ -96,9 +96,17 @@ namespace Murder.Assets
         public Guid InputGraphics { get; init; }
         public Guid UiSkin { get; init; }
         public ImmutableArray<string> Fonts { get; init; } = ImmutableArray<string>.Empty;
+        /// <summary>The window's size in pixels; the game fills it from its own size and scale when the profile leaves it unset.</summary>
+        public GameProfileSettings Settings { get; set; } = new();
 
         /// <summary>The index of a font by name, or -1.</summary>
         public int GetFontIndex(string name) => Fonts.IndexOf(name);
+    }
+
+    public class GameProfileSettings
+    {
+        public int ResolutionX { get; init; }
+        public int ResolutionY { get; init; }
     }
 
     /// <summary>The state of one save slot.</summary>
@@ -127,6 +135,9 @@ namespace Murder.Assets
 
         /// <summary>Forgets the worlds kept in this save.</summary>
         protected virtual void ClearAllWorlds() => SavedWorlds.Clear();
+
+        /// <summary>The write of this save still under way, if any; null here, where saves are written at once.</summary>
+        [JsonIgnore] public Task? PendingOperation { get; private set; }
 
         /// <summary>Records the world the player is in.</summary>
         public void TrackCurrentWorld(Guid world) => CurrentWorld = world;

@@ -1,5 +1,6 @@
 // Stand-in for the engine's game loop (Murder.Game, IMurderGame, IPreloadGame, IShaderProvider), written from this
 // game's calls. It runs headless: no window, no graphics device, nothing is drawn.
+using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Text.Json;
 using Bang;
@@ -91,7 +92,7 @@ namespace Murder
         public static GameProfile Profile => Instance._profile;
         public static GamePreferences Preferences => Instance._preferences;
         public static SaveData? Save => Data.TryGetActiveSaveData();
-        public static Random Random { get; } = new();
+        public static System.Random Random { get; } = new();
         /// <summary>Always null: the game runs without a graphics device.</summary>
         public static GraphicsDevice GraphicsDevice => null!;
         public static bool CanSave => Instance._game.CanSave;
@@ -146,7 +147,7 @@ namespace Murder
         {
             IsRunning = true;
             ConsoleCancelEventHandler onCancel = (_, e) => { e.Cancel = true; Exit(); };
-            Console.CancelKeyPress += onCancel;
+            System.Console.CancelKeyPress += onCancel;
             try
             {
                 Begin();
@@ -167,7 +168,7 @@ namespace Murder
             }
             finally
             {
-                Console.CancelKeyPress -= onCancel;
+                System.Console.CancelKeyPress -= onCancel;
                 IsRunning = false;
             }
         }
@@ -177,6 +178,11 @@ namespace Murder
         {
             GameLogger.Log($"Starting {_game.Name} {_game.Version} (headless: no window, nothing is drawn).");
             _profile = _game.CreateGameProfile();
+            if (_profile.Settings.ResolutionX <= 0)
+            {
+                var size = GetWindowSize();
+                _profile.Settings = new GameProfileSettings { ResolutionX = size.X, ResolutionY = size.Y };
+            }
             _preferences = _data.Preferences = _data.TryFetchPreferences() ?? _game.CreateGamePreferences();
             Fullscreen = _preferences.Fullscreen;
             _data.Tracker = _data.LoadTracker() ?? _game.CreateSaveTracker();
@@ -278,10 +284,19 @@ namespace Murder
 
         public void RemoveTimeScaleRegion(TimeScaleRegion region) => _regions.Remove(region);
 
+        internal float Scale => _game.Scale;
+
         /// <summary>The size the game would have on screen.</summary>
         public Microsoft.Xna.Framework.Point GetWindowSize() => new((int)(_game.GameWidth * _game.Scale), (int)(_game.GameHeight * _game.Scale));
 
         public static void CommitPreferences() => Data.SavePreferences();
+
+        /// <summary>Sends <paramref name="message"/> to every active entity of the running world, if there is one.</summary>
+        public static void SendMessage<T>(T message) where T : Bang.Components.IMessage
+        {
+            if (Instance?.ActiveScene?.World is not MonoWorld world) return;
+            foreach (Entity e in world.GetEntitiesWith()) e.SendMessage(message);
+        }
 
         /// <summary>Asks the loop to stop; <see cref="Run"/> then calls OnClose and returns.</summary>
         public void Exit() => _exit = true;
@@ -300,7 +315,7 @@ namespace Murder
 namespace Murder.Core
 {
     [Flags]
-    public enum CreateWorldFlags { None = 0, FromSave = 1 }
+    public enum CreateWorldFlags { None = 0, FromSave = 1, NoWanderingEntities = 2 }
 
     /// <summary>The world of a scene: a world with a camera, made from a world asset.</summary>
     public class MonoWorld : World
@@ -309,12 +324,15 @@ namespace Murder.Core
         public Guid WorldAssetGuid { get; }
         /// <summary>The world asset's instance guids and the entity ids made from them.</summary>
         public Dictionary<Guid, int> InstancesToEntities { get; } = new();
+        /// <summary>The world's systems by their position in the world's list.</summary>
+        public System.Collections.Immutable.ImmutableDictionary<int, Bang.Systems.ISystem> IdToSystem { get; }
 
         public MonoWorld(IList<(Bang.Systems.ISystem system, bool isActive)> systems, Camera2D camera, Guid worldAssetGuid, ComponentsLookup? lookup = null)
             : base(systems, lookup)
         {
             Camera = camera;
             WorldAssetGuid = worldAssetGuid;
+            IdToSystem = systems.Select((s, i) => (i, s.system)).ToImmutableDictionary(p => p.i, p => p.system);
         }
 
         protected internal override float Now => Game.Now;

@@ -303,6 +303,18 @@ namespace Murder.Serialization
         }
     }
 
+    public static class SerializationHelper
+    {
+        /// <summary>A deep copy of <paramref name="value"/>: a JSON round trip of its runtime type with the game's options.</summary>
+        public static T DeepCopy<T>(this T value)
+        {
+            if (value is null) return value;
+            JsonSerializerOptions options = Game.Instance is null ? new() { IncludeFields = true } : Game.Data.FileManager.Options;
+            Type type = value.GetType();
+            return (T)JsonSerializer.Deserialize(JsonSerializer.Serialize(value, type, options), type, options)!;
+        }
+    }
+
     /// <summary>Writes a <typeparamref name="T"/> with its runtime type, so a derived one reads back as itself.</summary>
     internal class TypedConverter<T> : System.Text.Json.Serialization.JsonConverter<T> where T : class
     {

@@ -13,7 +13,7 @@ namespace Murder.Diagnostics
         {
             string line = memberName is null ? $"[{level}] {message}" : $"[{level}] {message} ({memberName})";
             lock (_log) { _log.AppendLine(line); }
-            Console.WriteLine(line);
+            System.Console.WriteLine(line);
         }
 
         public static void Log(string message) => Write("log", message);

@@ -355,7 +355,7 @@ namespace Murder.Core.Input
         }
 
         /// <summary>Cuts the typed text to <paramref name="length"/> characters.</summary>
-        public void ClampKeyboardInput(int length) { if (_typed.Length > length) _typed.Length = Math.Max(0, length); }
+        public void ClampKeyboardInput(int length) { if (_typed.Length > length) _typed.Length = System.Math.Max(0, length); }
 
         /// <summary>Text typed by a caller while someone listens; a backspace character removes the last letter.</summary>
         public void Type(string text)
@@ -394,7 +394,7 @@ namespace Murder.Core.Input
         public bool HorizontalMenu<T>(ref GenericMenuInfo<T> info, SimpleMenuFlags flags = SimpleMenuFlags.None) => SimpleMenu(ref info, GetAxis(MurderInputAxis.Ui).PressedValue.X, flags);
 
         private static int Step(int selection, int move, int length, bool clamp) =>
-            length == 0 ? 0 : clamp ? Math.Clamp(selection + move, 0, length - 1) : ((selection + move) % length + length) % length;
+            length == 0 ? 0 : clamp ? System.Math.Clamp(selection + move, 0, length - 1) : ((selection + move) % length + length) % length;
 
         private bool SimpleMenu(ref MenuInfo info, int move, SimpleMenuFlags flags)
         {
@@ -460,9 +460,9 @@ namespace Murder.Core.Input
             int rows = height > 0 ? height : (size + width - 1) / width;
             int x = selection % width, y = selection / width;
             bool clamp = flags.HasFlag(GridMenuFlags.ClampAllDirections);
-            x = clamp || !flags.HasFlag(GridMenuFlags.LoopX) ? Math.Clamp(x + move.X, 0, width - 1) : ((x + move.X) % width + width) % width;
-            y = clamp || !flags.HasFlag(GridMenuFlags.LoopY) ? Math.Clamp(y + move.Y, 0, rows - 1) : ((y + move.Y) % rows + rows) % rows;
-            return Math.Min(y * width + x, size - 1);
+            x = clamp || !flags.HasFlag(GridMenuFlags.LoopX) ? System.Math.Clamp(x + move.X, 0, width - 1) : ((x + move.X) % width + width) % width;
+            y = clamp || !flags.HasFlag(GridMenuFlags.LoopY) ? System.Math.Clamp(y + move.Y, 0, rows - 1) : ((y + move.Y) % rows + rows) % rows;
+            return System.Math.Min(y * width + x, size - 1);
         }
     }
 }

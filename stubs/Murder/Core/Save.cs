@@ -17,6 +17,7 @@ namespace Murder.Save
         [JsonInclude] public float SoundVolume { get; private set; } = 1;
         [JsonInclude] public bool Fullscreen { get; private set; }
         [JsonInclude] public LanguageId Language { get; private set; }
+        [JsonInclude] public Murder.Core.ScalingKind Scaling { get; private set; }
         /// <summary>Button bindings the player saved, by button id (see InputButton.ToString).</summary>
         [JsonInclude] public Dictionary<int, string[]> Bindings { get; private set; } = new();
         public float Haptics { get; set; } = 1;
@@ -38,6 +39,14 @@ namespace Murder.Save
 
         public void SetBindings(Dictionary<int, string[]> bindings) { Bindings = bindings; OnPreferencesChanged(); }
 
+        /// <summary>Keeps the volumes within [0, 1].</summary>
+        public void Normalize()
+        {
+            AllVolume = System.Math.Clamp(AllVolume, 0, 1);
+            MusicVolume = System.Math.Clamp(MusicVolume, 0, 1);
+            SoundVolume = System.Math.Clamp(SoundVolume, 0, 1);
+        }
+
         public float SetAllVolume(float value) { AllVolume = value; OnPreferencesChanged(); return value; }
         public float SetMusicVolume(float value) { MusicVolume = value; OnPreferencesChanged(); return value; }
         public float SetSoundVolume(float value) { SoundVolume = value; OnPreferencesChanged(); return value; }
@@ -50,6 +59,16 @@ namespace Murder.Save
             return value;
         }
 
+        public Murder.Core.ScalingKind SetScalingKind(Murder.Core.ScalingKind kind, bool save = true)
+        {
+            Scaling = kind;
+            if (save) OnPreferencesChanged();
+            return kind;
+        }
+
+        /// <summary>How the interface is scaled: by the game's own scale.</summary>
+        public GuiSettings GetGui() => new(Game.Instance?.Scale ?? 1);
+
         public LanguageId SetLanguage(LanguageId id)
         {
             Language = id;
@@ -58,6 +77,8 @@ namespace Murder.Save
             return id;
         }
     }
+
+    public readonly record struct GuiSettings(float Scale);
 
     /// <summary>A blackboard instance and its type.</summary>
     public class BlackboardInfo

@@ -70,6 +70,49 @@ public static class EntityServices
         return e.PlaySpriteAnimation(animations);
     }
 
+    /// <summary>Plays <paramref name="animation"/> with a y-sort offset on a sprite batch; null when the entity has no sprite.</summary>
+    public static SpriteComponent? PlaySpriteAnimationWithOffsetAndBatch(this Entity e, string animation, int yOffset, int batch)
+    {
+        if (e.PlaySpriteAnimation(animation) is not SpriteComponent sprite)
+        {
+            return null;
+        }
+
+        SpriteComponent result = sprite with { YSortOffset = yOffset, TargetSpriteBatch = batch };
+        e.SetSprite(result);
+        return result;
+    }
+
+    /// <summary>Plays <paramref name="animations"/> in turn with a y-sort offset; null when the entity has no sprite.</summary>
+    public static SpriteComponent? PlaySpriteAnimationWithOffset(this Entity e, int yOffset, params ImmutableArray<string> animations)
+    {
+        if (e.PlaySpriteAnimation(animations) is not SpriteComponent sprite)
+        {
+            return null;
+        }
+
+        SpriteComponent result = sprite with { YSortOffset = yOffset };
+        e.SetSprite(result);
+        return result;
+    }
+
+    /// <summary>Plays <paramref name="animation"/> unless it is already the current one; whether it did.</summary>
+    public static bool TryPlayAfterWhenDifferent(this Entity e, string animation)
+    {
+        if (e.TryGetSprite() is not SpriteComponent sprite || sprite.CurrentAnimation == animation)
+        {
+            return false;
+        }
+
+        return e.PlaySpriteAnimation(animation) is not null;
+    }
+
+    /// <summary>Whether the entity's sprite asset has an animation named <paramref name="animation"/>.</summary>
+    public static bool AnimationAvailable(this Entity e, string animation) =>
+        e.TryGetSprite() is SpriteComponent sprite &&
+        Game.Data.TryGetAsset<Murder.Assets.Graphics.SpriteAsset>(sprite.AnimationGuid) is Murder.Assets.Graphics.SpriteAsset asset &&
+        asset.Animations.ContainsKey(animation);
+
     /// <summary>Whether the animation playing (overload first, then sprite) starts with <paramref name="prefix"/>.</summary>
     public static bool IsAnimatingStartingWith(this Entity e, string prefix)
     {
@@ -107,6 +150,26 @@ public static class EntityServices
 
         return e.TryGetIdTargetCollection() is IdTargetCollectionComponent collection && collection.Targets is not null &&
             collection.Targets.TryGetValue(name, out int id) ? world.TryGetEntity(id) : null;
+    }
+
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Entity, HashSet<Entity>> _animationListeners = new();
+
+    /// <summary>From now on, <paramref name="listener"/> also receives each animation event message sent to <paramref name="broadcaster"/>, until it is destroyed.</summary>
+    public static void SubscribeToAnimationEvents(Entity listener, Entity broadcaster)
+    {
+        HashSet<Entity> listeners = _animationListeners.GetValue(broadcaster, b =>
+        {
+            HashSet<Entity> set = new();
+            b.MessageReceived += (from, _, message) =>
+            {
+                if (message is not Murder.Core.Graphics.AnimationEventMessage) return;
+                set.RemoveWhere(l => l.IsDestroyed);
+                foreach (Entity l in set.ToArray())
+                    if (!ReferenceEquals(l, from)) l.SendMessage(message);
+            };
+            return set;
+        });
+        listeners.Add(listener);
     }
 
     /// <summary>The entity's target named <paramref name="name"/>; logs when there is none.</summary>
@@ -259,6 +322,10 @@ public static class EntityServices
         VerticalPositionComponent current = e.TryGetVerticalPosition() ?? new VerticalPositionComponent(0, 0);
         e.SetVerticalPosition(current.Z, current.ZVelocity + velocity, current.HasGravity);
     }
+
+    /// <summary>Adds <paramref name="velocity"/> to the entity's velocity.</summary>
+    public static void AddVelocity(this Entity e, Vector2 velocity) =>
+        e.SetVelocity((e.TryGetVelocity()?.Velocity ?? Vector2.Zero) + velocity);
 
     /// <summary>Moves the agent to <paramref name="position"/> (static form of the entity's SetMoveTo).</summary>
     public static void SetMoveTo(Entity e, Vector2 position) => e.SetMoveTo(position);

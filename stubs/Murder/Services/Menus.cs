@@ -25,15 +25,16 @@ namespace Murder.Core.Input
         public readonly string Text = string.Empty;
         public readonly bool Selectable = true;
         public bool SoundOnClick { get; init; } = true;
-        public bool Enabled => Selectable;
+        /// <summary>Whether choosing the option does anything; it follows <see cref="Selectable"/> unless set.</summary>
+        public bool Enabled { get; init; } = true;
 
         public MenuOption() { }
-        public MenuOption(bool selectable) => Selectable = selectable;
+        public MenuOption(bool selectable) => Enabled = Selectable = selectable;
         public MenuOption(string text) => Text = text;
         public MenuOption(string text, bool selectable)
         {
             Text = text;
-            Selectable = selectable;
+            Enabled = Selectable = selectable;
         }
     }
 

@@ -15,6 +15,30 @@ namespace Murder.Core
         public int Floor;
     }
 
+    /// <summary>A tile grid over a rectangle of the map (grid units): each cell holds one bit per tileset.</summary>
+    public class TileGrid
+    {
+        private readonly int[] _cells;
+
+        public readonly Point Origin;
+        public readonly int Width;
+        public readonly int Height;
+
+        public TileGrid(Point origin, int width, int height)
+        {
+            (Origin, Width, Height) = (origin, width, height);
+            _cells = new int[width * height];
+        }
+
+        /// <summary>Sets a cell (map grid position) to <paramref name="value"/>, or adds its bits unless <paramref name="override"/>; cells outside are left.</summary>
+        public void SetGridPosition(Point p, int value, bool @override)
+        {
+            int x = p.X - Origin.X, y = p.Y - Origin.Y;
+            if (x < 0 || y < 0 || x >= Width || y >= Height) return;
+            _cells[y * Width + x] = @override ? value : _cells[y * Width + x] | value;
+        }
+    }
+
     /// <summary>Grid of cells (in grid units) with collision layers and floor kinds.</summary>
     public class Map
     {

@@ -1,3 +1,4 @@
+using Murder.Core.Physics;
 using Bang.Components;
 using Bang.Contexts;
 using Bang.Entities;
@@ -200,7 +201,7 @@ public class PinballPhysicsSystem : IFixedUpdateSystem
         {
             var colliderComponent = collider.GetCollider();
             // Only colliders on the Solid layer stop the ball.
-            if ((colliderComponent.Layer & PhysicsLayers.Solid) == 0)
+            if ((colliderComponent.Layer & CollisionLayersBase.SOLID) == 0)
             {
                 continue;
             }

@@ -19,6 +19,8 @@ namespace Murder.Services
         public int ExtraVerticalSpace { get; init; } = 2;
         /// <summary>Seconds the selector takes to ease to a new option.</summary>
         public float SelectorMoveTime { get; init; } = 0.1f;
+        public bool DontSelectWhenLosingFocus { get; init; }
+        public bool DontSetStateWhenLosingFocus { get; init; }
 
         public DrawMenuStyle() { }
     }

@@ -18,6 +18,13 @@ namespace Murder.Core
         public const int HalfCellSize = CellSize / 2;
         public static Point HalfCellDimensions => new(HalfCellSize, HalfCellSize);
     }
+
+    /// <summary>Bit tests on collision layers and grid cells.</summary>
+    public static class FlagsHelper
+    {
+        /// <summary>Whether every bit of <paramref name="flag"/> is set in <paramref name="value"/>.</summary>
+        public static bool HasFlag(this int value, int flag) => (value & flag) == flag;
+    }
 }
 
 namespace Murder.Utilities
