@@ -836,11 +836,16 @@ namespace Road.Barduc
             Entity.SendAnimationEventMessage("cards_appear");
 
             // When the deck runs out the discards are shuffled in and the same draw is tried
-            // again. With both deck and discards empty this loop never ends.
+            // again. With both deck and discards empty there is nothing left to draw.
             for (int i = 0; i < 3; i++)
             {
                 if (!DrawCardFromDeck(team))
                 {
+                    if (_discards[team].Count == 0)
+                    {
+                        break;
+                    }
+
                     yield return Wait.ForRoutine(ShuffleDiscardsIntoDeck(team));
                     i--;
                 }

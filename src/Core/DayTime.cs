@@ -122,7 +122,7 @@ public readonly struct DayTime
     /// <summary>
     /// Year of the epoch, starting at year 0.
     /// </summary>
-    public int YearWithoutBase => Calculator.FloorToInt((float)(Month / 4));
+    public int YearWithoutBase => Calculator.FloorToInt((float)Day / RoadSaveData.DaysInYear);
     /// <summary>
     /// Neverway holds either through the slot or through the flag kept by KeepSlotInNeverway.
     /// </summary>

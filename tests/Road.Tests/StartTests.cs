@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Road.Tests;
 
+[Collection("Game")]
 public class StartTests
 {
     [Fact]

@@ -32,7 +32,7 @@ namespace Murder.Serialization
                 return;
             }
 
-            if (typeInfo.Type.IsInterface || typeInfo.Type.IsAbstract)
+            if ((typeInfo.Type.IsInterface || typeInfo.Type.IsAbstract) && ImplementationsOf(typeInfo.Type).Any())
             {
                 typeInfo.PolymorphismOptions = new JsonPolymorphismOptions() { UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToNearestAncestor };
                 foreach (Type derived in ImplementationsOf(typeInfo.Type))
@@ -61,6 +61,26 @@ namespace Murder.Serialization
                     JsonPropertyInfo property = typeInfo.CreateJsonPropertyInfo(field.FieldType, field.Name);
                     property.Get = field.GetValue;
                     property.Set = field.SetValue;
+                    typeInfo.Properties.Add(property);
+                }
+
+                // [Serialize] properties with a private setter are written too, in place of the
+                // read-only entry the defaults would skip.
+                foreach (PropertyInfo p in type.GetProperties(InstanceFields | BindingFlags.DeclaredOnly))
+                {
+                    if (p.SetMethod is null || p.SetMethod.IsPublic || !p.GetCustomAttributes().Any(a => a.GetType().Name == "SerializeAttribute"))
+                    {
+                        continue;
+                    }
+
+                    if (typeInfo.Properties.FirstOrDefault(x => x.Name == p.Name) is { } existing)
+                    {
+                        typeInfo.Properties.Remove(existing);
+                    }
+
+                    JsonPropertyInfo property = typeInfo.CreateJsonPropertyInfo(p.PropertyType, p.Name);
+                    property.Get = p.GetValue;
+                    property.Set = p.SetValue;
                     typeInfo.Properties.Add(property);
                 }
             }

@@ -183,7 +183,7 @@ namespace Murder.Core.Input
         private readonly Dictionary<int, VirtualAxis> _axes = new();
         private Dictionary<int, ImmutableArray<InputButton>>? _defaultButtons;
         private Dictionary<int, ImmutableArray<InputButtonAxis>>? _defaultAxes;
-        private readonly HashSet<InputButton> _held = new(), _previous = new(), _sinceUpdate = new();
+        private readonly HashSet<InputButton> _held = new(), _previous = new(), _current = new(), _sinceUpdate = new();
         private readonly Dictionary<GamepadAxis, Vector2> _sticks = new();
 
         /// <summary>Whether the last device used was the keyboard or mouse (else a pad).</summary>
@@ -214,7 +214,9 @@ namespace Murder.Core.Input
             foreach (VirtualButton b in _buttons.Values) b.Update(this, now);
             foreach (VirtualAxis a in _axes.Values) a.Update(this, now);
             _previous.Clear();
-            foreach (InputButton b in _held.Concat(_sinceUpdate)) _previous.Add(b);
+            _previous.UnionWith(_current);
+            _current.Clear();
+            _current.UnionWith(_held.Concat(_sinceUpdate));
             _sinceUpdate.Clear();
         }
 
