@@ -63,6 +63,10 @@ public class TimeTests : IDisposable
         _save.AdvanceTime(_world);
         Assert.Equal((TimeSlot.Morning, 21, 0, DaysOfWeek.Dreamend, 21, MonthsOfYear.Summer), Now);
         Assert.Equal(21 * 3, _save.TimeInSlots);
+
+        // Four 21-day months make a year: day 84 starts the second one, in spring again.
+        _save.AdvanceTimeTo(_world, 84, 0f);
+        Assert.Equal((MonthsOfYear.Spring, 79), (_save.Time.MonthOfYear, _save.Time.Year));
     }
 
     [Fact]
