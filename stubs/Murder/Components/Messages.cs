@@ -55,7 +55,8 @@ namespace Murder.Messages
 
 namespace Murder.Utilities
 {
-    public enum CollisionDirection { Enter, Entering, In, Exit, Exiting, Leave, Out }
+    /// <summary>Whether a collision began or ended; the game's other names for each are the same value.</summary>
+    public enum CollisionDirection { Enter, Exit, Entering = Enter, In = Enter, Exiting = Exit, Leave = Exit, Out = Exit }
 }
 
 namespace Murder.Messages.Physics

@@ -90,8 +90,8 @@ namespace Murder.Systems
             if (message is not OnCollisionMessage collision || world.TryGetEntity(collision.EntityId) is not Entity interactor) return;
 
             InteractOnCollisionComponent interactOnCollision = entity.GetInteractOnCollision();
-            bool entering = collision.Movement is CollisionDirection.Enter or CollisionDirection.Entering;
-            if (!entering && !(interactOnCollision.SendMessageOnExit && collision.Movement is CollisionDirection.Exit or CollisionDirection.Exiting)) return;
+            bool entering = collision.Movement is CollisionDirection.Enter;
+            if (!entering && !(interactOnCollision.SendMessageOnExit && collision.Movement is CollisionDirection.Exit)) return;
             if (!IsInteractAllowed(world, interactor, entity, interactOnCollision, collision)) return;
 
             if (entity.HasInteractive())
