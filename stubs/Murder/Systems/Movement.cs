@@ -85,7 +85,7 @@ namespace Murder.Systems
                 else if (e.HasVelocity())
                 {
                     float friction = e.TryGetComponent(out FrictionComponent f) ? f.Amount : agent.Friction;
-                    Physics.SlowDown(e, velocity, friction, dt);
+                    Colliders.SlowDown(e, velocity, friction, dt);
                 }
             }
         }
@@ -206,13 +206,13 @@ namespace Murder.Systems
         {
             float dt = Game.DeltaTime;
             Map? map = context.World.TryGetUnique<MapComponent>()?.Map;
-            List<Physics.Body>? obstacles = null;
+            List<Colliders.Body>? obstacles = null;
             foreach (Entity e in context.Entities)
             {
                 Vector2 velocity = e.GetVelocity().Velocity;
                 if (!e.HasAgent() && e.TryGetComponent(out FrictionComponent friction))
                 {
-                    velocity = Physics.SlowDown(e, velocity, friction.Amount, dt);
+                    velocity = Colliders.SlowDown(e, velocity, friction.Amount, dt);
                 }
 
                 if (!e.HasVelocity() || velocity == Vector2.Zero || dt <= 0)
@@ -223,18 +223,18 @@ namespace Murder.Systems
                 Vector2 step = velocity * dt;
                 if (e.TryGetCollider() is ColliderComponent collider && collider.Layer != 0)
                 {
-                    obstacles ??= Physics.Bodies(context.World);
+                    obstacles ??= Colliders.Bodies(context.World);
                     int mask = e.TryGetComponent(out CustomCollisionMaskComponent custom) ? custom.CollisionMask : CollisionLayersBase.SOLID;
                     Vector2 position = e.GetGlobalPosition();
-                    int root = Physics.RootId(e);
+                    int root = Colliders.RootId(e);
 
-                    if (step.X != 0 && Physics.Blocked(e, root, mask, obstacles, map, position, position + new Vector2(step.X, 0)))
+                    if (step.X != 0 && Colliders.Blocked(e, root, mask, obstacles, map, position, position + new Vector2(step.X, 0)))
                     {
                         step.X = 0;
                         velocity.X = 0;
                     }
 
-                    if (step.Y != 0 && Physics.Blocked(e, root, mask, obstacles, map, position + new Vector2(step.X, 0), position + step))
+                    if (step.Y != 0 && Colliders.Blocked(e, root, mask, obstacles, map, position + new Vector2(step.X, 0), position + step))
                     {
                         step.Y = 0;
                         velocity.Y = 0;
@@ -269,17 +269,17 @@ namespace Murder.Systems
     {
         public void FixedUpdate(Context context)
         {
-            List<Physics.Body> bodies = Physics.Bodies(context.World);
+            List<Colliders.Body> bodies = Colliders.Bodies(context.World);
             bodies.Sort((a, b) => a.Bounds.Left.CompareTo(b.Bounds.Left));
 
             Dictionary<int, HashSet<int>> touching = new();
             for (int i = 0; i < bodies.Count; i++)
             {
-                Physics.Body a = bodies[i];
+                Colliders.Body a = bodies[i];
                 for (int j = i + 1; j < bodies.Count && bodies[j].Bounds.Left < a.Bounds.Right; j++)
                 {
-                    Physics.Body b = bodies[j];
-                    if ((a.Solid && b.Solid) || a.Root == b.Root || !Physics.Overlap(a.Areas, b.Areas))
+                    Colliders.Body b = bodies[j];
+                    if ((a.Solid && b.Solid) || a.Root == b.Root || !Colliders.Overlap(a.Areas, b.Areas))
                     {
                         continue;
                     }
@@ -313,7 +313,7 @@ namespace Murder.Systems
     }
 
     /// <summary>Collider shapes placed in the world, and the tests the movement and collision systems share.</summary>
-    internal static class Physics
+    internal static class Colliders
     {
         /// <summary>One shape where its entity stands: a circle when <see cref="Radius"/> is above zero, else its bounds.</summary>
         internal readonly record struct Area(Rectangle Box, Vector2 Center, float Radius);
