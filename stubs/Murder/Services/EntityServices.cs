@@ -287,8 +287,9 @@ public static class EntityServices
 
     // Agents.
 
-    /// <summary>Whether the entity moves: it has a velocity other than zero.</summary>
-    public static bool IsMoving(Entity e) => e.TryGetVelocity() is VelocityComponent velocity && velocity.Velocity != Vector2.Zero;
+    /// <summary>Whether the entity moves: it has a velocity other than zero, or a move it was ordered to make.</summary>
+    public static bool IsMoving(Entity e) => e.TryGetVelocity() is VelocityComponent velocity && velocity.Velocity != Vector2.Zero
+        || e.HasMoveTo() || e.HasComponent(MurderComponentTypes.MoveToTarget) || e.HasMoveToPerfect() || e.HasPathfind();
 
     public static void AddDisableAgent(this Entity e) => e.SetDisableAgent();
 
