@@ -741,6 +741,7 @@ public partial class MainMenu : StateMachine
                                         Game.Input.RestoreDefaults(id.Value);
                                         break;
                                 }
+                                Game.Input.SaveBindings();
 
                                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().UseItem);
                             }
@@ -835,6 +836,7 @@ public partial class MainMenu : StateMachine
 
             if (successfullyRegistered)
             {
+                Game.Input.SaveBindings();
                 SoundServices.Play(LibraryServices.GetUiSoundDatabase().UseItem);
                 // This waits a frame and clears input. The key that was just bound might otherwise
                 // trigger that action in the controls menu.

@@ -41,10 +41,11 @@ public partial class OptionsStateMachine
     }
 
     /// <summary>
-    /// Rows of the Gameplay tab; row 1 is Controls.
+    /// Rows of the Gameplay tab.
     /// </summary>
     private enum GameplayOptions
     {
+        Controls = 1,
         ScreenShake = 2,
         TextSpeed = 3,
         Haptics = 4,

@@ -22,6 +22,7 @@ using Road.Components;
 using Road.Core;
 using Road.Data;
 using Road.Messages;
+using Road.Messages.Puzzle;
 using Road.Services;
 using SDL2;
 using System;
@@ -379,8 +380,8 @@ public partial class OptionsStateMachine : StateMachine
                 // Input is enabled again every frame, after the wait above.
                 Game.Input.Enable();
 
-                // Submit only does something on the General tab. Toggles, cycling settings and
-                // volumes on other tabs respond to Left and Right instead.
+                // Submit only does something on the General tab and the Controls row. Toggles, cycling
+                // settings and volumes on other tabs respond to Left and Right instead.
                 if (Game.Input.Pressed(InputButtons.Submit))
                 {
                     switch ((OptionsTabs)_tabsMenu.Index)
@@ -435,6 +436,12 @@ public partial class OptionsStateMachine : StateMachine
                                     break;
                             }
                             break;
+                        // The Controls row asks the main menu (the owner of this menu) for the bindings screen
+                        // and closes the options; while playing it is only shown with its tooltip.
+                        case OptionsTabs.GameplayTab when _optionsMenu.Index == (int)GameplayOptions.Controls && !IsPlayingGame:
+                            _optionsMenu.PlaySfx();
+                            Entity.TryFetchParent()?.SendMessage(new TriggeredMessage(1));
+                            yield break;
                     }
                 }
                 else

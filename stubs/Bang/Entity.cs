@@ -115,6 +115,7 @@ namespace Bang.Entities
         public bool HasMessage<T>() where T : IMessage => HasMessage(_world.Lookup.MessageId(typeof(T)));
         public bool RemoveMessage(int index) => _messages.Remove(index);
         internal void ClearMessages() => _messages.Clear();
+        internal void DropComponents() => _components.Clear();
         internal IMessage? TryGetMessage(int index) => _messages.TryGetValue(index, out IMessage? m) ? m : null;
 
         public void Activate()
@@ -136,7 +137,7 @@ namespace Bang.Entities
                 if (_world.TryGetEntity(id) is Entity c && c.IsActive) { c.Deactivate(); c._deactivatedByParent = true; }
         }
 
-        /// <summary>Destroys this entity and its children. Its components stay readable for the systems told of the removal.</summary>
+        /// <summary>Destroys this entity and its children. Its components stay readable for the systems told of the removal, then the world drops them.</summary>
         public void Destroy()
         {
             if (IsDestroyed) return;

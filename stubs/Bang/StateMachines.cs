@@ -39,7 +39,8 @@ namespace Bang.StateMachines
 
     /// <summary>
     /// A coroutine attached to an entity: its current state is a routine that yields waits. It runs
-    /// once per world update while its entity is active, and receives the entity's messages.
+    /// once per world update while its entity is active, and receives the entity's messages. When
+    /// its routine ends (or yields <see cref="Wait.Stop"/>) its component leaves the entity.
     /// </summary>
     public abstract class StateMachine
     {
@@ -133,7 +134,7 @@ namespace Bang.StateMachines
                     _routines.Push(_state());
                 }
 
-                if (_routines.Count == 0) return;
+                if (_routines.Count == 0) { End(); return; }
                 if (_wait is not null && !WaitIsOver()) return;
                 if (_wait?.Kind == WaitKind.Message) _consumed = LastMessage;
                 _wait = null;
@@ -149,13 +150,21 @@ namespace Bang.StateMachines
                 Wait w = top.Current;
                 switch (w.Kind)
                 {
-                    case WaitKind.Stop: Clear(); return;
+                    case WaitKind.Stop: End(); return;
                     case WaitKind.Routine: _routines.Push(w.Routine!); continue;
                 }
 
                 Begin(w);
                 return;
             }
+        }
+
+        /// <summary>The routine has ended: the machine stops and its component leaves the entity.</summary>
+        private void End()
+        {
+            Clear();
+            _stopped = true;
+            if (Entity.TryGetComponent(out IStateMachineComponent? c) && ReferenceEquals(c.Machine, this)) Entity.RemoveComponent<IStateMachineComponent>();
         }
 
         /// <summary>Ends the running routines, innermost first, so their using and finally blocks run.</summary>

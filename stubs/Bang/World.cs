@@ -33,6 +33,7 @@ namespace Bang
         private readonly List<SystemInfo> _systems = new();
         private readonly Dictionary<int, Context> _contexts = new();
         private readonly HashSet<Entity> _withMessages = new();
+        private readonly List<Entity> _destroyed = new();
         private readonly Stopwatch _clock = Stopwatch.StartNew();
         private int _nextEntityId = 1;
         private bool _started;
@@ -211,7 +212,7 @@ namespace Bang
 
         public virtual void Dispose() => Exit();
 
-        /// <summary>Sends the batched reactive notifications, repeating while handlers cause new ones.</summary>
+        /// <summary>Sends the batched reactive notifications, repeating while handlers cause new ones; then destroyed entities lose their components.</summary>
         private void Flush()
         {
             for (int round = 0; round < 16 && _systems.Any(s => s.Pending.Any(p => p.Count > 0)); round++)
@@ -236,6 +237,8 @@ namespace Bang
                     }
                 }
             }
+            foreach (Entity e in _destroyed) e.DropComponents();
+            _destroyed.Clear();
         }
 
         // ---- notifications from entities
@@ -282,6 +285,7 @@ namespace Bang
         internal void OnDestroyed(Entity e)
         {
             _entities.Remove(e.EntityId);
+            _destroyed.Add(e);
             Version++;
         }
     }

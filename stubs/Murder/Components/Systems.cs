@@ -104,15 +104,37 @@ namespace Murder.Systems
         protected virtual bool IsInteractAllowed(World world, Entity interactor, Entity interacted, InteractOnCollisionComponent interactOnCollision, OnCollisionMessage message) => true;
     }
 
-    /// <summary>Runs an entity's interactive component when it gets an <see cref="InteractMessage"/>.</summary>
+    /// <summary>
+    /// Runs an entity's interactive component when it gets an <see cref="InteractMessage"/>, one at a time in the
+    /// order the messages came: a message sent while an interaction runs waits until it returns, and one sent to
+    /// the entity whose interaction is running doesn't run it again.
+    /// </summary>
     [Filter(ContextAccessorFilter.AllOf, typeof(IInteractiveComponent))]
     [Messager(typeof(InteractMessage))]
     public class InteractionSystem : IMessagerSystem
     {
+        private readonly Queue<(Entity entity, InteractMessage message)> _waiting = new();
+        private Entity? _running;
+
         public void OnMessage(World world, Entity entity, IMessage message)
         {
-            if (message is not InteractMessage interact || !entity.HasInteractive()) return;
-            entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, interact.Interactor ?? entity, entity);
+            if (message is not InteractMessage interact || entity == _running) return;
+            _waiting.Enqueue((entity, interact));
+            if (_running is not null) return;
+            try
+            {
+                while (_waiting.TryDequeue(out var next))
+                {
+                    if (!next.entity.IsActive || !next.entity.HasInteractive()) continue;
+                    _running = next.entity;
+                    next.entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, next.message.Interactor ?? next.entity, next.entity);
+                }
+            }
+            finally
+            {
+                _running = null;
+                _waiting.Clear();
+            }
         }
     }
 

@@ -90,7 +90,7 @@ namespace Murder
         public static PlayerInput Input => Instance._input;
         public static ISoundPlayer Sound => Instance._sound;
         public static GameProfile Profile => Instance._profile;
-        public static GamePreferences Preferences => Instance._preferences;
+        public static GamePreferences Preferences => Data.Preferences;
         public static SaveData? Save => Data.TryGetActiveSaveData();
         public static System.Random Random { get; } = new();
         /// <summary>Always null: the game runs without a graphics device.</summary>

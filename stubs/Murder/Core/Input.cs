@@ -186,6 +186,54 @@ namespace Murder.Core.Input
         private readonly HashSet<InputButton> _held = new(), _previous = new(), _current = new(), _sinceUpdate = new();
         private readonly Dictionary<GamepadAxis, Vector2> _sticks = new();
 
+        /// <summary>
+        /// The input data's default bindings of the buttons and axes that the game reads and doesn't bind itself
+        /// (README lists them). They are bound when the input is made, the game's own registrations add to them,
+        /// and <see cref="RestoreAllDefaults"/> goes back to them.
+        /// </summary>
+        private static readonly (int id, InputButton[] binds)[] DefaultButtons =
+        [
+            (0, [new(Keys.Q)]),                    // Pick
+            (1, [new(Keys.E)]),                    // Interact
+            (2, [new(Keys.F)]),                    // UseItem
+            (MurderInputButtons.OpenThirdMenu, [new(Keys.T)]),
+            (7, [new(Keys.LeftShift)]),            // Dash
+            (8, [new(Keys.X)]),                    // Skip
+            (MurderInputButtons.LeftClick, [new(MouseButtons.Left)]),
+            (10, [new(Keys.C)]),                   // Sit
+            (11, [new(Keys.J)]),                   // Attack
+            (13, [new(Keys.G)]),                   // EquipItem
+            (15, [new(Keys.Left)]),                // LeftFlipper
+            (16, [new(Keys.Right)]),               // RightFlipper
+            (MurderInputButtons.RightClick, [new(MouseButtons.Right)]),
+            (MurderInputButtons.LeftMouse, [new(MouseButtons.Left)]),
+            (19, [new(Keys.LeftControl)]),         // LookAt
+            (20, [new(Keys.I)]),                   // Interface
+            (21, [new(Keys.N)]),                   // UI_World
+            (22, [new(Keys.M)]),                   // UI_Map
+            (105, [new(Keys.Space), new(Keys.Enter)]),   // confirm of the board and other screens
+            (106, [new(Keys.Escape), new(Keys.Back)]),   // cancel of the board and other screens
+            (107, [new(Keys.P), new(Keys.Tab)]),         // pause / menu of the board and other screens
+        ];
+
+        private static readonly InputButtonAxis Arrows = new(Keys.Up, Keys.Left, Keys.Down, Keys.Right), Wasd = new(Keys.W, Keys.A, Keys.S, Keys.D),
+            DPad = new(Buttons.DPadUp, Buttons.DPadLeft, Buttons.DPadDown, Buttons.DPadRight);
+
+        private static readonly (int id, InputButtonAxis[] axes)[] DefaultAxes =
+        [
+            (MurderInputAxis.Ui, [Arrows, Wasd, DPad, new(GamepadAxis.LeftThumb)]),
+            (10, [Arrows, Wasd, new(GamepadAxis.LeftThumb)]),                 // Fishing
+            (11, [new(Keys.I, Keys.J, Keys.K, Keys.L), new(GamepadAxis.RightThumb)]),   // Pointer
+            (100, [Arrows, Wasd, DPad, new(GamepadAxis.LeftThumb)]),          // movement of the board and the player's skills
+            (101, [Arrows, Wasd, DPad]),                                      // two-row choice
+        ];
+
+        public PlayerInput()
+        {
+            foreach (var (id, binds) in DefaultButtons) Register(id, binds);
+            foreach (var (id, axes) in DefaultAxes) RegisterAxes(id, axes);
+        }
+
         /// <summary>Whether the last device used was the keyboard or mouse (else a pad).</summary>
         public bool UsingKeyboard { get; private set; } = true;
         public bool Enabled { get; private set; } = true;
@@ -389,7 +437,8 @@ namespace Murder.Core.Input
         /// <summary>Rumble; there is no pad here.</summary>
         public void ShakeController(int slot, float intensity, float time) { }
 
-        // Menus: the Ui axis moves the selection, Submit presses it, Cancel cancels.
+        // Menus: the Ui axis moves the selection, Submit presses it, Cancel cancels. Neither press is consumed:
+        // the game reads them after the menu.
         public bool VerticalMenu(ref MenuInfo info, SimpleMenuFlags flags = SimpleMenuFlags.None) => SimpleMenu(ref info, GetAxis(MurderInputAxis.Ui).PressedValue.Y, flags);
         public bool HorizontalMenu(ref MenuInfo info, SimpleMenuFlags flags = SimpleMenuFlags.None) => SimpleMenu(ref info, GetAxis(MurderInputAxis.Ui).PressedValue.X, flags);
         public bool VerticalMenu<T>(ref GenericMenuInfo<T> info, SimpleMenuFlags flags = SimpleMenuFlags.None) => SimpleMenu(ref info, GetAxis(MurderInputAxis.Ui).PressedValue.Y, flags);
@@ -411,8 +460,8 @@ namespace Murder.Core.Input
                     if (info.IsEnabled(next)) { info.Select(next, Game.NowUnscaled); break; }
                 }
             }
-            if (PressedAndConsume(MurderInputButtons.Cancel)) info.Cancel();
-            if (!info.IsSelectable || !PressedAndConsume(MurderInputButtons.Submit)) return false;
+            if (Pressed(MurderInputButtons.Cancel)) info.Cancel();
+            if (!info.IsSelectable || !Pressed(MurderInputButtons.Submit)) return false;
             info.Press(Game.NowUnscaled);
             return true;
         }
@@ -421,8 +470,8 @@ namespace Murder.Core.Input
         {
             if (info.Disabled) return false;
             if (move != 0) info.Select(Step(info.Selection, move, info.Length, flags.HasFlag(SimpleMenuFlags.Clamp)), Game.NowUnscaled);
-            if (PressedAndConsume(MurderInputButtons.Cancel)) info.Cancel();
-            if (!info.IsSelectable || !PressedAndConsume(MurderInputButtons.Submit)) return false;
+            if (Pressed(MurderInputButtons.Cancel)) info.Cancel();
+            if (!info.IsSelectable || !Pressed(MurderInputButtons.Submit)) return false;
             info.Press(Game.NowUnscaled);
             return true;
         }
@@ -435,8 +484,8 @@ namespace Murder.Core.Input
         {
             if (info.Disabled || size <= 0 || width <= 0) return false;
             if (GridMove(info.Selection, width, height, size, flags) is int next) info.Select(next, Game.NowUnscaled);
-            if (PressedAndConsume(MurderInputButtons.Cancel)) info.Cancel();
-            if (!info.IsSelectable || !PressedAndConsume(MurderInputButtons.Submit)) return false;
+            if (Pressed(MurderInputButtons.Cancel)) info.Cancel();
+            if (!info.IsSelectable || !Pressed(MurderInputButtons.Submit)) return false;
             info.Press(Game.NowUnscaled);
             return true;
         }
@@ -448,8 +497,8 @@ namespace Murder.Core.Input
         {
             if (info.Disabled || size <= 0 || width <= 0) return false;
             if (GridMove(info.Selection, width, height, size, flags) is int next) info.Select(next, Game.NowUnscaled);
-            if (PressedAndConsume(MurderInputButtons.Cancel)) info.Cancel();
-            if (!info.IsSelectable || !PressedAndConsume(MurderInputButtons.Submit)) return false;
+            if (Pressed(MurderInputButtons.Cancel)) info.Cancel();
+            if (!info.IsSelectable || !Pressed(MurderInputButtons.Submit)) return false;
             info.Press(Game.NowUnscaled);
             return true;
         }

@@ -23,7 +23,7 @@ namespace Murder.Save
         public float Haptics { get; set; } = 1;
         public float ScreenShake { get; set; } = 1;
         public bool CoopAssistMode { get; set; }
-        public bool? LocalMP { get; set; }
+        public bool? LocalMP { get; set; } = false;
         public string? CurrentResolutionOption { get; set; }
 
         /// <summary>Applies the change and writes the preferences.</summary>
