@@ -80,7 +80,7 @@ namespace Murder.Systems
         protected virtual void InitializeTile(Map map, int x, int y, ITileProperties iProperties) { }
     }
 
-    /// <summary>Interacts with an entity when something collides with it, if <see cref="IsInteractAllowed"/> agrees.</summary>
+    /// <summary>Sends an <see cref="InteractMessage"/> to an entity when something collides with it, if <see cref="IsInteractAllowed"/> agrees.</summary>
     [Filter(typeof(InteractOnCollisionComponent))]
     [Messager(typeof(OnCollisionMessage))]
     public class InteractOnCollisionSystem : IMessagerSystem
@@ -94,10 +94,8 @@ namespace Murder.Systems
             if (!entering && !(interactOnCollision.SendMessageOnExit && collision.Movement is CollisionDirection.Exit or CollisionDirection.Exiting)) return;
             if (!IsInteractAllowed(world, interactor, entity, interactOnCollision, collision)) return;
 
-            if (entity.HasInteractive())
-            {
-                entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, interactor, entity);
-            }
+            // The interaction system runs the interaction; the entity's state machine hears the message too.
+            entity.SendInteractMessage(interactor);
             if (interactOnCollision.OnlyOnce) entity.RemoveComponent(MurderComponentTypes.InteractOnCollision);
         }
 
