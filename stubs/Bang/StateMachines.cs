@@ -144,7 +144,8 @@ namespace Bang.StateMachines
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (InvalidStateMachineException) { Clear(); return; }
-                if (_pending is not null) continue;
+                // A state the routine went to (GoTo yields the next frame) starts on the next tick.
+                if (_pending is not null) { if (moved) return; continue; }
                 if (!moved) { _routines.Pop().Dispose(); continue; }
 
                 Wait w = top.Current;
