@@ -80,7 +80,7 @@ namespace Murder.Systems
         protected virtual void InitializeTile(Map map, int x, int y, ITileProperties iProperties) { }
     }
 
-    /// <summary>Interacts with an entity when something collides with it, if <see cref="IsInteractAllowed"/> agrees.</summary>
+    /// <summary>Sends an <see cref="InteractMessage"/> to an entity when something collides with it, if <see cref="IsInteractAllowed"/> agrees.</summary>
     [Filter(typeof(InteractOnCollisionComponent))]
     [Messager(typeof(OnCollisionMessage))]
     public class InteractOnCollisionSystem : IMessagerSystem
@@ -94,25 +94,45 @@ namespace Murder.Systems
             if (!entering && !(interactOnCollision.SendMessageOnExit && collision.Movement is CollisionDirection.Exit)) return;
             if (!IsInteractAllowed(world, interactor, entity, interactOnCollision, collision)) return;
 
-            if (entity.HasInteractive())
-            {
-                entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, interactor, entity);
-            }
+            // The interaction system runs the interaction; the entity's state machine hears the message too.
+            entity.SendInteractMessage(interactor);
             if (interactOnCollision.OnlyOnce) entity.RemoveComponent(MurderComponentTypes.InteractOnCollision);
         }
 
         protected virtual bool IsInteractAllowed(World world, Entity interactor, Entity interacted, InteractOnCollisionComponent interactOnCollision, OnCollisionMessage message) => true;
     }
 
-    /// <summary>Runs an entity's interactive component when it gets an <see cref="InteractMessage"/>.</summary>
+    /// <summary>
+    /// Runs an entity's interactive component when it gets an <see cref="InteractMessage"/>, one at a time in the
+    /// order the messages came: a message sent while an interaction runs waits until it returns, and one sent to
+    /// the entity whose interaction is running doesn't run it again.
+    /// </summary>
     [Filter(ContextAccessorFilter.AllOf, typeof(IInteractiveComponent))]
     [Messager(typeof(InteractMessage))]
     public class InteractionSystem : IMessagerSystem
     {
+        private readonly Queue<(Entity entity, InteractMessage message)> _waiting = new();
+        private Entity? _running;
+
         public void OnMessage(World world, Entity entity, IMessage message)
         {
-            if (message is not InteractMessage interact || !entity.HasInteractive()) return;
-            entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, interact.Interactor ?? entity, entity);
+            if (message is not InteractMessage interact || entity == _running) return;
+            _waiting.Enqueue((entity, interact));
+            if (_running is not null) return;
+            try
+            {
+                while (_waiting.TryDequeue(out var next))
+                {
+                    if (!next.entity.IsActive || !next.entity.HasInteractive()) continue;
+                    _running = next.entity;
+                    next.entity.GetComponent<IInteractiveComponent>(MurderComponentTypes.Interactive).Interact(world, next.message.Interactor ?? next.entity, next.entity);
+                }
+            }
+            finally
+            {
+                _running = null;
+                _waiting.Clear();
+            }
         }
     }
 
