@@ -5,6 +5,7 @@ using System.Text.Json.Serialization;
 using Bang;
 using Bang.Components;
 using Bang.Entities;
+using Murder.Attributes;
 using Murder.Core;
 using Murder.Core.Graphics;
 using Murder.Save;
@@ -25,18 +26,36 @@ namespace Murder.Assets
         protected virtual void OnModified() { }
     }
 
-    /// <summary>An entity template: the components it is created with.</summary>
+    /// <summary>An entity template: the components it is created with, and its children, each known by its <see cref="GameAsset.Name"/>.</summary>
     public class PrefabAsset : GameAsset
     {
         public ImmutableArray<IComponent> Components { get; init; } = ImmutableArray<IComponent>.Empty;
+        public ImmutableArray<PrefabAsset> Children { get; init; } = ImmutableArray<PrefabAsset>.Empty;
 
-        public Entity CreateAndFetch(World world) => world.AddEntity(Components.ToArray());
+        /// <summary>Adds an entity with this prefab's components and, under their names, its children.</summary>
+        public Entity CreateAndFetch(World world)
+        {
+            Entity entity = world.AddEntity(Components.ToArray());
+            foreach (PrefabAsset child in Children) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
+            return entity;
+        }
+
         public int Create(World world) => CreateAndFetch(world).EntityId;
 
-        /// <summary>Puts this prefab's components, then <paramref name="extra"/>, on an existing entity.</summary>
+        /// <summary>
+        /// Makes an existing entity this prefab: its components become the prefab's, then <paramref name="extra"/>; the
+        /// others are removed, but for those whose type is marked [KeepOnReplace].
+        /// </summary>
         public void Replace(World world, Entity entity, params IComponent[] extra)
         {
-            foreach (IComponent c in Components.Concat(extra)) entity.AddOrReplaceComponent(c, c.GetType());
+            IComponent[] components = Components.Concat(extra).ToArray();
+            HashSet<int> kept = components.Select(c => world.Lookup.Id(c.GetType())).ToHashSet();
+            foreach (IComponent c in entity.Components)
+            {
+                int id = world.Lookup.Id(c.GetType());
+                if (!kept.Contains(id) && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
+            }
+            foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
         }
     }
 

@@ -173,11 +173,24 @@ namespace Murder
             }
         }
 
-        /// <summary>Calls the game's start hooks in order: profile, preferences, save tracker, sound player, Initialize, LoadContentAsync, OnAfterContentLoaded.</summary>
+        /// <summary>
+        /// Loads the game data, then calls the game's start hooks in order: profile (the data's, else CreateGameProfile),
+        /// preferences, save tracker, language, sound player, Initialize, LoadContentAsync, OnAfterContentLoaded.
+        /// </summary>
         public void Begin()
         {
             GameLogger.Log($"Starting {_game.Name} {_game.Version} (headless: no window, nothing is drawn).");
-            _profile = _game.CreateGameProfile();
+            _data.LoadContent();
+            if (_data.FilterAllAssets(typeof(GameProfile)).Values.FirstOrDefault() is GameProfile profile)
+            {
+                _profile = profile;
+                GameLogger.Log($"Game profile {profile.GetType().Name} '{profile.Name}' from the game data.");
+            }
+            else
+            {
+                _profile = _game.CreateGameProfile();
+                GameLogger.Log("No game profile in the game data: using the game's default one.");
+            }
             if (_profile.Settings.ResolutionX <= 0)
             {
                 var size = GetWindowSize();
@@ -191,7 +204,6 @@ namespace Murder
             _sound.Initialize(_data.PackedBinDirectoryPath);
 
             _game.Initialize();
-            _data.LoadContent();
             _game.LoadContentAsync().GetAwaiter().GetResult();
             _game.OnAfterContentLoaded();
         }

@@ -3,10 +3,16 @@
 // save folder, written with the game's serializer options. There is no graphics device: textures and shaders are not loaded.
 using System.Collections.Immutable;
 using System.Text.Json;
+using Bang;
 using Microsoft.Xna.Framework.Graphics;
 using Murder.Assets;
+using Murder.Assets.Graphics;
 using Murder.Assets.Localization;
 using Murder.Assets.Save;
+using Murder.Attributes;
+using Murder.Components;
+using Bang.Components;
+using Bang.Entities;
 using Murder.Core;
 using Murder.Core.Graphics;
 using Murder.Diagnostics;
@@ -47,13 +53,16 @@ namespace Murder.Data
         public GameDataManager(IMurderGame game)
         {
             _game = game;
-            FileManager = new FileManager(game.Options);
+            FileManager = new FileManager(game.Options, game.ComponentsLookup);
             CustomGameShaders = new Effect?[(game as IShaderProvider)?.Shaders.Length ?? 0];
             string? root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             SaveBasePath = Path.Join(string.IsNullOrEmpty(root) ? Path.GetTempPath() : root, game.SaveName);
         }
 
-        /// <summary>Looks for the packed data; the game starts without assets when there is none.</summary>
+        /// <summary>
+        /// Loads every asset of the packed data: each .json file under <see cref="PackedBinDirectoryPath"/> holds one
+        /// asset, its type named in "$type". The game starts without assets when there is none.
+        /// </summary>
         public void LoadContent()
         {
             if (!Directory.Exists(PackedBinDirectoryPath) || !Directory.EnumerateFiles(PackedBinDirectoryPath, "*", SearchOption.AllDirectories).Any())
@@ -61,7 +70,14 @@ namespace Murder.Data
                 GameLogger.Warning($"No game data found at {PackedBinDirectoryPath}: starting with no assets.");
                 Directory.CreateDirectory(Path.Join(PackedBinDirectoryPath, "images"));
             }
-            GameLogger.Log($"Loaded {_assets.Count} assets; saves go to {SaveBasePath}.");
+            else
+            {
+                foreach (string file in Directory.EnumerateFiles(PackedBinDirectoryPath, "*.json", SearchOption.AllDirectories).Order())
+                {
+                    if (FileManager.DeserializeGeneric(file, typeof(GameAsset)) is GameAsset asset) AddAsset(asset);
+                }
+            }
+            GameLogger.Log($"Loaded {_assets.Count} assets from {PackedBinDirectoryPath}; saves go to {SaveBasePath}.");
         }
 
         // Assets
@@ -72,8 +88,10 @@ namespace Murder.Data
         public T? TryGetAsset<T>(Guid id) where T : GameAsset => _assets.GetValueOrDefault(id) as T;
         public T? TryGetAsset<T>(Guid? id) where T : GameAsset => id is Guid g ? TryGetAsset<T>(g) : null;
 
+        /// <summary>The asset <paramref name="id"/>; a sprite that isn't there is a blank one (no frames).</summary>
         public T GetAsset<T>(Guid id) where T : GameAsset =>
-            TryGetAsset<T>(id) ?? throw new ArgumentException($"No asset {id} of type {typeof(T).Name}.");
+            TryGetAsset<T>(id) ?? (typeof(T) == typeof(SpriteAsset) ? (T)(GameAsset)new SpriteAsset { Guid = id } : null)
+            ?? throw new ArgumentException($"No asset {id} of type {typeof(T).Name}.");
 
         public PrefabAsset? TryGetPrefab(Guid id) => TryGetAsset<PrefabAsset>(id);
         public PrefabAsset GetPrefab(Guid id) => GetAsset<PrefabAsset>(id);
@@ -97,7 +115,7 @@ namespace Murder.Data
         }
 
         /// <summary>The first frame of the sprite asset <paramref name="id"/>.</summary>
-        public Murder.Core.Geometry.Rectangle GetAsepriteFrame(Guid id) => GetAsset<Murder.Assets.Graphics.SpriteAsset>(id).GetFrame(0);
+        public Murder.Core.Geometry.Rectangle GetAsepriteFrame(Guid id) => GetAsset<SpriteAsset>(id).GetFrame(0);
 
         // Textures: nothing is loaded without a graphics device.
         public Texture2D FetchTexture(string path) => CachedUniqueTextures.GetValueOrDefault(path)!;
@@ -185,6 +203,8 @@ namespace Murder.Data
             {
                 save = FileManager.DeserializeGeneric(SavePath(slot), _game.CreateSaveData(slot).GetType()) as SaveData;
                 if (save is null) return false;
+                foreach (Guid saved in save.SavedWorlds.Values)
+                    if (FileManager.DeserializeGeneric(SavedWorldPath(slot, saved), typeof(WorldAsset)) is WorldAsset world) AddAsset(world);
                 _loadedSaves[slot] = save;
             }
             _activeSave = save;
@@ -208,6 +228,8 @@ namespace Murder.Data
             if (!_game.CanSave || _activeSave is not SaveData save) return false;
             save.OnBeforeSave(SaveBasePath);
             FileManager.SaveSerialized(save, SavePath(save.SaveSlot));
+            foreach (Guid saved in save.SavedWorlds.Values)
+                if (TryGetAsset<WorldAsset>(saved) is WorldAsset world) FileManager.SaveSerialized(world, SavedWorldPath(save.SaveSlot, saved));
             SaveTracker();
             return true;
         }
@@ -219,21 +241,45 @@ namespace Murder.Data
             FileManager.SaveSerialized(Tracker, TrackerPath);
         }
 
-        /// <summary>Keeps the entities of <paramref name="world"/> in the active save, to build it from when it is next loaded.</summary>
+        /// <summary>
+        /// Keeps the entities of <paramref name="world"/> in the active save, to build it from when it is next loaded:
+        /// each entity with no parent, its children under their names, but for entities and components that the game
+        /// marks as not persisted on save. The save writes it with itself.
+        /// </summary>
         public void SaveWorld(MonoWorld world)
         {
             if (_activeSave is null) return;
             WorldAsset source = TryGetAsset<WorldAsset>(world.WorldAssetGuid) ?? new WorldAsset();
+            Dictionary<int, Guid> instances = world.InstancesToEntities.ToDictionary(kv => kv.Value, kv => kv.Key);
             WorldAsset saved = new()
             {
+                Guid = _activeSave.SavedWorlds.TryGetValue(world.WorldAssetGuid, out Guid previous) ? previous : Guid.NewGuid(),
                 Systems = source.Systems,
                 Flags = source.Flags,
                 LocalizedWorldName = source.LocalizedWorldName,
-                Instances = world.AllEntities.Where(e => !e.IsDestroyed).Select(e => new PrefabAsset { Components = e.Components }).ToImmutableArray()
+                Instances = world.AllEntities.Where(e => !e.IsDestroyed && e.Parent is null && Persists(e))
+                    .Select(e => Persist(world, e, null, instances.GetValueOrDefault(e.EntityId, Guid.NewGuid()))).ToImmutableArray()
             };
             AddAsset(saved);
             _activeSave.SavedWorlds[world.WorldAssetGuid] = saved.Guid;
         }
+
+        private static PrefabAsset Persist(MonoWorld world, Entity e, string? name, Guid guid) => new()
+        {
+            Guid = guid,
+            Name = name ?? string.Empty,
+            Components = e.Components.Where(c => !TypeOf(c).IsDefined(typeof(DoNotPersistOnSaveAttribute), true)).ToImmutableArray(),
+            Children = e.FetchChildrenWithNames.Where(kv => world.TryGetEntity(kv.Key) is Entity c && !c.IsDestroyed && Persists(c))
+                .Select(kv => Persist(world, world.GetEntity(kv.Key), kv.Value, Guid.NewGuid())).ToImmutableArray()
+        };
+
+        private static bool Persists(Entity e) => !e.Components.Any(c => c is DoNotPersistEntityOnSaveComponent || TypeOf(c).IsDefined(typeof(DoNotPersistEntityOnSaveAttribute), true));
+
+        /// <summary>The type a component's persistence attributes are read from: its state machine's for a state machine component.</summary>
+        private static Type TypeOf(IComponent c) => c is Bang.StateMachines.IStateMachineComponent { Machine: not null } m ? m.Machine.GetType() : c.GetType();
+
+        private static string SavedWorldPath(int slot, Guid world) =>
+            Path.Join(SaveDataInfo.GetFullPackedSaveDirectory(slot, null), "worlds", $"{world}.json");
 
         /// <summary>Builds the world <paramref name="worldGuid"/>, from the active save's copy when it has one.</summary>
         public MonoWorld CreateWorldInstanceFromSave(Guid worldGuid, Camera2D camera)
@@ -243,6 +289,8 @@ namespace Murder.Data
             MonoWorld world = asset.CreateInstance(camera, _game.ComponentsLookup, worldGuid, _activeSave?.RemovedEntities.GetValueOrDefault(worldGuid));
             foreach (WorldEventsAsset events in FilterAllAssets(typeof(WorldEventsAsset)).Values.Cast<WorldEventsAsset>())
                 events.Preprocess(world, source == worldGuid ? CreateWorldFlags.None : CreateWorldFlags.FromSave);
+            string machines = string.Join(", ", world.AllEntities.SelectMany(e => e.Components).OfType<Bang.StateMachines.IStateMachineComponent>().Select(m => m.Machine.GetType().Name));
+            GameLogger.Log($"World '{asset.Name}' created{(source == worldGuid ? "" : " from the save")}: {asset.Systems.Length} systems, {world.AllEntities.Count()} entities, state machines: {(machines.Length > 0 ? machines : "none")}.");
             return world;
         }
     }
@@ -256,12 +304,13 @@ namespace Murder.Serialization
         private readonly JsonSerializerOptions _options;
         public JsonSerializerOptions Options => _options;
 
-        /// <summary>The game's options, plus keeping the type of derived blackboard trackers and save summaries.</summary>
-        public FileManager(JsonSerializerOptions options)
+        /// <summary>The game's options with what its data needs (<see cref="GameDataSerialization"/>), plus keeping the type of derived blackboard trackers and save summaries.</summary>
+        public FileManager(JsonSerializerOptions options, ComponentsLookup? lookup = null)
         {
-            _options = new JsonSerializerOptions(options);
-            _options.Converters.Add(new TypedConverter<BlackboardTracker>(options));
-            _options.Converters.Add(new TypedConverter<SaveDataInfo>(options));
+            JsonSerializerOptions plain = GameDataSerialization.WithGameData(options, lookup);
+            _options = new JsonSerializerOptions(plain);
+            _options.Converters.Add(new TypedConverter<BlackboardTracker>(plain));
+            _options.Converters.Add(new TypedConverter<SaveDataInfo>(plain));
         }
 
         public static void CreateDirectoryPathIfNotExists(string filePath)
