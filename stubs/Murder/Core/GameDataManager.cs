@@ -118,7 +118,18 @@ namespace Murder.Data
         public Murder.Core.Geometry.Rectangle GetAsepriteFrame(Guid id) => GetAsset<SpriteAsset>(id).GetFrame(0);
 
         // Textures: nothing is loaded without a graphics device.
-        public Texture2D FetchTexture(string path) => CachedUniqueTextures.GetValueOrDefault(path)!;
+        /// <summary>The texture at <paramref name="path"/>; one that isn't there is an empty (0 by 0) texture.</summary>
+        public Texture2D FetchTexture(string path) => CachedUniqueTextures.GetValueOrDefault(path) ?? EmptyTexture;
+
+        /// <summary>A texture of no pixels, made without a graphics device (so it is never disposed).</summary>
+        private static readonly Texture2D EmptyTexture = CreateEmptyTexture();
+
+        private static Texture2D CreateEmptyTexture()
+        {
+            Texture2D texture = (Texture2D)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+            GC.SuppressFinalize(texture);
+            return texture;
+        }
 
         public void AddToGlobalTask(Task task)
         {
@@ -254,6 +265,7 @@ namespace Murder.Data
             WorldAsset saved = new()
             {
                 Guid = _activeSave.SavedWorlds.TryGetValue(world.WorldAssetGuid, out Guid previous) ? previous : Guid.NewGuid(),
+                Name = source.Name,
                 Systems = source.Systems,
                 Flags = source.Flags,
                 LocalizedWorldName = source.LocalizedWorldName,

@@ -1,5 +1,6 @@
 // Stand-in for the engine's reading of game data with the game's serializer options (Murder.Serialization), written
 // from this game's calls: the game's options, plus what its asset files hold that they can't read alone.
+using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
@@ -29,7 +30,21 @@ namespace Murder.Serialization
 
         private static void AddGenericComponents(JsonTypeInfo info, Type[] generics)
         {
-            if (info.Kind != JsonTypeInfoKind.Object || !(info.Type.IsInterface || info.Type.IsAbstract)) return;
+            if (info.Kind != JsonTypeInfoKind.Object) return;
+            if (generics.Contains(info.Type))
+            {
+                // What the component holds (an interaction in a private field) is its data too: "_interaction" is "Interaction".
+                foreach (FieldInfo field in info.Type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                {
+                    string name = char.ToUpperInvariant(field.Name.TrimStart('_')[0]) + field.Name.TrimStart('_')[1..];
+                    if (info.Properties.Any(p => p.Name == name)) continue;
+                    JsonPropertyInfo property = info.CreateJsonPropertyInfo(field.FieldType, name);
+                    property.Get = field.GetValue;
+                    property.Set = field.SetValue;
+                    info.Properties.Add(property);
+                }
+            }
+            if (!(info.Type.IsInterface || info.Type.IsAbstract)) return;
             foreach (Type t in generics)
             {
                 if (!info.Type.IsAssignableFrom(t)) continue;
