@@ -1,6 +1,7 @@
 // Stand-in for the engine's data manager (Murder.Data.GameDataManager) and file helpers (Murder.Serialization.FileManager),
-// written from this game's calls. Assets live in memory; preferences, the save tracker and saves are JSON files in a
-// save folder, written with the game's serializer options. There is no graphics device: textures and shaders are not loaded.
+// written from this game's calls. Assets are read from the game data (JSON files under resources/); preferences, the save
+// tracker, saves and their worlds are JSON files in a save folder, written with the game's serializer options.
+// There is no graphics device: textures and shaders are not loaded.
 using System.Collections.Immutable;
 using System.Text.Json;
 using Bang;
@@ -255,7 +256,7 @@ namespace Murder.Data
         /// <summary>
         /// Keeps the entities of <paramref name="world"/> in the active save, to build it from when it is next loaded:
         /// each entity with no parent, its children under their names, but for entities and components that the game
-        /// marks as not persisted on save. The save writes it with itself.
+        /// marks as not persisted on save and components that hold code. The save writes it with itself.
         /// </summary>
         public void SaveWorld(MonoWorld world)
         {
@@ -280,10 +281,15 @@ namespace Murder.Data
         {
             Guid = guid,
             Name = name ?? string.Empty,
-            Components = e.Components.Where(c => !TypeOf(c).IsDefined(typeof(DoNotPersistOnSaveAttribute), true)).ToImmutableArray(),
+            Components = e.Components.Where(c => !TypeOf(c).IsDefined(typeof(DoNotPersistOnSaveAttribute), true) && !HoldsCode(c)).ToImmutableArray(),
             Children = e.FetchChildrenWithNames.Where(kv => world.TryGetEntity(kv.Key) is Entity c && !c.IsDestroyed && Persists(c))
                 .Select(kv => Persist(world, world.GetEntity(kv.Key), kv.Value, Guid.NewGuid())).ToImmutableArray()
         };
+
+        /// <summary>Whether <paramref name="c"/> holds a delegate (a custom draw, a callback): code, which no save keeps.</summary>
+        private static bool HoldsCode(IComponent c) =>
+            c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .Any(f => typeof(Delegate).IsAssignableFrom(f.FieldType));
 
         private static bool Persists(Entity e) => !e.Components.Any(c => c is DoNotPersistEntityOnSaveComponent || TypeOf(c).IsDefined(typeof(DoNotPersistEntityOnSaveAttribute), true));
 

@@ -12,8 +12,8 @@ namespace Murder.Serialization
     {
         /// <summary>
         /// <paramref name="options"/>, plus: a <see cref="Type"/> is its full name, an enum value its name, and the
-        /// closed generic components that <paramref name="lookup"/> lists (state machines, interactions) are kinds
-        /// of the interfaces they implement, named in "$type" as C# writes them, e.g.
+        /// closed generic components that <paramref name="lookup"/> lists (state machines, interactions) are kinds of
+        /// the interfaces they implement, named in "$type" as C# writes them, e.g.
         /// <c>Bang.StateMachines.StateMachineComponent&lt;Road.StateMachines.MainMenu&gt;</c>.
         /// </summary>
         public static JsonSerializerOptions WithGameData(JsonSerializerOptions options, ComponentsLookup? lookup)
@@ -21,14 +21,14 @@ namespace Murder.Serialization
             Type[] generics = lookup?.ComponentsIndex.Keys.Where(t => t.IsGenericType && !t.ContainsGenericParameters).ToArray() ?? [];
             JsonSerializerOptions result = new(options)
             {
-                TypeInfoResolver = (options.TypeInfoResolver ?? new DefaultJsonTypeInfoResolver()).WithAddedModifier(info => AddGenericComponents(info, generics))
+                TypeInfoResolver = (options.TypeInfoResolver ?? new DefaultJsonTypeInfoResolver()).WithAddedModifier(info => AddGameData(info, generics))
             };
             result.Converters.Add(new TypeNameConverter());
             result.Converters.Add(new JsonStringEnumConverter());
             return result;
         }
 
-        private static void AddGenericComponents(JsonTypeInfo info, Type[] generics)
+        private static void AddGameData(JsonTypeInfo info, Type[] generics)
         {
             if (info.Kind != JsonTypeInfoKind.Object) return;
             if (generics.Contains(info.Type))
