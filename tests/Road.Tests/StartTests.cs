@@ -13,7 +13,8 @@ public class StartTests
     public async Task GameStartsTicksAndClosesOnExit()
     {
         // Program.Main's own path: a Game around RoadGame, run until the game asks to exit.
-        Game game = new(new RoadGame());
+        // Typed input lets frames pass (the test's stdin is not read).
+        Game game = new(new RoadGame()) { InputReader = new StringReader("wait 100000") };
         Task run = Task.Run(game.Run);
 
         Assert.True(SpinWait.SpinUntil(() => game.FrameCount > 5 || run.IsCompleted, TimeSpan.FromSeconds(60)));

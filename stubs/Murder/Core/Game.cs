@@ -1,7 +1,9 @@
 // Stand-in for the engine's game loop (Murder.Game, IMurderGame, IPreloadGame, IShaderProvider), written from this
-// game's calls. It runs headless: no window, no graphics device, nothing is drawn.
+// game's calls. It runs headless: no window and no graphics device. Each frame the game's drawing code runs, and the
+// text it draws is printed; typed input (stdin) is the keyboard.
 using System.Collections.Immutable;
 using System.Diagnostics;
+using System.Reflection;
 using System.Text.Json;
 using Bang;
 using Bang.Entities;
@@ -15,6 +17,7 @@ using Murder.Core.Sounds;
 using Murder.Data;
 using Murder.Diagnostics;
 using Murder.Save;
+using Murder.Services;
 
 namespace Murder
 {
@@ -66,11 +69,11 @@ namespace Murder
         string[] Shaders { get; }
     }
 
-    /// <summary>The running scene: its world and, with a graphics device, its render context.</summary>
+    /// <summary>The running scene: its world and its render context.</summary>
     public class Scene
     {
         public MonoWorld? World { get; internal set; }
-        /// <summary>Null here: there is no graphics device to render with.</summary>
+        /// <summary>Made with the scene, with no graphics device: the passes that need one do nothing.</summary>
         public RenderContext? RenderContext { get; internal set; }
     }
 
@@ -118,6 +121,8 @@ namespace Murder
         private Guid? _pendingWorld;
         private MonoWorld? _pendingReplace;
         private readonly List<TimeScaleRegion> _regions = new();
+        private TypedInput? _typed;
+        private string[] _screen = [];
 
         public Scene? ActiveScene { get; private set; }
         public WorldProcessor WorldProcessor { get; }
@@ -130,6 +135,8 @@ namespace Murder
         /// <summary>Counts the fixed frames run since <see cref="Run"/> began.</summary>
         public long FrameCount { get; private set; }
         public bool IsRunning { get; private set; }
+        /// <summary>Where <see cref="Run"/> reads typed input from: the console unless set before it runs.</summary>
+        public TextReader InputReader { get; set; } = System.Console.In;
 
         public Game(IMurderGame game)
         {
@@ -141,11 +148,13 @@ namespace Murder
 
         /// <summary>
         /// Runs the game: <see cref="Begin"/>, the preload until it is done, the starting world if the data has one, fixed
-        /// frames until <see cref="Exit"/> (or Ctrl+C), then <see cref="Close"/>. Exceptions reach the caller.
+        /// frames until <see cref="Exit"/> (or Ctrl+C, or the end of typed input), then <see cref="Close"/>. Exceptions
+        /// reach the caller.
         /// </summary>
         public void Run()
         {
             IsRunning = true;
+            _typed = new TypedInput(InputReader, InputReader == System.Console.In && !System.Console.IsInputRedirected, _game.GetType().Assembly);
             ConsoleCancelEventHandler onCancel = (_, e) => { e.Cancel = true; Exit(); };
             System.Console.CancelKeyPress += onCancel;
             try
@@ -160,7 +169,7 @@ namespace Murder
                 if (_profile.StartingScene != Guid.Empty && _data.TryGetAsset<WorldAsset>(_profile.StartingScene) is not null)
                     QueueWorldTransition(_profile.StartingScene);
                 else
-                    GameLogger.Log("No starting world in the game data: running without a world. Ctrl+C stops the game.");
+                    GameLogger.Log("No starting world in the game data: running without a world. Ctrl+C or the end of typed input stops the game.");
 
                 while (!_exit) Tick(null);
 
@@ -204,12 +213,18 @@ namespace Murder
             GameLogger.Log("Game closed.");
         }
 
-        /// <summary>Runs one fixed frame and waits until its time has passed (no wait while skipping ahead).</summary>
+        /// <summary>
+        /// Reads typed input up to the next frame it asks for and runs that frame at once; with nothing typed yet, runs a
+        /// frame and waits until its time has passed (no wait while skipping ahead). The end of typed input exits.
+        /// </summary>
         private void Tick(Action? preloadUpdate)
         {
             long start = Stopwatch.GetTimestamp();
+            bool typed = _typed?.NextFrame(() => _exit) ?? false;
+            if (_typed?.Ended == true && !typed) Exit();
+            if (_exit) return;
             Step(preloadUpdate);
-            if (IsSkippingDeltaTimeOnUpdate) return;
+            if (typed || IsSkippingDeltaTimeOnUpdate) return;
             TimeSpan left = TimeSpan.FromSeconds(FixedDeltaTime) - Stopwatch.GetElapsedTime(start);
             if (left > TimeSpan.Zero) Thread.Sleep(left);
         }
@@ -235,6 +250,27 @@ namespace Murder
                 world.FixedUpdate();
                 world.Update();
             }
+            Draw();
+        }
+
+        /// <summary>
+        /// Draws the active scene: its world's render systems and custom draws run. The context's End, which puts its
+        /// render targets on the screen, needs the graphics device and is not called. The text drawn is printed as
+        /// <c>[screen]</c> lines (a bare <c>[screen]</c> line, then one per line of text, top to bottom) when it changed.
+        /// </summary>
+        private void Draw()
+        {
+            if (ActiveScene is not { World: MonoWorld world, RenderContext: RenderContext render }) return;
+            ScreenText.Clear();
+            render.Begin();
+            world.Draw(render);
+            RenderServices.DrawQueuedUi(render);
+
+            string[] screen = ScreenText.Lines();
+            if (screen.SequenceEqual(_screen)) return;
+            _screen = screen;
+            System.Console.WriteLine("[screen]");
+            foreach (string line in screen) System.Console.WriteLine($"[screen] {line}");
         }
 
         /// <summary>Switches to the world queued this frame; the active save hears of the switch first.</summary>
@@ -253,8 +289,23 @@ namespace Murder
             if (next is null) return;
 
             ActiveScene?.World?.Exit();
-            ActiveScene = new Scene { World = next };
+            if (ActiveScene is not null && next.Camera == ActiveScene.RenderContext?.Camera)
+                ActiveScene.World = next; // a world made with the scene's camera replaces it and keeps its render context
+            else
+            {
+                ActiveScene?.RenderContext?.Dispose();
+                ActiveScene = new Scene { World = next, RenderContext = CreateRenderContext(next.Camera) };
+            }
             next.Start();
+        }
+
+        /// <summary>The game's render context for <paramref name="camera"/>, with no graphics device: it takes the window's
+        /// size, and is not initialized (that loads shaders and makes render targets on the device).</summary>
+        private RenderContext CreateRenderContext(Camera2D camera)
+        {
+            RenderContext render = _game.CreateRenderContext(GraphicsDevice, camera, RenderContextFlags.None);
+            render.OnClientWindowChanged(GetWindowSize());
+            return render;
         }
 
         public void QueueWorldTransition(Guid world, bool ignoreSave = false) => _pendingWorld = world;
@@ -307,6 +358,7 @@ namespace Murder
         public void Dispose()
         {
             _exit = true;
+            ActiveScene?.RenderContext?.Dispose();
             GameLogger.Log("Game disposed.");
         }
     }
@@ -327,12 +379,39 @@ namespace Murder.Core
         /// <summary>The world's systems by their position in the world's list.</summary>
         public System.Collections.Immutable.ImmutableDictionary<int, Bang.Systems.ISystem> IdToSystem { get; }
 
+        private readonly (Bang.Systems.ISystem System, Bang.Contexts.Context Context)[] _renderSystems;
+
         public MonoWorld(IList<(Bang.Systems.ISystem system, bool isActive)> systems, Camera2D camera, Guid worldAssetGuid, ComponentsLookup? lookup = null)
             : base(systems, lookup)
         {
             Camera = camera;
             WorldAssetGuid = worldAssetGuid;
             IdToSystem = systems.Select((s, i) => (i, s.system)).ToImmutableDictionary(p => p.i, p => p.system);
+            _renderSystems = [.. systems.Where(s => s.system is Bang.Systems.IRenderSystem)
+                .Select(s => (s.system, new Bang.Contexts.Context(this, s.system.GetType().GetCustomAttributes<Bang.Systems.FilterAttribute>(true))))];
+        }
+
+        /// <summary>
+        /// Draws the world into <paramref name="render"/>, paused or not: the active render systems' BeforeDraw, then their
+        /// Draw (in the order the world lists them), then the custom draw of every active entity that has one.
+        /// </summary>
+        public void Draw(RenderContext render)
+        {
+            var active = _renderSystems.Where(s => IsSystemActive(s.System.GetType())).ToArray();
+            foreach (var (system, context) in active) (system as IMonoPreRenderSystem)?.BeforeDraw(context);
+            foreach (var (system, context) in active)
+            {
+                (system as IMurderRenderSystem)?.Draw(render, context);
+                foreach (Type i in system.GetType().GetInterfaces())
+                {
+                    if (i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMurderRenderSystem<>) && i.GenericTypeArguments[0].IsInstanceOfType(render))
+                        i.GetMethod(nameof(IMurderRenderSystem.Draw))!.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
+                }
+            }
+            foreach (Entity e in GetEntitiesWith(typeof(Murder.Components.CustomDrawComponent)))
+            {
+                if (e.IsActive && e.TryGetComponent(out Murder.Components.CustomDrawComponent draw)) draw.Draw(render);
+            }
         }
 
         protected internal override float Now => Game.Now;

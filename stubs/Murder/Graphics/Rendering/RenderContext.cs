@@ -1,5 +1,6 @@
 // Stand-in for the engine's render context, batches and camera (Murder.Core.Graphics), written from this game's calls.
-// Nothing is drawn: batches drop what they are given; sizes, cameras and viewports keep what is set.
+// Nothing is drawn: batches drop what they are given; sizes, cameras and viewports keep what is set. A context can be
+// made with no graphics device: then it makes no render targets.
 using System.Numerics;
 using Microsoft.Xna.Framework.Graphics;
 using Murder.Core.Geometry;
@@ -200,10 +201,11 @@ public class RenderContext : IDisposable
 
     public virtual void OnShadersReloaded() { }
 
+    /// <summary>Takes the window's new size; the render targets are rebuilt for it when there is a graphics device.</summary>
     public void OnClientWindowChanged(Point size)
     {
         Viewport = new Viewport(size, Camera.Size);
-        UpdateViewport();
+        if (_graphicsDevice is not null) UpdateViewport();
     }
 
     public void RefreshWindow() => OnClientWindowChanged(Viewport.Size);

@@ -1,5 +1,6 @@
 // Stand-in for the engine's drawing helpers (Murder.Services.RenderServices), written from this game's calls.
-// Headless: nothing is drawn. Calls return what callers read (text sizes, the frame a sprite is on).
+// Headless: nothing reaches a screen. Calls return what callers read (text sizes, the frame a sprite is on), and text
+// goes through the font, which keeps it for the frame.
 using System.Collections.Immutable;
 using System.Numerics;
 using Microsoft.Xna.Framework.Graphics;
@@ -112,7 +113,7 @@ public static class RenderServices
 
     public static void Draw3Slice(this Batch2D batch, Rectangle frame, Rectangle core, Vector2 position, Point size, float sort = 0.5f) { }
 
-    /// <summary>Lays out a vertical menu at <paramref name="position"/>: one line per option; draws nothing.</summary>
+    /// <summary>Lays out a vertical menu at <paramref name="position"/>, one line per option, and draws the options' text.</summary>
     public static DrawMenuInfo DrawVerticalMenu(this Batch2D batch, in Point position, in DrawMenuStyle style, in MenuInfo menuInfo, float sort = 0.5f)
     {
         int lineHeight = MurderFontServices.GetLineHeight(style.Font) + style.ExtraVerticalSpace;
@@ -124,6 +125,16 @@ public static class RenderServices
         Vector2 selector = origin + new Vector2(0, menuInfo.Selection * lineHeight);
         Vector2 previous = origin + new Vector2(0, menuInfo.PreviousSelection * lineHeight);
         float t = Ease.CubeOut(Calculator.ClampTime(Game.NowUnscaled - menuInfo.LastMoved, style.SelectorMoveTime));
+
+        for (int i = 0; i < menuInfo.Options.Length; i++)
+        {
+            batch.DrawText(style.Font, menuInfo.Options[i].Text, origin + new Vector2(0, i * lineHeight), new DrawInfo(sort)
+            {
+                Origin = new Vector2(style.Origin.X, 0),
+                Color = i == menuInfo.Selection ? style.SelectedColor : style.Color,
+                Shadow = style.Shadow,
+            });
+        }
 
         return new DrawMenuInfo
         {
@@ -137,8 +148,18 @@ public static class RenderServices
         };
     }
 
-    /// <summary>Queues UI drawing for the next frame; headless there is no frame to draw it in.</summary>
-    public static void RenderUI(float sort, float alpha, Action<RenderContext> draw) { }
+    private static readonly List<Action<RenderContext>> _queuedUi = new();
+
+    /// <summary>Queues UI drawing for the next frame that is drawn.</summary>
+    public static void RenderUI(float sort, float alpha, Action<RenderContext> draw) => _queuedUi.Add(draw);
+
+    /// <summary>Runs the UI drawing queued since the last frame.</summary>
+    internal static void DrawQueuedUi(RenderContext render)
+    {
+        Action<RenderContext>[] queued = [.. _queuedUi];
+        _queuedUi.Clear();
+        foreach (Action<RenderContext> draw in queued) draw(render);
+    }
 
     /// <summary>Sends the entity the frame events passed since its last cached draw.</summary>
     public static void TriggerEventsIfNeeded(Entity entity, Guid sprite, AnimationInfo animationInfo, FrameInfo frameInfo)

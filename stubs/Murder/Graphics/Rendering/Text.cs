@@ -1,5 +1,6 @@
 // Stand-in for the engine's pixel fonts and text layout (Murder.Core.Graphics, MurderFontServices), written from this game's calls.
-// Text is laid out for real (measured and wrapped); nothing is drawn.
+// Text is laid out for real (measured and wrapped); nothing reaches a screen, but the text a frame draws is kept for
+// the game loop to print.
 using System.Collections.Immutable;
 using System.Numerics;
 using System.Text;
@@ -142,14 +143,49 @@ namespace Murder.Core.Graphics
             return new Point(MathF.Round(width * scale), MathF.Round(lines.Count * LineHeight * scale));
         }
 
-        /// <summary>Headless: draws nothing and returns the size the text takes.</summary>
+        /// <summary>
+        /// Headless: hands the text to the frame's <see cref="ScreenText"/> (its lines, placed by <paramref name="origin"/>,
+        /// a fraction of its size) and returns the size it takes. Nothing reaches a screen.
+        /// </summary>
         public Point Draw(Batch2D batch, string text, Vector2 position, Vector2 origin, Vector2 scale, float sort, Color color,
             Color? outline, Color? shadow, int maxWidth = -1, int visibleCharacters = -1, bool debugBox = false) =>
-            Measure(text, maxWidth, scale.X);
+            Draw(TextDataServices.GetOrCreateText(Index, text, new TextSettings()).Text, maxWidth, position, origin, scale, color, visibleCharacters);
 
         public Point Draw(Batch2D batch, RuntimeTextData data, Vector2 position, Vector2 origin, Vector2 scale, float sort, Color color,
             Color? outline, Color? shadow, int visibleCharacters = -1, bool debugBox = false) =>
-            Measure(data.Text, data.MaxWidth, scale.X);
+            Draw(data.Text, data.MaxWidth, position, origin, scale, color, visibleCharacters);
+
+        private Point Draw(string plain, int maxWidth, Vector2 position, Vector2 origin, Vector2 scale, Color color, int visibleCharacters)
+        {
+            Point size = Measure(plain, maxWidth, scale.X);
+            List<string> lines = WrapLines(plain, maxWidth);
+            // Text still being typed out, and text that can't be seen, is not on screen as text.
+            if (color.A > 0 && (visibleCharacters < 0 || visibleCharacters >= plain.Length))
+            {
+                Vector2 topLeft = position - origin * size.ToVector2();
+                for (int i = 0; i < lines.Count; i++)
+                    ScreenText.Add(lines[i], topLeft + new Vector2(0, i * LineHeight * scale.X));
+            }
+            return size;
+        }
+    }
+
+    /// <summary>The text drawn since the frame began, line by line with where each line starts.</summary>
+    internal static class ScreenText
+    {
+        private static readonly List<(string Line, Vector2 Position)> _lines = new();
+
+        public static void Clear() => _lines.Clear();
+
+        public static void Add(string line, Vector2 position)
+        {
+            if (!string.IsNullOrWhiteSpace(line)) _lines.Add((line.Trim(), position));
+        }
+
+        /// <summary>The lines drawn, top to bottom, then left to right; a line drawn twice at one place counts once.</summary>
+        public static string[] Lines() =>
+            [.. _lines.Select(l => (l.Line, X: MathF.Round(l.Position.X), Y: MathF.Round(l.Position.Y))).Distinct()
+                .OrderBy(l => l.Y).ThenBy(l => l.X).Select(l => l.Line)];
     }
 }
 
