@@ -9,17 +9,19 @@ using XnaRectangle = Microsoft.Xna.Framework.Rectangle;
 
 namespace Murder.Core.Graphics
 {
-    /// <summary>A system that draws into a render context. Headless worlds never call it.</summary>
+    /// <summary>A system that draws into a render context; the game loop calls it once a frame.</summary>
     public interface IMurderRenderSystem : IRenderSystem
     {
         void Draw(RenderContext render, Context context);
     }
 
+    /// <summary>A system that draws into the game's own kind of render context.</summary>
     public interface IMurderRenderSystem<T> : IRenderSystem where T : RenderContext
     {
         void Draw(T render, Context context);
     }
 
+    /// <summary>Told before the frame's render systems draw.</summary>
     public interface IMonoPreRenderSystem : IRenderSystem
     {
         void BeforeDraw(Context context);
