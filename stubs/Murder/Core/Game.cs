@@ -379,7 +379,8 @@ namespace Murder.Core
         /// <summary>The world's systems by their position in the world's list.</summary>
         public System.Collections.Immutable.ImmutableDictionary<int, Bang.Systems.ISystem> IdToSystem { get; }
 
-        private readonly (Bang.Systems.ISystem System, Bang.Contexts.Context Context)[] _renderSystems;
+        /// <summary>The render systems, their contexts, and the Draw of the <see cref="IMurderRenderSystem{T}"/> they are, if any.</summary>
+        private readonly (Bang.Systems.ISystem System, Bang.Contexts.Context Context, MethodInfo? DrawAs)[] _renderSystems;
 
         public MonoWorld(IList<(Bang.Systems.ISystem system, bool isActive)> systems, Camera2D camera, Guid worldAssetGuid, ComponentsLookup? lookup = null)
             : base(systems, lookup)
@@ -387,8 +388,9 @@ namespace Murder.Core
             Camera = camera;
             WorldAssetGuid = worldAssetGuid;
             IdToSystem = systems.Select((s, i) => (i, s.system)).ToImmutableDictionary(p => p.i, p => p.system);
-            _renderSystems = [.. systems.Where(s => s.system is Bang.Systems.IRenderSystem)
-                .Select(s => (s.system, new Bang.Contexts.Context(this, s.system.GetType().GetCustomAttributes<Bang.Systems.FilterAttribute>(true))))];
+            _renderSystems = [.. systems.Where(s => s.system is Bang.Systems.IRenderSystem).Select(s => (s.system,
+                new Bang.Contexts.Context(this, s.system.GetType().GetCustomAttributes<Bang.Systems.FilterAttribute>(true)),
+                s.system.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMurderRenderSystem<>))?.GetMethod("Draw")))];
         }
 
         /// <summary>
@@ -398,15 +400,12 @@ namespace Murder.Core
         public void Draw(RenderContext render)
         {
             var active = _renderSystems.Where(s => IsSystemActive(s.System.GetType())).ToArray();
-            foreach (var (system, context) in active) (system as IMonoPreRenderSystem)?.BeforeDraw(context);
-            foreach (var (system, context) in active)
+            foreach (var (system, context, _) in active) (system as IMonoPreRenderSystem)?.BeforeDraw(context);
+            foreach (var (system, context, drawAs) in active)
             {
                 (system as IMurderRenderSystem)?.Draw(render, context);
-                foreach (Type i in system.GetType().GetInterfaces())
-                {
-                    if (i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMurderRenderSystem<>) && i.GenericTypeArguments[0].IsInstanceOfType(render))
-                        i.GetMethod(nameof(IMurderRenderSystem.Draw))!.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
-                }
+                if (drawAs is not null && drawAs.GetParameters()[0].ParameterType.IsInstanceOfType(render))
+                    drawAs.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
             }
             foreach (Entity e in GetEntitiesWith(typeof(Murder.Components.CustomDrawComponent)))
             {
