@@ -76,6 +76,10 @@ public partial class RoadSaveData : SaveData
     public TutorialBlackboard TutorialBlackboard =>
         _tutorialBlackboard ??= (TutorialBlackboard)BlackboardTracker.FindBlackboard("Tutorial").Blackboard;
 
+    private TimeBlackboard? _timeBlackboard;
+    public TimeBlackboard TimeBlackboard =>
+        _timeBlackboard ??= (TimeBlackboard)BlackboardTracker.FindBlackboard(TimeBlackboard.Name).Blackboard;
+
     private StateBlackboard? _stateBlackboard;
     public StateBlackboard StateBlackboard =>
         _stateBlackboard ??= (StateBlackboard)BlackboardTracker.FindBlackboard("State").Blackboard;

@@ -27,6 +27,12 @@ namespace Road.Assets
         [Tooltip("Whether it speaks in an unknown language")]
         public readonly Fact? UnknownLanguage;
 
+        [Tooltip("Text box sprite shown for this speaker instead of the skin's default")]
+        public readonly Guid? CustomTextBox;
+
+        [Tooltip("Font the lines of this speaker are written with, instead of the default")]
+        public readonly int? CustomFont;
+
         [Tooltip("Amount of time to show each letter")]
         public readonly SmartFloat TimePerLetter = new();
 

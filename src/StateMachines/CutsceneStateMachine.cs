@@ -208,6 +208,24 @@ public abstract class CutsceneStateMachine : StateMachine
         }
     }
 
+    /// <summary>
+    /// Talks through the situation of this cutscene's dialogs named <paramref name="situationName"/>;
+    /// a missing one is reported and skipped.
+    /// </summary>
+    protected Wait TalkOnce(string situationName)
+    {
+        foreach (SituationComponent situation in _dialogs)
+        {
+            if (situation.Situation == situationName)
+            {
+                return Wait.ForRoutine(Talk(situation));
+            }
+        }
+
+        OnInvalidTarget(situationName);
+        return Wait.NextFrame;
+    }
+
     protected Entity StartTalkOnNoFreeze(SituationComponent situation)
     {
         // The dialogue child is reused by name, so repeated calls update the same entity instead

@@ -68,18 +68,18 @@ public class WakeupCutscene : RoutineStateMachine
                 yield return TalkOnce("talkNap");
                 // The fader gets a two-second fade; the 2.2 second wait below lets it finish
                 // before the reset runs.
-                World.TryAddEntity(World.GetUniqueEntityScreenFader(), new FadeForNappingC() { Fade = 0, To = new TimeSpan(0, 0, 2) });
+                EffectsServices.FadeIn(World, 2, Road.Core.Palette.Colors[1]);
                 yield return Wait.ForSeconds(2.2f);
                 // Resets the bed while the screen is dark, so the change is hidden.
                 Skip();
                 yield return Wait.ForSeconds(0.2f);
                 // Draws a rectangle the size of the camera over the UI batch for this frame only.
-                MakeSureScreenIsFadeOut(World.GetSingleRenderContext());
+                MakeSureScreenIsFadeOut(RoadRenderServices.GetRoadRenderContextForCutscene());
                 yield return Wait.ForSeconds(2.8f);
             }
 
             // Lower foreground
-            World.GetUniqueEntityRenderSurface().SetTransitionProgress(0, Colors.TransparentBlack, 0.6f);
+            EffectsServices.FadeOut(World, 0.6f, Road.Core.Palette.Colors[1]);
 
             yield return Wait.ForSeconds(0.5f);
         }
