@@ -421,6 +421,10 @@ public partial class RoadSaveData : SaveData
         var npcInfo = GetOrCreateRuntimeNpcInfo(id);
 
         npcInfo.Charm += xp;
+        if (NpcServices.GetCharmNameForNpc(id) is { Length: > 0 } charmName)
+        {
+            SaveServices.SetGameplayValue(charmName, npcInfo.Charm);
+        }
 
         // Save the closeness level as well
         var charm = npcInfo.Charm;

@@ -144,6 +144,7 @@ public class Commands : ICommands
         {
             save.CompleteAndAdvanceNpcQuest(world, id);
         }
+        world.TryGetUniqueEntityRoutineManager()?.SendOnRuleChangedMessage();
         return $"Successfully advanced {id}!";
     }
 
@@ -412,7 +413,14 @@ public class Commands : ICommands
     {
         var save = Road.Services.SaveServices.GetOrCreateSave();
 
-        save.AdvanceTime(world);
+        if (save.Time.Slot == TimeSlot.Night)
+        {
+            save.AdvanceDay(world, 0, AdvanceTimeFlags.SkipWakeUpFlags);
+        }
+        else
+        {
+            save.AdvanceTime(world);
+        }
 
         return $"Time is advancing!";
     }

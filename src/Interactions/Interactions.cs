@@ -619,7 +619,7 @@ public readonly struct ReactToConversationInteraction : IInteraction
         {
             // Any negative reaction costs one point of charm, while positive ones count triple, so
             // a reaction of 2 adds 6 and -2 subtracts only 1.
-            SaveServices.AddGameplayValue(charmName, Reaction < 0 ? -1 : Reaction * 3);
+            SaveServices.GetOrCreateSave().AddCharmForNpc(Id, Reaction < 0 ? -1 : Reaction * 3);
         }
 
         // Draw the effect
