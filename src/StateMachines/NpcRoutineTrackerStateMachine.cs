@@ -144,9 +144,22 @@ public partial class NpcRoutineTrackerStateMachine : StateMachine
 
     public IEnumerator<Wait> SwitchToNextRoutine()
     {
-        // Removing the routine id from the tracker component is the only thing this state does.
         Entity.RemoveActiveRoutineTrackerRoutineId();
-        yield break;
+
+        // The part of the queued routine for now starts on its own entity, when it plays in this
+        // map; the tracker then waits on it until the next part is due.
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        int seconds = save.Time.ToSeconds();
+        if (_nextRoutineIndex is not null && FetchRoutine() is { } schedule &&
+            FetchRoutine(schedule, seconds, Entity.GetActiveRoutineTracker().Id) is { Routine: { } routine } part &&
+            (part.CutsceneEntity.World == Guid.Empty || part.CutsceneEntity.World == Murder.Services.WorldServices.Guid(World)))
+        {
+            _entityIdRoutine = World.AddEntity(routine, new RoutinePlayingIdComponent(_nextRoutineIndex)).EntityId;
+            _triggerNextRoutineAfter = schedule.Info.GetTimeRoutineEndsDuring(seconds);
+            Entity.SetActiveRoutineTrackerRoutineId(_nextRoutineIndex, save.Time);
+        }
+
+        yield return GoTo(WaitForNextRoutine);
     }
 
     private RoutineSchedule? FetchRoutine()
