@@ -26,7 +26,7 @@ public class LaikaWorkAtClinicRoutine : RoutineStateMachine
         var laika = FetchRequiredActor(NpcId.Laika, ClothesKind.None, NpcInitializeFlags.DoNotActivate, nameof(Go));
 
         // Laika says nothing while she walks between spots during this routine.
-        laika.SkipMovingDialogue();
+        laika.InteractionTarget().SetSkipAllTalk();
 
         laika.SetPathfind(FetchRequiredAnchor("work-1", nameof(Go)), PathfindAlgorithmKind.Astar);
         while (laika.IsMoving())
