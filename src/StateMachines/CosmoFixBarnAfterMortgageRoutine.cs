@@ -96,13 +96,11 @@ namespace Road.StateMachines
 
                 yield return Wait.ForSeconds(0.5f);
 
-                // The cutscene ends when this dialog finishes, which is what WaitForCutsceneEnd
-                // below waits on.
-                World.Instantiate(Sorrow.Dialog["npc_intro_cosmo_01"]).AddComponent(new EndCutsceneOnDialogFinishedComponent(Bang.DefaultGroups.Dialogs.Pause));
+                // The cutscene ends when this dialog finishes, and lasts at least 0.5 seconds.
+                float talkStart = Game.Now;
+                yield return TalkOnce("npc_intro_cosmo_01");
 
-                yield return TourTime.Wait(0.5f);
-
-                yield return World.WaitForCutsceneEnd();
+                yield return Wait.ForSeconds(MathF.Max(0, 0.5f - (Game.Now - talkStart)));
             }
 
             yield return GoTo(Fix);

@@ -49,12 +49,11 @@ namespace Road.StateMachines
 
                 yield return Wait.ForSeconds(0.5f);
 
-                World.Instantiate(Dialog["npc_intro_cosmo_01"]).AddComponent(new EndCutsceneOnDialogFinishedComponent(Bang.DefaultGroups.Dialogs.FromPrevious));
+                float talkStart = Game.Now;
+                yield return TalkOnce("npc_intro_cosmo_01");
 
-                // Waits at least 2.2 seconds before checking for the end of the cutscene.
-                yield return TourTime.Wait(2.2f);
-                
-                yield return World.WaitForCutsceneEnd();
+                // The cutscene lasts at least 2.2 seconds from the start of the dialog.
+                yield return Wait.ForSeconds(MathF.Max(0, 2.2f - (Game.Now - talkStart)));
             }
             
             // GoHome is run in place rather than through GoTo, so it stays part of this state.
