@@ -32,4 +32,16 @@ public class StartTests
 
         game.Dispose();
     }
+
+    [Fact]
+    public void MainMenuIsDrawnAndEnterTakesItPastTheTitle()
+    {
+        // The shipped data's starting world is the main menu: "Press start" fades in; Enter opens its menu under the title.
+        List<string[]> screens = Play.Screens(Play.Run("wait 300\nEnter\nwait 60\n"));
+
+        int pressStart = screens.FindIndex(s => s.Contains("Press start to continue"));
+        Assert.True(pressStart >= 0);
+        Assert.DoesNotContain(screens.Take(pressStart + 1), s => s.Contains("Play"));
+        Assert.Equal(["Play", "Options", "Exit", "Neverway Prologue (2026)"], screens[^1].Except(["Press start to continue"]));
+    }
 }

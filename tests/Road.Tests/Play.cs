@@ -1,0 +1,54 @@
+using Murder;
+using Xunit;
+
+// Every test that starts a game shares Game.Instance and the console: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Road.Tests;
+
+/// <summary>Plays the game as <c>Program.Main</c> starts it, with a typed script as its keyboard.</summary>
+internal static class Play
+{
+    /// <summary>
+    /// Runs <c>new Game(new RoadGame())</c> on the shipped data until the end of <paramref name="script"/>, with its saves
+    /// and preferences in <paramref name="saveFolder"/> (a new folder when null), and returns what it printed.
+    /// </summary>
+    public static string Run(string script, string? saveFolder = null)
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", saveFolder ?? NewFolder());
+        TextWriter console = Console.Out;
+        StringWriter printed = new();
+        Console.SetOut(printed);
+        Game game = new(new RoadGame()) { InputReader = new StringReader(script) };
+        try
+        {
+            game.Run();
+        }
+        finally
+        {
+            Console.SetOut(console);
+            game.Dispose();
+        }
+        return printed.ToString();
+    }
+
+    public static string NewFolder() => Directory.CreateTempSubdirectory("road-test-").FullName;
+
+    /// <summary>The screens printed, each as its lines of text, in the order they were drawn.</summary>
+    public static List<string[]> Screens(string printed)
+    {
+        List<string[]> screens = new();
+        List<string>? current = null;
+        foreach (string line in printed.Split('\n').Select(l => l.TrimEnd('\r')))
+        {
+            if (line == "[screen]") screens.Add((current = new()).ToArray());
+            if (line == "[screen]") continue;
+            if (line.StartsWith("[screen] ") && current is not null)
+            {
+                current.Add(line["[screen] ".Length..]);
+                screens[^1] = current.ToArray();
+            }
+        }
+        return screens;
+    }
+}
