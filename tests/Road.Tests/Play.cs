@@ -9,6 +9,9 @@ namespace Road.Tests;
 /// <summary>Plays the game as <c>Program.Main</c> starts it, with a typed script as its keyboard.</summary>
 internal static class Play
 {
+    /// <summary>From the start: "Press start", Play, the first demo card (a new game), and the frames the fade takes.</summary>
+    public const string NewGame = "wait 300\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 120\n";
+
     /// <summary>
     /// Runs <c>new Game(new RoadGame())</c> on the shipped data until the end of <paramref name="script"/>, with its saves
     /// and preferences in <paramref name="saveFolder"/> (a new folder when null), and returns what it printed.
