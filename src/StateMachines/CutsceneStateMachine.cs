@@ -385,4 +385,17 @@ public abstract class CutsceneStateMachine : StateMachine
 
         return anchor;
     }
+
+    /// <summary>
+    /// Fetch the first <typeparamref name="T"/> that an active entity of the world holds, or null if none does.
+    /// </summary>
+    protected T? FetchReference<T>() where T : struct, IComponent
+    {
+        foreach (Entity e in World.GetEntitiesWith<T>())
+        {
+            return e.GetComponent<T>();
+        }
+
+        return null;
+    }
 }

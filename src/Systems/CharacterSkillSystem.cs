@@ -40,6 +40,13 @@ namespace Road.Systems
                 return;
             }
 
+            // The player's "Sword" child swings on an interact.
+            if (slot == Core.Inventory.EquipmentSlot.Sword && entity.TryFetchChild("Sword") is Entity sword)
+            {
+                sword.SendInteractMessage();
+                return;
+            }
+
             RoadSaveData save = SaveServices.GetOrCreateSave();
             if (save.TryGetSkillAt(slot) is not Core.Skills.CharacterSkill skill)
             {

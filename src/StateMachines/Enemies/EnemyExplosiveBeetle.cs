@@ -73,7 +73,7 @@ public class EnemyExplosiveBeetle : EnemyStateMachine
             Vector2 myPosition = Entity.GetPosition().ToVector2();
             Vector2 direction = (playerPosition-myPosition).NormalizedWithSanity();
             
-            NeverwayEntity explosive = World.Instantiate(_explosionAsset, Entity.FetchRequiredChild("shoot-point").GetPosition(), Entity.EntityId);
+            Entity explosive = World.Instantiate(_explosionAsset, Entity.FetchRequiredChild("shoot-point").GetPosition(), Entity.EntityId);
 
             while (currentProgress < dashDuration)
             {
@@ -86,7 +86,7 @@ public class EnemyExplosiveBeetle : EnemyStateMachine
                 yield return Wait.NextFrame;
             }
             
-            yield return Wait.ForMessage<AlertedMessage>(3);
+            yield return Wait.ForMessage<Road.Messages.AttackedByMessage>(3);
 
             yield return Wait.ForSeconds(Game.Random.NextFloat(0.1f, 0.3f));
         }

@@ -225,7 +225,7 @@ namespace Road.StateMachines.Skills
                 World.CreateQuickSprite(new QuickSpriteInfo(_swordFx)
                 {
                     Animations = [animationSprite],
-                    TargetSpriteBatch = BatchId.BelowPlayer,
+                    TargetSpriteBatch = SpriteBatchId.BelowPlayer,
                     Flip = flip ? ImageFlip.Horizontal : ImageFlip.None,
                     Tint = Color.White * 0.45f
                 }, player, true);
@@ -385,7 +385,7 @@ namespace Road.StateMachines.Skills
                 World.CreateQuickSprite(new QuickSpriteInfo(_swordFxPerfect)
                 {
                     Animations = ["perfect"],
-                    TargetSpriteBatch = BatchId.BelowPlayer,
+                    TargetSpriteBatch = SpriteBatchId.BelowPlayer,
                     Tint = Color.White * 0.45f
                 }, player, true);
             }
