@@ -271,8 +271,13 @@ public class Commands : ICommands
             return $"No player was found!";
         }
 
-        // The "Health" child is assumed present, and a null here would throw.
-        player.TryFetchChild("Health")!.SendFatalDamageMessage();
+        // Fatal damage goes to the player's "Health" child; without one there is nothing to kill.
+        if (player.TryFetchChild("Health") is not Entity health)
+        {
+            return $"The player has no health to take!";
+        }
+
+        health.SendFatalDamageMessage();
 
         return "Successfully committed suicide.";
     }
@@ -352,8 +357,8 @@ public class Commands : ICommands
     public static string List(World world)
     {
         StringBuilder b = new StringBuilder();
-        // Returns an empty string when the gameplay blackboard isn't tracked.
-        var info = Game.Save.BlackboardTracker.FindBlackboard(GameplayBlackboard.BlackboardName);
+        // Returns an empty string when there is no save yet or the gameplay blackboard isn't tracked.
+        var info = Game.Save?.BlackboardTracker.FindBlackboard(GameplayBlackboard.BlackboardName);
         if (info is null)
         {
             return string.Empty;

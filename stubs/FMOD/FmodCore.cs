@@ -1,4 +1,5 @@
 // Stand-in for FMOD's core C# types (namespace FMOD), written from this game's calls.
+// The rest of FMOD's core types are the game's src/FMOD/FMOD.cs, which stubs/Stubs.csproj compiles.
 // There is no sound device: nothing plays.
 namespace FMOD
 {
@@ -22,18 +23,30 @@ namespace FMOD
         public override int GetHashCode() => HashCode.Combine(Data1, Data2, Data3, Data4);
     }
 
+    // Types that src/FMOD/FMOD.cs (compiled here) names and does not declare; nothing calls into them.
+    [Flags]
+    public enum DEBUG_FLAGS : uint
+    {
+        NONE = 0
+    }
+
+    [Flags]
+    public enum MEMORY_TYPE : uint
+    {
+        NORMAL = 0
+    }
+
+    public struct DSP_STATE
+    {
+        public IntPtr instance;
+    }
+
+    public delegate void FILE_ASYNCDONE_FUNC(IntPtr info, RESULT result);
+
     public struct VECTOR
     {
         public float x;
         public float y;
         public float z;
-    }
-
-    public struct ATTRIBUTES_3D
-    {
-        public VECTOR position;
-        public VECTOR velocity;
-        public VECTOR forward;
-        public VECTOR up;
     }
 }

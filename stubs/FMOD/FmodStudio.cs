@@ -1,7 +1,9 @@
 // Stand-in for FMOD Studio's C# API (namespace FMOD.Studio), written from this game's calls.
-// There is no sound device: every call on a valid handle reports OK and plays nothing,
-// and what is set is what is read (volumes, mute, pause, parameters).
+// There is no sound device and no bank is loaded: every call on a valid handle reports OK and plays nothing,
+// and what is set is what is read (volumes, mute, pause, parameters). Events started and stopped, and
+// volumes set, are logged.
 using FMOD;
+using Murder.Diagnostics;
 
 namespace FMOD.Studio
 {
@@ -41,6 +43,9 @@ namespace FMOD.Studio
         public ATTRIBUTES_3D Attributes;
         public readonly Dictionary<string, float> ByName = new();
         public readonly Dictionary<PARAMETER_ID, float> ById = new();
+
+        /// <summary>The path, or the id when the handle was looked up by id.</summary>
+        public string Name => Path.Length > 0 ? Path : $"{{{Id.Data1:x8}-{Id.Data2:x8}-{Id.Data3:x8}-{Id.Data4:x8}}}";
     }
 
     public struct Bus
@@ -55,7 +60,7 @@ namespace FMOD.Studio
             finalVolume = State is null || State.Muted ? 0 : State.Volume;
             return State is null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
-        public RESULT SetVolume(float volume) => Handles.Set(State, s => s.Volume = volume);
+        public RESULT SetVolume(float volume) => Handles.Set(State, s => Handles.Log(s.Volume = volume, "bus", s));
         public RESULT GetMute(out bool mute)
         {
             mute = State?.Muted ?? false;
@@ -77,7 +82,7 @@ namespace FMOD.Studio
             volume = State?.Volume ?? 0;
             return State is null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
-        public RESULT SetVolume(float volume) => Handles.Set(State, s => s.Volume = volume);
+        public RESULT SetVolume(float volume) => Handles.Set(State, s => Handles.Log(s.Volume = volume, "vca", s));
         public RESULT GetPath(out string path) => Handles.GetPath(State, out path);
         public RESULT GetID(out GUID id) => Handles.GetId(State, out id);
     }
@@ -102,8 +107,16 @@ namespace FMOD.Studio
         internal HandleState? State;
 
         public bool IsValid() => State is not null;
-        public RESULT Start() => Handles.Set(State, s => s.State = PLAYBACK_STATE.PLAYING);
-        public RESULT Stop(STOP_MODE mode) => Handles.Set(State, s => s.State = PLAYBACK_STATE.STOPPED);
+        public RESULT Start() => Handles.Set(State, s =>
+        {
+            s.State = PLAYBACK_STATE.PLAYING;
+            GameLogger.Log($"FMOD: event started {s.Name}");
+        });
+        public RESULT Stop(STOP_MODE mode) => Handles.Set(State, s =>
+        {
+            if (s.State != PLAYBACK_STATE.STOPPED) GameLogger.Log($"FMOD: event stopped {s.Name} ({mode})");
+            s.State = PLAYBACK_STATE.STOPPED;
+        });
         public RESULT GetPlaybackState(out PLAYBACK_STATE state)
         {
             state = State?.State ?? PLAYBACK_STATE.STOPPED;
@@ -126,7 +139,7 @@ namespace FMOD.Studio
             volume = State?.Volume ?? 0;
             return State is null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
-        public RESULT SetVolume(float volume) => Handles.Set(State, s => s.Volume = volume);
+        public RESULT SetVolume(float volume) => Handles.Set(State, s => Handles.Log(s.Volume = volume, "event", s));
         public RESULT Set3DAttributes(ATTRIBUTES_3D attributes) => Handles.Set(State, s => s.Attributes = attributes);
         public RESULT Get3DAttributes(out ATTRIBUTES_3D attributes)
         {
@@ -224,8 +237,10 @@ namespace FMOD.Studio
             private readonly Dictionary<string, HandleState> _byPath = new();
             private readonly Dictionary<GUID, HandleState> _byId = new();
 
-            public HandleState ByPath(string path)
+            // An empty path or id names nothing.
+            public HandleState? ByPath(string path)
             {
+                if (string.IsNullOrEmpty(path)) return null;
                 if (!_byPath.TryGetValue(path, out HandleState? state))
                 {
                     _byPath[path] = state = new HandleState { Path = path };
@@ -233,8 +248,9 @@ namespace FMOD.Studio
                 return state;
             }
 
-            public HandleState ById(GUID id)
+            public HandleState? ById(GUID id)
             {
+                if (id.Equals(default(GUID))) return null;
                 if (!_byId.TryGetValue(id, out HandleState? state))
                 {
                     _byId[id] = state = new HandleState { Id = id };
@@ -246,6 +262,9 @@ namespace FMOD.Studio
 
     internal static class Handles
     {
+        public static void Log(float volume, string kind, HandleState state) =>
+            GameLogger.Log($"FMOD: {kind} volume set {state.Name} = {volume:0.###}");
+
         public static RESULT Set(HandleState? state, Action<HandleState> set)
         {
             if (state is null) return RESULT.ERR_INVALID_HANDLE;

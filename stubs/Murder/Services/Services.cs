@@ -87,7 +87,7 @@ namespace Murder.Services
     }
 
     /// <summary>
-    /// Feedback and crash reports. Reports are not sent from here (no network): sending reports false.
+    /// Feedback and crash reports, posted to the report server that ROAD_REPORTS names (see ReportServer.cs).
     /// </summary>
     public static class FeedbackServices
     {
@@ -129,9 +129,12 @@ namespace Murder.Services
 
         public static ScreenshotFeedbackData? TryGetGameplayScreenshot(string name) => null;
 
-        public static Task<bool> SendSaveDataFeedbackAsync(FeedbackData data) => Task.FromResult(false);
+        public static async Task<bool> SendSaveDataFeedbackAsync(FeedbackData data) =>
+            await FeedbackPost.PostAsync(Game.FeedbackUrl + "save", new { data.Name, data.Description, data.MachineId, data.Version,
+                Screenshots = data.Screenshots.OfType<ScreenshotFeedbackData>().ToArray(), Save = await CreateTemporarySaveAndZipAsync() });
 
-        public static Task<bool> SendFeedbackAsync(RawFeedbackData data) => Task.FromResult(false);
+        public static Task<bool> SendFeedbackAsync(RawFeedbackData data) =>
+            FeedbackPost.PostAsync(data.Url, new { data.Title, data.Description, data.Callstack, data.CrashLog, data.Version });
 
         /// <summary>A name for reports made from <paramref name="machineId"/>.</summary>
         public static string GenerateFunnyName(int machineId) => $"player-{(uint)machineId:x8}";

@@ -11,6 +11,12 @@ public static class FmodExtensions
     public static SoundEventId ToSoundId(this FMOD.GUID guid) =>
         new() { Data1 = guid.Data1, Data2 = guid.Data2, Data3 = guid.Data3, Data4 = guid.Data4 };
 
+    public static FMOD.GUID ToFmodGuid(this SoundEventId id) =>
+        new() { Data1 = id.Data1, Data2 = id.Data2, Data3 = id.Data3, Data4 = id.Data4 };
+
+    public static FMOD.Studio.PARAMETER_ID ToFmodId(this ParameterId id) =>
+        new() { data1 = id.Data1, data2 = id.Data2 };
+
     public static FMOD.ATTRIBUTES_3D ToFmodAttributes(this SoundSpatialAttributes attributes) => new()
     {
         position = ToVector(attributes.Position),
