@@ -523,8 +523,8 @@ class DeathSystem : IMessagerSystem
         if (!flags.HasFlag(GameOverProperties.SkipEndOfDaySummary))
         {
             stateMachine = world.AddEntity(new StateMachineComponent<EndOfDaySummary>());
-            // This waits frame by frame until the summary state machine removes itself.
-            while (stateMachine.HasStateMachine())
+            // This waits frame by frame until the summary state machine ends: it destroys its entity.
+            while (!stateMachine.IsDestroyed && stateMachine.HasStateMachine())
             {
                 yield return Wait.NextFrame;
             }

@@ -94,7 +94,7 @@ public class HookShot : SkillStateMachine
 
         // Aiming lasts as long as the button is held; the cooldown is refreshed every frame so it
         // only starts counting down after release.
-        while (Game.Input.Down(InputButtons.Attack))
+        while (Game.Input.Down(InputButtons.UseItem))
         {
             StartCooldown(1f);
 
