@@ -30,7 +30,7 @@ public class SimulationWindow : Window
     {
         if (_shuttingDown < 0)
         {
-            if (Game.Input.GetAxis(Road.Core.Input.InputAxis.Ui).Pressed)
+            if (Game.Input.Pressed(Road.Core.Input.InputButtons.Submit))
             {
                 SoundServices.Play(Sounds.Select);
 

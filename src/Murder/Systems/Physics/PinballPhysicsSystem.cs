@@ -149,8 +149,8 @@ public class PinballPhysicsSystem : IFixedUpdateSystem
             PinballFlipperComponent flipperComponent = flipper.GetPinballFlipper();
 
 
-            float angle = flipper.TryGetPinballRotation()?.Angle ?? flipperComponent.RestAngle;
-            float previousAngle = flipper.TryGetPinballRotation()?.PreviousAngle ?? flipperComponent.RestAngle;
+            float angle = flipper.TryGetPinballRotation()?.Angle ?? flipperComponent.RestAngle * Calculator.DegToRad;
+            float previousAngle = flipper.TryGetPinballRotation()?.PreviousAngle ?? flipperComponent.RestAngle * Calculator.DegToRad;
             float delta = angle - previousAngle;
             float maxAnglePerStep = 15 * Calculator.DegToRad;
             // Fast flipper swings are checked in slices of at most 15 degrees. With ii <=
