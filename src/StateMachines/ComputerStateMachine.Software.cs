@@ -11,7 +11,7 @@ public partial class ComputerStateMachine
     /// <summary>
     /// Rebuilds the desktop icons, top to bottom: the starting software whose schedule holds (or,
     /// when flagged ShowAsLocked, disabled while it doesn't), then the software downloaded at home.
-    /// Software never opened shows a notification badge, and so does email with unread mail, numbered.
+    /// Software never opened shows a notification badge; email shows the number of unread emails.
     /// </summary>
     private void PopulateSoftwareList()
     {
@@ -54,8 +54,7 @@ public partial class ComputerStateMachine
 
         const int iconSpacing = 40;
         Point position = new(12, 12 + _software.Count * iconSpacing);
-        // The email icon counts the emails not read yet.
-        int unread = asset.Software == Software.Email ? save.EmailsReceivedWithDate.Count - save.EmailsRead.Count : 0;
-        _software.Add(new RuntimeSoftware(asset, position, !save.SoftwareAlreadyOpened.Contains(asset.Software) || unread > 0) { Enabled = enabled, NotificationNumber = unread });
+        (bool notification, int? number) = DoesSoftwareHaveNotification(asset.Software);
+        _software.Add(new RuntimeSoftware(asset, position, notification) { Enabled = enabled, NotificationNumber = number });
     }
 }

@@ -106,6 +106,88 @@ namespace Road.StateMachines.Computer
         private Entity? _actionEntity = null;
 
         /// <summary>
+        /// The list has the focus until an email is opened with Submit (which reads it); then the body
+        /// scrolls with the menu axis and a claim button is held with Submit. Cancel leaves the body,
+        /// and from the list closes the window.
+        /// </summary>
+        protected override WindowResult UpdateImpl(World world, float deltaTime)
+        {
+            var save = SaveServices.GetOrCreateSave();
+            if (!_initialized || _selectedEmail != _menu.Selection)
+            {
+                _initialized = true;
+                ShowEmail(save);
+            }
+
+            if (!_emailSelected)
+            {
+                if (Game.Input.Pressed(MurderInputButtons.Cancel))
+                {
+                    return new(WindowAction.Close);
+                }
+
+                if (Game.Input.VerticalMenu(ref _menu) && _selectedEmailAsset is not null)
+                {
+                    _emailSelected = true;
+                    // An email read for the first time can claim its button; the desktop updates its count.
+                    if (AddEmailAsRead(world, save))
+                    {
+                        _canPressButton = _button is not null;
+                        return new(WindowAction.Update);
+                    }
+                }
+
+                return new();
+            }
+
+            if (Game.Input.Pressed(MurderInputButtons.Cancel))
+            {
+                _emailSelected = false;
+                _holding = null;
+                return new();
+            }
+
+            _scroll = Math.Clamp(_scroll + Game.Input.GetAxis(Road.Core.Input.InputAxis.Ui).Value.Y * 60 * deltaTime, 0, _maxScroll);
+
+            if (_canPressButton && Game.Input.Down(MurderInputButtons.Submit))
+            {
+                _holding = Math.Min(1, (_holding ?? 0) + deltaTime);
+                if (_holding >= 1 && _selectedEmailAsset?.EmailButton is EmailButton emailButton)
+                {
+                    SoundServices.Play(Sounds.Select);
+                    _actionEntity ??= world.AddEntity(new DoNotPersistEntityOnSaveComponent());
+                    foreach (var action in emailButton.Actions ?? [])
+                    {
+                        action.Interact(world, _actionEntity, null);
+                    }
+
+                    _canPressButton = false;
+                    _holding = null;
+                    _button = emailButton.ButtonAfterPressed is LocalizedString after ? after : _button;
+                }
+            }
+            else
+            {
+                _holding = null;
+            }
+
+            return new();
+        }
+
+        private void ShowEmail(RoadSaveData save)
+        {
+            _selectedEmail = _menu.Selection;
+            _scroll = 0;
+            _holding = null;
+            _canPressButton = false;
+            bool valid = _selectedEmail >= 0 && _selectedEmail < save.EmailsReceivedWithDate.Count;
+            _selectedInfo = valid ? save.EmailsReceivedWithDate[_selectedEmail] : null;
+            _selectedEmailAsset = valid ? Game.Data.TryGetAsset<EmailAsset>(_selectedInfo!.Value.Id) : null;
+            _description = _selectedEmailAsset is null ? string.Empty : DialogueServices.FetchAllLinesSeparatedBy(null, null, _selectedEmailAsset.Body, "\n");
+            _button = _selectedEmailAsset is null ? null : HoldToClaimButtonText(_selectedEmailAsset);
+        }
+
+        /// <summary>
         /// The masks are created lazily during drawing, so either one may still be null here.
         /// </summary>
         public override void Dispose()
