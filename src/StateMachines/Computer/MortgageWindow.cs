@@ -301,6 +301,144 @@ public class MortgageWindow : Window
     }
 
     /// <summary>
+    /// The main menu picks the minimum payment, the recommended one or the explanation; a payment the
+    /// player can afford is confirmed (Pay or Maybe later) and paid, which shows the paid card. Cancel
+    /// steps back, and from the main menu or the paid card closes the window.
+    /// </summary>
+    protected override WindowResult UpdateImpl(World world, float deltaTime)
+    {
+        var save = SaveServices.GetOrCreateSave();
+        _balloonText = MortyBalloonText;
+        bool submit = Game.Input.Pressed(Murder.Core.Input.MurderInputButtons.Submit);
+        bool cancel = Game.Input.Pressed(Murder.Core.Input.MurderInputButtons.Cancel);
+        Point axis = Game.Input.GetAxis(Road.Core.Input.InputAxis.Ui).PressedValue;
+
+        switch (_stage)
+        {
+            case Stage.MainMenu:
+                if (cancel)
+                {
+                    return new(WindowAction.Close);
+                }
+
+                if (axis.Y != 0)
+                {
+                    _firstMenu = Math.Clamp(_firstMenu + axis.Y, 0, 2);
+                    SoundServices.Play(Sounds.Hover);
+                }
+
+                if (submit)
+                {
+                    SoundServices.Play(Sounds.Select);
+                    if (_firstMenu == 2)
+                    {
+                        _stage = Stage.Understand;
+                        _tip = 0;
+                    }
+                    else if (EligibleForPayment(save))
+                    {
+                        _stage = Stage.Paying;
+                        _confirmMenu = 0;
+                    }
+                    else
+                    {
+                        // Not enough funds (or already paid): the warning shakes again.
+                        _paidStartTime = Game.Now;
+                    }
+                }
+                break;
+
+            case Stage.Paying:
+                if (axis.X != 0)
+                {
+                    _confirmMenu = Math.Clamp(_confirmMenu + axis.X, 0, 1);
+                    SoundServices.Play(Sounds.Hover);
+                }
+
+                if (cancel || (submit && _confirmMenu == 1))
+                {
+                    _stage = Stage.MainMenu;
+                }
+                else if (submit)
+                {
+                    SoundServices.Play(Sounds.Select);
+                    save.PayMortgage(world, _firstMenu == (int)Options_Y2.Recommended);
+                    _paid = true;
+                    _paidStartTime = Game.Now;
+                    _stage = Stage.Paid;
+                    return new(WindowAction.Update);
+                }
+                break;
+
+            case Stage.Understand:
+                if (submit)
+                {
+                    _tip++;
+                    _totalTimesPassedTip++;
+                }
+
+                if (cancel || ExplainText(_tip).Length == 0)
+                {
+                    _stage = Stage.MainMenu;
+                }
+                break;
+
+            case Stage.Paid:
+                if (submit || cancel)
+                {
+                    return new(WindowAction.Close);
+                }
+                break;
+        }
+
+        return new();
+    }
+
+    protected override void DrawImpl(Batch2D batch)
+    {
+        var skin = LibraryServices.GetUiSkin();
+        var save = SaveServices.GetOrCreateSave();
+        IntRectangle mainArea = new(0, 0, SafeArea.Width, SafeArea.Height);
+        int y = 2;
+
+        if (!string.IsNullOrEmpty(_balloonText))
+        {
+            y += RenderServices.DrawText(batch, (int)RoadFonts.PixelFont, _balloonText, new Vector2(4, y), mainArea.Width - 8,
+                new DrawInfo(Road.Core.Palette.Colors[(int)Road.Core.GamePalette.White], 0.5f)).Y + 4;
+        }
+
+        switch (_stage)
+        {
+            case Stage.MainMenu:
+            case Stage.Paying:
+                DrawMenuTrio(batch, skin, ref y, 4, mainArea.Width / 2);
+                DrawStatsBlock(batch, save, mainArea, ref y);
+                if (_stage == Stage.Paying)
+                {
+                    string confirm = $"{(_confirmMenu == 0 ? "> " : "  ")}{RoadGame.Resources.Computer.MortgagePay}   {(_confirmMenu == 1 ? "> " : "  ")}{RoadGame.Resources.Computer.MortgageMaybeLater}";
+                    RenderServices.DrawText(batch, (int)RoadFonts.PixelFont, confirm, new Vector2(mainArea.Center.X, y + 4), mainArea.Width - 8,
+                        new DrawInfo(Road.Core.Palette.Colors[(int)Road.Core.GamePalette.White], 0.4f) { Origin = new Vector2(0.5f, 0) });
+                }
+                break;
+
+            case Stage.Understand:
+                foreach (Line line in ExplainText(_tip))
+                {
+                    if (line.IsText)
+                    {
+                        y += RenderServices.DrawText(batch, (int)RoadFonts.PixelFont, LocalizationServices.GetLocalizedString(line.Text!.Value), new Vector2(4, y), mainArea.Width - 8,
+                            new DrawInfo(Road.Core.Palette.Colors[(int)Road.Core.GamePalette.White], 0.5f)).Y + 2;
+                    }
+                }
+                break;
+
+            case Stage.Paid:
+                DrawPaid(batch, skin.ComputerUiSkin, save.DaysUntilPayMortgageAgain, ref mainArea, ref y);
+                break;
+        }
+    }
+
+    /// <summary>
     /// Options_Y1 and Options_Y2 share the values 0 and 1, and both index the same _firstMenu
     /// field.
     /// </summary>
