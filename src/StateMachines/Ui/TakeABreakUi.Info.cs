@@ -87,6 +87,8 @@ public partial class TakeABreakUi
     {
         _border?.Dispose();
         _border = null;
+        _modalFreeze?.Dispose();
+        _modalFreeze = null;
         base.OnDestroyed();
     }
 }

@@ -82,6 +82,7 @@ public partial class TakeABreakUi : StateMachine
     private static Mask2D? _mask;
     private bool _maskInitialized;
     private int _currentSlot;
+    private FreezeForCutscene? _modalFreeze;
 
     public TakeABreakUi()
     {
@@ -95,11 +96,9 @@ public partial class TakeABreakUi : StateMachine
 
     private IEnumerator<Wait> Start()
     {
-        // Freeze the main menu until we get a confirmation
-        using var modalFreeze = new FreezeForCutscene();
-        // The freeze is kept past the end of this using block. Only the disposal on leaving Start
-        // is prevented, so the freeze lasts while the menu runs.
-        modalFreeze.Keep();
+        // Freeze the main menu until we get a confirmation: the freeze lasts while the menu runs
+        // and ends with it (OnDestroyed).
+        _modalFreeze ??= new FreezeForCutscene(World);
 
         _start = Game.NowUnscaled;
 
@@ -122,6 +121,8 @@ public partial class TakeABreakUi : StateMachine
             // the preview sets.
             if (_menu.Length == 0)
             {
+                _id = Entity.TryGetBreakActivityId()?.Id;
+                _currentSlot = save.TimeInSlots;
                 _menu = MakeMenu();
                 UpdateInfo(library, save);
             }
@@ -159,13 +160,14 @@ public partial class TakeABreakUi : StateMachine
                 // stored state is therefore the one from before the break.
                 if (_save)
                 {
-                    // destroyEntityOnFail is set so that a failed save does not leave a half-built
-                    // UI entity around.
-                    SaveServices.SaveGame(progress: fadeToNextSlot ? TimeAdvanceProgress.Advanced : TimeAdvanceProgress.None, saveState: SaveState.TakeABreak, destroyEntityOnFail: true);
+                    SaveServices.CreateSaveGame(World).SendStartMessage();
                 }
 
+                // The place remembers when it was used (for its cooldown), and its cutscene hears
+                // which activity was chosen.
+                World.TryGetEntity(_activityEntityId)?.SetLastUsedAtTimeSlot(save.TimeInSlots);
                 AdvanceTime(save);
-                TimeServices.PauseAll(World);
+                World.TryGetEntity(_activityEntityId)?.TryFetchChild(CutsceneChild)?.SendMessage(new Road.Messages.OnBreakActivityChosenMessage(_activityEntityId, _activity));
 
                 if (fadeToNextSlot)
                 {
@@ -189,71 +191,41 @@ public partial class TakeABreakUi : StateMachine
                         slot++; // This will make things bounce back
                     }
 
-                    TimeAdvanceSaveEvent timeAdvanceEvent = new()
-                    {
-                        Prompt = true,
-                        SkipTimeAfter = false,
-                        TimeSlot = (TimeSlot)slot,
-                    };
+                    // The prompt shows the time slot that the break led to.
+                    yield return Wait.ForRoutine(ShowTimePrompt(save));
 
-                    // The TimeAdvanceSaveEvent entity is created elsewhere. This waits for it to
-                    // appear, and then overwrites its component with our prompt settings instead
-                    // of creating a second one.
-                    while (World.CountEntities(Context.Collectors.GetAll<TimeAdvanceSaveEvent>()) <= 0)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    var entity = World.GetAnyEntity(Context.Collectors.GetAll<TimeAdvanceSaveEvent>());
-                    // The pause-ignore and skippable markers are stripped so that the advance
-                    // prompt cannot be skipped. It then follows the pause that
-                    // TimeServices.PauseAll applied just above.
-                    World.RemoveComponent<CutsceneIgnorePauseComponent>(entity.EntityId);
-                    entity.RemoveComponent<SceneSkippableComponent>();
-                    entity.SetComponent(timeAdvanceEvent);
-
-                    // Exiting is held until a cinematic blocker exists, so the menu never closes
+                    // Exiting is held until the cinematic border exists, so the menu never closes
                     // before the border covers the screen.
-                    while (World.CountEntities(Context.Collectors.GetAll<CinematicBlockerComponent>()) == 0)
+                    while (World.TryGetUniqueEntityCinematicBorder() is null)
                     {
                         yield return Wait.NextFrame;
                     }
 
-                    World.ExitState<MainMenuUi>();
+                    Entity.Destroy();
                 }
                 else if (_showPrompt)
                 {
-                    // This waits until the time advanced by AdvanceTime differs from the last
-                    // prompted time. That means the prompt for this change has started.
-                    while (save.Time == save.LastTimePrompted)
+                    // The time advanced by AdvanceTime is prompted once.
+                    if (save.Time != save.LastTimePrompted)
+                    {
+                        yield return Wait.ForRoutine(ShowTimePrompt(save));
+                    }
+
+                    while (World.TryGetUniqueEntityCinematicBorder() is null)
                     {
                         yield return Wait.NextFrame;
                     }
 
-                    while (World.CountEntities(Context.Collectors.GetAll<TimeAdvanceDoneComponent>()) == 0)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    // The done marker is consumed here so the next break does not see a stale
-                    // TimeAdvanceDone and exit immediately.
-                    World.RemoveComponent<TimeAdvanceDoneComponent>(World.GetAnyEntity(Context.Collectors.GetAll<TimeAdvanceDoneComponent>()).EntityId);
-
-                    while (World.CountEntities(Context.Collectors.GetAll<CinematicBlockerComponent>()) == 0)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    World.ExitState<MainMenuUi>();
+                    Entity.Destroy();
                 }
                 else
                 {
-                    while (World.CountEntities(Context.Collectors.GetAll<CinematicBlockerComponent>()) == 0)
+                    while (World.TryGetUniqueEntityCinematicBorder() is null)
                     {
                         yield return Wait.NextFrame;
                     }
 
-                    World.ExitState<MainMenuUi>();
+                    Entity.Destroy();
                 }
 
                 _failClick = Game.NowUnscaled;
@@ -261,9 +233,7 @@ public partial class TakeABreakUi : StateMachine
             }
             else if (Game.Input.Pressed(InputButtons.Cancel) ||
                 Game.Input.Pressed(InputButtons.Interact) ||
-                Game.Input.Pressed(InputButtons.Attack) ||
-                Game.Input.Pressed(GameInput.SlotMachineStop) ||
-                Game.Input.Pressed(GameInput.SlotMachineRoute))
+                Game.Input.Pressed(InputButtons.Attack))
             {
                 if (World.TryGetEntity(_activityEntityId) is Entity entity &&
                     entity.TryGetBreakActivityId() is BreakActivityIdComponent location &&
@@ -271,21 +241,21 @@ public partial class TakeABreakUi : StateMachine
                 {
                     // Cancelling on the porch waits for any pending time prompt to finish before
                     // saving. Otherwise the save could capture the time mid-advance.
-                    while (!save.LastTimePromptFinished || World.CountEntities(Context.Collectors.GetEvent<HasTimeAdvanceSaveEventEvent>()) > 0)
+                    while (!save.LastTimePromptFinished)
                     {
                         yield return Wait.NextFrame;
                     }
 
                     ShowCinematicBorder();
-                    while (World.CountEntities(Context.Collectors.GetAll<CinematicBlockerComponent>()) == 0)
+                    while (World.TryGetUniqueEntityCinematicBorder() is null)
                     {
                         yield return Wait.NextFrame;
                     }
 
-                    SaveServices.SaveGame(progress: TimeAdvanceProgress.None, saveState: SaveState.TakeABreak);
+                    SaveServices.CreateSaveGame(World).SendStartMessage();
                 }
 
-                World.ExitState<MainMenuUi>();
+                Entity.Destroy();
                 _failClick = Game.NowUnscaled;
 
                 yield break;
@@ -300,10 +270,7 @@ public partial class TakeABreakUi : StateMachine
                     Guid activity = _menu.Selection < _allActivities.Length ? _allActivities[_menu.Selection] : Guid.Empty;
                     if (CanUseRecipe(activity))
                     {
-                        _confirmed = true;
-                        // The value only needs to differ from float.MaxValue, which switches
-                        // DrawFadeout to the lower sort depth. The exact number is not read here.
-                        _submittedApplyBreak = _applyEffects ? 0.12f : 0.2f;
+                        yield return GoTo(Confirm);
                     }
                     else
                     {
@@ -311,7 +278,7 @@ public partial class TakeABreakUi : StateMachine
                     }
                 }
 
-                if (!_showConfirmation && Game.Input.PressedMenu())
+                if (!_showConfirmation && Game.Input.GetAxis(InputAxis.Ui).Pressed)
                 {
                     // Pressed any menu direction
                     if (Game.Input.VerticalMenu(ref _menu, PlayerInput.SimpleMenuFlags.None))
@@ -358,10 +325,30 @@ public partial class TakeABreakUi : StateMachine
                 {
                     // Confirm
                     _confirmed = true;
+                    // The value only needs to differ from float.MaxValue, which switches
+                    // DrawFadeout to the lower sort depth. The exact number is not read here.
+                    _submittedApplyBreak = _applyEffects ? 0.12f : 0.2f;
                 }
                 break;
             }
 
+            yield return Wait.NextFrame;
+        }
+
+        // Back to the menu, which goes on with the break once confirmed.
+        _showConfirmation = false;
+        yield return GoTo(MenuUpdate);
+    }
+
+    /// <summary>
+    /// Shows the time prompt for the current time and waits for it to go away.
+    /// </summary>
+    private IEnumerator<Wait> ShowTimePrompt(RoadSaveData save)
+    {
+        save.LastTimePrompted = save.Time;
+        Entity prompt = World.AddEntity(new StateMachineComponent<AdvanceTimePrompt>(), new Murder.Components.DoNotPersistEntityOnSaveComponent());
+        while (!prompt.IsDestroyed)
+        {
             yield return Wait.NextFrame;
         }
     }
