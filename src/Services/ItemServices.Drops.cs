@@ -1,8 +1,10 @@
 using Bang;
 using Bang.Entities;
+using Bang.StateMachines;
 using Murder;
 using Murder.Utilities;
 using Road.Assets;
+using Road.Components.Characters;
 using Road.Core;
 using Road.Core.Inventory;
 using System.Collections.Immutable;
@@ -41,6 +43,16 @@ public static partial class ItemServices
     public static Entity DropItem(World world, Vector2 from, Vector2 to, ItemAsset itemAsset)
     {
         return Drop(world, from, to, itemAsset);
+    }
+
+    /// <summary>
+    /// Drops the item, then rolls <paramref name="continuation"/> from the dropped item toward
+    /// where it lands.
+    /// </summary>
+    public static IEnumerator<Wait> DropItemThenContinueAt(World world, Vector2 from, Vector2 to, ItemAsset itemAsset, ImmutableArray<DropChance> continuation)
+    {
+        Entity dropped = DropItem(world, from, to, itemAsset);
+        yield return Wait.ForRoutine(Road.Interactions.HarvestInteraction.DropAll(world, dropped, to, continuation));
     }
 
     /// <summary>

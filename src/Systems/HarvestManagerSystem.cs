@@ -198,15 +198,15 @@ public class HarvestManagerSystem : IStartupSystem, IMessagerSystem
 
         // A collider without the Interactive layer is replaced, or the harvest prompt could not be
         // triggered.
-        if (interaction.TryGetCollider() is not { } c || !c.HasLayer(Layers.Interactive))
+        if (interaction.TryGetCollider() is not { } c || !c.HasLayer(CollisionLayers.INTERACTIVE))
         {
             interaction.SetCollider(new LazyShape(b.ColliderRadius, Murder.Core.Geometry.Point.Zero),
-                Layers.Interactive, Murder.Core.Graphics.Color.Blue);
+                CollisionLayers.INTERACTIVE, Murder.Core.Graphics.Color.Blue);
         }
 
-        entity.PlaySpriteAnimation(Animations.Full);
+        entity.PlaySpriteAnimation("full");
 
-        Entity? effects = entity.TryFetchChild(ContentEffectsSpawnSystem.EffectsChild);
+        Entity? effects = entity.TryFetchChild("Effects");
         if (effects is not null)
             effects.Activate();
 

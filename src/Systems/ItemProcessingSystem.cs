@@ -97,14 +97,14 @@ namespace Road.Systems
                     {
                         CropsTrackerAsset asset = FarmServices.GetCropTracker();
 
-                        e.SetInteractOnButtonPress(Strings.AGENT_HARVEST,
+                        e.SetInteractOnButtonPress(2,
                             new(
-                                Button: RoadGame.Resources.Pickup,
-                                TimeToComplete: asset.DefaultProcessingTimeToPickupInSeconds,
-                                StaminaCost: asset.DefaultStaminaCostToPickup.Float,
-                                Experience: null),
-                            keepAfterFinish: true,
-                            keepRotation: false,
+                                interactionName: RoadGame.Resources.Pickup,
+                                processingTime: asset.DefaultProcessingTimeToPickupInSeconds,
+                                staminaCost: asset.DefaultStaminaCostToPickup.Float,
+                                experience: null),
+                            highlightOnRange: true,
+                            important: false,
                             properties: Components.Interactions.InteractOnRangeProperties.DropExperienceInMap);
                     }
                     else
@@ -123,14 +123,14 @@ namespace Road.Systems
                             }
                         }
                         // What if you want it to just be there forever. Fine.
-                        e.SetInteractOnButtonPress(Strings.AGENT_HARVEST,
+                        e.SetInteractOnButtonPress(2,
                             new(
-                                Button: RoadGame.Resources.Pickup,
-                                TimeToComplete: 0,
-                                StaminaCost: 0,
-                                Experience: new()),
-                            keepAfterFinish: true,
-                            keepRotation: false,
+                                interactionName: RoadGame.Resources.Pickup,
+                                processingTime: 0,
+                                staminaCost: 0,
+                                experience: new()),
+                            highlightOnRange: true,
+                            important: false,
                             properties: Components.Interactions.InteractOnRangeProperties.None);
 
 

@@ -38,6 +38,11 @@ public readonly struct DropChance
 
     public readonly DropChanceFlags? Flags = null;
 
+    /// <summary>
+    /// Drops that follow a single dropped item, rolled from where it lands.
+    /// </summary>
+    public readonly ImmutableArray<DropChance> Continuation = ImmutableArray<DropChance>.Empty;
+
     public DropChance()
     {        
     }

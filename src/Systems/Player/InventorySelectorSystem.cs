@@ -206,7 +206,7 @@ public partial class InventorySelectorSystem : IMurderRenderSystem<RoadRenderCon
                 render.GameUiBatch.DrawPortrait(uiSkinAsset.Hud.NoItem, center + new Vector2(0, -28), new DrawInfo(0.28f) { Color = Color.White * showTime });
 
                 render.GameUiBatch.DrawText(
-                    RoadStringId.NoItem,
+                    11, RoadGame.Resources.Items.NoItem,
                     center + new Vector2(0, -16),
                     new DrawInfo(0.28f)
                     {

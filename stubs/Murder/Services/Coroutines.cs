@@ -16,6 +16,17 @@ namespace Murder.Services
         public Coroutine() { }
         public Coroutine(int entityId) => EntityId = entityId;
 
+        /// <summary>Waits until the coroutine is over: its entity is gone from the running world.</summary>
+        public static implicit operator Wait(Coroutine c) => Wait.ForRoutine(c.UntilOver());
+
+        private IEnumerator<Wait> UntilOver()
+        {
+            while (Game.Instance?.ActiveScene?.World?.TryGetEntity(EntityId) is Entity e && !e.IsDestroyed)
+            {
+                yield return Wait.NextFrame;
+            }
+        }
+
         /// <summary>Stops the coroutine by destroying the entity that runs it.</summary>
         public void Stop(World world)
         {
