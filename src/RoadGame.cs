@@ -72,6 +72,7 @@ public class RoadGame : IMurderGame, IShaderProvider
     /// <summary>
     /// Fetched from the library on first use and then cached for the rest of the process.
     /// </summary>
+    public static SoundDatabaseAsset Sounds => LibraryServices.GetSoundDatabase();
     public static UiLocalizationResourcesAsset Resources => _resources ??= LibraryServices.GetUiLocalizationResources();
 
     public static RenderContextSharedData RenderContextSharedData => _renderContextSharedData ??= new();

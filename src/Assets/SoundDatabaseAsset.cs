@@ -22,6 +22,8 @@ namespace Road.Assets
     {
         public readonly SoundEventId MainSong;
         public readonly SoundEventId DefaultAcquireItem;
+        public readonly SoundEventId Item;
+        public readonly SoundEventId ItemFound;
         public readonly SoundEventId ServerAlarm;
 
         [Folder]

@@ -795,6 +795,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.DisassembleBlueprintInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.DropHoldingItemInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.DropInventoryItemInteraction>), 1},
+        {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.DropItemInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.EnableFastTravelInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Systems.Interactions.EquipShovelInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.EquipWeaponInteraction>), 1},

@@ -7,4 +7,12 @@ public enum DropFromChestProperties
 {
     All,
     OneRandom,
+    /// <summary>
+    /// Only the first rolled item drops, with the item found sound.
+    /// </summary>
+    ImportantItems,
+    /// <summary>
+    /// An item drops only if it never dropped before.
+    /// </summary>
+    DuplicatesForFirstTime,
 }

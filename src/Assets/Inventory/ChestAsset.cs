@@ -18,6 +18,11 @@ public class ChestAsset : GameAsset
     [GameAssetId<ItemAsset>]
     public ImmutableArray<ItemsInChest> StartingItems = ImmutableArray<ItemsInChest>.Empty;
 
+    /// <summary>
+    /// What a drop interaction rolls from this chest.
+    /// </summary>
+    public LootTable LootTable = new();
+
     public struct ItemsInChest
     {
         [GameAssetId<ItemAsset>]
