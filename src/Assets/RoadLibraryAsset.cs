@@ -61,6 +61,14 @@ namespace Road.Assets
         [GameAssetId(typeof(ParticleSystemAsset))]
         public readonly AssetRef<ParticleSystemAsset> OnBuildParticle;
 
+        /// <summary>
+        /// Particles shown over a blueprint once it is built; the first one is used.
+        /// </summary>
+        public readonly ImmutableArray<AssetRef<ParticleSystemAsset>> BuildParticles = ImmutableArray<AssetRef<ParticleSystemAsset>>.Empty;
+
+        [System.Text.Json.Serialization.JsonIgnore]
+        public UiSoundDatabaseAsset Sounds => Game.Data.GetAsset<UiSoundDatabaseAsset>(UiSoundDatabase);
+
         [FolderAttribute]
         public readonly SwordProperties SwordSettings = new();
 

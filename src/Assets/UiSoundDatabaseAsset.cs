@@ -109,6 +109,11 @@ namespace Road.Assets
         public readonly SoundEventId CraftHover;
         public readonly SoundEventId CraftDisassemble;
 
+        /// <summary>
+        /// One of these plays when a blueprint is built; with none, <see cref="CraftBuildComplete"/> plays.
+        /// </summary>
+        public readonly ImmutableArray<SoundEventId> Build = ImmutableArray<SoundEventId>.Empty;
+
         public readonly SoundEventId ShopUiOpen;
         public readonly SoundEventId ShopUiClose;
         public readonly SoundEventId ShopSell;
@@ -144,6 +149,18 @@ namespace Road.Assets
 
         public override char Icon => '\xF7A6';
         public override System.Numerics.Vector4 EditorColor => new System.Numerics.Vector4(0.5f, 1f, 0.2f, 1f);
+
+        /// <summary>
+        /// Plays a random <see cref="Build"/> sound at <paramref name="position"/> of the running world.
+        /// </summary>
+        public void PlayBuild(Random random, System.Numerics.Vector2 position)
+        {
+            SoundEventId sound = Build.IsDefaultOrEmpty ? CraftBuildComplete : Build[random.Next(Build.Length)];
+            if (Murder.Game.Instance?.ActiveScene?.World is Bang.World world)
+            {
+                Murder.Services.SoundServices.RequestSound(world, sound, position);
+            }
+        }
 
         /// <summary>
         /// Returns null when the speaker has no entry or the entry's Event is unset.

@@ -17,6 +17,16 @@ public readonly struct BlueprintComponent : IComponent
     public readonly AssetRef<CraftingRecipeAsset> Recipe;
 
     /// <summary>
+    /// Offset of the preview from the placement spot, in cells when placing on the grid.
+    /// </summary>
+    public readonly System.Numerics.Vector2 Origin = System.Numerics.Vector2.Zero;
+
+    /// <summary>
+    /// What gets built: the <see cref="BuildingAsset"/>.
+    /// </summary>
+    public AssetRef<PrefabAsset> ResultBlueprint => BuildingAsset;
+
+    /// <summary>
     /// The wipAsset parameter becomes BuildingAsset.
     /// </summary>
     public BlueprintComponent(AssetRef<PrefabAsset> wipAsset, AssetRef<CraftingRecipeAsset> recipe)

@@ -14,6 +14,7 @@ using Murder.Utilities.Attributes;
 using Road.Assets;
 using Road.Components;
 using Road.Components.Blueprints;
+using Road.Core;
 using Road.Services;
 using System;
 using System.Collections.Generic;
@@ -67,9 +68,9 @@ public class BlueprintStateMachine : StateMachine
 
             bool done = false;
 
-            // This handler is never unsubscribed. The done flag is what stops it drawing once the
+            // The draw lives as long as the entity. The done flag is what stops it drawing once the
             // build succeeds.
-            Road.World.DrawGameUi += (render) =>
+            Entity.SetCustomDraw((render) =>
             {
                 if (done)
                 {
@@ -120,7 +121,7 @@ public class BlueprintStateMachine : StateMachine
                         }
                     }
                 }
-            };
+            });
 
             while (Entity.IsActive)
             {
@@ -157,10 +158,9 @@ public class BlueprintStateMachine : StateMachine
 
                 bool collides = CheckForCollisionsAt(value, size, useGridUnits);
 
-                bool hasXp = true;
+                bool hasXp = blueprint.Recipe.TryAsset is not Road.Assets.Inventory.CraftingRecipeAsset recipe ||
+                    ItemServices.HasRequirements(recipe, new ItemServices.InventoryInformation(World));
 
-
-                // Currently we don't check if there's items
                 canBuild = !collides && hasXp;
 
                 if (Game.Input.Pressed(MurderInputButtons.LeftClick) && canBuild)
@@ -168,6 +168,10 @@ public class BlueprintStateMachine : StateMachine
                     if (Blueprint.TryBuildWithSnapshot(World.Source, blueprint.ResultBlueprint, value))
                     {
                         done = true;
+                        if (blueprint.Recipe.TryAsset is Road.Assets.Inventory.CraftingRecipeAsset builtRecipe)
+                        {
+                            ItemServices.RemoveItems(World, builtRecipe.Requirements, new ItemServices.InventoryInformation(World));
+                        }
                         // Destroyed before its position is read for the sound. This relies on the
                         // position still being readable from a destroyed entity.
                         Entity.Destroy();
