@@ -13,15 +13,16 @@ public partial class BuyFromSellmartStateMachine
     /// </summary>
     private bool PayCart(CartComponent cart)
     {
+        RoadSaveData save = SaveServices.GetOrCreateSave();
         int total = 0;
         foreach (ItemStack stack in cart.Items)
         {
             if (Game.Data.TryGetAsset<ItemAsset>(stack.Item.Guid)?.Item is { } item)
             {
-                total += item.Price * stack.Quantity;
+                total += save.GetItemBuyPrice(stack.Item.Guid, item) * stack.Quantity;
             }
         }
 
-        return SaveServices.GetOrCreateSave().SpendGold(total);
+        return save.SpendGold(total);
     }
 }

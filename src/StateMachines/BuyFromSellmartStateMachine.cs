@@ -185,6 +185,7 @@ public partial class BuyFromSellmartStateMachine : CutsceneStateMachine
             };
 
             save.AddItemToInventoryAndNotify(World, acquireInformation);
+            save.RecordItemBought(item.Item.Guid, item.Quantity);
         }
 
         ResetCart();

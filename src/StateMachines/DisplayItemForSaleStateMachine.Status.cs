@@ -19,6 +19,7 @@ namespace Road.StateMachines
         {
             ImmutableArray<ItemStack> items = player.TryGetCart()?.Items ?? ImmutableArray<ItemStack>.Empty;
 
+            RoadSaveData save = SaveServices.GetOrCreateSave();
             int total = 0;
             int cheapest = 0;
             foreach (ItemStack stack in items)
@@ -28,14 +29,15 @@ namespace Road.StateMachines
                     continue;
                 }
 
-                total += item.Price * stack.Quantity;
-                if (cheapest == 0 || item.Price < cheapest)
+                int price = save.GetItemBuyPrice(stack.Item.Guid, item);
+                total += price * stack.Quantity;
+                if (cheapest == 0 || price < cheapest)
                 {
-                    cheapest = item.Price;
+                    cheapest = price;
                 }
             }
 
-            int money = SaveServices.GetOrCreateSave().GoldPoints;
+            int money = save.GoldPoints;
             bool canPay = money >= total;
 
             SaveServices.SetStateValue("HasCart", !items.IsEmpty);

@@ -156,14 +156,14 @@ namespace Road.StateMachines
                     }
 
                     VirtualButton frameInput = Game.Input.GetOrCreateButton(MurderInputButtons.Submit);
-                    // This assumes the chest is not empty when the shop opens. The loop leaves as
-                    // soon as the last item is sold, so it never indexes an empty list after a
-                    // purchase.
-                    RuntimeItem selectedRuntimeItem = _runtimeItems[_leftMenuInfo.Selection];
-                    int price = selectedRuntimeItem.Item.Price;
+                    // A chest that is empty when the shop opens has nothing to select, so only
+                    // closing works. The loop leaves as soon as the last item is sold.
+                    bool hasItems = _runtimeItems.Count > 0;
+                    RuntimeItem selectedRuntimeItem = hasItems ? _runtimeItems[_leftMenuInfo.Selection] : default;
+                    int price = hasItems ? selectedRuntimeItem.Item.Price : 0;
                     // Affordability is checked for the whole quantity. With a price of 30, a
                     // quantity of 2 and 50 money, the confirm box logic is skipped this frame.
-                    if (price * _currentQuantity <= save.GoldPoints)
+                    if (hasItems && price * _currentQuantity <= save.GoldPoints)
                     {
                         // IF we are not confirming that we want to buy an item, and the save has
                         // some money. Then we can start the confirmation.

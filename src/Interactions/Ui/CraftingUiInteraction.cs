@@ -326,6 +326,8 @@ public readonly struct CraftingUiInteraction : IInteraction
         SaveServices.PopScenario(GameUiState.Crafting);
         renderInterface.Destroy();
 
+        // The menu is over: dropping its state machine lets the workbench open it again.
+        interacted.RemoveStateMachine();
         yield return Wait.Stop;
     }
 

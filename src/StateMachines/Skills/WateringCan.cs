@@ -188,8 +188,12 @@ public class WateringCan : StateMachine
                 RevertState();
                 break;
 
-            // Both deactivation and a new activation release the player the same way.
+            // Both deactivation and a new activation release the player the same way; deactivation
+            // also ends this cast.
             case SkillCastMessage sk1 when sk1.State == SkillCastState.DeactivateAndDestroy:
+                RevertState();
+                Entity.Destroy();
+                break;
             case SkillCastMessage sk2 when sk2.State == SkillCastState.Activate:
                 RevertState();
                 break;
