@@ -59,9 +59,31 @@ public class SheepActionsStateMachine : StateMachine
         yield return GoTo(Idle);
     }
 
+    /// <summary>
+    /// Shearing: the parent shows the sheep without fur, has no resources until the fur grows back,
+    /// and the wool drops at the player.
+    /// </summary>
     protected IEnumerator<Wait> LoseFur()
     {
-        yield break;
+        var parent = Entity.TryFetchParent();
+        if (parent == null)
+        {
+            Murder.Diagnostics.GameLogger.Error($"Unable to fetch sheep parent?");
+            yield break;
+        }
+
+        var agentSprite = parent.GetAgentSprite();
+        agentSprite.AnimationGuid = NoFurSprite;
+        parent.SetAgentSprite(agentSprite);
+        parent.SetResources(false);
+
+        if (Wool.TryAsset is ItemAsset wool)
+        {
+            System.Numerics.Vector2 to = World.TryGetUniqueEntityPlayer()?.GetGlobalPosition() ?? parent.GetGlobalPosition();
+            ItemServices.DropItem(World, parent.GetGlobalPosition(), to, wool);
+        }
+
+        yield return GoTo(Idle);
     }
 
     /// <summary>

@@ -28,8 +28,9 @@ public readonly struct ItemProcessingCompleteInteraction : IInteraction
             return;
         }
 
-        // Not done yet: nothing to collect.
-        if (processing.CalculateRemainingTime(SaveServices.GetOrCreateSave().TimeInSlots) > 0)
+        // Not done yet: nothing to collect. Crops ripen by days (see CropHarvestManagerSystem), not
+        // by time slots.
+        if (!interacted.HasCrop() && processing.CalculateRemainingTime(SaveServices.GetOrCreateSave().TimeInSlots) > 0)
         {
             return;
         }
