@@ -72,7 +72,15 @@ public partial class PlantTileStateMachine
                 IdlePrefab,
                 new System.Numerics.Vector2(0, 2),
                 output.Experience ?? new ExperienceInfo(),
-                planted.Output.AddInteractionOnComplete));
+                planted.Output.AddInteractionOnComplete) { CropRecipe = planted.Guid });
+
+            // A seed with crop data grows by days: the tile tracks them and shows the crop as its
+            // "Plant" child.
+            if (FarmServices.TryGetCropData(planted.Guid, out CropData cropData))
+            {
+                Entity.SetCrop(0, save.Time.Day);
+                AddCropAsChild(World, Entity, cropData);
+            }
             yield break;
         }
 
