@@ -1,5 +1,6 @@
 using Bang;
 using Bang.Entities;
+using Bang.StateMachines;
 using Road.Components;
 using Road.Components.Interactions;
 
@@ -9,7 +10,9 @@ public partial class ButtonInteractorSystem
 {
     /// <summary>
     /// Presses the button unless the interactor sits by a button that forbids it
-    /// (DisableInteractionWhenSitting) or the button's requirements are not met.
+    /// (DisableInteractionWhenSitting) or the button's requirements are not met. Work that takes
+    /// time (Info.ProcessingTime) is held instead: the holding state machine spends its stamina and
+    /// presses the button once the work is done.
     /// </summary>
     private static void TryToPressButton(World world, Entity entity, Entity other, InteractOnButtonPressComponent button)
     {
@@ -20,6 +23,12 @@ public partial class ButtonInteractorSystem
 
         if (button.Requirements is Requirements requirements && !MatchRequirements(world, requirements))
         {
+            return;
+        }
+
+        if (button.Info.ProcessingTime > 0)
+        {
+            world.AddEntity(new StateMachineComponent<PlayerHoldingInteractionStateMachine>(new PlayerHoldingInteractionStateMachine(entity, other, button)));
             return;
         }
 
