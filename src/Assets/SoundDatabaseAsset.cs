@@ -83,6 +83,16 @@ namespace Road.Assets
         /// <summary>
         /// Returns null when no load entry exists for this world.
         /// </summary>
+        /// <summary>
+        /// The interface sound that <paramref name="sound"/> picks, played at <paramref name="volume"/>;
+        /// null when the interface sounds have none.
+        /// </summary>
+        public static UiSoundInfo? TryGetUiSoundInfo(Func<UiSoundDatabaseAsset, SoundEventId> sound, float volume = 1)
+        {
+            SoundEventId id = sound(Road.Services.LibraryServices.GetUiSoundDatabase());
+            return id.IsGuidEmpty ? null : new UiSoundInfo(id, volume);
+        }
+
         public EventsForWorld? GetWorldLoadEvents(Guid guid)
         {
             // Builds both caches, which is why the TryGetValue below can use the cache without a
@@ -172,6 +182,18 @@ namespace Road.Assets
     /// Sound actions for one world. Start and Stop are nullable arrays, so each may be absent
     /// altogether.
     /// </summary>
+    /// <summary>
+    /// An interface sound and the volume it plays at.
+    /// </summary>
+    public readonly record struct UiSoundInfo(SoundEventId Event, float Volume)
+    {
+        public void Play()
+        {
+            Murder.Services.SoundServices.Play(Event);
+            Murder.Game.Sound.SetVolume(Event, Volume);
+        }
+    }
+
     public readonly struct EventsForWorld
     {
         [GameAssetId<WorldAsset>]

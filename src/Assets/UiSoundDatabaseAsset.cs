@@ -141,6 +141,16 @@ namespace Road.Assets
         public readonly SoundEventId GenericClose;
 
         /// <summary>
+        /// Picks the sound a screen plays when it opens on a confirm; see <see cref="SoundDatabaseAsset.TryGetUiSoundInfo"/>.
+        /// </summary>
+        public static readonly Func<UiSoundDatabaseAsset, SoundEventId> Confirm = sounds => sounds.BaseMenu.MenuSubmit;
+
+        /// <summary>
+        /// Picks the sound a screen plays when it closes.
+        /// </summary>
+        public static readonly Func<UiSoundDatabaseAsset, SoundEventId> Close = sounds => sounds.GenericClose;
+
+        /// <summary>
         /// Maps speaker to letter sound. It is built on first lookup and cleared by OnModified.
         /// </summary>
         private Dictionary<Guid, LetterSound>? _letterSoundsCache = null;

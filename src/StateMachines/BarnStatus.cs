@@ -1,3 +1,4 @@
+using Bang;
 using Bang.Components;
 using Bang.Entities;
 using Bang.StateMachines;
@@ -19,6 +20,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Numerics;
 using Road.Messages;
+using Road.Core.Input;
 using static Murder.Core.Geometry.IntRectangle;
 
 namespace Road.StateMachines;
@@ -75,7 +77,7 @@ public class BarnStatus : StateMachine
         _open = Game.NowUnscaled;
         // The draw callback is registered only while open and removed on close, so Draw never runs
         // outside this window.
-        Render.RegisterRenderCallback(Draw);
+        Entity.SetCustomDraw(Draw);
 
         // Must run after the save is fetched so the produce list and buttons reflect today's food
         // status before the first frame.
@@ -84,10 +86,11 @@ public class BarnStatus : StateMachine
         var sound = SoundDatabaseAsset.TryGetUiSoundInfo(UiSoundDatabaseAsset.Confirm, 0.4f);
         sound?.Play();
 
+        World.RunCoroutine(ReadInput(), CoroutineFlags.DoNotPause);
         yield return Wait.ForMessage<CloseMessage>();
 
         _close = Game.NowUnscaled;
-        Render.RemoveRenderCallback(Draw);
+        Entity.RemoveCustomDraw();
 
         sound = SoundDatabaseAsset.TryGetUiSoundInfo(UiSoundDatabaseAsset.Close);
         sound?.Play();
@@ -95,6 +98,39 @@ public class BarnStatus : StateMachine
         // Gives the close sound and the short close animation a moment before the freeze and
         // border are released.
         yield return Wait.ForSeconds(0.1f);
+    }
+
+    /// <summary>
+    /// While the screen is open: submitting takes the selected produce into the inventory, and
+    /// cancelling or the close button sends the screen its close message.
+    /// </summary>
+    private IEnumerator<Wait> ReadInput()
+    {
+        while (true)
+        {
+            yield return Wait.NextFrame;
+
+            if (Game.Input.GridMenu(ref _produceMenu, 9, _produceMenu.Length) && _produceMenu.Selection < _produceItems.Count)
+            {
+                RuntimeItem item = _produceItems[_produceMenu.Selection];
+                if (SaveServices.GetOrCreateSave().AddItemToInventoryAndNotify(World, new ItemServices.AcquiredItemInformation(item.AssetGuid)
+                {
+                    Quantity = item.Quantity,
+                    Target = World.TryGetUniqueEntityPlayer()
+                }))
+                {
+                    ItemServices.RemoveChestItem(LibraryServices.GetRoadLibrary().Pets.ProduceChest, item.AssetGuid, item.Quantity);
+                    Entity.SendAnimationEventMessage("acquire");
+                    Initialize();
+                }
+            }
+
+            if (_produceMenu.Canceled || Game.Input.Pressed(CloseButton) || Game.Input.Pressed(InputButtons.Cancel))
+            {
+                Entity.SendCloseMessage();
+                yield break;
+            }
+        }
     }
 
     private void Draw(RenderContext render)
