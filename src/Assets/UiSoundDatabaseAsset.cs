@@ -109,6 +109,11 @@ namespace Road.Assets
         public readonly SoundEventId CraftHover;
         public readonly SoundEventId CraftDisassemble;
 
+        /// <summary>
+        /// One of these plays when a blueprint is built; with none, <see cref="CraftBuildComplete"/> plays.
+        /// </summary>
+        public readonly ImmutableArray<SoundEventId> Build = ImmutableArray<SoundEventId>.Empty;
+
         public readonly SoundEventId ShopUiOpen;
         public readonly SoundEventId ShopUiClose;
         public readonly SoundEventId ShopSell;
@@ -136,6 +141,16 @@ namespace Road.Assets
         public readonly SoundEventId GenericClose;
 
         /// <summary>
+        /// Picks the sound a screen plays when it opens on a confirm; see <see cref="SoundDatabaseAsset.TryGetUiSoundInfo"/>.
+        /// </summary>
+        public static readonly Func<UiSoundDatabaseAsset, SoundEventId> Confirm = sounds => sounds.BaseMenu.MenuSubmit;
+
+        /// <summary>
+        /// Picks the sound a screen plays when it closes.
+        /// </summary>
+        public static readonly Func<UiSoundDatabaseAsset, SoundEventId> Close = sounds => sounds.GenericClose;
+
+        /// <summary>
         /// Maps speaker to letter sound. It is built on first lookup and cleared by OnModified.
         /// </summary>
         private Dictionary<Guid, LetterSound>? _letterSoundsCache = null;
@@ -144,6 +159,18 @@ namespace Road.Assets
 
         public override char Icon => '\xF7A6';
         public override System.Numerics.Vector4 EditorColor => new System.Numerics.Vector4(0.5f, 1f, 0.2f, 1f);
+
+        /// <summary>
+        /// Plays a random <see cref="Build"/> sound at <paramref name="position"/> of the running world.
+        /// </summary>
+        public void PlayBuild(Random random, System.Numerics.Vector2 position)
+        {
+            SoundEventId sound = Build.IsDefaultOrEmpty ? CraftBuildComplete : Build[random.Next(Build.Length)];
+            if (Murder.Game.Instance?.ActiveScene?.World is Bang.World world)
+            {
+                Murder.Services.SoundServices.RequestSound(world, sound, position);
+            }
+        }
 
         /// <summary>
         /// Returns null when the speaker has no entry or the entry's Event is unset.
