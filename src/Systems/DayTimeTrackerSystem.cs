@@ -97,10 +97,10 @@ namespace Road.Systems
                 newTimeRatio += Game.DeltaTime * increaseTimeRatio;
 
                 // The ratio is clamped just under the slot maximum, so this system never moves
-                // time into the next slot by itself.
+                // time into the next slot by itself; a time already at midnight stays there.
                 if (newTimeRatio > time.MaximumTimeRatioForSlot - .0001f)
                 {
-                    newTimeRatio = time.MaximumTimeRatioForSlot - .0001f;
+                    newTimeRatio = Math.Max(time.TimeRatio, time.MaximumTimeRatioForSlot - .0001f);
                 }
 
                 save.IncreaseTime(newTimeRatio);
