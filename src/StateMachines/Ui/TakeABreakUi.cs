@@ -270,6 +270,9 @@ public partial class TakeABreakUi : StateMachine
                     Guid activity = _menu.Selection < _allActivities.Length ? _allActivities[_menu.Selection] : Guid.Empty;
                     if (CanUseRecipe(activity))
                     {
+                        // The activity submitted is the one confirmed, also when the selection
+                        // never moved.
+                        _activity = activity;
                         yield return GoTo(Confirm);
                     }
                     else
