@@ -1,3 +1,5 @@
+using Murder;
+using Murder.Services;
 using Road.Core;
 using Road.Services;
 using Xunit;
@@ -7,6 +9,9 @@ namespace Road.Tests;
 [Collection("Game")]
 public class DayTests
 {
+    /// <summary>At night: walk right to the bed, interact, pick Sleep and confirm it.</summary>
+    private const string GoToBed = "/time 0.9\nhold D 272\nwait 20\nE\nwait 90\nEnter\nwait 30\nEnter\n";
+
     [Fact]
     public void EndingTheDayShowsTheSummaryAndWakesToTheNextMorning()
     {
@@ -22,5 +27,28 @@ public class DayTests
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal((2, TimeSlot.Morning), (save.Time.Day, save.Time.Slot));
         Assert.Equal((2, false), (save.GameplayBlackboard.Day, save.GameplayBlackboard.IsMidnight));
+    }
+
+    [Fact]
+    public void SleepingInBedAtNightSumsUpTheDayThenAdvancesIt()
+    {
+        // Past the prologue, a night in bed shows the day's summary (with the bank account) and moves to the next day.
+        string printed = Play.Run(Play.NewGame + "/blackboard StoryProgression 1\n" + GoToBed + "wait 600\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Bank Account") && s.Contains("$10") && s.Contains("0 xp"));
+        var save = SaveServices.GetOrCreateSave();
+        Assert.Equal((2, TimeSlot.Morning, true), (save.Time.Day, save.Time.Slot, save.GameplayBlackboard.ShouldWakeUp));
+    }
+
+    [Fact]
+    public void TheFirstNightInBedEndsTheDemo()
+    {
+        string printed = Play.Run(Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n");
+        // The end of the demo asks the next main menu (of this process) to show the unlock: the other tests start afresh.
+        RoadGame.ConsumeShowUnlockedDemoOnMainMenu();
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
+        Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
+        Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
     }
 }
