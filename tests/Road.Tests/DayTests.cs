@@ -1,5 +1,8 @@
 using Murder;
+using Bang;
 using Murder.Services;
+using Murder.Utilities;
+using Bang.Entities;
 using Road.Core;
 using Road.Services;
 using Xunit;
@@ -50,5 +53,19 @@ public class DayTests
         Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
         Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
         Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
+    }
+
+    [Fact]
+    public void RainSoaksThePlayerOutsideWhoThenWalksSlower()
+    {
+        // A second of walking: 90 units a second, less the wet-from-rain buff's fifth.
+        Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold D 60\n");
+
+        var save = SaveServices.GetOrCreateSave();
+        var library = LibraryServices.GetRoadLibrary();
+        Assert.Equal(0.6f, save.Raining);
+        Assert.True(save.UniqueModifiers.ContainsKey(library.Buffs.WetFromRain));
+        float x = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X;
+        Assert.InRange(x, 70, 75);
     }
 }
