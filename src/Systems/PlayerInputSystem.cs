@@ -52,6 +52,12 @@ namespace Road.Systems
             // duration for one frame.
             UpdateInput(context);
             TickCachedInput();
+
+            // Cancel (Esc) opens the pause menu; the menu pauses the world, which stops this system until it closes.
+            if (Game.Input.Pressed(Road.Core.Input.InputButtons.Cancel))
+            {
+                LibraryServices.GetPausePrefab().Create(context.World);
+            }
         }
         private void TickCachedInput()
         {

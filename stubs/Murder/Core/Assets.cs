@@ -35,7 +35,8 @@ namespace Murder.Assets
         /// <summary>Adds an entity with this prefab's components and, under their names, its children.</summary>
         public Entity CreateAndFetch(World world)
         {
-            Entity entity = world.AddEntity(Components.ToArray());
+            // Each entity gets its own state machine: the prefab's is a template, copied with its data.
+            Entity entity = world.AddEntity(Components.Select(c => c is Bang.StateMachines.IStateMachineComponent ? Murder.Serialization.SerializationHelper.DeepCopy(c) : c).ToArray());
             foreach (PrefabAsset child in Children) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
             return entity;
         }
