@@ -67,7 +67,7 @@ namespace Road.StateMachines
         private float _previousConfirmY = 0;
         private bool _confirming;
         private float _showConfirmationStart;
-        private float _pressedConfirmationStart;
+        private float _pressedConfirmationStart = -1;
         private float _invalidConfirmationStart;
         private int _lastXInput;
         #endregion

@@ -733,6 +733,7 @@ namespace Bang
                 { typeof(Murder.Components.InsideMovementModAreaComponent), MurderComponentTypes.InsideMovementModArea },
                 { typeof(Murder.Components.InstanceToEntityLookupComponent), MurderComponentTypes.InstanceToEntityLookup },
                 { typeof(Murder.Components.InteractOnCollisionComponent), MurderComponentTypes.InteractOnCollision },
+                { typeof(Bang.Interactions.InteractiveComponent<Murder.Interactions.SendMessageInteraction>), MurderComponentTypes.Interactive },
                 { typeof(Murder.Components.InteractOnRuleMatchComponent), MurderComponentTypes.InteractOnRuleMatch },
                 { typeof(Murder.Components.InteractorComponent), MurderComponentTypes.Interactor },
                 { typeof(Murder.Components.InvisibleComponent), MurderComponentTypes.Invisible },
