@@ -15,6 +15,11 @@ namespace Road.Assets
     {
         private ImmutableDictionary<Guid, Guid>? _todoToQuest = null;
 
+        /// <summary>
+        /// The NPCs' quest trees: which routines each quest progress turns on and off.
+        /// </summary>
+        public readonly ImmutableArray<QuestTreeRule> Rules = ImmutableArray<QuestTreeRule>.Empty;
+
         public override char Icon => '\uF568';
         public override Vector4 EditorColor => new Vector4(0.23f, 0.9f, 0.4f, 1);
 

@@ -587,6 +587,103 @@ public partial class RoadSaveData : SaveData
         return !_noLongerPlayRoutineIndices.Contains(index);
     }
 
+    public void SetCanPlayRoutine(string index, bool value)
+    {
+        if (value)
+        {
+            _noLongerPlayRoutineIndices.Remove(index);
+        }
+        else
+        {
+            _noLongerPlayRoutineIndices.Add(index);
+        }
+    }
+
+    /// <summary>
+    /// The world the player is in.
+    /// </summary>
+    public Guid CurrentMapId => CurrentWorld ?? Guid.Empty;
+
+    /// <summary>
+    /// The quest tree rules that hold now: those whose NPC is at the rule's quest progress.
+    /// </summary>
+    public QuestTreeRule[] TestRuleAssessment()
+    {
+        var tracker = Game.Data.TryGetAsset<QuestTrackerAsset>(LibraryServices.GetRoadLibrary().QuestTracker);
+        if (tracker is null)
+        {
+            return [];
+        }
+
+        return tracker.Rules.Where(r => GetNpcIdQuestProgress(r.NpcId) == r.If).ToArray();
+    }
+
+    /// <summary>
+    /// The routines scheduled for the current day and slot that can still play. When the NPCs
+    /// forward to them, each is logged.
+    /// </summary>
+    public string[] TestRoutinesAssessment(bool forwardToNext)
+    {
+        if (!SchedulePerDayOfWeek.TryGetValue(Time.DayOfWeekKind, out var day) || !day.TryGetValue(Time.Slot, out var perId))
+        {
+            return [];
+        }
+
+        string[] routines = perId.Values.SelectMany(r => r).Distinct().Where(CanPlayRoutineAt).ToArray();
+        if (forwardToNext)
+        {
+            foreach (string routine in routines)
+            {
+                GameLogger.Verbose($"Forwarding to routine {routine}.");
+            }
+        }
+
+        return routines;
+    }
+
+    /// <summary>
+    /// The routine of highest priority that each NPC can play at <paramref name="time"/> in the
+    /// map <paramref name="mapId"/>. <paramref name="schedules"/> lists each routine of the slot
+    /// with the NPCs it is listed for; <paramref name="npcIdPerId"/> maps each routine id to its NPC.
+    /// </summary>
+    public IEnumerable<KeyValuePair<NpcId, (RoutineSchedule, string)>> GetRoutinesAt(Guid mapId, DayTime time,
+        out Dictionary<RoutineSchedule, string[]> schedules, out Dictionary<string, NpcId> npcIdPerId)
+    {
+        schedules = new();
+        npcIdPerId = new();
+        List<KeyValuePair<NpcId, (RoutineSchedule, string)>> result = new();
+
+        if (!SchedulePerDayOfWeek.TryGetValue(time.DayOfWeekKind, out var day) || !day.TryGetValue(time.Slot, out var perId))
+        {
+            return result;
+        }
+
+        foreach ((NpcId npc, ImmutableArray<string> routines) in perId)
+        {
+            bool found = false;
+            foreach (string id in routines)
+            {
+                if (GetRoutineAt(id) is not RoutineSchedule schedule)
+                {
+                    continue;
+                }
+
+                npcIdPerId[id] = npc;
+                schedules[schedule] = schedules.TryGetValue(schedule, out string[]? npcs) ? [.. npcs, npc.ToString()] : [npc.ToString()];
+
+                // The routines are sorted by priority: the first one that can play here wins.
+                if (!found && CanPlayRoutineAt(id) &&
+                    schedule.Info.Routines.Any(r => r.CutsceneEntity.World == Guid.Empty || r.CutsceneEntity.World == mapId))
+                {
+                    result.Add(new(npc, (schedule, id)));
+                    found = true;
+                }
+            }
+        }
+
+        return result;
+    }
+
     public void RecordRoutinePlayed(string index)
     {
         if (GetRoutineAt(index) is not RoutineSchedule routine)

@@ -681,6 +681,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.NpcDoorStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.NpcGiftItemStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.Systems.NpcReactWhenMessedStateMachine>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.NpcRoutineScheduleManagerStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.NpcRoutineTrackerStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.NpcStatusUiStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.OffLimitsMapStateMachine>), 0},

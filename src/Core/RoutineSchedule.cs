@@ -30,4 +30,6 @@ public readonly struct RoutineSchedule
     public readonly RoutineInformation Info = new();
 
     public RoutineSchedule() {}
+
+    public static RoutineSchedule Empty => new();
 }

@@ -184,7 +184,11 @@ public partial class NpcRoutineScheduleManagerStateMachine : StateMachine
             if (!bestRoutines.ContainsKey(id) || bestRoutines[id].Equals(default(RoutineSchedule)))
             {
                 GameLogger.Verbose($"[Checking removal] {id} didn't have a routine this time slot... It could have been deleted.");
-                entity.Die();
+                entity.Destroy();
+            }
+            else if (bestRoutines[id].Item2 != RoutineConstants.Missing)
+            {
+                entity.SendForwardRoutineMessage(bestRoutines[id].Item2, shouldForwardToNext ? ForwardRoutineType.Next : ForwardRoutineType.Stop);
             }
         }
 
