@@ -70,6 +70,16 @@ public partial class RoadSaveData : SaveData
         return closenessBeat;
     }
 
+    /// <summary>
+    /// Whether the charm with the NPC reached the milestone of its next closeness beat.
+    /// </summary>
+    public bool ReachedNextClosenessBeat(NpcId id)
+    {
+        var (profile, info) = GetOrCreateNpcProfileAndInfo(id);
+        int next = info.LastBeatUnlocked + 1;
+        return profile is not null && next < profile.ClosenessLevels.Length && info.Charm >= profile.ClosenessLevels[next].CharmMilestone;
+    }
+
     private void EnableSoulbond(Guid soulbondGuid)
     {
         // The gameplay counter only grows when CurrentBuffs reports the soulbond as newly enabled,

@@ -154,7 +154,17 @@ public partial class NpcRoutineTrackerStateMachine : StateMachine
             FetchRoutine(schedule, seconds, Entity.GetActiveRoutineTracker().Id) is { Routine: { } routine } part &&
             (part.CutsceneEntity.World == Guid.Empty || part.CutsceneEntity.World == Murder.Services.WorldServices.Guid(World)))
         {
-            _entityIdRoutine = World.AddEntity(routine, new RoutinePlayingIdComponent(_nextRoutineIndex)).EntityId;
+            // The routine runs on the part's cutscene entity of this world (with its anchors and targets) when it names one.
+            if (part.CutsceneEntity.Entity != Guid.Empty && SaveServices.GuidToEntity(World, part.CutsceneEntity.Entity) is { } cutscene)
+            {
+                cutscene.AddOrReplaceComponent(routine, routine.GetType());
+                cutscene.SetRoutinePlayingId(_nextRoutineIndex);
+                _entityIdRoutine = cutscene.EntityId;
+            }
+            else
+            {
+                _entityIdRoutine = World.AddEntity(routine, new RoutinePlayingIdComponent(_nextRoutineIndex)).EntityId;
+            }
             _triggerNextRoutineAfter = schedule.Info.GetTimeRoutineEndsDuring(seconds);
             Entity.SetActiveRoutineTrackerRoutineId(_nextRoutineIndex, save.Time);
         }

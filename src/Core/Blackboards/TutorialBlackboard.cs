@@ -50,7 +50,7 @@ public class TutorialBlackboard : IBlackboard
     public bool MoveBike;
     public bool MoveBikeCompleted;
     
-    public BlackboardKind Kind => BlackboardKind.NotUnique;
+    public BlackboardKind Kind => BlackboardKind.Tutorial | BlackboardKind.NotUnique;
 
 
     /// <summary>

@@ -289,6 +289,10 @@ public readonly struct NpcTalkToInteraction() : IInteraction
 
         freeze?.Dispose();
 
+        // Charm that reached the NPC's next closeness milestone starts a soul bond.
+        if (npcId is NpcId bondId && save.ReachedNextClosenessBeat(bondId))
+            PlayerServices.TriggerSoulbond(world, bondId, interactor!.GetGlobalPosition());
+
         string? endAnimation = animation?.End;
         if (endAnimation is not null)
         {

@@ -52,6 +52,8 @@ namespace Murder.Assets
     {
         /// <summary>The world asset the entity lives in.</summary>
         public readonly Guid World;
+        /// <summary>The instance of the entity in that world asset.</summary>
+        public readonly Guid Entity;
         public WorldAssetEntityInfo() { }
     }
 }
