@@ -919,7 +919,7 @@ public class SwordStateMachine : StateMachine
                         RecoilOnHit = 20f,
                         FreezeFrame = true,
                     },
-                        duration: 4, onDurationEnd: RemoveStyle.Destroy);
+                        duration: 4, onDurationEnd: RemoveStyle.Deactivate);
 
                 
                 // A DamageHit left from an earlier swing is cleared. Otherwise UpdateHitConnected

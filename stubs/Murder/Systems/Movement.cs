@@ -261,8 +261,8 @@ namespace Murder.Systems
     /// <summary>
     /// Finds which colliders overlap, keeps each one's list in its <see cref="CollisionCacheComponent"/> and sends it an
     /// <see cref="Messages.Physics.OnCollisionMessage"/> for each entity that came in (Enter) or went away (Exit) since
-    /// that list, which is how triggers know who is inside. Colliders on layer none and pairs of two solid colliders never
-    /// collide, nor do an entity and its children.
+    /// that list, which is how triggers know who is inside, then an <see cref="Messages.AfterMessage"/>. Colliders on layer none and pairs of two solid colliders never
+    /// collide, nor do an entity and its children; a deactivated one touches nothing.
     /// </summary>
     [Filter(typeof(ColliderComponent), typeof(PositionComponent))]
     public class CollisionSystem : IFixedUpdateSystem
@@ -289,6 +289,9 @@ namespace Murder.Systems
                 }
             }
 
+            // A deactivated entity touches nothing: it forgets whom it touched, so once active again it hears them come.
+            foreach (Entity e in context.World.GetAllDeactivatedEntities()) e.RemoveCollisionCache();
+
             // Each entity's cache says whom it touched: it hears who left and who came.
             HashSet<Entity> tracked = [.. context.Entities, .. context.World.GetEntitiesWith(typeof(CollisionCacheComponent))];
             foreach (Entity e in tracked)
@@ -308,6 +311,9 @@ namespace Murder.Systems
                 e.AddOrReplaceComponent(new CollisionCacheComponent(now));
                 foreach (int id in before.Except(now)) e.SendOnCollisionMessage(id, CollisionDirection.Exit);
                 foreach (int id in now.Except(before)) e.SendOnCollisionMessage(id, CollisionDirection.Enter);
+
+                // Once it has heard all of this frame's collisions (e.g. a hit box that picks whom to hurt among them).
+                e.SendMessage(new Messages.AfterMessage());
             }
         }
     }
