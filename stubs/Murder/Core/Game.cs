@@ -21,6 +21,26 @@ using Murder.Services;
 
 namespace Murder
 {
+    /// <summary>
+    /// The type of <see cref="Game.GraphicsDevice"/>, which is always null: there is no graphics device. It is handed on
+    /// as MonoGame's (null) device, and setting a render target or clearing one on it does nothing.
+    /// </summary>
+    public sealed class HeadlessGraphicsDevice
+    {
+        private HeadlessGraphicsDevice() { }
+
+        public GraphicsAdapter Adapter => GraphicsAdapter.DefaultAdapter;
+
+        public static implicit operator GraphicsDevice(HeadlessGraphicsDevice? device) => null!;
+    }
+
+    public static class HeadlessGraphicsDeviceExtensions
+    {
+        public static void SetRenderTarget(this HeadlessGraphicsDevice? device, RenderTarget2D? target) { }
+
+        public static void Clear(this HeadlessGraphicsDevice? device, Microsoft.Xna.Framework.Color color) { }
+    }
+
     /// <summary>What a game built on the engine gives it.</summary>
     public interface IMurderGame
     {
@@ -96,8 +116,8 @@ namespace Murder
         public static GamePreferences Preferences => Data.Preferences;
         public static SaveData? Save => Data.TryGetActiveSaveData();
         public static System.Random Random { get; } = new();
-        /// <summary>Always null: the game runs without a graphics device.</summary>
-        public static GraphicsDevice GraphicsDevice => null!;
+        /// <summary>Always null: the game runs without a graphics device (see <see cref="HeadlessGraphicsDevice"/>).</summary>
+        public static HeadlessGraphicsDevice? GraphicsDevice => null;
         public static bool CanSave => Instance._game.CanSave;
         public static string FeedbackUrl => Instance._game.FeedbackUrl;
 

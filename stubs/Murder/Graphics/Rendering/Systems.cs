@@ -34,7 +34,7 @@ namespace Murder.Core.Graphics
         /// <summary>A 1x1 texture of <paramref name="color"/>; null when there is no graphics device.</summary>
         public static Texture2D? CreatePixel(Color color)
         {
-            if (Game.GraphicsDevice is not GraphicsDevice device) return null;
+            if ((GraphicsDevice)Game.GraphicsDevice is not GraphicsDevice device) return null;
             var texture = new Texture2D(device, 1, 1);
             texture.SetData(new[] { (Microsoft.Xna.Framework.Color)color });
             return texture;
@@ -62,7 +62,7 @@ namespace Murder.Core
         {
             Size = size;
             Color = color;
-            if (Game.GraphicsDevice is GraphicsDevice device)
+            if ((GraphicsDevice)Game.GraphicsDevice is GraphicsDevice device)
                 RenderTarget = new RenderTarget2D(device, size.X, size.Y);
         }
 
