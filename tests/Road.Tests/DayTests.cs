@@ -64,7 +64,8 @@ public class DayTests
         var save = SaveServices.GetOrCreateSave();
         var library = LibraryServices.GetRoadLibrary();
         Assert.Equal(0.6f, save.Raining);
-        Assert.True(save.UniqueModifiers.ContainsKey(library.Buffs.WetFromRain));
+        // Leaving the world (the end of the script) dries the rain off to plain wet.
+        Assert.Equal((false, true), (save.UniqueModifiers.ContainsKey(library.Buffs.WetFromRain), save.UniqueModifiers.ContainsKey(library.Buffs.Wet)));
         float x = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X;
         Assert.InRange(x, 70, 75);
     }
