@@ -69,4 +69,17 @@ public class DayTests
         float x = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X;
         Assert.InRange(x, 70, 75);
     }
+
+    [Fact]
+    public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
+    {
+        // Read the board (it sits right of the bed), then move to the next day.
+        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\n/day 2\nwait 10\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Market day"));
+        var save = SaveServices.GetOrCreateSave();
+        Assert.True(save.HasUnlockedCalendar && save.HasPendingCalendarNotification);
+        Guid marketDay = Game.Data.GetAllAssets().Values.Single(a => a.Name == "MarketDay" && a is Road.Assets.BuffAsset).Guid;
+        Assert.True(save.UniqueModifiers.ContainsKey(marketDay));
+    }
 }
