@@ -58,27 +58,32 @@ public class DayTests
     [Fact]
     public void RainSoaksThePlayerOutsideWhoThenWalksSlower()
     {
-        // A second of walking: 90 units a second, less the wet-from-rain buff's fifth.
-        Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold D 60\n");
+        // Walking up for 50 frames: 90 units a second, less the wet-from-rain buff's fifth; then the pause menu's status tab.
+        string printed = Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold W 50\nEscape\nwait 90\nRight\nwait 60\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Wet from rain") && s.Contains("-20% Speed"));
 
         var save = SaveServices.GetOrCreateSave();
         var library = LibraryServices.GetRoadLibrary();
         Assert.Equal(0.6f, save.Raining);
         // Leaving the world (the end of the script) dries the rain off to plain wet.
         Assert.Equal((false, true), (save.UniqueModifiers.ContainsKey(library.Buffs.WetFromRain), save.UniqueModifiers.ContainsKey(library.Buffs.Wet)));
-        float x = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X;
-        Assert.InRange(x, 70, 75);
+        float y = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().Y;
+        Assert.InRange(y, -62, -58);
     }
 
     [Fact]
     public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
     {
-        // Read the board (it sits right of the bed), then move to the next day.
-        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\n/day 2\nwait 10\n");
+        // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar.
+        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nRight\nwait 60\nRight\nwait 60\n");
 
-        Assert.Contains(Play.Screens(printed), s => s.Contains("Market day"));
+        List<string[]> screens = Play.Screens(printed);
+        Assert.Contains(screens, s => s.Contains("Status") && s.Contains("Market day") && s.Contains("+10% Speed"));
+        Assert.Contains(screens, s => s.Contains("Calendar") && s.Contains("Tuesday") && s.Contains("Market day"));
         var save = SaveServices.GetOrCreateSave();
-        Assert.True(save.HasUnlockedCalendar && save.HasPendingCalendarNotification);
+        // Unlocked by the board; the calendar tab, once seen, clears its notice.
+        Assert.Equal((true, false), (save.HasUnlockedCalendar, save.HasPendingCalendarNotification));
         Guid marketDay = Game.Data.GetAllAssets().Values.Single(a => a.Name == "MarketDay" && a is Road.Assets.BuffAsset).Guid;
         Assert.True(save.UniqueModifiers.ContainsKey(marketDay));
     }
