@@ -34,7 +34,8 @@ public partial class PauseMenu
     }
 
     /// <summary>
-    /// Moves over the inventory grid; Submit uses the selected item when it can be consumed.
+    /// Moves over the inventory grid; Submit uses the selected item when it can be consumed: its use runs
+    /// (ItemServices.DoConsumeItem, once the world runs again) and a consumed item leaves the inventory.
     /// </summary>
     public IEnumerator<Wait> UpdateInventory()
     {
@@ -45,9 +46,11 @@ public partial class PauseMenu
             World.TryGetUniqueEntityPlayer() is Entity player &&
             Game.Input.PressedAndConsume(InputButtons.Submit))
         {
-            yield return Wait.ForRoutine(ItemServices.DoConsumeItem(World, player, item.AssetGuid));
+            item.Item.Interact(World, item.AssetGuid, player, player);
             RefreshInventory(SaveServices.GetOrCreateSave());
         }
+
+        yield break;
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ namespace Murder.Core.Input
     /// <see cref="Buttons"/> name; <c>+</c> joins keys pressed together) are pressed one after another, each down for
     /// a frame and up the next;</item>
     /// <item><c>hold key frames</c> keeps a key down for that many frames, then lets it up for one;</item>
+    /// <item><c>down key</c> keeps a key down through the lines that follow, until <c>up key</c>;</item>
     /// <item><c>wait frames</c> lets that many frames pass;</item>
     /// <item><c>/command args</c> runs the game's command of that name on the active world and prints what it returns.</item>
     /// </list>
@@ -29,6 +30,8 @@ namespace Murder.Core.Input
         private readonly Queue<(InputButton[] Down, int Frames)> _frames = new();
         private int _taken;
         private InputButton[] _down = [];
+        /// <summary>The keys that <c>down</c> keeps down in every frame planned until their <c>up</c>.</summary>
+        private readonly HashSet<InputButton> _kept = new();
         private MethodInfo[]? _commands;
 
         /// <summary>Whether the input has ended (and every frame it asked for was taken).</summary>
@@ -102,6 +105,12 @@ namespace Murder.Core.Input
                     Plan(held, frames);
                     Plan([], 1);
                     return;
+                case "down" when words.Length == 2 && TryChord(words[1], out InputButton[]? kept):
+                    _kept.UnionWith(kept);
+                    return;
+                case "up" when words.Length == 2 && TryChord(words[1], out InputButton[]? released):
+                    _kept.ExceptWith(released);
+                    return;
             }
 
             List<InputButton[]> presses = new();
@@ -123,7 +132,7 @@ namespace Murder.Core.Input
 
         private void Plan(InputButton[] down, int frames)
         {
-            if (frames > 0) _frames.Enqueue((down, frames));
+            if (frames > 0) _frames.Enqueue(([.. down.Union(_kept)], frames));
         }
 
         private static bool TryChord(string word, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out InputButton[]? chord)
