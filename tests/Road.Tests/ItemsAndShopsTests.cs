@@ -1,0 +1,72 @@
+using Bang;
+using Murder;
+using Road.Assets;
+using Bang.Entities;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+/// <summary>
+/// Jobs in the apartment, east of the spawn: the apple on the floor (x 70), the storage chest (x 130), the corner
+/// shop (x 190) and the rock (x 290). The player walks 1.5 units a frame.
+/// </summary>
+[Collection("Game")]
+public class ItemsAndShopsTests
+{
+    private static readonly Guid Apple = new("651eb17b-d02f-4843-9a29-f3746d37a02c");
+    private static readonly Guid Stone = new("cc910544-6fda-4144-8207-46271e53f5c2");
+    private static readonly Guid Umbrella = new("fe6138bb-0e77-4b64-a04a-351e0010057f");
+
+    private static bool Printed(string printed, string line) => Play.Screens(printed).Any(s => s.Contains(line));
+
+    [Fact]
+    public void PickedUpAppleIsEatenFromThePauseMenuInventory()
+    {
+        // Interact walks to the apple; its prompt's Tab opens the pause menu on it; Submit eats it.
+        string printed = Play.Run(Play.NewGame + "hold D 30\nE\nwait 60\nTab\nwait 60\nEnter\nwait 30\nEscape\nwait 30\n");
+
+        Assert.True(Printed(printed, "Press TAB to learn more about this item"));
+        Assert.True(Printed(printed, "Eat"));
+        Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(Apple));
+    }
+
+    [Fact]
+    public void UmbrellaTakenFromTheChestIsEquippedAndOpened()
+    {
+        // The chest lists the stones, then the umbrella; the wheel (held G) equips what the stick points at.
+        string printed = Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nRight\nEnter\nEscape\nwait 30\n" +
+            "down G\nwait 10\nhold W 30\nup G\nwait 30\nF\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(Printed(printed, "Open chest"));
+        Assert.Equal(1, save.GetItemQuantity(Umbrella));
+        Assert.Equal(0, save.GetItemQuantity(Stone));
+        Assert.Equal(Umbrella, save.Pocket);
+        Assert.True(Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().HasSkillEquipped());
+    }
+
+    [Fact]
+    public void HoldingSubmitInTheShopBuysAnApple()
+    {
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold Enter 40\nwait 10\nEscape\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(Printed(printed, "CORNER SHOP"));
+        Assert.True(Printed(printed, "$10"));
+        Assert.Equal(1, save.GetItemQuantity(Apple));
+        Assert.Equal(100, save.GoldPoints);
+    }
+
+    [Fact]
+    public void HoldingInteractBreaksTheRockForStonesAndStamina()
+    {
+        string printed = Play.Run(Play.NewGame + "hold D 187\nwait 20\nhold E 90\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(Printed(printed, "Break rock"));
+        Assert.True(Printed(printed, "Stone (2x)"));
+        Assert.Equal(2, save.GetItemQuantity(Stone));
+        Assert.True(save.Stamina < save.MaxStaminaWithModifiers);
+    }
+}
