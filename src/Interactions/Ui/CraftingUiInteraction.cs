@@ -586,7 +586,7 @@ public readonly struct CraftingUiInteraction : IInteraction
                     }
                 }
                 
-                return new RecipeInfo(item.Guid, hasRequirement);
+                return new RecipeInfo(item.Guid, hasRequirement) { Name = itemRecipe.LocalizedRecipeName };
             }).ToImmutableArray();
     }
 

@@ -44,12 +44,13 @@ namespace Murder.Assets
 
         /// <summary>
         /// Makes an existing entity this prefab: its components become the prefab's, then <paramref name="extra"/>; the
-        /// others are removed, but for those whose type is marked [KeepOnReplace].
+        /// others are removed, but for those whose type is marked [KeepOnReplace] and the entity's place and targets in its world.
         /// </summary>
         public void Replace(World world, Entity entity, params IComponent[] extra)
         {
             IComponent[] components = Components.Concat(extra).ToArray();
-            HashSet<int> kept = components.Select(c => world.Lookup.Id(c.GetType())).ToHashSet();
+            HashSet<int> kept = components.Select(c => world.Lookup.Id(c.GetType()))
+                .Concat([world.Lookup.Id(typeof(PositionComponent)), world.Lookup.Id(typeof(Murder.Components.IdTargetComponent)), world.Lookup.Id(typeof(Murder.Components.IdTargetCollectionComponent))]).ToHashSet();
             foreach (IComponent c in entity.Components)
             {
                 int id = world.Lookup.Id(c.GetType());
@@ -86,6 +87,10 @@ namespace Murder.Assets
             MonoWorld world = new(systems, camera, worldGuid ?? Guid, lookup);
             foreach (PrefabAsset p in Instances)
                 if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
+            // Targets named by instance become targets by entity id.
+            foreach (Entity e in world.GetEntitiesWith(typeof(Murder.Components.GuidToIdTargetCollectionComponent)))
+                e.AddOrReplaceComponent(new Murder.Components.IdTargetCollectionComponent(e.GetComponent<Murder.Components.GuidToIdTargetCollectionComponent>().Collection
+                    .Where(t => world.InstancesToEntities.ContainsKey(t.target)).ToImmutableDictionary(t => t.id, t => world.InstancesToEntities[t.target])));
             Game.Instance?.WorldProcessor.PostProcessEntitiesFirstTime(world, world.InstancesToEntities);
             return world;
         }

@@ -17,6 +17,7 @@ namespace Murder.Core.Input
     /// a frame and up the next;</item>
     /// <item><c>hold key frames</c> keeps a key down for that many frames, then lets it up for one;</item>
     /// <item><c>wait frames</c> lets that many frames pass;</item>
+    /// <item><c>mouse x y</c> puts the mouse cursor at that point of the screen, in game pixels;</item>
     /// <item><c>/command args</c> runs the game's command of that name on the active world and prints what it returns.</item>
     /// </list>
     /// </summary>
@@ -97,6 +98,9 @@ namespace Murder.Core.Input
             {
                 case "wait" when words.Length == 2 && int.TryParse(words[1], out int frames):
                     Plan([], frames);
+                    return;
+                case "mouse" when words.Length == 3 && int.TryParse(words[1], out int x) && int.TryParse(words[2], out int y):
+                    Game.Input.CursorPosition = new Murder.Core.Geometry.Point(x, y);
                     return;
                 case "hold" when words.Length == 3 && TryChord(words[1], out InputButton[]? held) && int.TryParse(words[2], out int frames):
                     Plan(held, frames);

@@ -272,6 +272,11 @@ namespace Murder.Systems
             List<Colliders.Body> bodies = Colliders.Bodies(context.World);
             bodies.Sort((a, b) => a.Bounds.Left.CompareTo(b.Bounds.Left));
 
+            // The world's quadtree holds where each collider is now.
+            Quadtree quadtree = Quadtree.GetOrCreateUnique(context.World);
+            quadtree.Collision.Clear();
+            foreach (Colliders.Body body in bodies) quadtree.Collision.Insert(body.Entity.EntityId, body.Entity, body.Bounds);
+
             Dictionary<int, HashSet<int>> touching = new();
             for (int i = 0; i < bodies.Count; i++)
             {
