@@ -38,6 +38,21 @@ namespace Murder.Systems
         protected virtual bool ShouldUpdate(Entity e) => true;
     }
 
+    /// <summary>Ends an entity's <see cref="IgnoreUntilComponent"/> and <see cref="IgnoreTriggersUntilComponent"/> once their time has come.</summary>
+    [Filter(ContextAccessorFilter.AnyOf, typeof(IgnoreUntilComponent), typeof(IgnoreTriggersUntilComponent))]
+    public class IgnoreUntilSystem : IUpdateSystem
+    {
+        public void Update(Context context)
+        {
+            foreach (Entity e in context.Entities)
+            {
+                if (e.TryGetIgnoreUntil() is { } ignore && ignore.Until <= Game.Now) e.RemoveComponent(MurderComponentTypes.IgnoreUntil);
+                if (e.HasComponent(MurderComponentTypes.IgnoreTriggersUntil) &&
+                    e.GetComponent<IgnoreTriggersUntilComponent>(MurderComponentTypes.IgnoreTriggersUntil).Until <= Game.Now) e.RemoveIgnoreTriggersUntil();
+            }
+        }
+    }
+
     /// <summary>Destroys, deactivates or strips entities once their <see cref="DestroyAtTimeComponent"/> time has come.</summary>
     [Filter(typeof(DestroyAtTimeComponent))]
     public class DestroyAtTimeSystem : IUpdateSystem
@@ -69,13 +84,39 @@ namespace Murder.Systems
     }
 
     /// <summary>
-    /// Hands each tile of the world's map to <see cref="InitializeTile"/> once the world starts. Tile properties come
-    /// from tileset assets, and a headless world loads none, so there is nothing to hand over here.
+    /// Builds the world's map once the world starts: it covers the world's tile grids (<see cref="TileGridComponent"/>),
+    /// each cell holding the collision layer of the tilesets (<see cref="TilesetComponent"/>) its grid sets there, and
+    /// hands each such cell and its tileset's properties to <see cref="InitializeTile"/>.
     /// </summary>
     [Filter(typeof(MapComponent))]
     public class MapInitializerSystem : IStartupSystem
     {
-        public void Start(Context context) { }
+        public void Start(Context context)
+        {
+            World world = context.World;
+            ImmutableArray<Entity> grids = world.GetEntitiesWith(typeof(TileGridComponent));
+            if (grids.IsEmpty || world.TryGetUnique<MapComponent>() is not null) return;
+
+            int width = grids.Max(g => g.GetTileGrid().Rectangle.X + g.GetTileGrid().Rectangle.Width);
+            int height = grids.Max(g => g.GetTileGrid().Rectangle.Y + g.GetTileGrid().Rectangle.Height);
+            Map map = new(width, height);
+            world.AddEntity(new MapComponent(map));
+
+            ImmutableArray<Guid> tilesets = world.TryGetUnique<TilesetComponent>()?.Tilesets ?? ImmutableArray<Guid>.Empty;
+            foreach (Entity e in grids)
+            {
+                TileGrid grid = e.GetTileGrid().Grid;
+                for (int y = grid.Origin.Y; y < grid.Origin.Y + grid.Height; y++)
+                    for (int x = grid.Origin.X; x < grid.Origin.X + grid.Width; x++)
+                        for (int i = 0; i < tilesets.Length; i++)
+                        {
+                            if ((grid.AtGridPosition(new Murder.Core.Geometry.Point(x, y)) & (1 << i)) == 0 ||
+                                Game.Data.TryGetAsset<Murder.Assets.Graphics.TilesetAsset>(tilesets[i]) is not { } tileset) continue;
+                            map.SetOccupiedAsStatic(x, y, tileset.CollisionLayer);
+                            if (tileset.Properties is ITileProperties properties) InitializeTile(map, x, y, properties);
+                        }
+            }
+        }
 
         protected virtual void InitializeTile(Map map, int x, int y, ITileProperties iProperties) { }
     }

@@ -53,7 +53,7 @@ namespace Murder.Assets
             foreach (IComponent c in entity.Components)
             {
                 int id = world.Lookup.Id(c.GetType());
-                if (!kept.Contains(id) && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
+                if (!kept.Contains(id) && c is not PositionComponent && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
             }
             foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
         }

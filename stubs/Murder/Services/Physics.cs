@@ -24,10 +24,22 @@ namespace Murder.Core
         public readonly int Width;
         public readonly int Height;
 
-        public TileGrid(Point origin, int width, int height)
+        /// <param name="cells">The cells row by row (what a world's data gives), else none set.</param>
+        public TileGrid(Point origin, int width, int height, int[]? cells = null)
         {
             (Origin, Width, Height) = (origin, width, height);
             _cells = new int[width * height];
+            cells?.AsSpan(0, Math.Min(cells.Length, _cells.Length)).CopyTo(_cells);
+        }
+
+        /// <summary>The cells row by row.</summary>
+        public int[] Cells => _cells;
+
+        /// <summary>The bits of the cell at a map grid position; 0 outside.</summary>
+        public int AtGridPosition(Point p)
+        {
+            int x = p.X - Origin.X, y = p.Y - Origin.Y;
+            return x < 0 || y < 0 || x >= Width || y >= Height ? 0 : _cells[y * Width + x];
         }
 
         /// <summary>Sets a cell (map grid position) to <paramref name="value"/>, or adds its bits unless <paramref name="override"/>; cells outside are left.</summary>

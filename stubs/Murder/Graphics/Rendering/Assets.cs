@@ -34,6 +34,8 @@ namespace Murder.Assets.Graphics
         public Point Size { get; init; } = new(Grid.CellSize, Grid.CellSize);
         public int CollisionLayer { get; init; }
         public float Sort { get; init; }
+        /// <summary>What the game keeps about its tiles (their floor), handed to the map initializer.</summary>
+        public Murder.Core.ITileProperties? Properties { get; init; }
     }
 
     /// <summary>A particle emitter preset, placed in a world as an entity.</summary>

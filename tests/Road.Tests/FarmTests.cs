@@ -1,0 +1,30 @@
+using Murder;
+using Road.Assets;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+[Collection("Game")]
+public class FarmTests
+{
+    private static readonly Guid TurnipSeeds = new("bbf570ea-d5db-465e-bec8-bc270b4aa0b7");
+    private static readonly Guid Turnip = new("fcba4a10-e61c-4671-8e8e-1782deb1b50a");
+
+    [Fact]
+    public void DigPlantGrowAndHarvestATurnip()
+    {
+        string printed = Play.Run(Play.NewGame +
+            // Walk over the seeds to the shovel and take it; dig the grass in front (Attack).
+            "hold S 66\nwait 10\nE\nwait 10\nhold S 30\nwait 10\nJ\nwait 60\n" +
+            // Put the shovel back, come to the dug tile and plant the seed offered.
+            "hold W 30\nwait 10\nE\nwait 10\nhold S 28\nwait 10\nE\nwait 30\nEnter\nwait 30\n" +
+            // A day of growth, step out and in, hold Interact to pick it; the turnip flies to the player.
+            "/grow 1\nhold W 12\nhold S 10\nwait 10\nhold E 60\nwait 300\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Turnip") && s.Contains("2"));
+        Assert.Equal(1, save.GetItemQuantity(TurnipSeeds));
+        Assert.Equal(1, save.GetItemQuantity(Turnip));
+    }
+}
