@@ -580,6 +580,7 @@ public class TutorialResources
     public readonly LocalizedString UseBackpack = new("<command_quick_2>");
     public readonly LocalizedString MoveBike = new("<command_quick_start>");
     public readonly LocalizedString TooSoon = new("Come back in a couple hours!");
+    public readonly LocalizedString FishBite = new("A fish bites! Press now!");
     public readonly LocalizedString LineBroke = new("Go to the line post behind your building, or go to Nemo's.");
 
     public readonly LocalizedString PressAnyKeyboardKey = new("Press any key or use your mouse while on this window to enter your typing focus.");

@@ -27,4 +27,15 @@ public class FarmTests
         Assert.Equal(1, save.GetItemQuantity(TurnipSeeds));
         Assert.Equal(1, save.GetItemQuantity(Turnip));
     }
+
+    [Fact]
+    public void CastingAndHookingBeforeTheBiteIsTooSoon()
+    {
+        // Walk down to the fishing spot, cast (Interact) and hook at once (Submit), long before any bite.
+        string printed = Play.Run(Play.NewGame + "hold S 195\nwait 90\nE\nwait 30\nEnter\nwait 200\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Come back in a couple hours!"));
+        Assert.DoesNotContain(Play.Screens(printed), s => s.Contains("A fish bites! Press now!"));
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GameplayBlackboard.TotalFishFailed);
+    }
 }

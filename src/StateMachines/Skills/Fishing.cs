@@ -302,6 +302,10 @@ namespace Road.StateMachines.Skills
                         Services.RoadEffectServices.StartZoomFromCurrent(World, 1.03f, 0.6f);
                         Services.RoadEffectServices.StartZoom(World, 1f, 1.03f, 0.6f);
                         Entity.SendAnimationEventMessage("bobbing");
+                        if (fisher is not null && EntityServices.GetGlobalPositionIfValid(fisher) is { } bitePosition)
+                        {
+                            Services.UiServices.DrawAlertText(World, RoadGame.Resources.Tutorial.FishBite, bitePosition + new Vector2(0, -24), 1.75f);
+                        }
                     }
 
                     // A bite that goes unanswered for 1.75 seconds is dropped and a new one is
