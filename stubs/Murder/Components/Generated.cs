@@ -760,6 +760,7 @@ namespace Bang
                 { typeof(Murder.Components.PathfindStatusComponent), MurderComponentTypes.PathfindStatus },
                 { typeof(Murder.Components.PauseStateMachineUpdateComponent), MurderComponentTypes.PauseStateMachineUpdate },
                 { typeof(Bang.Components.PositionComponent), MurderComponentTypes.Position },
+                { typeof(Bang.Interactions.InteractiveComponent<Murder.Interactions.InteractionCollection>), 1 },
                 { typeof(Murder.Components.PrefabRefComponent), MurderComponentTypes.PrefabRef },
                 { typeof(Murder.Components.PreviouslyPlayedCutscenesComponent), MurderComponentTypes.PreviouslyPlayedCutscenes },
                 { typeof(Murder.Components.PushAwayComponent), MurderComponentTypes.PushAway },

@@ -86,6 +86,8 @@ namespace Murder.Assets
             MonoWorld world = new(systems, camera, worldGuid ?? Guid, lookup);
             foreach (PrefabAsset p in Instances)
                 if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
+            // The world knows which entity each instance of its asset became.
+            world.AddEntity(new Murder.Components.InstanceToEntityLookupComponent(world.InstancesToEntities.ToImmutableDictionary()));
             Game.Instance?.WorldProcessor.PostProcessEntitiesFirstTime(world, world.InstancesToEntities);
             return world;
         }
