@@ -282,7 +282,12 @@ namespace Murder.Components
 
     public readonly struct StateWatcherComponent : IComponent { }
 
-    public readonly struct RuleWatcherComponent : IComponent { }
+    /// <summary>Modified whenever a fact of the active save's blackboards changes, so the systems that watch it check their rules again.</summary>
+    public readonly struct RuleWatcherComponent : IModifiableComponent
+    {
+        public void Subscribe(Action notification) => Game.Data.TryGetActiveSaveData()?.BlackboardTracker.Watch(notification, BlackboardKind.All);
+        public void Unsubscribe(Action notification) => Game.Data.TryGetActiveSaveData()?.BlackboardTracker.ResetWatcher(BlackboardKind.All, notification);
+    }
 
     public readonly struct StoryWatcherComponent : IComponent { }
 

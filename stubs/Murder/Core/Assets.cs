@@ -88,6 +88,8 @@ namespace Murder.Assets
                 if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
             // The world knows which entity each instance of its asset became.
             world.AddEntity(new Murder.Components.InstanceToEntityLookupComponent(world.InstancesToEntities.ToImmutableDictionary()));
+            // And it hears the save's facts change.
+            world.AddEntity(new Murder.Components.RuleWatcherComponent());
             Game.Instance?.WorldProcessor.PostProcessEntitiesFirstTime(world, world.InstancesToEntities);
             return world;
         }

@@ -1,0 +1,72 @@
+using Bang;
+using Bang.Entities;
+using Murder;
+using Murder.Utilities;
+using Road.Assets;
+using Road.Core;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+[Collection("Game")]
+public class DialogueTests
+{
+    // From where the new game starts, the sign stands 100 units up and Edgar's bench 180 up.
+    private const string ReadSign = "hold W 60\nwait 30\nE\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\n";
+    private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 120\nEnter\nwait 60\n";
+
+    private static readonly Guid SayHiToEdgar = new("e440da97-1161-454e-ac1a-866f36e2e166");
+
+    private static string[] Lines(string printed) => Play.Screens(printed).SelectMany(s => s).ToArray();
+
+    [Fact]
+    public void TheSignAndEdgarTalkAndTheChoicePickedLeadsOn()
+    {
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "Down\nwait 10\nhold Enter 50\nwait 120\n"));
+
+        Assert.Contains("Welcome to the island.", lines);
+        Assert.Contains("The village is to the north.", lines);
+        Assert.Contains("Morning! Have you read the paper today?", lines);
+        Assert.Contains("Not yet", lines);
+        // Down moved the choice to "Not yet".
+        Assert.Contains("Bring me one and I'll read it to you.", lines);
+        Assert.DoesNotContain("Then you know the ferry is late again.", lines);
+    }
+
+    [Fact]
+    public void EdgarsRoutineBringsHimToHisBench()
+    {
+        Play.Run(Play.NewGame + "wait 180\n");
+
+        // No Edgar stands in the world: the scheduler's routine for the slot made him and walked him to its anchor.
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity edgar = NpcServices.FindEntityWithNpcId(world, NpcId.Edgar)!;
+        Assert.NotNull(edgar);
+        Assert.True(System.Numerics.Vector2.Distance(edgar.GetGlobalPosition(), new(0, -180)) < 8, $"Edgar at {edgar.GetGlobalPosition()}");
+    }
+
+    [Fact]
+    public void MeetAndKnowReachTheSave()
+    {
+        string printed = Play.Run(Play.NewGame + "/meet edgar\n/know edgar\n");
+
+        Assert.Contains("[/meet] Successfully met Edgar!", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(save.HasTalkedToNpc(NpcId.Edgar));
+        Assert.True(save.HasUnlockedNpcName(NpcId.Edgar));
+    }
+
+    [Fact]
+    public void TheSignGivesATaskThatSayingHiToEdgarCompletesAndHisQuestAdvances()
+    {
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "/quest edgar 2\nwait 10\n"));
+
+        // In reach of the sign, the interact tutorial is prompted; reading it adds the task.
+        Assert.Contains("<command_interact>", lines);
+        Assert.Contains("Say hi to Edgar", lines);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(ToDoServices.HasCompletedTodo(save, SayHiToEdgar));
+        Assert.Equal(1, save.GetNpcIdQuestProgress(NpcId.Edgar));
+    }
+}
