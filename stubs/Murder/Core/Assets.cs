@@ -35,7 +35,8 @@ namespace Murder.Assets
         /// <summary>Adds an entity with this prefab's components and, under their names, its children.</summary>
         public Entity CreateAndFetch(World world)
         {
-            Entity entity = world.AddEntity(Components.ToArray());
+            // Each entity gets its own state machine: the prefab's is a template, copied with its data.
+            Entity entity = world.AddEntity(Components.Select(c => c is Bang.StateMachines.IStateMachineComponent ? Murder.Serialization.SerializationHelper.DeepCopy(c) : c).ToArray());
             foreach (PrefabAsset child in Children) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
             return entity;
         }
@@ -44,16 +45,17 @@ namespace Murder.Assets
 
         /// <summary>
         /// Makes an existing entity this prefab: its components become the prefab's, then <paramref name="extra"/>; the
-        /// others are removed, but for those whose type is marked [KeepOnReplace].
+        /// others are removed, but for those whose type is marked [KeepOnReplace] and the entity's place and targets in its world.
         /// </summary>
         public void Replace(World world, Entity entity, params IComponent[] extra)
         {
             IComponent[] components = Components.Concat(extra).ToArray();
-            HashSet<int> kept = components.Select(c => world.Lookup.Id(c.GetType())).ToHashSet();
+            HashSet<int> kept = components.Select(c => world.Lookup.Id(c.GetType()))
+                .Concat([world.Lookup.Id(typeof(PositionComponent)), world.Lookup.Id(typeof(Murder.Components.IdTargetComponent)), world.Lookup.Id(typeof(Murder.Components.IdTargetCollectionComponent))]).ToHashSet();
             foreach (IComponent c in entity.Components)
             {
                 int id = world.Lookup.Id(c.GetType());
-                if (!kept.Contains(id) && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
+                if (!kept.Contains(id) && c is not PositionComponent && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
             }
             foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
         }
@@ -90,6 +92,10 @@ namespace Murder.Assets
             world.AddEntity(new Murder.Components.InstanceToEntityLookupComponent(world.InstancesToEntities.ToImmutableDictionary()));
             // And it hears the save's facts change.
             world.AddEntity(new Murder.Components.RuleWatcherComponent());
+            // Targets named by instance become targets by entity id.
+            foreach (Entity e in world.GetEntitiesWith(typeof(Murder.Components.GuidToIdTargetCollectionComponent)))
+                e.AddOrReplaceComponent(new Murder.Components.IdTargetCollectionComponent(e.GetComponent<Murder.Components.GuidToIdTargetCollectionComponent>().Collection
+                    .Where(t => world.InstancesToEntities.ContainsKey(t.target)).ToImmutableDictionary(t => t.id, t => world.InstancesToEntities[t.target])));
             Game.Instance?.WorldProcessor.PostProcessEntitiesFirstTime(world, world.InstancesToEntities);
             return world;
         }
