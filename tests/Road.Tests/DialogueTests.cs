@@ -17,6 +17,7 @@ public class DialogueTests
     private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 120\nEnter\nwait 60\n";
 
     private static readonly Guid SayHiToEdgar = new("e440da97-1161-454e-ac1a-866f36e2e166");
+    private static readonly Guid Newspaper = new("7f067feb-b347-4c45-98e2-9c76d17e4932");
 
     private static string[] Lines(string printed) => Play.Screens(printed).SelectMany(s => s).ToArray();
 
@@ -47,12 +48,16 @@ public class DialogueTests
     }
 
     [Fact]
-    public void MeetAndKnowReachTheSave()
+    public void TheNewspaperGivenToEdgarPleasesHimAndKnowUnlocksHisName()
     {
-        string printed = Play.Run(Play.NewGame + "/meet edgar\n/know edgar\n");
+        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction.
+        string printed = Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n");
 
-        Assert.Contains("[/meet] Successfully met Edgar!", printed);
+        Assert.Contains("Today's paper! Thank you!", Lines(printed));
+        Assert.Contains("[/know] Successfully met Edgar!", printed);
         RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.False(save.HasItem(Newspaper));
         Assert.True(save.HasTalkedToNpc(NpcId.Edgar));
         Assert.True(save.HasUnlockedNpcName(NpcId.Edgar));
     }
