@@ -88,6 +88,10 @@ namespace Murder.Assets
             MonoWorld world = new(systems, camera, worldGuid ?? Guid, lookup);
             foreach (PrefabAsset p in Instances)
                 if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
+            // The world knows which entity each instance of its asset became.
+            world.AddEntity(new Murder.Components.InstanceToEntityLookupComponent(world.InstancesToEntities.ToImmutableDictionary()));
+            // And it hears the save's facts change.
+            world.AddEntity(new Murder.Components.RuleWatcherComponent());
             // Targets named by instance become targets by entity id.
             foreach (Entity e in world.GetEntitiesWith(typeof(Murder.Components.GuidToIdTargetCollectionComponent)))
                 e.AddOrReplaceComponent(new Murder.Components.IdTargetCollectionComponent(e.GetComponent<Murder.Components.GuidToIdTargetCollectionComponent>().Collection
