@@ -427,6 +427,8 @@ namespace Murder.Components
         public DisableSceneTransitionEffectsComponent(Vector2 overrideCameraPosition) { OverrideCameraPosition = overrideCameraPosition; CleanUpAnyPendingOnes = true; }
     }
 
+    /// <summary>The tracker the HUD makes when a world starts; it is made again each time, so it is not kept in saved worlds.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct WindowRefreshTrackerComponent : IComponent { }
 
     public readonly struct CameraFollowComponent : IComponent

@@ -1,0 +1,35 @@
+using Bang;
+using Murder;
+using Murder.Services;
+using Road.Assets;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+/// <summary>The home computer, a break, Barduc, travel between worlds and the pinball table, played from a new game.</summary>
+[Collection("Game")]
+public class ComputerAndTravelTests
+{
+    /// <summary>From the new game's spawn: up to the row of the computer and the porch, then left until it faces the computer.</summary>
+    private const string ToComputer = Play.NewGame + "hold W 40\nhold A 278\nwait 10\n";
+
+    [Fact]
+    public void TheComputerReadsMailPaysTheMortgageAndShutsDownBackToTheApartment()
+    {
+        // Boot, then Email: open the bank's mail and hold Submit on its button; Mortgage: pay the minimum; Shut down.
+        string printed = Play.Run(ToComputer + "E\nwait 400\n" +
+            "Enter\nwait 30\nEnter\nwait 10\nhold Enter 70\nwait 10\nEscape\nwait 30\nEscape\nwait 30\n" +
+            "/money 1000\nDown\nwait 5\nEnter\nwait 30\nEnter\nwait 5\nEnter\nwait 30\nEnter\nwait 30\n" +
+            "Down Down Down Down Down\nwait 5\nEnter\nwait 30\nEnter\nwait 300\n");
+
+        Assert.Contains("[screen] Claimed", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Single(save.EmailsRead);
+        Assert.Single(save.MortgagePaymentsPaid);
+        Assert.True(save.TotalAmountPaidForMortgage > 0);
+        Assert.Equal(10 + 50 + 1000 - save.TotalAmountPaidForMortgage, save.GoldPoints);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, world.Guid());
+    }
+}
