@@ -1,4 +1,7 @@
 using Bang;
+using Bang.Entities;
+using Road.Components;
+using Road.Core;
 using Murder;
 using Murder.Services;
 using Road.Assets;
@@ -31,5 +34,19 @@ public class ComputerAndTravelTests
         Assert.Equal(10 + 50 + 1000 - save.TotalAmountPaidForMortgage, save.GoldPoints);
         World world = Game.Instance.ActiveScene!.World!;
         Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, world.Guid());
+    }
+
+    [Fact]
+    public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
+    {
+        // Tired, at the kitchen table: the first activity (a nap) is chosen with Submit and confirmed.
+        string printed = Play.Run(Play.NewGame + "/stamina 0.2\nhold W 67\nhold A 302\nwait 10\nE\nwait 90\nEnter\nwait 10\nEnter\nwait 400\n");
+
+        Assert.Contains("[log] Taking a break of Take a nap at ", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(save.MaxStaminaWithModifiers, save.Stamina);
+        Assert.Equal(TimeSlot.Night, save.Time.Slot);
+        Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single();
+        Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
     }
 }

@@ -117,14 +117,14 @@ public partial class TakeABreakUi : StateMachine
 
             var library = LibraryServices.GetRoadLibrary();
             var save = SaveServices.GetOrCreateSave();
-            // The menu is built lazily on the first frame after the fade, then UpdateInfo fills
-            // the preview sets.
+            // The menu is built lazily on the first frame after the fade, then the first activity is
+            // selected and UpdateInfo fills the preview sets.
             if (_menu.Length == 0)
             {
                 _id = Entity.TryGetBreakActivityId()?.Id;
                 _currentSlot = save.TimeInSlots;
                 _menu = MakeMenu();
-                UpdateInfo(library, save);
+                SelectActivity();
             }
 
             UpdateTargetStamina(save);
