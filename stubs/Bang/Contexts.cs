@@ -55,7 +55,7 @@ namespace Bang.Contexts
             && (_anyOf.IsEmpty || _anyOf.Any(i => i == removed || e.HasComponent(i)))
             && !_noneOf.Any(i => i == removed || e.HasComponent(i));
 
-        /// <summary>The matching active entities, in the order they were created.</summary>
+        /// <summary>The matching active entities (and those destroyed since the systems were last told), in the order they were created.</summary>
         public ImmutableArray<Entity> Entities
         {
             get
@@ -63,7 +63,9 @@ namespace Bang.Contexts
                 if (_version != World.Version)
                 {
                     _version = World.Version;
-                    _cache = _none || !HasFilters ? [] : [.. World.AllEntities.Where(e => e.IsActive && Matches(e, null))];
+                    // An entity destroyed this frame stays in the context until the systems are told of its removal.
+                    _cache = _none || !HasFilters ? [] : [.. World.AllEntities.Where(e => e.IsActive && Matches(e, null))
+                        .Concat(World.PendingDestroyed.Where(e => !e.IsDeactivated && Matches(e, null))).OrderBy(e => e.EntityId)];
                 }
                 return _cache;
             }

@@ -86,6 +86,9 @@ namespace Bang
         }
 
         internal IEnumerable<Entity> AllEntities => _entities.Values;
+
+        /// <summary>Entities destroyed since the systems were last told of changes: contexts still hold them until then.</summary>
+        internal IEnumerable<Entity> PendingDestroyed => _destroyed;
         public int EntityCount => _entities.Count;
 
         public Entity? TryGetEntity(int id) => _entities.TryGetValue(id, out Entity? e) ? e : null;
@@ -237,6 +240,7 @@ namespace Bang
                     }
                 }
             }
+            if (_destroyed.Count > 0) Version++;
             foreach (Entity e in _destroyed) e.DropComponents();
             _destroyed.Clear();
         }

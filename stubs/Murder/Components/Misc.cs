@@ -268,7 +268,8 @@ namespace Murder.Components
         public TimeScaleComponent(float value) => Value = value;
     }
 
-    /// <summary>Stops the world's clock; counts how many callers asked for it.</summary>
+    /// <summary>Stops the world's clock; counts how many callers asked for it. Held by running code, so it is not kept in saved worlds.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct FreezeWorldComponent : IComponent
     {
         public readonly float StartTime;
