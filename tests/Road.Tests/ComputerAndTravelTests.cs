@@ -4,6 +4,7 @@ using Road.Components;
 using Road.Core;
 using Murder;
 using Murder.Services;
+using Murder.Utilities;
 using Road.Assets;
 using Road.Services;
 using Xunit;
@@ -48,5 +49,24 @@ public class ComputerAndTravelTests
         Assert.Equal(TimeSlot.Night, save.Time.Slot);
         Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single();
         Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
+    }
+
+    [Fact]
+    public void APathLeadsToTheOutskirtsAndBackAndTheTeleporterTakesThePlayerThere()
+    {
+        // The path on the apartment's west edge, the outskirts' teleporter (its pad is now known), the path back,
+        // then the apartment's teleporter: the second place on its map, confirmed with Yes.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\n" +
+            "hold D 49\nhold W 45\nwait 10\nE\nwait 120\nEscape\nwait 60\nhold S 42\nhold A 90\nwait 200\n" +
+            "hold D 16\nhold W 47\nwait 10\nE\nwait 120\nDown\nwait 10\nEnter\nwait 30\nEnter\nwait 700\n");
+
+        Assert.Equal(2, printed.Split("[log] World 'Outskirts' created").Length - 1);
+        Assert.Contains("[screen] Choose \"Glimmering Forest\"?", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().OutskirtsWorld, world.Guid());
+        Assert.Contains(MapPlaces.World_Village, SaveServices.GetOrCreateSave().UnlockedTeleporters);
+        Assert.Contains(MapPlaces.World_Forest, SaveServices.GetOrCreateSave().UnlockedTeleporters);
+        System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        Assert.True(System.Numerics.Vector2.Distance(position, new(60, -80)) < 2, $"player at {position}");
     }
 }
