@@ -1,6 +1,7 @@
 using Bang;
 using Bang.Entities;
 using Road.Components;
+using Road.Components.Pinball;
 using Road.Core;
 using Murder;
 using Murder.Services;
@@ -68,5 +69,21 @@ public class ComputerAndTravelTests
         Assert.Contains(MapPlaces.World_Forest, SaveServices.GetOrCreateSave().UnlockedTeleporters);
         System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
         Assert.True(System.Numerics.Vector2.Distance(position, new(60, -80)) < 2, $"player at {position}");
+    }
+
+    [Fact]
+    public void TheArcadeIsOpenInTheAfternoonAndOnItsPinballTableTheBallBouncesAndTheFlipperSwings()
+    {
+        // Through the path to the outskirts, down through the open arcade door to the table. Five seconds
+        // of falling would take the ball far past the floor without a bounce; then the left flipper is held.
+        Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\nhold D 49\nhold S 60\nwait 300\nhold Left 10\n");
+
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal("Pinball", Game.Data.GetAsset<Murder.Assets.WorldAsset>(world.Guid()).Name);
+        Entity ball = world.GetEntitiesWith(typeof(PinballPlayerComponent)).Single();
+        System.Numerics.Vector2 position = ball.GetGlobalPosition();
+        Assert.True(position.X > 100 && position.X < 200 && position.Y > 100 && position.Y < 520, $"ball at {position}");
+        Entity left = world.GetEntitiesWith(typeof(PinballFlipperComponent)).First(f => f.GetPinballFlipper().IsLeft);
+        Assert.NotEqual(15 * Calculator.DegToRad, left.GetPinballRotation().Angle);
     }
 }
