@@ -1,12 +1,15 @@
 using Bang;
 using Bang.Entities;
+using Bang.StateMachines;
 using Road.Components;
 using Road.Components.Pinball;
 using Road.Core;
+using Road.StateMachines;
 using Murder;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
+using Road.Assets.Save;
 using Road.Services;
 using Xunit;
 
@@ -85,5 +88,25 @@ public class ComputerAndTravelTests
         Assert.True(position.X > 100 && position.X < 200 && position.Y > 100 && position.Y < 520, $"ball at {position}");
         Entity left = world.GetEntitiesWith(typeof(PinballFlipperComponent)).First(f => f.GetPinballFlipper().IsLeft);
         Assert.NotEqual(15 * Calculator.DegToRad, left.GetPinballRotation().Angle);
+    }
+
+    [Fact]
+    public void BarducFromTheComputerIsLostByGivingUpAndWonOnTheTrackerThenLeftForTheDesktop()
+    {
+        // The Barduc icon, New game on Easy; at the player's turn the pause menu's Give up, the result screen; a second
+        // game is won with the game's own command; then Exit.
+        string printed = Play.Run(ToComputer + "E\nwait 400\nDown Down Down Down Down\nwait 5\nEnter\nwait 100\n" +
+            "Enter\nwait 100\nEnter\nwait 1500\nP\nwait 30\nDown\nwait 5\nEnter\nwait 300\nEnter\nwait 300\n" +
+            "Enter\nwait 100\nEnter\nwait 600\n/barducwin\nwait 300\nEnter\nwait 300\nDown\nwait 20\nEnter\nwait 200\n");
+
+        Assert.Contains("[screen] Give up", printed);
+        int lost = printed.IndexOf("[log] Enemy won in Barduc!");
+        Assert.True(lost >= 0 && printed.IndexOf("[log] Fiona won in Barduc!") > lost);
+        Assert.Equal(1, ((RoadSaveDataTracker)Game.Data.Tracker!).DemoBlackboard!.Barduc_WonLearner);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Empty(world.GetEntitiesWith(typeof(BarducManagerComponent)));
+        ComputerStateMachine computer = world.GetEntitiesWith(typeof(IStateMachineComponent))
+            .Select(e => e.TryGetComponent(out IStateMachineComponent? c) ? c.Machine : null).OfType<ComputerStateMachine>().Single();
+        Assert.False(computer.Busy);
     }
 }
