@@ -1,0 +1,112 @@
+using Bang;
+using Bang.Entities;
+using Bang.StateMachines;
+using Road.Components;
+using Road.Components.Pinball;
+using Road.Core;
+using Road.StateMachines;
+using Murder;
+using Murder.Services;
+using Murder.Utilities;
+using Road.Assets;
+using Road.Assets.Save;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+/// <summary>The home computer, a break, Barduc, travel between worlds and the pinball table, played from a new game.</summary>
+[Collection("Game")]
+public class ComputerAndTravelTests
+{
+    /// <summary>From the new game's spawn: up to the row of the computer and the porch, then left until it faces the computer.</summary>
+    private const string ToComputer = Play.NewGame + "hold W 40\nhold A 278\nwait 10\n";
+
+    [Fact]
+    public void TheComputerReadsMailPaysTheMortgageAndShutsDownBackToTheApartment()
+    {
+        // Boot, then Email: open the bank's mail and hold Submit on its button; Mortgage: pay the minimum; Shut down.
+        string printed = Play.Run(ToComputer + "E\nwait 400\n" +
+            "Enter\nwait 30\nEnter\nwait 10\nhold Enter 70\nwait 10\nEscape\nwait 30\nEscape\nwait 30\n" +
+            "/money 1000\nDown\nwait 5\nEnter\nwait 30\nEnter\nwait 5\nEnter\nwait 30\nEnter\nwait 30\n" +
+            "Down Down Down Down Down\nwait 5\nEnter\nwait 30\nEnter\nwait 300\n");
+
+        Assert.Contains("[screen] Claimed", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Single(save.EmailsRead);
+        Assert.Single(save.MortgagePaymentsPaid);
+        Assert.True(save.TotalAmountPaidForMortgage > 0);
+        Assert.Equal(10 + 50 + 1000 - save.TotalAmountPaidForMortgage, save.GoldPoints);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, world.Guid());
+    }
+
+    [Fact]
+    public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
+    {
+        // Tired, at the kitchen table: the first activity (a nap) is chosen with Submit and confirmed.
+        string printed = Play.Run(Play.NewGame + "/stamina 0.2\nhold W 67\nhold A 302\nwait 10\nE\nwait 90\nEnter\nwait 10\nEnter\nwait 400\n");
+
+        Assert.Contains("[log] Taking a break of Take a nap at ", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(save.MaxStaminaWithModifiers, save.Stamina);
+        Assert.Equal(TimeSlot.Night, save.Time.Slot);
+        Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single(e => e.GetBreakActivityId().Id == BreakActivityLocationId.MealTable);
+        Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
+    }
+
+    [Fact]
+    public void APathLeadsToTheOutskirtsAndBackAndTheTeleporterTakesThePlayerThere()
+    {
+        // The path on the apartment's west edge, the outskirts' teleporter (its pad is now known), the path back,
+        // then the apartment's teleporter: the second place on its map, confirmed with Yes.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\n" +
+            "hold D 49\nhold W 45\nwait 10\nE\nwait 120\nEscape\nwait 60\nhold S 42\nhold A 90\nwait 200\n" +
+            "hold D 16\nhold W 47\nwait 10\nE\nwait 120\nDown\nwait 10\nEnter\nwait 30\nEnter\nwait 700\n");
+
+        Assert.Equal(2, printed.Split("[log] World 'Outskirts' created").Length - 1);
+        Assert.Contains("[screen] Choose \"Glimmering Forest\"?", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().OutskirtsWorld, world.Guid());
+        Assert.Contains(MapPlaces.World_Village, SaveServices.GetOrCreateSave().UnlockedTeleporters);
+        Assert.Contains(MapPlaces.World_Forest, SaveServices.GetOrCreateSave().UnlockedTeleporters);
+        System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        Assert.True(System.Numerics.Vector2.Distance(position, new(60, -80)) < 2, $"player at {position}");
+    }
+
+    [Fact]
+    public void TheArcadeIsOpenInTheAfternoonAndOnItsPinballTableTheBallBouncesAndTheFlipperSwings()
+    {
+        // Through the path to the outskirts, down through the open arcade door to the table. Five seconds
+        // of falling would take the ball far past the floor without a bounce; then the left flipper is held.
+        Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\nhold D 49\nhold S 60\nwait 300\nhold Left 10\n");
+
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal("Pinball", Game.Data.GetAsset<Murder.Assets.WorldAsset>(world.Guid()).Name);
+        Entity ball = world.GetEntitiesWith(typeof(PinballPlayerComponent)).Single();
+        System.Numerics.Vector2 position = ball.GetGlobalPosition();
+        Assert.True(position.X > 100 && position.X < 200 && position.Y > 100 && position.Y < 520, $"ball at {position}");
+        Entity left = world.GetEntitiesWith(typeof(PinballFlipperComponent)).First(f => f.GetPinballFlipper().IsLeft);
+        Assert.NotEqual(15 * Calculator.DegToRad, left.GetPinballRotation().Angle);
+    }
+
+    [Fact]
+    public void BarducFromTheComputerIsLostByGivingUpAndWonOnTheTrackerThenLeftForTheDesktop()
+    {
+        // The Barduc icon, New game on Easy; at the player's turn the pause menu's Give up, the result screen; a second
+        // game is won with the game's own command; then Exit.
+        string printed = Play.Run(ToComputer + "E\nwait 400\nDown Down Down Down Down\nwait 5\nEnter\nwait 100\n" +
+            "Enter\nwait 100\nEnter\nwait 1500\nP\nwait 30\nDown\nwait 5\nEnter\nwait 300\nEnter\nwait 300\n" +
+            "Enter\nwait 100\nEnter\nwait 600\n/barducwin\nwait 300\nEnter\nwait 300\nDown\nwait 20\nEnter\nwait 200\n");
+
+        Assert.Contains("[screen] Give up", printed);
+        int lost = printed.IndexOf("[log] Enemy won in Barduc!");
+        Assert.True(lost >= 0 && printed.IndexOf("[log] Fiona won in Barduc!") > lost);
+        Assert.Equal(1, ((RoadSaveDataTracker)Game.Data.Tracker!).DemoBlackboard!.Barduc_WonLearner);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Empty(world.GetEntitiesWith(typeof(BarducManagerComponent)));
+        ComputerStateMachine computer = world.GetEntitiesWith(typeof(IStateMachineComponent))
+            .Select(e => e.TryGetComponent(out IStateMachineComponent? c) ? c.Machine : null).OfType<ComputerStateMachine>().Single();
+        Assert.False(computer.Busy);
+    }
+}
