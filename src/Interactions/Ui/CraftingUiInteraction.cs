@@ -348,8 +348,12 @@ public readonly struct CraftingUiInteraction : IInteraction
         save.MakeRecipe(recipe.Guid);
         
         // Ingredients are spent before the output kind is checked, so when the default branch is
-        // hit they are still consumed and nothing is started.
-        ItemServices.SpendRecipe(world, recipe, chestInfo);
+        // hit they are still consumed and nothing is started. A building is paid for by its
+        // blueprint, once it is placed.
+        if (!recipe.IsBuilding)
+        {
+            ItemServices.SpendRecipe(world, recipe, chestInfo);
+        }
         var customSounds = workbench.TryGetEventListener()?.Events;
         var outputInfo = recipe.Output.Info;
         switch (outputInfo.Kind)

@@ -58,6 +58,13 @@ namespace Murder.Assets
                 if (!kept.Contains(id) && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
             }
             foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
+
+            // It is a new collider now: those that touched it find it again, and both hear it come in.
+            foreach (Entity other in world.GetEntitiesWith(typeof(Murder.Components.CollisionCacheComponent)))
+            {
+                var cache = other.GetComponent<Murder.Components.CollisionCacheComponent>().CollidingWith;
+                if (cache.Contains(entity.EntityId)) other.AddOrReplaceComponent(new Murder.Components.CollisionCacheComponent(cache.Remove(entity.EntityId)));
+            }
         }
     }
 
