@@ -32,11 +32,15 @@ namespace Murder.Assets
         public ImmutableArray<IComponent> Components { get; init; } = ImmutableArray<IComponent>.Empty;
         public ImmutableArray<PrefabAsset> Children { get; init; } = ImmutableArray<PrefabAsset>.Empty;
 
+        /// <summary>Whether the entity starts deactivated, until the game activates it (such as a hit box).</summary>
+        public bool Deactivated { get; init; }
+
         /// <summary>Adds an entity with this prefab's components and, under their names, its children.</summary>
         public Entity CreateAndFetch(World world)
         {
             Entity entity = world.AddEntity(Components.ToArray());
             foreach (PrefabAsset child in Children) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
+            if (Deactivated) entity.Deactivate();
             return entity;
         }
 

@@ -262,7 +262,7 @@ namespace Murder.Systems
     /// Finds which colliders overlap, keeps each one's list in its <see cref="CollisionCacheComponent"/> and sends it an
     /// <see cref="Messages.Physics.OnCollisionMessage"/> for each entity that came in (Enter) or went away (Exit) since
     /// that list, which is how triggers know who is inside, then an <see cref="Messages.AfterMessage"/>. Colliders on layer none and pairs of two solid colliders never
-    /// collide, nor do an entity and its children; a deactivated one touches nothing.
+    /// collide, nor do an entity and its children.
     /// </summary>
     [Filter(typeof(ColliderComponent), typeof(PositionComponent))]
     public class CollisionSystem : IFixedUpdateSystem
@@ -288,9 +288,6 @@ namespace Murder.Systems
                     (touching.TryGetValue(b.Entity.EntityId, out var ofB) ? ofB : touching[b.Entity.EntityId] = new()).Add(a.Entity.EntityId);
                 }
             }
-
-            // A deactivated entity touches nothing: it forgets whom it touched, so once active again it hears them come.
-            foreach (Entity e in context.World.GetAllDeactivatedEntities()) e.RemoveCollisionCache();
 
             // Each entity's cache says whom it touched: it hears who left and who came.
             HashSet<Entity> tracked = [.. context.Entities, .. context.World.GetEntitiesWith(typeof(CollisionCacheComponent))];
