@@ -104,8 +104,8 @@ public class Camera2D
 
     /// <summary>The area the camera sees, in world coordinates.</summary>
     public Rectangle Bounds => new(_position.X, _position.Y, Width, Height);
-    /// <summary>The area the camera sees, in screen coordinates.</summary>
-    public Rectangle SafeBounds => new(0, 0, Width, Height);
+    /// <summary>The area the camera sees, in world coordinates: what is on screen, and what a screen-wide shape on the camera's batches covers.</summary>
+    public Rectangle SafeBounds => Bounds;
     public Vector2 Center => _position + new Vector2(Width, Height) / 2f;
 
     public Camera2D(int width, int height) { Width = width; Height = height; }
