@@ -562,6 +562,7 @@ public static partial class ItemServices
             EquipmentSlot.Armour_Hat => true,
             EquipmentSlot.Armour_Chest => true,
             EquipmentSlot.Armour_Boots => true,
+            EquipmentSlot.Sword => true,
             _ => false
         };
     }

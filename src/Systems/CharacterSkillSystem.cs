@@ -40,16 +40,16 @@ namespace Road.Systems
                 return;
             }
 
-            // The player's "Sword" child swings on an interact.
-            if (slot == Core.Inventory.EquipmentSlot.Sword && entity.TryFetchChild("Sword") is Entity sword)
-            {
-                sword.SendInteractMessage();
-                return;
-            }
-
             RoadSaveData save = SaveServices.GetOrCreateSave();
             if (save.TryGetSkillAt(slot) is not Core.Skills.CharacterSkill skill)
             {
+                return;
+            }
+
+            // The player's "Sword" child swings on an interact, once a sword is equipped.
+            if (slot == Core.Inventory.EquipmentSlot.Sword && entity.TryFetchChild("Sword") is Entity sword)
+            {
+                sword.SendInteractMessage();
                 return;
             }
 
