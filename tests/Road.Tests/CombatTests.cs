@@ -40,13 +40,14 @@ public class CombatTests
     }
 
     [Fact]
-    public void ALaterDeathEndsTheDayWithItsSummaryAndRespawnsTheNextDay()
+    public void ALaterDeathEndsTheDayWithItsSummaryAndRespawnsTheNextDayEachTime()
     {
-        string printed = Play.Run(Play.NewGame + "/blackboard TotalOfDeaths 1\n/suicide\nwait 900\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
+        const string die = "/suicide\nwait 900\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n";
+        string printed = Play.Run(Play.NewGame + "/blackboard TotalOfDeaths 1\n" + die + die);
 
         var save = SaveServices.GetOrCreateSave();
-        Assert.Equal(2, save.Time.Day);
-        Assert.Equal([1], save.Deaths);
+        Assert.Equal(3, save.Time.Day);
+        Assert.Equal([1, 2], save.Deaths);
         World world = Game.Instance.ActiveScene!.World!;
         Assert.Equal(LibraryServices.GetRoadLibrary().RespawnWorld, world.Guid());
         Assert.Contains("[log] World 'Apartment' created from the save", printed);

@@ -370,7 +370,8 @@ namespace Murder.Components
         public FadeWhenInCutsceneComponent TrackAlpha(float alpha) => new(Duration, alpha);
     }
 
-    /// <summary>Fades the whole screen in or out.</summary>
+    /// <summary>Fades the whole screen in or out; a fade of the moment, so its entity is not saved.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct FadeScreenComponent : IComponent
     {
         public readonly FadeType Fade { get; init; }

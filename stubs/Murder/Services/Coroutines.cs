@@ -81,7 +81,8 @@ namespace Murder.Services
         }
     }
 
-    /// <summary>State machine with a single state: the routine it was given.</summary>
+    /// <summary>State machine with a single state: the routine it was given. Code is never saved, so neither is its entity.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public class CoroutineStateMachine : StateMachine
     {
         private readonly IEnumerator<Wait> _routine;
