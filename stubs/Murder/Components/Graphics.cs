@@ -428,6 +428,8 @@ namespace Murder.Components
         public DisableSceneTransitionEffectsComponent(Vector2 overrideCameraPosition) { OverrideCameraPosition = overrideCameraPosition; CleanUpAnyPendingOnes = true; }
     }
 
+    /// <summary>Tracks the window of this run; the world makes it at start, so its entity is not saved.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct WindowRefreshTrackerComponent : IComponent { }
 
     public readonly struct CameraFollowComponent : IComponent
