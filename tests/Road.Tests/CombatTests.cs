@@ -27,16 +27,18 @@ public class CombatTests
     }
 
     [Fact]
-    public void HurtHealAndGodmodeChangeWhatThePlayerReceives()
+    public void HurtHealGodmodeAndKillChangeWhatThePlayerAndTheEnemyReceive()
     {
         string printed = Play.Run(Play.NewGame + "/heal 12\n/hurt 3\nwait 30\n/godmode\n/hurt 3\nwait 30\n");
         Assert.Equal(9, SaveServices.GetOrCreateSave().Health);
         Assert.Contains("[/godmode] Player will no longer receive damage.", printed);
 
-        // Without godmode the enemy's hits land, 2 damage each.
-        Play.Run(Play.NewGame + "/heal 12\n" + WalkToTheEnemy);
+        // Without godmode the enemy's hits land, 2 damage each; /kill takes what is on screen but the player.
+        printed = Play.Run(Play.NewGame + "/heal 12\n" + WalkToTheEnemy + "/kill\nwait 10\n");
         int health = SaveServices.GetOrCreateSave().Health;
         Assert.True(health < 12 && (12 - health) % 2 == 0, $"health {health}");
+        Assert.Contains("[/kill] Successfully commited murder.", printed);
+        Assert.Empty(Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(IsEnemyComponent)));
     }
 
     [Fact]
