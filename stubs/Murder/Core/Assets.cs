@@ -32,12 +32,16 @@ namespace Murder.Assets
         public ImmutableArray<IComponent> Components { get; init; } = ImmutableArray<IComponent>.Empty;
         public ImmutableArray<PrefabAsset> Children { get; init; } = ImmutableArray<PrefabAsset>.Empty;
 
+        /// <summary>Whether the entity starts deactivated, until the game activates it (such as a hit box).</summary>
+        public bool Deactivated { get; init; }
+
         /// <summary>Adds an entity with this prefab's components and, under their names, its children.</summary>
         public Entity CreateAndFetch(World world)
         {
             // Each entity gets its own state machine: the prefab's is a template, copied with its data.
             Entity entity = world.AddEntity(Components.Select(c => c is Bang.StateMachines.IStateMachineComponent ? Murder.Serialization.SerializationHelper.DeepCopy(c) : c).ToArray());
             foreach (PrefabAsset child in Children) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
+            if (Deactivated) entity.Deactivate();
             return entity;
         }
 

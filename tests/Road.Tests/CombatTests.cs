@@ -1,0 +1,58 @@
+using Bang;
+using Murder;
+using Murder.Services;
+using Road.Components.Interactions;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+[Collection("Game")]
+public class CombatTests
+{
+    /// <summary>Walks east from the start over the sword on the floor, and waits for the enemy that sees the player there.</summary>
+    private const string WalkToTheEnemy = "hold D 1010\nwait 150\n";
+
+    [Fact]
+    public void ThePickedUpSwordKillsTheEnemyThatHurtThePlayer()
+    {
+        string printed = Play.Run(Play.NewGame + WalkToTheEnemy + string.Concat(Enumerable.Repeat("J\nwait 50\n", 8)));
+
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Empty(world.GetEntitiesWith(typeof(IsEnemyComponent)));
+        Assert.Contains("[log] Journey log: Kill", printed);
+        var save = SaveServices.GetOrCreateSave();
+        Assert.Equal(1, save.GetItemQuantity(LibraryServices.GetRoadLibrary().Sword));
+        Assert.InRange(save.Health, 1, save.MaxHealthWithModifier - 2);
+    }
+
+    [Fact]
+    public void HurtHealGodmodeAndKillChangeWhatThePlayerAndTheEnemyReceive()
+    {
+        string printed = Play.Run(Play.NewGame + "/heal 12\n/hurt 3\nwait 30\n/godmode\n/hurt 3\nwait 30\n");
+        Assert.Equal(9, SaveServices.GetOrCreateSave().Health);
+        Assert.Contains("[/godmode] Player will no longer receive damage.", printed);
+
+        // Without godmode the enemy's hits land, 2 damage each; /kill takes what is on screen but the player.
+        printed = Play.Run(Play.NewGame + "/heal 12\n" + WalkToTheEnemy + "/kill\nwait 10\n");
+        int health = SaveServices.GetOrCreateSave().Health;
+        Assert.True(health < 12 && (12 - health) % 2 == 0, $"health {health}");
+        Assert.Contains("[/kill] Successfully commited murder.", printed);
+        Assert.Empty(Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(IsEnemyComponent)));
+    }
+
+    [Fact]
+    public void ALaterDeathEndsTheDayWithItsSummaryAndRespawnsTheNextDayEachTime()
+    {
+        const string die = "/suicide\nwait 900\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n";
+        string printed = Play.Run(Play.NewGame + "/blackboard TotalOfDeaths 1\n" + die + die);
+
+        var save = SaveServices.GetOrCreateSave();
+        Assert.Equal(3, save.Time.Day);
+        Assert.Equal([1, 2], save.Deaths);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().RespawnWorld, world.Guid());
+        Assert.Contains("[log] World 'Apartment' created from the save", printed);
+        Assert.True(world.GetUniqueEntityPlayer().IsActive);
+    }
+}
