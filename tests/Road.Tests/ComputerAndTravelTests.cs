@@ -44,9 +44,10 @@ public class ComputerAndTravelTests
     [Fact]
     public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
     {
-        // Tired, at the kitchen table: the first activity (a nap) is chosen with Submit and confirmed.
+        // Tired, at the kitchen table: the menu lists its activities; the first (a nap) is chosen with Submit and confirmed.
         string printed = Play.Run(Play.NewGame + "/stamina 0.2\nhold W 67\nhold A 302\nwait 10\nE\nwait 90\nEnter\nwait 10\nEnter\nwait 400\n");
 
+        Assert.Contains(Play.Screens(printed), screen => screen.Contains("Take a nap") && screen.Contains("Drink some tea"));
         Assert.Contains("[log] Taking a break of Take a nap at ", printed);
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Equal(save.MaxStaminaWithModifiers, save.Stamina);

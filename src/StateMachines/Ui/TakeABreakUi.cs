@@ -101,8 +101,41 @@ public partial class TakeABreakUi : StateMachine
         _modalFreeze ??= new FreezeForCutscene(World);
 
         _start = Game.NowUnscaled;
+        Entity.SetCustomDraw(Draw);
 
         yield return GoTo(MenuUpdate);
+    }
+
+    /// <summary>
+    /// The screen fades in; then the location's activities are listed under its category, the selected one lit, and
+    /// the confirmation box shows while it is asked.
+    /// </summary>
+    private void Draw(RenderContext render)
+    {
+        DrawFadeout(render);
+        if (_menu.Length == 0)
+        {
+            return;
+        }
+
+        Point position = new(render.Camera.Width / 2 - 80, 40);
+        if (_categoryName is not null)
+        {
+            render.UiBatch.DrawText((int)RoadFonts.PixelFont, _categoryName, position, new DrawInfo(Road.Core.Palette.Colors[4], 0.9f));
+        }
+
+        // The last option is the unselectable one at the bottom.
+        for (int i = 0; i < _menu.Length - 1; i++)
+        {
+            render.UiBatch.DrawText((int)RoadFonts.PixelFont, _menu.Options[i].Text, position + new Point(8, (i + 1) * _activitiesHeight),
+                new DrawInfo(Road.Core.Palette.Colors[i == _menu.Selection ? 4 : 2], 0.9f));
+        }
+
+        if (_showConfirmation)
+        {
+            DrawConfirmBox(render, new IntRectangle(position + new Point(0, (_menu.Length + 1) * _activitiesHeight), new Point(160, 34)),
+                Calculator.ClampTime(Game.NowUnscaled - _showConfirmationStart, 0.25f));
+        }
     }
 
     private IEnumerator<Wait> MenuUpdate()
