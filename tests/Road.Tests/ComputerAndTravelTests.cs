@@ -52,7 +52,7 @@ public class ComputerAndTravelTests
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Equal(save.MaxStaminaWithModifiers, save.Stamina);
         Assert.Equal(TimeSlot.Night, save.Time.Slot);
-        Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single();
+        Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single(e => e.GetBreakActivityId().Id == BreakActivityLocationId.MealTable);
         Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
     }
 

@@ -58,6 +58,13 @@ namespace Murder.Assets
                 if (!kept.Contains(id) && c is not PositionComponent && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
             }
             foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
+
+            // It is a new collider now: those that touched it find it again, and both hear it come in.
+            foreach (Entity other in world.GetEntitiesWith(typeof(Murder.Components.CollisionCacheComponent)))
+            {
+                var cache = other.GetComponent<Murder.Components.CollisionCacheComponent>().CollidingWith;
+                if (cache.Contains(entity.EntityId)) other.AddOrReplaceComponent(new Murder.Components.CollisionCacheComponent(cache.Remove(entity.EntityId)));
+            }
         }
     }
 
@@ -88,6 +95,10 @@ namespace Murder.Assets
             MonoWorld world = new(systems, camera, worldGuid ?? Guid, lookup);
             foreach (PrefabAsset p in Instances)
                 if (skip?.Contains(p.Guid) != true) world.InstancesToEntities[p.Guid] = p.Create(world);
+            // The world knows which entity each instance of its asset became.
+            world.AddEntity(new Murder.Components.InstanceToEntityLookupComponent(world.InstancesToEntities.ToImmutableDictionary()));
+            // And it hears the save's facts change.
+            world.AddEntity(new Murder.Components.RuleWatcherComponent());
             // Targets named by instance become targets by entity id.
             foreach (Entity e in world.GetEntitiesWith(typeof(Murder.Components.GuidToIdTargetCollectionComponent)))
                 e.AddOrReplaceComponent(new Murder.Components.IdTargetCollectionComponent(e.GetComponent<Murder.Components.GuidToIdTargetCollectionComponent>().Collection

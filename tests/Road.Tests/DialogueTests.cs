@@ -1,0 +1,77 @@
+using Bang;
+using Bang.Entities;
+using Murder;
+using Murder.Utilities;
+using Road.Assets;
+using Road.Core;
+using Road.Services;
+using Xunit;
+
+namespace Road.Tests;
+
+[Collection("Game")]
+public class DialogueTests
+{
+    // From where the new game starts, the sign stands 100 units up and Edgar's bench 180 up.
+    private const string ReadSign = "hold W 60\nwait 30\nE\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\n";
+    private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 120\nEnter\nwait 60\n";
+
+    private static readonly Guid SayHiToEdgar = new("e440da97-1161-454e-ac1a-866f36e2e166");
+    private static readonly Guid Newspaper = new("7f067feb-b347-4c45-98e2-9c76d17e4932");
+
+    private static string[] Lines(string printed) => Play.Screens(printed).SelectMany(s => s).ToArray();
+
+    [Fact]
+    public void TheSignAndEdgarTalkAndTheChoicePickedLeadsOn()
+    {
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "Down\nwait 10\nhold Enter 50\nwait 120\n"));
+
+        Assert.Contains("Welcome to the island.", lines);
+        Assert.Contains("The village is to the north.", lines);
+        Assert.Contains("Morning! Have you read the paper today?", lines);
+        Assert.Contains("Not yet", lines);
+        // Down moved the choice to "Not yet".
+        Assert.Contains("Bring me one and I'll read it to you.", lines);
+        Assert.DoesNotContain("Then you know the ferry is late again.", lines);
+    }
+
+    [Fact]
+    public void EdgarsRoutineBringsHimToHisBench()
+    {
+        Play.Run(Play.NewGame + "wait 180\n");
+
+        // No Edgar stands in the world: the scheduler's routine for the slot made him and walked him to its anchor.
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity edgar = NpcServices.FindEntityWithNpcId(world, NpcId.Edgar)!;
+        Assert.NotNull(edgar);
+        Assert.True(System.Numerics.Vector2.Distance(edgar.GetGlobalPosition(), new(0, -180)) < 8, $"Edgar at {edgar.GetGlobalPosition()}");
+    }
+
+    [Fact]
+    public void TheNewspaperGivenToEdgarPleasesHimAndKnowUnlocksHisName()
+    {
+        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction.
+        string printed = Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n");
+
+        Assert.Contains("Today's paper! Thank you!", Lines(printed));
+        Assert.Contains("[/know] Successfully met Edgar!", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.False(save.HasItem(Newspaper));
+        Assert.True(save.HasTalkedToNpc(NpcId.Edgar));
+        Assert.True(save.HasUnlockedNpcName(NpcId.Edgar));
+    }
+
+    [Fact]
+    public void TheSignGivesATaskThatSayingHiToEdgarCompletesAndHisQuestAdvances()
+    {
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "/quest edgar 2\nwait 10\n"));
+
+        // In reach of the sign, the interact tutorial is prompted; reading it adds the task.
+        Assert.Contains("<command_interact>", lines);
+        Assert.Contains("Say hi to Edgar", lines);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(ToDoServices.HasCompletedTodo(save, SayHiToEdgar));
+        Assert.Equal(1, save.GetNpcIdQuestProgress(NpcId.Edgar));
+    }
+}
