@@ -13,6 +13,8 @@ namespace Bang.Entities
     public class Entity
     {
         private readonly World _world;
+        /// <summary>The world the entity lives in.</summary>
+        internal World OwnerWorld => _world;
         private readonly Dictionary<int, IComponent> _components = new();
         private readonly Dictionary<int, IMessage> _messages = new();
         private readonly List<int> _children = new();

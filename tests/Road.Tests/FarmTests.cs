@@ -1,4 +1,7 @@
+using Bang;
+using Bang.Entities;
 using Murder;
+using Road.Components;
 using Road.Assets;
 using Road.Services;
 using Xunit;
@@ -10,6 +13,7 @@ public class FarmTests
 {
     private static readonly Guid TurnipSeeds = new("bbf570ea-d5db-465e-bec8-bc270b4aa0b7");
     private static readonly Guid Turnip = new("fcba4a10-e61c-4671-8e8e-1782deb1b50a");
+    private static readonly Guid Wool = new("5f1c5f8c-bc05-4b07-9b7c-085712d8b89e");
 
     [Fact]
     public void DigPlantGrowAndHarvestATurnip()
@@ -37,5 +41,17 @@ public class FarmTests
         Assert.Contains(Play.Screens(printed), s => s.Contains("Come back in a couple hours!"));
         Assert.DoesNotContain(Play.Screens(printed), s => s.Contains("A fish bites! Press now!"));
         Assert.Equal(1, SaveServices.GetOrCreateSave().GameplayBlackboard.TotalFishFailed);
+    }
+
+    [Fact]
+    public void TalkToTheSheepAndShearIt()
+    {
+        // Walk to the sheep, talk to it (Interact): its menu offers to shear; choose it and the wool flies to the player.
+        string printed = Play.Run(Play.NewGame + "hold S 80\nhold A 36\nwait 10\nE\nwait 120\nDown\nwait 10\nEnter\nwait 200\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Pet") && s.Contains("Shear") && s.Contains("Step away"));
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Wool));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.False(world.GetEntitiesWith(typeof(GenericNpcIdComponent)).Single().GetResources().HasResources);
     }
 }

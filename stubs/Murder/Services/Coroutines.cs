@@ -63,12 +63,11 @@ namespace Murder.Services
             return new Coroutine(e.EntityId);
         }
 
-        /// <summary>Runs <paramref name="routine"/> as the state machine of <paramref name="e"/>.</summary>
-        public static Coroutine RunCoroutine(this Entity e, IEnumerator<Wait> routine)
-        {
-            e.AddOrReplaceComponent(new StateMachineComponent<CoroutineStateMachine>(new CoroutineStateMachine(routine, destroyWhenDone: false)));
-            return new Coroutine(e.EntityId);
-        }
+        /// <summary>
+        /// Runs <paramref name="routine"/> for <paramref name="e"/> on an entity of its own, as <see cref="RunCoroutine(World, IEnumerator{Wait}, CoroutineFlags)"/>
+        /// does: the entity's own state machine stays as it is.
+        /// </summary>
+        public static Coroutine RunCoroutine(this Entity e, IEnumerator<Wait> routine) => e.OwnerWorld.RunCoroutine(routine);
 
         /// <summary>Calls <paramref name="action"/> once <paramref name="seconds"/> have passed.</summary>
         public static Coroutine FireAfter(this World world, float seconds, Action action, CoroutineFlags flags = CoroutineFlags.None) =>
