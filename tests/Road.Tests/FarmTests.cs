@@ -14,6 +14,7 @@ public class FarmTests
     private static readonly Guid TurnipSeeds = new("bbf570ea-d5db-465e-bec8-bc270b4aa0b7");
     private static readonly Guid Turnip = new("fcba4a10-e61c-4671-8e8e-1782deb1b50a");
     private static readonly Guid Wool = new("5f1c5f8c-bc05-4b07-9b7c-085712d8b89e");
+    private static readonly Guid Berry = new("0c697ff9-2af7-4ab6-ae8f-b95472b81b00");
 
     [Fact]
     public void DigPlantGrowAndHarvestATurnip()
@@ -53,5 +54,16 @@ public class FarmTests
         Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Wool));
         World world = Game.Instance.ActiveScene!.World!;
         Assert.False(world.GetEntitiesWith(typeof(GenericNpcIdComponent)).Single().GetResources().HasResources);
+    }
+
+    [Fact]
+    public void PickTheWildBerryBush()
+    {
+        // Walk to the bush and pick it (Interact): its berry flies to the player and the bush is left empty.
+        Play.Run(Play.NewGame + "hold S 60\nhold D 50\nwait 10\nE\nwait 200\n");
+
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Berry));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(HarvestState.Empty, world.GetEntitiesWith(typeof(CanBeHarvestedComponent)).Single().GetHarvestState().State);
     }
 }
