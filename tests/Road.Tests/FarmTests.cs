@@ -66,4 +66,15 @@ public class FarmTests
         World world = Game.Instance.ActiveScene!.World!;
         Assert.Equal(HarvestState.Empty, world.GetEntitiesWith(typeof(CanBeHarvestedComponent)).Single().GetHarvestState().State);
     }
+
+    [Fact]
+    public void TheBarnShowsItsStatusUntilClosed()
+    {
+        // Walk to the barn and open its status (Interact); before it is fixed it is out of order; Escape closes it.
+        string printed = Play.Run(Play.NewGame + "hold S 133\nhold A 55\nwait 10\nE\nwait 60\nEscape\nwait 60\n");
+
+        List<string[]> screens = Play.Screens(printed);
+        Assert.Contains(screens, s => s.Contains("is under maintenance"));
+        Assert.DoesNotContain("is under maintenance", screens[^1]);
+    }
 }
