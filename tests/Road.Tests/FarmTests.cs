@@ -1,5 +1,7 @@
 using Bang;
 using Bang.Entities;
+using Bang.StateMachines;
+using Road.StateMachines.Skills;
 using Murder;
 using Road.Components;
 using Road.Assets;
@@ -17,20 +19,24 @@ public class FarmTests
     private static readonly Guid Berry = new("0c697ff9-2af7-4ab6-ae8f-b95472b81b00");
 
     [Fact]
-    public void DigPlantGrowAndHarvestATurnip()
+    public void DigPlantWaterGrowAndHarvestATurnip()
     {
         string printed = Play.Run(Play.NewGame +
-            // Walk over the seeds to the shovel and take it; dig the grass in front (Attack).
+            // Walk over the watering can and the seeds to the shovel and take it; dig the grass in front (Attack).
             "hold S 66\nwait 10\nE\nwait 10\nhold S 30\nwait 10\nJ\nwait 60\n" +
             // Put the shovel back, come to the dug tile and plant the seed offered.
             "hold W 30\nwait 10\nE\nwait 10\nhold S 28\nwait 10\nE\nwait 30\nEnter\nwait 30\n" +
-            // A day of growth, step out and in, hold Interact to pick it; the turnip flies to the player.
-            "/grow 1\nhold W 12\nhold S 10\nwait 10\nhold E 60\nwait 300\n");
+            // Equip the watering can (the wheel, held G) and water the tile (UseItem); the can is put away when done.
+            "down G\nwait 10\nhold W 30\nup G\nwait 30\nF\nwait 240\n" +
+            // The next day the watered turnip is ripe: step out and in, hold Interact to pick it; it flies to the player.
+            "/day 2\nwait 60\nhold W 12\nhold S 10\nwait 10\nhold E 60\nwait 300\n");
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Contains(Play.Screens(printed), s => s.Contains("Turnip") && s.Contains("2"));
         Assert.Equal(1, save.GetItemQuantity(TurnipSeeds));
         Assert.Equal(1, save.GetItemQuantity(Turnip));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(StateMachineComponent<WateringCan>)), e => e.Components.Any(c => c is StateMachineComponent<WateringCan>));
     }
 
     [Fact]
