@@ -3,6 +3,8 @@ using Bang.Entities;
 using Bang.StateMachines;
 using Road.StateMachines.Skills;
 using Murder;
+using Murder.Components;
+using Murder.Utilities;
 using Road.Components;
 using Road.Assets;
 using Road.Services;
@@ -82,5 +84,25 @@ public class FarmTests
         List<string[]> screens = Play.Screens(printed);
         Assert.Contains(screens, s => s.Contains("is under maintenance"));
         Assert.DoesNotContain("is under maintenance", screens[^1]);
+    }
+
+    [Fact]
+    public void PickUpTheChickenAndPutItDown()
+    {
+        // Walk to the chicken and pick it up (Interact): the player holds it and carries it along.
+        const string pick = "hold S 210\nhold D 36\nwait 30\nE\nwait 360\nhold W 30\nwait 30\n";
+        Play.Run(Play.NewGame + pick);
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity chicken = world.GetEntitiesWith(typeof(AgentComponent)).Single(e => !e.HasPlayer());
+        Assert.Equal(chicken.EntityId, world.GetUniqueEntityPlayer().GetHoldingItem().Item);
+        Assert.True(chicken.GetGlobalPosition().Y < 280, $"chicken at {chicken.GetGlobalPosition()}");
+
+        // Interact again puts it down: it lands and can be picked up again.
+        Play.Run(Play.NewGame + pick + "E\nwait 300\n");
+        world = Game.Instance.ActiveScene!.World!;
+        chicken = world.GetEntitiesWith(typeof(AgentComponent)).Single(e => !e.HasPlayer());
+        Assert.False(world.GetUniqueEntityPlayer().HasHoldingItem());
+        Assert.Equal(0, chicken.GetVerticalPosition().Z);
+        Assert.False(chicken.TryFetchChild("Pickup")!.HasDisableInteractOnButtonPress());
     }
 }

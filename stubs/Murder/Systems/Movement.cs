@@ -192,6 +192,29 @@ namespace Murder.Systems
     }
 
     /// <summary>
+    /// Lets entities with gravity (<see cref="VerticalPositionComponent.HasGravity"/>) fall: their height above the ground
+    /// (Z) moves by their vertical velocity, which gravity lowers, until they land at 0 with no vertical velocity.
+    /// </summary>
+    [Filter(typeof(VerticalPositionComponent))]
+    public class VerticalPositionSystem : IFixedUpdateSystem
+    {
+        /// <summary>Units per second squared.</summary>
+        public const float Gravity = 400;
+
+        public void FixedUpdate(Context context)
+        {
+            foreach (Entity e in context.Entities)
+            {
+                VerticalPositionComponent v = e.GetVerticalPosition();
+                if (!v.HasGravity || (v.Z == 0 && v.ZVelocity == 0)) continue;
+                float zVelocity = v.ZVelocity - Gravity * Game.FixedDeltaTime;
+                float z = v.Z + zVelocity * Game.FixedDeltaTime;
+                e.SetVerticalPosition(z <= 0 ? new VerticalPositionComponent(0, 0, true) : new VerticalPositionComponent(z, zVelocity, true));
+            }
+        }
+    }
+
+    /// <summary>
     /// Moves entities by their <see cref="VelocityComponent"/> (units per second). An entity with a collider (of any layer) is
     /// stopped, axis by axis, by colliders and map tiles of its mask (<see cref="CustomCollisionMaskComponent"/>, else
     /// <see cref="CollisionLayersBase.SOLID"/>) that it was not already touching; its own family's colliders don't stop it.
