@@ -1,3 +1,8 @@
+using Murder;
+using Bang;
+using Murder.Services;
+using Murder.Utilities;
+using Bang.Entities;
 using Road.Core;
 using Road.Services;
 using Xunit;
@@ -7,6 +12,9 @@ namespace Road.Tests;
 [Collection("Game")]
 public class DayTests
 {
+    /// <summary>At night: walk right to the bed, interact, pick Sleep and confirm it.</summary>
+    private const string GoToBed = "/time 0.9\nhold D 272\nwait 20\nE\nwait 90\nEnter\nwait 30\nEnter\n";
+
     [Fact]
     public void EndingTheDayShowsTheSummaryAndWakesToTheNextMorning()
     {
@@ -22,5 +30,61 @@ public class DayTests
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal((2, TimeSlot.Morning), (save.Time.Day, save.Time.Slot));
         Assert.Equal((2, false), (save.GameplayBlackboard.Day, save.GameplayBlackboard.IsMidnight));
+    }
+
+    [Fact]
+    public void SleepingInBedAtNightSumsUpTheDayThenAdvancesIt()
+    {
+        // Past the prologue, a night in bed shows the day's summary (with the bank account) and moves to the next day.
+        string printed = Play.Run(Play.NewGame + "/blackboard StoryProgression 1\n" + GoToBed + "wait 600\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Bank Account") && s.Contains("$10") && s.Contains("0 xp"));
+        var save = SaveServices.GetOrCreateSave();
+        Assert.Equal((2, TimeSlot.Morning, true), (save.Time.Day, save.Time.Slot, save.GameplayBlackboard.ShouldWakeUp));
+    }
+
+    [Fact]
+    public void TheFirstNightInBedEndsTheDemo()
+    {
+        string printed = Play.Run(Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n");
+        // The end of the demo asks the next main menu (of this process) to show the unlock: the other tests start afresh.
+        RoadGame.ConsumeShowUnlockedDemoOnMainMenu();
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
+        Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
+        Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
+    }
+
+    [Fact]
+    public void RainSoaksThePlayerOutsideWhoThenWalksSlower()
+    {
+        // Walking up for 50 frames: 90 units a second, less the wet-from-rain buff's fifth; then the pause menu's status tab.
+        string printed = Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold W 50\nEscape\nwait 90\nRight\nwait 60\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Wet from rain") && s.Contains("-20% Speed"));
+
+        var save = SaveServices.GetOrCreateSave();
+        var library = LibraryServices.GetRoadLibrary();
+        Assert.Equal(0.6f, save.Raining);
+        // Leaving the world (the end of the script) dries the rain off to plain wet.
+        Assert.Equal((false, true), (save.UniqueModifiers.ContainsKey(library.Buffs.WetFromRain), save.UniqueModifiers.ContainsKey(library.Buffs.Wet)));
+        float y = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().Y;
+        Assert.InRange(y, -62, -58);
+    }
+
+    [Fact]
+    public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
+    {
+        // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar.
+        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nRight\nwait 60\nRight\nwait 60\n");
+
+        List<string[]> screens = Play.Screens(printed);
+        Assert.Contains(screens, s => s.Contains("Status") && s.Contains("Market day") && s.Contains("+10% Speed"));
+        Assert.Contains(screens, s => s.Contains("Calendar") && s.Contains("Tuesday") && s.Contains("Market day"));
+        var save = SaveServices.GetOrCreateSave();
+        // Unlocked by the board; the calendar tab, once seen, clears its notice.
+        Assert.Equal((true, false), (save.HasUnlockedCalendar, save.HasPendingCalendarNotification));
+        Guid marketDay = Game.Data.GetAllAssets().Values.Single(a => a.Name == "MarketDay" && a is Road.Assets.BuffAsset).Guid;
+        Assert.True(save.UniqueModifiers.ContainsKey(marketDay));
     }
 }
