@@ -118,19 +118,18 @@ namespace Murder.Interactions
 
         public void Interact(World world, Entity interactor, Entity? interacted)
         {
-            if (interacted is not null) CreateDialogueChild(world, interacted);
+            if (interacted is not null) CreateDialogueChild(world, interacted)?.SetStateMachine(new StateMachineComponent<Murder.StateMachines.DialogStateMachine>());
         }
 
         public static Entity? TryFetchDialogueChild(Entity? e) => e?.TryFetchChild(DIALOGUE_CHILD);
 
-        /// <summary>A child of <paramref name="interacted"/> that says its situation, or null when it has none.</summary>
+        /// <summary>A child of <paramref name="interacted"/> holding its situation (its caller starts the dialogue), or null when it has none.</summary>
         public static Entity? CreateDialogueChild(World world, Entity interacted)
         {
             if (interacted.TryGetSituation() is not SituationComponent situation) return null;
             TryFetchDialogueChild(interacted)?.Destroy();
 
             Entity dialogue = world.AddEntity(situation);
-            dialogue.SetStateMachine(new StateMachineComponent<Murder.StateMachines.DialogStateMachine>());
             interacted.AddChild(dialogue.EntityId, DIALOGUE_CHILD);
             return dialogue;
         }
