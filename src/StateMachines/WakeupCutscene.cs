@@ -87,6 +87,8 @@ public class WakeupCutscene : RoutineStateMachine
         // Runs on both branches, so the player always ends facing the way the bed faces.
         player.SetFacing(bed.GetFacing());
         Skip();
+        // Stopping finishes the wake-up (OnStopImpl), as the early stop in Go does.
+        yield return Stop();
     }
 
     protected void MakeSureScreenIsFadeOut(RenderContext render)

@@ -35,12 +35,18 @@ public class DayTests
     [Fact]
     public void SleepingInBedAtNightSumsUpTheDayThenAdvancesIt()
     {
-        // Past the prologue, a night in bed shows the day's summary (with the bank account) and moves to the next day.
-        string printed = Play.Run(Play.NewGame + "/blackboard StoryProgression 1\n" + GoToBed + "wait 600\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
+        // Past the prologue, a night in bed shows the day's summary (with the bank account) and moves to the next day;
+        // the apartment is loaded again, where the player wakes up by the bed.
+        string printed = Play.Run(Play.NewGame + "/blackboard StoryProgression 1\n" + GoToBed + "wait 600\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
 
-        Assert.Contains(Play.Screens(printed), s => s.Contains("Bank Account") && s.Contains("$10") && s.Contains("0 xp"));
+        List<string[]> screens = Play.Screens(printed);
+        int summary = screens.FindIndex(s => s.Contains("Bank Account") && s.Contains("$10") && s.Contains("0 xp"));
+        Assert.True(summary >= 0);
+        Assert.Contains(screens.Skip(summary), s => s.Contains("Morning already. A new day."));
         var save = SaveServices.GetOrCreateSave();
-        Assert.Equal((2, TimeSlot.Morning, true), (save.Time.Day, save.Time.Slot, save.GameplayBlackboard.ShouldWakeUp));
+        Assert.Equal((2, TimeSlot.Morning, false), (save.Time.Day, save.Time.Slot, save.GameplayBlackboard.ShouldWakeUp));
+        // In pajamas the wake-up is a crash: the bed (420, 0)'s "wake-crash" spot, 16 right and 8 down.
+        Assert.Equal(new System.Numerics.Vector2(436, 8), Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition());
     }
 
     [Fact]

@@ -350,6 +350,9 @@ public class SleepCutscene : CutsceneStateMachine
                 yield return Wait.NextFrame;
             }
 
+            // The next morning starts in this world loaded again from the save, where the wake-up cutscene wakes the player.
+            LevelServices.SwitchScene(World.Guid());
+
             Entity? computer = EntityServices.TryFindTarget(Entity, World, "Computer");
             computer?.RemoveMuteEvents();
 

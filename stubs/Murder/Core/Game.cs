@@ -436,8 +436,13 @@ namespace Murder.Core
             foreach (var (system, context, drawAs) in active)
             {
                 (system as IMurderRenderSystem)?.Draw(render, context);
-                if (drawAs is not null && drawAs.GetParameters()[0].ParameterType.IsInstanceOfType(render))
-                    drawAs.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
+                // A draw that makes a render target of its own needs the graphics device there isn't: it draws nothing.
+                try
+                {
+                    if (drawAs is not null && drawAs.GetParameters()[0].ParameterType.IsInstanceOfType(render))
+                        drawAs.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
+                }
+                catch (ArgumentNullException ex) when (ex.ParamName == "graphicsDevice") { }
             }
             foreach (Entity e in GetEntitiesWith(typeof(Murder.Components.CustomDrawComponent)))
             {
