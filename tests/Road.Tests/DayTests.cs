@@ -79,6 +79,21 @@ public class DayTests
     }
 
     [Fact]
+    public void ACupOfCoffeeSpeedsThePlayerUpForItsFewSeconds()
+    {
+        // The cup stands right of the notice board: drink it, look at the status tab, close it, let 5 seconds pass, look again.
+        const string Status = "Escape\nwait 90\nRight\nwait 60\n";
+        string printed = Play.Run(Play.NewGame + "hold D 364\nwait 20\nE\nwait 10\n" + Status + "Escape\nwait 300\n" + Status);
+
+        List<string[]> screens = Play.Screens(printed);
+        int buffed = screens.FindIndex(s => s.Contains("Coffee") && s.Contains("+10% Speed"));
+        Assert.True(buffed >= 0);
+        Assert.Contains(screens.Skip(buffed), s => s.Contains("Status") && s.Contains("No buffs"));
+        Guid coffee = Game.Data.GetAllAssets().Values.Single(a => a.Name == "Coffee" && a is Road.Assets.BuffAsset).Guid;
+        Assert.False(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(coffee));
+    }
+
+    [Fact]
     public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
     {
         // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar.
