@@ -919,8 +919,7 @@ public partial class OptionsStateMachine : StateMachine
                 }
                 else
                 {
-                    // Without vertical input there is nothing to fix up, so the frame ends here.
-                    yield return Wait.NextFrame;
+                    // Without vertical input there is nothing to fix up: the loop's own wait ends the frame.
                     continue;
                 }
 
