@@ -1,7 +1,10 @@
 using Bang;
 using Bang.Entities;
 using Murder;
+using Murder.Assets;
 using Murder.Assets.Localization;
+using Murder.Assets.Save;
+using Murder.Core;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
@@ -65,5 +68,33 @@ public class MenuAndSaveTests
         RoadGamePreferences read = RoadGame.Preferences;
         Assert.Equal(Game.Data.PickLanguage(LanguageId.English, 1), read.Language);
         Assert.False(read.SendCrashData);
+    }
+
+    [Fact]
+    public void AWorldSavedBehindTheDemoGateIsLoadedBackAfterARestart()
+    {
+        string folder = Play.NewFolder();
+        Play.Run(Play.NewGame + "/money 40\nhold D 30\n", folder);
+        Assert.False(Game.CanSave);
+
+        // The demo never writes saves: the test writes what the save path would (the world kept in the save, then the
+        // save and its worlds in its slot's folder).
+        Game.Data.SaveWorld((MonoWorld)Game.Instance.ActiveScene!.World!);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        string slot = SaveDataInfo.GetFullPackedSaveDirectory(save.SaveSlot, null);
+        Game.Data.FileManager.SaveSerialized(save, Path.Join(slot, "save.json"));
+        foreach (Guid saved in save.SavedWorlds.Values)
+            Game.Data.FileManager.SaveSerialized(Game.Data.GetAsset<WorldAsset>(saved), Path.Join(slot, "worlds", $"{saved}.json"));
+
+        // A new game (same save folder) loads that save and goes to its world, as the slots menu does.
+        using Game game = new(new RoadGame());
+        game.Begin();
+        Game.Instance.QueueWorldTransition(MurderSaveServices.LoadSaveAndFetchTargetWorld(save.SaveSlot)!.Value);
+        for (int i = 0; i < 5; i++) game.Step();
+
+        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, WorldShown);
+        Assert.Equal(50, SaveServices.GetOrCreateSave().GoldPoints);
+        Entity player = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer();
+        Assert.NotNull(player.TryFetchChild("Health"));
     }
 }

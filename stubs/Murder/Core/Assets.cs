@@ -45,7 +45,7 @@ namespace Murder.Assets
 
         /// <summary>
         /// Makes an existing entity this prefab: its components become the prefab's, then <paramref name="extra"/>; the
-        /// others are removed, but for those whose type is marked [KeepOnReplace].
+        /// others are removed, but for those whose type is marked [KeepOnReplace]. It gets the prefab's children it lacks.
         /// </summary>
         public void Replace(World world, Entity entity, params IComponent[] extra)
         {
@@ -57,6 +57,8 @@ namespace Murder.Assets
                 if (!kept.Contains(id) && !c.GetType().IsDefined(typeof(KeepOnReplaceAttribute), false)) entity.RemoveComponent(id);
             }
             foreach (IComponent c in components) entity.AddOrReplaceComponent(c, c.GetType());
+            foreach (PrefabAsset child in Children)
+                if (entity.TryFetchChild(child.Name) is null) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
         }
     }
 

@@ -277,7 +277,10 @@ namespace Murder.Data
             _activeSave.SavedWorlds[world.WorldAssetGuid] = saved.Guid;
         }
 
-        private static PrefabAsset Persist(MonoWorld world, Entity e, string? name, Guid guid) => new()
+        /// <summary>An entity with a component marked [OnlyPersistThisComponentForEntityOnSave] keeps only those components, and no children.</summary>
+        private static PrefabAsset Persist(MonoWorld world, Entity e, string? name, Guid guid) => OnlyPersisted(e) is { Length: > 0 } only
+            ? new() { Guid = guid, Name = name ?? string.Empty, Components = only.ToImmutableArray() }
+            : new()
         {
             Guid = guid,
             Name = name ?? string.Empty,
@@ -285,6 +288,9 @@ namespace Murder.Data
             Children = e.FetchChildrenWithNames.Where(kv => world.TryGetEntity(kv.Key) is Entity c && !c.IsDestroyed && Persists(c))
                 .Select(kv => Persist(world, world.GetEntity(kv.Key), kv.Value, Guid.NewGuid())).ToImmutableArray()
         };
+
+        private static IComponent[] OnlyPersisted(Entity e) =>
+            e.Components.Where(c => TypeOf(c).IsDefined(typeof(OnlyPersistThisComponentForEntityOnSaveAttribute), true)).ToArray();
 
         /// <summary>Whether <paramref name="c"/> holds a delegate (a custom draw, a callback): code, which no save keeps.</summary>
         private static bool HoldsCode(IComponent c) =>
