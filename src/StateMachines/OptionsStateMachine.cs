@@ -449,9 +449,16 @@ public partial class OptionsStateMachine : StateMachine
                     // Extra width is only kept for the Resolution row. The skip loop sets it again
                     // when that row gains focus.
                     _extraWidth = 0;
+                    // Where the menu opens, before a row is chosen, Left and Right change the tab:
+                    // the outer loop then rebuilds the rows.
+                    if (_optionsMenu.Index == 0 && Game.Input.GetAxis(InputAxis.Ui).PressedValue.X != 0)
+                    {
+                        _tabsMenu.MoveX(Game.Input.GetAxis(InputAxis.Ui).PressedValue.X);
+                        reset = true;
+                    }
                     // Volume rows respond to held Left or Right with key repeat. Toggles and
-                    // cycling settings respond to single presses.
-                    if (_optionsMenu.Options[_optionsMenu.Index].Float is not null)
+                    // cycling settings respond to single presses. Cancel closes from any row.
+                    else if (_optionsMenu.Options[_optionsMenu.Index].Float is not null && !Game.Input.Pressed(InputButtons.Cancel))
                     {
                         int direction = 0;
                         if (Game.Input.GetAxis(InputAxis.Ui).Tick.X < 0)

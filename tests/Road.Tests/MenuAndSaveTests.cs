@@ -59,14 +59,20 @@ public class MenuAndSaveTests
     public void OptionsChangedFromTheMainMenuAndThePauseMenuAreReadBackAtTheNextStart()
     {
         string folder = Play.NewFolder();
-        // Main menu > Options: the language; then a new game, Esc > System > Options: crash reports.
-        Play.Run("wait 300\nEnter\nwait 60\nDown Enter\nwait 60\nDown Down Enter\nwait 10\nEscape\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 120\n" +
-            "Escape\nwait 30\nLeft\nwait 30\nDown Enter\nwait 30\nDown Down Down Enter\nwait 10\n", folder);
+        const string options = "Down Enter\nwait 60\n", close = "Escape\nwait 60\n";
+        // Main menu > Options: the language (General tab), all volume (Sound tab), text speed (Gameplay tab); then a new
+        // game, Esc > System > Options: crash reports. Left and Right change the tab where the options open.
+        Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Enter\nwait 10\n" + close +
+            options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
+            options + "Left\nwait 5\nDown Down Down\nRight\nwait 10\n" + close +
+            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Enter\nwait 10\n", folder);
         Assert.True(File.Exists(Path.Join(folder, "Neverway", "preferences.json")));
 
         Play.Run("wait 1\n", folder);
         RoadGamePreferences read = RoadGame.Preferences;
         Assert.Equal(Game.Data.PickLanguage(LanguageId.English, 1), read.Language);
+        Assert.Equal(0.95f, read.AllVolume);
+        Assert.Equal(0.9f, read.TextSpeed);
         Assert.False(read.SendCrashData);
     }
 
