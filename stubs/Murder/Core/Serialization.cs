@@ -1,5 +1,6 @@
 // Stand-in for the engine's reading of game data with the game's serializer options (Murder.Serialization), written
 // from this game's calls: the game's options, plus what its asset files hold that they can't read alone.
+using System.Collections.Immutable;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -44,6 +45,9 @@ namespace Murder.Serialization
                     info.Properties.Add(property);
                 }
             }
+            // A default ImmutableArray (a list the data left out) is left out again: it has no items to write.
+            foreach (JsonPropertyInfo p in info.Properties.Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ImmutableArray<>)))
+                p.ShouldSerialize = (_, value) => !value!.Equals(Activator.CreateInstance(p.PropertyType));
             if (!(info.Type.IsInterface || info.Type.IsAbstract)) return;
             foreach (Type t in generics)
             {

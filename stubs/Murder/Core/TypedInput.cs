@@ -16,7 +16,8 @@ namespace Murder.Core.Input
     /// <see cref="Buttons"/> name; <c>+</c> joins keys pressed together) are pressed one after another, each down for
     /// a frame and up the next;</item>
     /// <item><c>hold key frames</c> keeps a key down for that many frames, then lets it up for one;</item>
-    /// <item><c>down key</c> keeps a key down through the lines that follow, until <c>up key</c>;</item>
+    /// <item><c>down key</c> (in lower case: <c>Down Enter</c> presses the keys Down and Enter) keeps a key down through
+    /// the lines that follow, until <c>up key</c>;</item>
     /// <item><c>wait frames</c> lets that many frames pass;</item>
     /// <item><c>mouse x y</c> puts the mouse cursor at that point of the screen, in game pixels;</item>
     /// <item><c>/command args</c> runs the game's command of that name on the active world and prints what it returns.</item>
@@ -109,10 +110,10 @@ namespace Murder.Core.Input
                     Plan(held, frames);
                     Plan([], 1);
                     return;
-                case "down" when words.Length == 2 && TryChord(words[1], out InputButton[]? kept):
+                case "down" when words[0] == "down" && words.Length == 2 && TryChord(words[1], out InputButton[]? kept):
                     _kept.UnionWith(kept);
                     return;
-                case "up" when words.Length == 2 && TryChord(words[1], out InputButton[]? released):
+                case "up" when words[0] == "up" && words.Length == 2 && TryChord(words[1], out InputButton[]? released):
                     _kept.ExceptWith(released);
                     return;
             }
