@@ -1,9 +1,14 @@
 using Bang;
 using Bang.Entities;
 using Murder;
+using Murder.Assets;
+using Murder.Assets.Localization;
+using Murder.Assets.Save;
+using Murder.Core;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
+using Road.Data;
 using Road.Services;
 using Xunit;
 
@@ -12,14 +17,90 @@ namespace Road.Tests;
 [Collection("Game")]
 public class MenuAndSaveTests
 {
+    private static Guid WorldShown => Game.Instance.ActiveScene!.World!.Guid();
+
     [Fact]
     public void NewGameOpensTheApartmentWhereThePlayerWalksWithTheMovementKeys()
     {
         Play.Run(Play.NewGame + "hold D 30\nhold S 20\n");
 
-        World world = Game.Instance.ActiveScene!.World!;
-        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, world.Guid());
-        System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, WorldShown);
+        System.Numerics.Vector2 position = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition();
         Assert.True(position.X > 20 && position.Y > 10, $"player at {position}");
+    }
+
+    [Fact]
+    public void EscOpensThePauseMenuItsTabsDrawAndSystemExitGoesBackToTheMainMenu()
+    {
+        string printed = Play.Run(Play.NewGame +
+            "Escape\nwait 30\nRight\nwait 30\nRight\nwait 30\n" +  // open: inventory, status, system
+            "Escape\nwait 30\n/money 5\n" +                         // closed: the world runs again
+            "Escape\nwait 30\nLeft\nwait 30\nDown Down Enter\nwait 30\nDown Enter\nwait 120\n");
+        List<string[]> screens = Play.Screens(printed);
+
+        int inventory = screens.FindIndex(s => s.Contains("Backpack"));
+        int status = screens.FindIndex(inventory, s => s.Contains("Status") && s.Contains("No buffs"));
+        int system = screens.FindIndex(status, s => s.Contains("Settings") && s.Contains("Resume") && s.Contains("Bank Account: $10"));
+        int closed = screens.FindIndex(system, s => !s.Contains("Resume"));
+        Assert.True(inventory >= 0 && status > inventory && system > status && closed > system);
+        Assert.Contains("[/money] Added $5. Total is 15", printed);
+        Assert.Contains(screens.Skip(closed), s => s.Contains("Exit the game") && s.Contains("Go back"));
+        Assert.Equal(LibraryServices.GetRoadLibrary().DemoAssets.MainMenu, WorldShown);
+    }
+
+    [Fact]
+    public void ExitFromTheMainMenuEndsTheGame()
+    {
+        Play.Run("wait 300\nEnter\nwait 60\nDown Down Enter\nwait 100000\n");
+        Assert.True(Game.Instance.FrameCount < 1000);
+    }
+
+    [Fact]
+    public void OptionsChangedFromTheMainMenuAndThePauseMenuAreReadBackAtTheNextStart()
+    {
+        string folder = Play.NewFolder();
+        const string options = "Down Enter\nwait 60\n", close = "Escape\nwait 60\n";
+        // Main menu > Options: the language (General tab), all volume (Sound tab), text speed (Gameplay tab); then a new
+        // game, Esc > System > Options: crash reports. Left and Right change the tab where the options open.
+        Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Enter\nwait 10\n" + close +
+            options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
+            options + "Left\nwait 5\nDown Down Down\nRight\nwait 10\n" + close +
+            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Enter\nwait 10\n", folder);
+        Assert.True(File.Exists(Path.Join(folder, "Neverway", "preferences.json")));
+
+        Play.Run("wait 1\n", folder);
+        RoadGamePreferences read = RoadGame.Preferences;
+        Assert.Equal(Game.Data.PickLanguage(LanguageId.English, 1), read.Language);
+        Assert.Equal(0.95f, read.AllVolume);
+        Assert.Equal(0.9f, read.TextSpeed);
+        Assert.False(read.SendCrashData);
+    }
+
+    [Fact]
+    public void AWorldSavedBehindTheDemoGateIsLoadedBackAfterARestart()
+    {
+        string folder = Play.NewFolder();
+        Play.Run(Play.NewGame + "/money 40\nhold D 30\n", folder);
+        Assert.False(Game.CanSave);
+
+        // The demo never writes saves: the test writes what the save path would (the world kept in the save, then the
+        // save and its worlds in its slot's folder).
+        Game.Data.SaveWorld((MonoWorld)Game.Instance.ActiveScene!.World!);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        string slot = SaveDataInfo.GetFullPackedSaveDirectory(save.SaveSlot, null);
+        Game.Data.FileManager.SaveSerialized(save, Path.Join(slot, "save.json"));
+        foreach (Guid saved in save.SavedWorlds.Values)
+            Game.Data.FileManager.SaveSerialized(Game.Data.GetAsset<WorldAsset>(saved), Path.Join(slot, "worlds", $"{saved}.json"));
+
+        // A new game (same save folder) loads that save and goes to its world, as the slots menu does.
+        using Game game = new(new RoadGame());
+        game.Begin();
+        Game.Instance.QueueWorldTransition(MurderSaveServices.LoadSaveAndFetchTargetWorld(save.SaveSlot)!.Value);
+        for (int i = 0; i < 5; i++) game.Step();
+
+        Assert.Equal(LibraryServices.GetRoadLibrary().ApartmentWorld, WorldShown);
+        Assert.Equal(50, SaveServices.GetOrCreateSave().GoldPoints);
+        Entity player = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer();
+        Assert.NotNull(player.TryFetchChild("Health"));
     }
 }
