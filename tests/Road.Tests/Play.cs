@@ -16,13 +16,16 @@ internal static class Play
     /// Runs <c>new Game(new RoadGame())</c> on the shipped data until the end of <paramref name="script"/>, with its saves
     /// and preferences in <paramref name="saveFolder"/> (a new folder when null), and returns what it printed.
     /// </summary>
-    public static string Run(string script, string? saveFolder = null)
+    public static string Run(string script, string? saveFolder = null) => Run(new StringReader(script), saveFolder);
+
+    /// <summary>As <see cref="Run(string, string?)"/>, with the script read from <paramref name="script"/>.</summary>
+    public static string Run(TextReader script, string? saveFolder = null)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", saveFolder ?? NewFolder());
         TextWriter console = Console.Out;
         StringWriter printed = new();
         Console.SetOut(printed);
-        Game game = new(new RoadGame()) { InputReader = new StringReader(script) };
+        Game game = new(new RoadGame()) { InputReader = script };
         try
         {
             game.Run();

@@ -129,9 +129,14 @@ namespace Murder.Services
 
         public static ScreenshotFeedbackData? TryGetGameplayScreenshot(string name) => null;
 
-        public static async Task<bool> SendSaveDataFeedbackAsync(FeedbackData data) =>
-            await FeedbackPost.PostAsync(Game.FeedbackUrl + "save", new { data.Name, data.Description, data.MachineId, data.Version,
-                Screenshots = data.Screenshots.OfType<ScreenshotFeedbackData>().ToArray(), Save = await CreateTemporarySaveAndZipAsync() });
+        /// <summary>
+        /// Delivered before it returns: the game goes on from the reply on its own thread, as its worlds are not
+        /// shared between threads (it adds the message to the player then).
+        /// </summary>
+        public static Task<bool> SendSaveDataFeedbackAsync(FeedbackData data) =>
+            Task.FromResult(FeedbackPost.PostAsync(Game.FeedbackUrl + "save", new { data.Name, data.Description, data.MachineId, data.Version,
+                Screenshots = data.Screenshots.OfType<ScreenshotFeedbackData>().ToArray(), Save = CreateTemporarySaveAndZipAsync().GetAwaiter().GetResult() })
+                .GetAwaiter().GetResult());
 
         public static Task<bool> SendFeedbackAsync(RawFeedbackData data) =>
             FeedbackPost.PostAsync(data.Url, new { data.Title, data.Description, data.Callstack, data.CrashLog, data.Version });
