@@ -1,4 +1,11 @@
+using Bang;
+using Bang.Entities;
+using Bang.StateMachines;
+using Road.StateMachines.Skills;
 using Murder;
+using Murder.Components;
+using Murder.Utilities;
+using Road.Components;
 using Road.Assets;
 using Road.Services;
 using Xunit;
@@ -10,22 +17,28 @@ public class FarmTests
 {
     private static readonly Guid TurnipSeeds = new("bbf570ea-d5db-465e-bec8-bc270b4aa0b7");
     private static readonly Guid Turnip = new("fcba4a10-e61c-4671-8e8e-1782deb1b50a");
+    private static readonly Guid Wool = new("5f1c5f8c-bc05-4b07-9b7c-085712d8b89e");
+    private static readonly Guid Berry = new("0c697ff9-2af7-4ab6-ae8f-b95472b81b00");
 
     [Fact]
-    public void DigPlantGrowAndHarvestATurnip()
+    public void DigPlantWaterGrowAndHarvestATurnip()
     {
         string printed = Play.Run(Play.NewGame +
-            // Walk over the seeds to the shovel and take it; dig the grass in front (Attack).
+            // Walk over the watering can and the seeds to the shovel and take it; dig the grass in front (Attack).
             "hold S 66\nwait 10\nE\nwait 10\nhold S 30\nwait 10\nJ\nwait 60\n" +
             // Put the shovel back, come to the dug tile and plant the seed offered.
             "hold W 30\nwait 10\nE\nwait 10\nhold S 28\nwait 10\nE\nwait 30\nEnter\nwait 30\n" +
-            // A day of growth, step out and in, hold Interact to pick it; the turnip flies to the player.
-            "/grow 1\nhold W 12\nhold S 10\nwait 10\nhold E 60\nwait 300\n");
+            // Equip the watering can (the wheel, held G) and water the tile (UseItem); the can is put away when done.
+            "down G\nwait 10\nhold W 30\nup G\nwait 30\nF\nwait 240\n" +
+            // The next day the watered turnip is ripe: step out and in, hold Interact to pick it; it flies to the player.
+            "/day 2\nwait 60\nhold W 12\nhold S 10\nwait 10\nhold E 60\nwait 300\n");
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Contains(Play.Screens(printed), s => s.Contains("Turnip") && s.Contains("2"));
         Assert.Equal(1, save.GetItemQuantity(TurnipSeeds));
         Assert.Equal(1, save.GetItemQuantity(Turnip));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(StateMachineComponent<WateringCan>)), e => e.Components.Any(c => c is StateMachineComponent<WateringCan>));
     }
 
     [Fact]
@@ -37,5 +50,59 @@ public class FarmTests
         Assert.Contains(Play.Screens(printed), s => s.Contains("Come back in a couple hours!"));
         Assert.DoesNotContain(Play.Screens(printed), s => s.Contains("A fish bites! Press now!"));
         Assert.Equal(1, SaveServices.GetOrCreateSave().GameplayBlackboard.TotalFishFailed);
+    }
+
+    [Fact]
+    public void TalkToTheSheepAndShearIt()
+    {
+        // Walk to the sheep, talk to it (Interact): its menu offers to shear; choose it and the wool flies to the player.
+        string printed = Play.Run(Play.NewGame + "hold S 80\nhold A 36\nwait 10\nE\nwait 120\nDown\nwait 10\nEnter\nwait 200\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Pet") && s.Contains("Shear") && s.Contains("Step away"));
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Wool));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.False(world.GetEntitiesWith(typeof(GenericNpcIdComponent)).Single().GetResources().HasResources);
+    }
+
+    [Fact]
+    public void PickTheWildBerryBush()
+    {
+        // Walk to the bush and pick it (Interact): its berry flies to the player and the bush is left empty.
+        Play.Run(Play.NewGame + "hold S 60\nhold D 50\nwait 10\nE\nwait 200\n");
+
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Berry));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(HarvestState.Empty, world.GetEntitiesWith(typeof(CanBeHarvestedComponent)).Single().GetHarvestState().State);
+    }
+
+    [Fact]
+    public void TheBarnShowsItsStatusUntilClosed()
+    {
+        // Walk to the barn and open its status (Interact); before it is fixed it is out of order; Escape closes it.
+        string printed = Play.Run(Play.NewGame + "hold S 133\nhold A 55\nwait 10\nE\nwait 60\nEscape\nwait 60\n");
+
+        List<string[]> screens = Play.Screens(printed);
+        Assert.Contains(screens, s => s.Contains("is under maintenance"));
+        Assert.DoesNotContain("is under maintenance", screens[^1]);
+    }
+
+    [Fact]
+    public void PickUpTheChickenAndPutItDown()
+    {
+        // Walk to the chicken and pick it up (Interact): the player holds it and carries it along.
+        const string pick = "hold S 210\nhold D 36\nwait 30\nE\nwait 360\nhold W 30\nwait 30\n";
+        Play.Run(Play.NewGame + pick);
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity chicken = world.GetEntitiesWith(typeof(AgentComponent)).Single(e => e.TryFetchChild("Pickup") is not null);
+        Assert.Equal(chicken.EntityId, world.GetUniqueEntityPlayer().GetHoldingItem().Item);
+        Assert.True(chicken.GetGlobalPosition().Y < 280, $"chicken at {chicken.GetGlobalPosition()}");
+
+        // Interact again puts it down: it lands and can be picked up again.
+        Play.Run(Play.NewGame + pick + "E\nwait 300\n");
+        world = Game.Instance.ActiveScene!.World!;
+        chicken = world.GetEntitiesWith(typeof(AgentComponent)).Single(e => e.TryFetchChild("Pickup") is not null);
+        Assert.False(world.GetUniqueEntityPlayer().HasHoldingItem());
+        Assert.Equal(0, chicken.GetVerticalPosition().Z);
+        Assert.False(chicken.TryFetchChild("Pickup")!.HasDisableInteractOnButtonPress());
     }
 }
