@@ -50,6 +50,7 @@ namespace Murder.Assets
         /// <summary>
         /// Makes an existing entity this prefab: its components become the prefab's, then <paramref name="extra"/>; the
         /// others are removed, but for those whose type is marked [KeepOnReplace] and the entity's place and targets in its world.
+        /// It gets the prefab's children it lacks.
         /// </summary>
         public void Replace(World world, Entity entity, params IComponent[] extra)
         {
@@ -69,6 +70,9 @@ namespace Murder.Assets
                 var cache = other.GetComponent<Murder.Components.CollisionCacheComponent>().CollidingWith;
                 if (cache.Contains(entity.EntityId)) other.AddOrReplaceComponent(new Murder.Components.CollisionCacheComponent(cache.Remove(entity.EntityId)));
             }
+
+            foreach (PrefabAsset child in Children)
+                if (entity.TryFetchChild(child.Name) is null) entity.AddChild(child.CreateAndFetch(world).EntityId, child.Name);
         }
     }
 
