@@ -94,12 +94,20 @@ public class ComputerAndTravelTests
     [Fact]
     public void BarducFromTheComputerIsLostByGivingUpAndWonOnTheTrackerThenLeftForTheDesktop()
     {
-        // The Barduc icon, New game on Easy; at the player's turn the pause menu's Give up, the result screen; a second
-        // game is won with the game's own command; then Exit.
+        // The Barduc icon, New game on Easy. At the player's turn, the herald under the cursor (1, 4) and each card of the
+        // hand in turn: up to (1, 3) (advance, charge), left (0, 4) (flank), (0, 2) (leap); a hand of strike and retreat
+        // alone restocks (Down out of the board, Enter). Once a move is played the rest falls in the AI's turn.
+        const string cells = "Up Enter Left Down Enter Up Up Enter\nwait 3\n";
+        string move = "Enter\nwait 3\nEnter\nwait 3\n" + cells + "Escape\nwait 3\nRight Enter\nwait 3\n" + cells +
+            "Escape\nwait 3\nRight Right Enter\nwait 3\n" + cells + "Escape\nwait 3\nEscape\nwait 3\nDown\nwait 3\nEnter\nwait 600\n";
+        // Then the pause menu's Give up, the result screen; a second game is won with the game's own command; then Exit.
         string printed = Play.Run(ToComputer + "E\nwait 400\nDown Down Down Down Down\nwait 5\nEnter\nwait 100\n" +
-            "Enter\nwait 100\nEnter\nwait 1500\nP\nwait 30\nDown\nwait 5\nEnter\nwait 300\nEnter\nwait 300\n" +
+            "Enter\nwait 100\nEnter\nwait 1500\n" + move + "P\nwait 30\nDown\nwait 5\nEnter\nwait 300\nEnter\nwait 300\n" +
             "Enter\nwait 100\nEnter\nwait 600\n/barducwin\nwait 300\nEnter\nwait 300\nDown\nwait 20\nEnter\nwait 200\n");
 
+        // The player's move (or restock), the AI's answer, and the player's turn again.
+        Assert.Matches(@"\[debug\] Barduc: Player turn\n(\[debug\] PlayerMove: Piece \d+ using card \d+ to move to \((1, 3|0, 4|0, 2)\).*\n)?" +
+            @"\[log\] (AI selected move|Ai decided to restock).*\n\[debug\] Barduc: Player turn\n", printed);
         Assert.Contains("[screen] Give up", printed);
         int lost = printed.IndexOf("[log] Enemy won in Barduc!");
         Assert.True(lost >= 0 && printed.IndexOf("[log] Fiona won in Barduc!") > lost);
