@@ -213,9 +213,15 @@ internal static class StoryServices
 
     /// <summary>
     /// When every condition holds, starts the cutscene and runs the action. Returns whether it did.
+    /// An event whose entity names a world plays only in that world, its cutscene on that entity.
     /// </summary>
     public static bool CheckAndPlay(World world, PlayOnlyWhen when)
     {
+        if (when.Entity.World != Guid.Empty && when.Entity.World != Murder.Services.WorldServices.Guid(world))
+        {
+            return false;
+        }
+
         foreach (ICondition condition in when.Conditions)
         {
             if (!condition.IsSatisfiedBy(world))
@@ -224,7 +230,19 @@ internal static class StoryServices
             }
         }
 
-        Entity? cutscene = when.Cutscene is IStateMachineComponent machine ? world.AddEntity(machine) : null;
+        Entity? cutscene = null;
+        if (when.Cutscene is IStateMachineComponent machine)
+        {
+            if (when.Entity.Entity != Guid.Empty && SaveServices.GuidToEntity(world, when.Entity.Entity) is Entity e)
+            {
+                e.AddOrReplaceComponent(machine, machine.GetType());
+                cutscene = e;
+            }
+            else
+            {
+                cutscene = world.AddEntity(machine);
+            }
+        }
         if (when.Action is IInteractiveComponent action && world.TryGetUniqueEntityPlayer() is Entity player)
         {
             action.Interact(world, player, cutscene);

@@ -74,4 +74,17 @@ public class DialogueTests
         Assert.True(ToDoServices.HasCompletedTodo(save, SayHiToEdgar));
         Assert.Equal(1, save.GetNpcIdQuestProgress(NpcId.Edgar));
     }
+
+    [Fact]
+    public void TheApartmentsArrivalCutscenePlaysOnlyWhenItsGameplayValueIsSet()
+    {
+        // The new game's apartment is built with the value unset; it is set, then the computer's Shut down builds it again.
+        string printed = Play.Run(Play.NewGame + "/blackboard TrainToGoBackToApartmentArrive true\nhold W 40\nhold A 278\nwait 10\nE\nwait 400\n" +
+            "Down Down Down Down Down Down\nwait 5\nEnter\nwait 30\nEnter\nwait 300\n");
+
+        string[] parts = printed.Split("[log] World 'Apartment' created from the save");
+        Assert.Equal(2, parts.Length);
+        Assert.DoesNotContain("Home at last.", parts[0]);
+        Assert.Contains("[screen] Home at last. The train ride took all day.", parts[1]);
+    }
 }

@@ -196,6 +196,8 @@ namespace Murder.Components
         public EntityTrackerComponent(int target) => Target = target;
     }
 
+    /// <summary>Which entity each instance of the world's asset became; made with each world built, so it is not kept in saved worlds.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct InstanceToEntityLookupComponent : IComponent
     {
         public readonly ImmutableDictionary<Guid, int> InstancesToEntities;
@@ -283,7 +285,8 @@ namespace Murder.Components
 
     public readonly struct StateWatcherComponent : IComponent { }
 
-    /// <summary>Modified whenever a fact of the active save's blackboards changes, so the systems that watch it check their rules again.</summary>
+    /// <summary>Modified whenever a fact of the active save's blackboards changes, so the systems that watch it check their rules again. Made with each world built, so it is not kept in saved worlds.</summary>
+    [Murder.Attributes.DoNotPersistEntityOnSave]
     public readonly struct RuleWatcherComponent : IModifiableComponent
     {
         public void Subscribe(Action notification) => Game.Data.TryGetActiveSaveData()?.BlackboardTracker.Watch(notification, BlackboardKind.All);
