@@ -711,6 +711,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.RoadDialogStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.SaveStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.Scooter>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.SellItemsStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ServerRoomFromServerElevator>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ServerSwordTerminal>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ShadowMonsterSpawner>), 0},

@@ -133,29 +133,25 @@ public class SellItemsStateMachine : StateMachine
             yield return Wait.NextFrame;
         }
 
-        var assets = LibraryServices.GetUiSkin();
-        var settings = assets.UiSound;
-
-        var soundbank = settings.SoundDatabaseGuid;
-        var data = LibraryServices.FetchAsset<UiSoundDatabaseAsset>(soundbank);
+        var data = LibraryServices.GetUiSoundDatabase();
 
         // The game stays frozen until this coroutine ends, whether it breaks out of the loop or is
         // stopped.
-        using var _ = new FreezeForCutscene();
+        using var _ = new FreezeForCutscene(World);
         bool browsingPlayer = true;
-        while (browsingPlayer)
+        while (true)
         {
             yield return Wait.NextFrame;
             
             // See if we switch menus based on availability
             browsingPlayer = ToggleBrowsingModeIfNeeded(browsingPlayer);
             
-            if (!PlayerInput.WasButtonJustPressed(InputButtons.Submit))
+            if (!Game.Input.Pressed(InputButtons.Submit))
             {
-                // menu is a copy of the struct field, so Select and Scroll changes made through it
-                // do not reach _playerMenu or _sellMenu.
+                // menu is a copy of the struct field; its Select and Scroll changes are written back
+                // to _playerMenu or _sellMenu at the end of this block.
                 var (len, menu) = browsingPlayer ? (_playerItems.Count, _playerMenu) : (_sellItems.Count, _sellMenu);
-                var horizontalSpeed = (int)PlayerInput.GetMenuSpeedX(-1, 1, 0.5f); /* the last float is the threshold of how fast it takes to move, lower is faster */  
+                var horizontalSpeed = Game.Input.GetAxis(InputAxis.Ui).Tick.X; /* the last float is the threshold of how fast it takes to move, lower is faster */  
                 int playerSelectionMovement = horizontalSpeed;
                 
                 // Column of the current selection. At column 4 or column 0 the movement is forced
@@ -180,7 +176,7 @@ public class SellItemsStateMachine : StateMachine
                 if (playerSelectionMovement != 0)
                 {
                     // Vertical input moves one row at a time, which is 5 indices.
-                    verticalSpeed = 5 * (int)PlayerInput.GetMenuSpeedY(-1, 1, 0.35f);
+                    verticalSpeed = 5 * Game.Input.GetAxis(InputAxis.Ui).Tick.Y;
                     if (verticalSpeed != 0)
                     {
                         // Highest scroll value, keeping 4 rows visible. With 23 items, floor(23 /
@@ -197,12 +193,12 @@ public class SellItemsStateMachine : StateMachine
                             menu.Select(newIndex, Game.Now, sound: false); // Move the selection
 
                             menu.Scroll = newVerticalMenu; // Scroll
-                            data.Play("move_cursor");
+                            SoundServices.Play(data.BaseMenu.SelectionChange);
                         }
                     }
                     else
                     {
-                        menu.SelectOffset(playerSelectionMovement, step: 1, data, Game.Now);
+                        menu.Select(menu.Index + playerSelectionMovement, Game.Now, sound: true);
                     }
                 }
                 
@@ -219,24 +215,24 @@ public class SellItemsStateMachine : StateMachine
                     if (direction == 0)
                     {
                         // Check if the player pressed any directional info on the dpad
-                        if (PlayerInput.WasButtonJustPressed(GameplayButtons.MenuRight))
+                        if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X > 0)
                         {
                             // if it did, then go to the right by one
                             direction = 1;
                         }
                         
-                        if (PlayerInput.WasButtonJustPressed(GameplayButtons.MenuLeft))
+                        if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.X < 0)
                         {
                             // if it did, then go to the left by one
                             direction = -1;
                         }
                         
-                        if (PlayerInput.WasButtonJustPressed(GameplayButtons.MenuUp))
+                        if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.Y < 0)
                         {
                             direction = -5;
                         }
                         
-                        if (PlayerInput.WasButtonJustPressed(GameplayButtons.MenuDown))
+                        if (Game.Input.GetAxis(InputAxis.Ui).PressedValue.Y > 0)
                         {
                             direction = 5;
                         }
@@ -263,34 +259,36 @@ public class SellItemsStateMachine : StateMachine
                         if (tier > startRow + 3)
                         {
                             menu.Scroll = tier - 4;
-                            data.Play("move_cursor");
+                            SoundServices.Play(data.BaseMenu.SelectionChange);
                         }
                         
                         if (tier < startRow)
                         {
                             menu.Scroll = tier - 1;
-                            data.Play("move_cursor");
+                            SoundServices.Play(data.BaseMenu.SelectionChange);
                         }
                     }
                 }
+
+                if (browsingPlayer) _playerMenu = menu; else _sellMenu = menu;
             }
             else
             {
-                // The names are swapped here: sellItems holds the list of the side being browsed,
-                // sellMenu holds the destination menu, and cap is not read.
+                // The names are swapped here: sellItems and playerMenu hold the list and menu of the
+                // side being browsed, sellMenu holds the destination menu, and cap is not read.
                 var (cap, sellItems, playerMenu, sellMenu) = browsingPlayer == true ? 
-                    (save.InventoryLimit, _sellItems, _playerMenu, _sellMenu) : 
-                    (_capacity, _playerItems, _sellMenu, _playerMenu);
+                    (save.InventoryLimit, _playerItems, _playerMenu, _sellMenu) : 
+                    (_capacity, _sellItems, _sellMenu, _playerMenu);
 
                 // in this case it means we can press randomly
-                if (_allPlayerItemsDisabled)
+                if (browsingPlayer && _allPlayerItemsDisabled)
                 {
-                    data.Play("cancel");
+                    SoundServices.Play(data.BaseMenu.MenuCancel);
                     yield return Wait.ForSeconds(0.1f);
                     continue;
                 }
 
-                var menu = browsingPlayer == true ? playerMenu : sellMenu;
+                var menu = playerMenu;
 
                 var index = menu.Index;
                 var activated = false;
@@ -309,11 +307,13 @@ public class SellItemsStateMachine : StateMachine
                 }
                 else
                 {
-                    var selection = _sellItems[index];  
                     // A stack of more than one moves about half, rounded up. For example 5 / 1.8 =
                     // 2.78, which becomes 3.
                     amount = Calculator.RoundToInt(Math.Ceiling(item.Quantity / 1.8f));
+                }
 
+                {
+                    var selection = item;
                     if (browsingPlayer)
                     {
                         var playerItem = _playerItems[index];
@@ -368,11 +368,14 @@ public class SellItemsStateMachine : StateMachine
                     }
                 }
 
-                // Coins are added in both directions, including when items are moved back from the
-                // chest.
-                save.Sellcoins += item.Item.SellPrice * amount;
+                // Coins are added for items put in the chest and taken off for items moved back.
+                save.Sellcoins += (browsingPlayer ? 1 : -1) * item.Item.SellPrice * amount;
+                // Both menus grow with their lists, and the copies are taken again.
+                _playerMenu.Resize(_playerItems.Count);
+                _sellMenu.Resize(_sellItems.Count);
                 // Re-checks which player entries have a sell price, disabling those without one.
                 CheckPlayerMenuAvailability();
+                (playerMenu, sellMenu) = browsingPlayer ? (_playerMenu, _sellMenu) : (_sellMenu, _playerMenu);
                 
                     
                 if (!activated)
@@ -396,15 +399,15 @@ public class SellItemsStateMachine : StateMachine
                 
                 // Restarts the tube animation that Draw plays from this time.
                 _sellItemAt = Game.Now;
-                data.Play("transfer");
+                SoundServices.Play(data.ShopSell);
                 yield return Wait.ForSeconds(0.1f);
             }
 
             // Close on menu or interact. The 0.1 second waits keep the final press from being read
             // again by the world, and give the slide-out time to play.
-            if (InputServices.IsEscapePressed(VirtualButton.Menu) || PlayerInput.IsInteractPressed)
+            if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Interact))
             {
-                data.Play("cancel");
+                SoundServices.Play(data.BaseMenu.MenuCancel);
                 // prevent exploits
                 yield return Wait.ForSeconds(0.1f);
 
@@ -412,14 +415,18 @@ public class SellItemsStateMachine : StateMachine
                 _close = Game.NowUnscaled;
                 yield return Wait.ForSeconds(0.1f);
 
-                Entity.RemoveContext<SellItemsInteraction.SellItemsContext>();
+                Entity.RemoveCustomDraw();
                 
-                Entity.PlayAnimation("opened");
+                Entity.PlaySpriteAnimation("opened");
                 break;
             }
-
-            yield return Wait.NextFrame;
         }
+
+        // Writes the moved items back: the inventory, the chest, and the chest's items as the ones
+        // sold at the end of the day.
+        save.ReplaceInventory(World, World.GetUniqueEntityPlayer(), [.. _playerItems.Where(i => i.Quantity > 0)]);
+        save.SetChestItems(null, _chest, _sellItems);
+        save.SetPendingSellItems(_sellItems);
     }
 
     /// <summary>
@@ -543,7 +550,7 @@ public class SellItemsStateMachine : StateMachine
     }
 
     /// <summary>
-    /// Disables the options of items that sell for zero. Options are only ever turned off here,
+    /// Disables the options of items that sell for zero, or that are all gone. Options are only ever turned off here,
     /// never turned back on. The loop indexes _playerItems by option count, so the two must have
     /// the same length.
     /// </summary>
@@ -554,7 +561,7 @@ public class SellItemsStateMachine : StateMachine
         {
             var item = _playerItems[i];
 
-            if (item.Item.SellPrice == 0)
+            if (item.Item.SellPrice == 0 || item.Quantity == 0)
             {
                 _playerMenu.Options[i] = new MenuOption(false);
             }

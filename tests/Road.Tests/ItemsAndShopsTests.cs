@@ -9,7 +9,7 @@ namespace Road.Tests;
 
 /// <summary>
 /// Jobs in the apartment, east of the spawn: the apple on the floor (x 70), the storage chest (x 130), the corner
-/// shop (x 190) and the rock (x 290). The player walks 1.5 units a frame.
+/// shop (x 190), the sell chest (x 240) and the rock (x 290). The player walks 1.5 units a frame.
 /// </summary>
 [Collection("Game")]
 public class ItemsAndShopsTests
@@ -68,5 +68,18 @@ public class ItemsAndShopsTests
         Assert.True(Printed(printed, "Stone (2x)"));
         Assert.Equal(2, save.GetItemQuantity(Stone));
         Assert.True(save.Stamina < save.MaxStaminaWithModifiers);
+    }
+
+    [Fact]
+    public void StonesPutInTheSellChestArePaidAtTheEndOfTheDay()
+    {
+        // Submit moves about half a stack (3 stones: 2, then 1); Interact closes the sell screen.
+        string printed = Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nEnter\nEscape\nwait 30\n" +
+            "hold D 73\nwait 20\nE\nwait 60\nEnter\nwait 20\nEnter\nwait 20\nE\nwait 30\n/end\nwait 600\nEnter\nwait 300\nEnter\nwait 300\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(Printed(printed, "Sell"));
+        Assert.Equal(0, save.GetItemQuantity(Stone));
+        Assert.Equal(10 + 3 * 2, save.GoldPoints);
     }
 }
