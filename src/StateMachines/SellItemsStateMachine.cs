@@ -151,7 +151,7 @@ public class SellItemsStateMachine : StateMachine
                 // menu is a copy of the struct field; its Select and Scroll changes are written back
                 // to _playerMenu or _sellMenu at the end of this block.
                 var (len, menu) = browsingPlayer ? (_playerItems.Count, _playerMenu) : (_sellItems.Count, _sellMenu);
-                var horizontalSpeed = Game.Input.GetAxis(InputAxis.Ui).Tick.X; /* the last float is the threshold of how fast it takes to move, lower is faster */  
+                var horizontalSpeed = Game.Input.GetAxis(InputAxis.Ui).Tick.X; /* on the press, then again every TickDelay while held */
                 int playerSelectionMovement = horizontalSpeed;
                 
                 // Column of the current selection. At column 4 or column 0 the movement is forced
