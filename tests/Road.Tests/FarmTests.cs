@@ -18,6 +18,7 @@ public class FarmTests
     private static readonly Guid TurnipSeeds = new("bbf570ea-d5db-465e-bec8-bc270b4aa0b7");
     private static readonly Guid Turnip = new("fcba4a10-e61c-4671-8e8e-1782deb1b50a");
     private static readonly Guid Wool = new("5f1c5f8c-bc05-4b07-9b7c-085712d8b89e");
+    private static readonly Guid Carp = new("abc174d0-afe1-4c7c-a315-aa20b08b2c44");
     private static readonly Guid Berry = new("0c697ff9-2af7-4ab6-ae8f-b95472b81b00");
 
     [Fact]
@@ -50,6 +51,35 @@ public class FarmTests
         Assert.Contains(Play.Screens(printed), s => s.Contains("Come back in a couple hours!"));
         Assert.DoesNotContain(Play.Screens(printed), s => s.Contains("A fish bites! Press now!"));
         Assert.Equal(1, SaveServices.GetOrCreateSave().GameplayBlackboard.TotalFishFailed);
+    }
+
+    [Fact]
+    public void HookAtTheBiteAndReelTheFishIn()
+    {
+        // Cast, then answer the screen as a player: Enter when the fish bites; while reeling, the arrows bring the rod
+        // onto the fish and Enter is held while it is on it, until the caught carp shows.
+        Queue<string> script = new((Play.NewGame + "hold S 195\nwait 90\nE\n").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        string held = "", key = "";
+        bool bit = false;
+        int steps = 0;
+        string printed = Play.Run(since =>
+        {
+            if (script.Count > 0) return script.Dequeue();
+            if (since.Contains("[screen] Carp") || ++steps > 400) return null;
+            if (!bit) return (bit = since.Contains("A fish bites! Press now!")) ? "Enter" : "wait 5";
+            key = new[] { "Fish above", "Fish below", "On the fish" }.LastOrDefault(since.Contains) switch
+            {
+                "Fish above" => "Up", "Fish below" => "Down", "On the fish" => "Enter", _ => key
+            };
+            if (key == held) return "wait 5";
+            script.Enqueue($"down {key}");
+            (string up, held) = (held, key);
+            return up == "" ? "wait 1" : $"up {up}";
+        });
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("A fish bites! Press now!"));
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GameplayBlackboard.TotalFishCaught);
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Carp));
     }
 
     [Fact]

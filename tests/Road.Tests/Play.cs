@@ -19,11 +19,22 @@ internal static class Play
     public static string Run(string script, string? saveFolder = null) => Run(new StringReader(script), saveFolder);
 
     /// <summary>As <see cref="Run(string, string?)"/>, with the script read from <paramref name="script"/>.</summary>
-    public static string Run(TextReader script, string? saveFolder = null)
+    public static string Run(TextReader script, string? saveFolder = null) => Run(script, saveFolder, new StringWriter());
+
+    /// <summary>
+    /// As <see cref="Run(string, string?)"/>, with each next line asked of <paramref name="next"/> once the game waits for
+    /// it, handed what was printed since (a player answering the screen); null ends the script.
+    /// </summary>
+    public static string Run(Func<string, string?> next, string? saveFolder = null)
+    {
+        StringWriter printed = new();
+        return Run(new Answering(next, printed.GetStringBuilder()), saveFolder, printed);
+    }
+
+    private static string Run(TextReader script, string? saveFolder, StringWriter printed)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", saveFolder ?? NewFolder());
         TextWriter console = Console.Out;
-        StringWriter printed = new();
         Console.SetOut(printed);
         Game game = new(new RoadGame()) { InputReader = script };
         try
@@ -36,6 +47,33 @@ internal static class Play
             game.Dispose();
         }
         return printed.ToString();
+    }
+
+    /// <summary>Asks each line once the game has run the frames of the lines before (or stood still a while).</summary>
+    private sealed class Answering(Func<string, string?> next, System.Text.StringBuilder printed) : TextReader
+    {
+        private int _read;
+        private long _asked;
+
+        public override string? ReadLine()
+        {
+            long frame = -1;
+            for (int still = 0; Game.Instance.FrameCount < _asked && still < 100; Thread.Sleep(2))
+                (still, frame) = frame == Game.Instance.FrameCount ? (still + 1, frame) : (0, Game.Instance.FrameCount);
+            Thread.Sleep(2);
+            string since;
+            lock (Console.Out) { since = printed.ToString(_read, printed.Length - _read); _read = printed.Length; }
+            string? line = next(since);
+            string[] words = line?.Split(' ') ?? [];
+            _asked += words switch
+            {
+                ["wait", var n] => int.Parse(n),
+                ["hold", _, var n] => int.Parse(n) + 1,
+                ["down" or "up" or "mouse", ..] or [['/', ..], ..] => 0,
+                _ => 2 * words.Length
+            };
+            return line;
+        }
     }
 
     public static string NewFolder() => Directory.CreateTempSubdirectory("road-test-").FullName;

@@ -411,6 +411,14 @@ namespace Road.StateMachines.Skills
                         CultureInvariant = true
                     });
 
+                    // Where the fish is against the rod, as text too, so it reaches a screen without sprites.
+                    RenderServices.DrawText(render.UiBatch, 11, fish.Position < rod.Position ? "Fish above" : fish.Position > rod.Position + rod.Size ? "Fish below" : "On the fish", new Vector2(bg.X - 36, bg.Bottom + 4), new DrawInfo(0.28f)
+                    {
+                        Color = Palette.Colors[4],
+                        Outline = Palette.Colors[1],
+                        CultureInvariant = true
+                    });
+
                     RenderServices.DrawSprite(render.UiBatch, skin.Fishing.FishingPole, bg.X - 40, bg.Y - 75, new DrawInfo(0.25f), new AnimationInfo(poleAnimation, poleAnimStart){ UseScaledTime = true, Loop = false});
 
                     if (reelingIn)
