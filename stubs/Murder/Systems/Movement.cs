@@ -363,8 +363,8 @@ namespace Murder.Systems
                     continue;
                 }
 
-                ImmutableArray<Area> areas = AreasAt(collider, e.GetGlobalPosition());
-                bodies.Add(new Body(e, areas, Bounds(areas), collider.Layer,
+                Vector2 position = e.GetGlobalPosition();
+                bodies.Add(new Body(e, AreasAt(collider, position), PhysicsServices.GetBoundingBox(collider, position, Vector2.One), collider.Layer,
                     (collider.Layer & CollisionLayersBase.SOLID) != 0, RootId(e)));
             }
 
@@ -380,12 +380,6 @@ namespace Murder.Systems
             })];
 
         private static Rectangle Box(IShape shape, Vector2 position) => ((Rectangle)shape.GetBoundingBox()).AddPosition(position);
-
-        private static Rectangle Bounds(ImmutableArray<Area> areas)
-        {
-            float left = areas.Min(a => a.Box.Left), top = areas.Min(a => a.Box.Top);
-            return new Rectangle(left, top, areas.Max(a => a.Box.Right) - left, areas.Max(a => a.Box.Bottom) - top);
-        }
 
         internal static bool Overlap(ImmutableArray<Area> a, ImmutableArray<Area> b)
         {
@@ -424,7 +418,7 @@ namespace Murder.Systems
         {
             ColliderComponent collider = e.GetCollider();
             ImmutableArray<Area> before = AreasAt(collider, from), after = AreasAt(collider, to);
-            Rectangle bounds = Bounds(after);
+            Rectangle bounds = PhysicsServices.GetBoundingBox(collider, to, Vector2.One);
             foreach (Body other in obstacles)
             {
                 if ((other.Layer & mask) == 0 || other.Root == root || !other.Bounds.Touches(bounds)) continue;
