@@ -72,6 +72,10 @@ namespace Road.Assets
         [FolderAttribute]
         public readonly SwordProperties SwordSettings = new();
 
+        [Tooltip("The player's dash: its speed at the start, eased out to nothing over its length in seconds")]
+        public readonly float DashSpeed = 0;
+        public readonly float DashDuration = 0;
+
         [GameAssetId(typeof(ItemAsset))]
         [Tooltip("Type 'sword' on the console, to pick this up")]
         public readonly Guid Sword;

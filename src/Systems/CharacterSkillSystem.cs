@@ -5,6 +5,7 @@ using Bang.Entities;
 using Bang.Systems;
 using Murder;
 using Murder.Assets;
+using Murder.Helpers;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Components;
@@ -24,6 +25,21 @@ namespace Road.Systems
             AgentInputMessage input = (AgentInputMessage)message;
             if (input.InputStyle != InputStyle.Press)
             {
+                return;
+            }
+
+            // Dash pushes the player along the movement axis, else where it faces, as the library says (DashSystem).
+            if (input.Button == Core.Input.InputButtons.Dash)
+            {
+                RoadSaveData dashSave = SaveServices.GetOrCreateSave();
+                if (SkillServices.CanDash(dashSave, entity) && dashSave.DashCooldown.Available)
+                {
+                    RoadLibraryAsset library = LibraryServices.GetRoadLibrary();
+                    Vector2 move = Game.Input.GetAxis(Core.Input.InputAxis.Movement).Value;
+                    Vector2 direction = move.HasValue() ? move.Normalized() : entity.GetFacing().Direction.ToVector();
+                    entity.SetDashing(library.DashSpeed, Game.FixedNow, Game.FixedNow + library.DashDuration, direction);
+                    dashSave.DashCooldown.StartCooldown(library.DashDuration);
+                }
                 return;
             }
 

@@ -1,6 +1,7 @@
 using Bang;
 using Murder;
 using Murder.Services;
+using Murder.Utilities;
 using Road.Components.Interactions;
 using Road.Services;
 using Xunit;
@@ -24,6 +25,16 @@ public class CombatTests
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal(1, save.GetItemQuantity(LibraryServices.GetRoadLibrary().Sword));
         Assert.InRange(save.Health, 1, save.MaxHealthWithModifier - 2);
+    }
+
+    [Fact]
+    public void DashPushesThePlayerFurtherThanWalkingInTheSameTime()
+    {
+        // D is down for 40 frames, Left Shift pressed in them: walking alone at the player's speed 90 goes at most 60.
+        Play.Run(Play.NewGame + "/blackboard Dash true\ndown D\nwait 10\nLeftShift\nwait 28\nup D\n");
+
+        float x = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X;
+        Assert.True(x > 60 + 20, $"player at x {x}");
     }
 
     [Fact]
