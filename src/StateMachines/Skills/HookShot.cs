@@ -30,7 +30,7 @@ using Road.Core.Input;
 namespace Road.StateMachines.Skills;
 
 /// <summary>
-/// Skill state machine for the grappling hook: aims while Action2 is held, then fires a hook that
+/// Skill state machine for the grappling hook: aims while UseItem is held, then fires a hook that
 /// either drags the player, pulls a target in, or retracts on a miss.
 /// </summary>
 public class HookShot : SkillStateMachine
