@@ -716,6 +716,8 @@ namespace Road.Assets
             public readonly Portrait AnxiousFail = new();
             public readonly AssetRef<PrefabAsset> Vomit;
             public readonly AssetRef<PrefabAsset> Emote;
+            /// <summary>The puff of smoke a character vanishes in.</summary>
+            public readonly AssetRef<PrefabAsset> Poof;
         }
 
         public readonly struct MugsData()

@@ -338,6 +338,11 @@ public partial class RoadSaveData : SaveData
     [Serialize] public readonly Dictionary<Guid, RoadSaveData.LevelInformation> ExperienceOnDay = new();
 
     /// <summary>
+    /// How far each scene that keeps its progress in the save has come, by the scene's name.
+    /// </summary>
+    [Serialize] public readonly Dictionary<string, float> Progress = new();
+
+    /// <summary>
     /// Amount of each item was sold in the day
     /// </summary>
     [Serialize] public readonly Dictionary<Guid, ItemBuyOrSellInformation> AmountItemsSoldOnDay = new();

@@ -565,6 +565,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FakeBookshelf>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FakeSoulBondStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.Enemies.FangDamageArea>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FangOpenDoorStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FangTeachingStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.Skills.FanOfKnives>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FindTeleporterOnServer>), 0},

@@ -27,6 +27,9 @@ public static class LibraryServices
 
     internal static PrefabAsset GetPausePrefab() => Game.Data.GetAsset<PrefabAsset>(GetRoadLibrary().PausePrefab);
 
+    /// <summary>The prefab of the puff of smoke a character vanishes in.</summary>
+    public static Guid GetPoofVfx() => GetRoadLibrary().Effects.Poof.Guid;
+
     internal static UiLocalizationResourcesAsset GetUiLocalizationResources() => Game.Data.GetAsset<UiLocalizationResourcesAsset>(GetRoadLibrary().UiLocalizationResources);
 
     public static PlayerStyleAsset GetPlayerStyles() => Game.Data.GetAsset<PlayerStyleAsset>(GetRoadLibrary().PlayerStyle);

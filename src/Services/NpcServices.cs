@@ -87,6 +87,39 @@ public static class NpcServices
         return null;
     }
 
+    /// <summary>
+    /// The entity of the world, active or not, that was made from the prefab <paramref name="asset"/>
+    /// (its <see cref="PrefabRefComponent"/>); the first one found, or null when none was.
+    /// </summary>
+    public static Entity? TryGetUniqueEntityForAssetId(this World world, Guid asset)
+    {
+        foreach (Entity e in world.GetEntitiesWith(typeof(PrefabRefComponent)).Concat(world.GetAllDeactivatedEntities()))
+        {
+            if (e.TryGetPrefabRef()?.AssetGuid == asset)
+            {
+                return e;
+            }
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// Creates the NPC prefab <paramref name="npc"/> (its asset id) at <paramref name="offset"/> from
+    /// <paramref name="relativeTo"/>, facing <paramref name="facing"/>; deactivated with <see cref="NpcInitializeFlags.DoNotActivate"/>.
+    /// </summary>
+    public static Entity SpawnNpcRelative(this World world, string npc, Vector2 offset, Murder.Helpers.Direction facing, Entity relativeTo, NpcInitializeFlags flags = NpcInitializeFlags.None)
+    {
+        Entity e = SpawnUtility.SpawnPrefabWithId(world, relativeTo.GetGlobalPosition() + offset, Guid.Parse(npc));
+        e.SetFacing(facing);
+        if (flags.HasFlag(NpcInitializeFlags.DoNotActivate))
+        {
+            e.Deactivate();
+        }
+
+        return e;
+    }
+
     public static void ApplySituations(World world, ImmutableArray<(NpcId, NpcRoutineProperties)> situations)
     {
         // NPCs that can't be found in the world are skipped without notice.

@@ -405,6 +405,23 @@ public abstract class CutsceneStateMachine : StateMachine
     }
 
     /// <summary>
+    /// Walks <paramref name="e"/> to the anchor <paramref name="anchorName"/>, for at most <paramref name="maxTime"/>
+    /// seconds, then faces it <paramref name="facing"/>.
+    /// </summary>
+    protected IEnumerator<Wait> Walk(string anchorName, Entity e, float maxTime, Direction facing)
+    {
+        e.SetMoveTo(FetchRequiredAnchor(anchorName));
+        e.SetMoveToMaxTime(Game.Now + maxTime);
+        // The move target is removed on arrival, or once the time is up.
+        while (e.HasMoveTo())
+        {
+            yield return Wait.NextFrame;
+        }
+
+        e.SetFacing(facing);
+    }
+
+    /// <summary>
     /// Fetch the first <typeparamref name="T"/> that an active entity of the world holds, or null if none does.
     /// </summary>
     protected T? FetchReference<T>() where T : struct, IComponent

@@ -23,6 +23,9 @@ namespace Road.StateMachines;
 
 public class FangOpenDoorStateMachine : CutsceneStateMachine
 {
+    /// <summary>The entry of the save's <see cref="Road.Assets.RoadSaveData.Progress"/> this scene counts into.</summary>
+    private const string saveState = nameof(FangOpenDoorStateMachine);
+
     public FangOpenDoorStateMachine()
     {
         State(WaitUntilOpenDoor);
@@ -45,7 +48,7 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         var cop1 = World.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.Finnegan))!;
         var cop2 = World.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.Coop))!;
         var cop3 = World.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.HomeBoy))!;
-        var empty = EntityFactory.CreateTransientEntity(World);
+        var empty = World.AddEntity();
         yield return Wait.ForSeconds(0.2f);
 
         EntityServices.TurnFaceTowards(fang, player, 0.5f);
@@ -54,9 +57,9 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         EntityServices.PlaySpriteAnimation(fangDoor, "opened");
         // Weights 0.63 and 0.37 place the spawned Banger between the two anchors, closer to the
         // one that gets 0.63.
-        var banger_room_pos = Position.Between(FetchRequiredAnchor("banger_start"), FetchRequiredAnchor("banger_move"), (0.63f, 0.37f));
+        var banger_room_pos = Vector2.Lerp(FetchRequiredAnchor("banger_start"), FetchRequiredAnchor("banger_move"), 0.37f);
         // Spawned inactive so it only stands in the room behind the opened door.
-        var premove_banger = World.SpawnNpcRelative(RoadNpcIds.Banger, Position.Zero, Direction.Left, fang, NpcInitializeFlags.DoNotActivate);
+        var premove_banger = World.SpawnNpcRelative(RoadNpcIds.Banger, Vector2.Zero, Direction.Left, fang, NpcInitializeFlags.DoNotActivate);
         premove_banger.SetGlobalPosition(banger_room_pos);
         yield return Wait.ForSeconds(1.15f);
 
@@ -66,7 +69,7 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         }
         EntityServices.TurnFaceTowards(banger, cop1, 0.3f);
         yield return Wait.ForSeconds(0.3f);
-        World.SpawnVfx(Road.Services.LibraryServices.GetPoofVfx(), position: banger.GetGlobalPosition());
+        SpawnUtility.SpawnPrefabWithId(World, prefab: Road.Services.LibraryServices.GetPoofVfx(), position: banger.GetGlobalPosition());
         // Each removed character adds 1 to saveState progress; TryAdd leaves the entry as it is if
         // the key already exists.
         save.Progress.TryAdd(saveState, 1f);
@@ -75,7 +78,7 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         EntityServices.QueueActivation(cop3);
         EntityServices.TurnFaceTowards(cop3, vara, 0.2f);
         yield return Wait.ForSeconds(0.2f);
-        EntityServices.PlayPrefab(cop3, "flustered");
+        RoadEntityServices.PlayAnimationOrSprite(cop3, "flustered");
         yield return Wait.ForSeconds(0.4f);
 
         EntityServices.PlaySpriteAnimation(fangDoor, "close");
@@ -83,15 +86,15 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         EntityServices.PlaySpriteAnimation(fangDoor, "default");
 
         // Olio comes and flusters
-        var olio = World.SpawnNpcRelative(RoadNpcIds.Olio, Position.Zero, Direction.Right, fang);
+        var olio = World.SpawnNpcRelative(RoadNpcIds.Olio, Vector2.Zero, Direction.Right, fang);
         olio.SetGlobalPosition(FetchRequiredAnchor("olio_start"));
         // One frame lets the spawned Olio take the new position before a move target is set.
         yield return Wait.NextFrame;
         EntityServices.SetMoveTo(olio, FetchRequiredAnchor("olio_flustered"));
         yield return Wait.ForSeconds(2.15f);
         using (_ = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopFocusable)){
-            EntityServices.PlayPrefab(olio, "flustered");
-            yield return Wait.ForMessage<AnimationCompleteMessage>();
+            RoadEntityServices.PlayAnimationOrSprite(olio, "flustered");
+            yield return Wait.ForMessage<AnimationCompleteMessage>(olio);
         }
 
         var copCarPosition = FetchRequiredAnchor("copcar_move");
@@ -114,7 +117,7 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
             yield return Wait.NextFrame;
         }
         yield return Wait.ForSeconds(0.35f);
-        World.SpawnVfx(Road.Services.LibraryServices.GetPoofVfx(), position: cop3.GetGlobalPosition());
+        SpawnUtility.SpawnPrefabWithId(World, prefab: Road.Services.LibraryServices.GetPoofVfx(), position: cop3.GetGlobalPosition());
         save.Progress.TryAdd(saveState, 1f);
         cop3.Destroy();
 

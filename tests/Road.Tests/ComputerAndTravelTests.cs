@@ -76,19 +76,54 @@ public class ComputerAndTravelTests
     }
 
     [Fact]
-    public void TheArcadeIsOpenInTheAfternoonAndOnItsPinballTableTheBallBouncesAndTheFlipperSwings()
+    public void TheArcadeIsOpenInTheAfternoonAndOnItsPinballTableTheBallBouncesAndTheFlipperSwingsThenEscapeLeavesIt()
     {
         // Through the path to the outskirts, down through the open arcade door to the table. Five seconds
         // of falling would take the ball far past the floor without a bounce; then the left flipper is held.
-        Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\nhold D 49\nhold S 60\nwait 300\nhold Left 10\n");
+        // Once the table is looked at, Escape leaves it for the outskirts, by the table.
+        Queue<string> script = new((Play.NewGame + "hold W 40\nhold A 390\nwait 200\nhold D 49\nhold S 60\nwait 300\nhold Left 10\n")
+            .Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        string? table = null;
+        System.Numerics.Vector2 position = default;
+        float angle = 0;
+        string printed = Play.Run(_ =>
+        {
+            if (script.Count > 0) return script.Dequeue();
+            if (table is not null) return null;
+            World pinball = Game.Instance.ActiveScene!.World!;
+            table = Game.Data.GetAsset<Murder.Assets.WorldAsset>(pinball.Guid()).Name;
+            position = pinball.GetEntitiesWith(typeof(PinballPlayerComponent)).Single().GetGlobalPosition();
+            angle = pinball.GetEntitiesWith(typeof(PinballFlipperComponent)).First(f => f.GetPinballFlipper().IsLeft).GetPinballRotation().Angle;
+            script.Enqueue("wait 300");
+            return "Escape";
+        });
 
-        World world = Game.Instance.ActiveScene!.World!;
-        Assert.Equal("Pinball", Game.Data.GetAsset<Murder.Assets.WorldAsset>(world.Guid()).Name);
-        Entity ball = world.GetEntitiesWith(typeof(PinballPlayerComponent)).Single();
-        System.Numerics.Vector2 position = ball.GetGlobalPosition();
+        Assert.Equal("Pinball", table);
         Assert.True(position.X > 100 && position.X < 200 && position.Y > 100 && position.Y < 520, $"ball at {position}");
-        Entity left = world.GetEntitiesWith(typeof(PinballFlipperComponent)).First(f => f.GetPinballFlipper().IsLeft);
-        Assert.NotEqual(15 * Calculator.DegToRad, left.GetPinballRotation().Angle);
+        Assert.NotEqual(15 * Calculator.DegToRad, angle);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().OutskirtsWorld, world.Guid());
+        Assert.Equal(2, printed.Split("[log] World 'Outskirts' created").Length - 1);
+        System.Numerics.Vector2 player = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        Assert.True(System.Numerics.Vector2.Distance(player, new(90, 84)) < 4, $"player at {player}");
+    }
+
+    [Fact]
+    public void KnockingOnFangsLabDoorOpensItAndThePoliceLeave()
+    {
+        // Through the path to the outskirts, east to Fang's lab door: Knock. The door opens, Fang steps out,
+        // Banger and a policeman vanish, the door closes; Enter reads the last line.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold A 390\nwait 200\nhold D 170\nhold W 20\nwait 10\nE\nwait 600\nEnter\nwait 30\n");
+
+        Assert.Contains("[screen] The police are leaving Fang's lab.", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity door = world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.FangLabDoor))!;
+        Assert.Equal("default", door.GetSprite().CurrentAnimation);
+        System.Numerics.Vector2 fang = world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.Fang))!.GetGlobalPosition();
+        Assert.True(System.Numerics.Vector2.Distance(fang, door.GetGlobalPosition() + new System.Numerics.Vector2(0, 40)) < 4, $"Fang at {fang}");
+        Assert.Null(world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.Banger)));
+        Assert.Null(world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.HomeBoy)));
+        Assert.Equal(1f, SaveServices.GetOrCreateSave().Progress[nameof(FangOpenDoorStateMachine)]);
     }
 
     [Fact]

@@ -95,6 +95,12 @@ public class PinballFlipperSystem : IFixedUpdateSystem, IMurderRenderSystem<Road
             _rightSidePressedAt = -1;
         }
 
+        // Cancel leaves the table, back through the way the player came in.
+        if (Game.Input.Pressed(Road.Core.Input.InputButtons.Cancel) && context.World.GetEntitiesWith(typeof(PinballPlayerComponent)) is [Entity ball, ..])
+        {
+            Road.Services.MapServices.TriggerTransition(context.World, ball, null, new());
+        }
+
         var blocks = context.World.GetEntitiesWith(typeof(PinballActorComponent));
         foreach (var e in context.Entities)
         {

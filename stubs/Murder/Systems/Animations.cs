@@ -1,5 +1,5 @@
 // Stand-in for the engine's sprite animation timing (Murder.Systems), written from this game's calls.
-// Nothing is drawn: only when animations end, from the frame durations of the sprite assets.
+// Nothing is drawn: only when animations end, and the events on their frames, from the frame durations of the sprite assets.
 using System.Collections.Immutable;
 using Bang.Contexts;
 using Bang.Entities;
@@ -28,6 +28,8 @@ namespace Murder.Systems
     /// <see cref="DestroyOnAnimationCompleteComponent"/>, in which case it marks the entity
     /// <see cref="AnimationCompleteComponent"/> and stays there until another animation is played.
     /// <see cref="ChangeSpriteBatchOnAnimationCompleteComponent"/> moves the sprite to its batch at the end it names.</item>
+    /// <item>As the frames of a <see cref="SpriteComponent"/>'s animation pass, each event that the sprite asset puts on them
+    /// is sent as an <see cref="AnimationEventMessage"/>.</item>
     /// <item>An entity marked complete with a <see cref="DestroyOnAnimationCompleteComponent"/> loses that component and is
     /// destroyed (Destroy, DestroyEntity, RemoveEntity, LastFrame) or deactivated (Deactivate, DeactivateEntity); RemoveSolid
     /// takes the solid layer off its collider, RemoveSituation its situation, RemoveRenderer its sprites and RemoveMover its
@@ -39,6 +41,9 @@ namespace Murder.Systems
     {
         /// <summary>Per entity: the animation last seen, when it started, and how many of its rounds were reported.</summary>
         private readonly Dictionary<int, (string Animation, float Start, int Rounds)> _seen = new();
+
+        /// <summary>Per entity: the sprite animation whose frame events were sent, when it started, and the last frame reached.</summary>
+        private readonly Dictionary<int, (string Animation, float Start, int Frame)> _eventFrames = new();
 
         public void FixedUpdate(Context context)
         {
@@ -64,6 +69,7 @@ namespace Murder.Systems
             {
                 HashSet<int> present = [.. context.Entities.Select(e => e.EntityId)];
                 foreach (int id in _seen.Keys.Where(id => !present.Contains(id)).ToArray()) _seen.Remove(id);
+                foreach (int id in _eventFrames.Keys.Where(id => !present.Contains(id)).ToArray()) _eventFrames.Remove(id);
             }
         }
 
@@ -129,6 +135,8 @@ namespace Murder.Systems
                 return;
             }
 
+            SendFrameEvents(e, sprite.AnimationGuid, name, start, now, loop: !e.HasComponent<DoNotLoopComponent>() && !e.HasDestroyOnAnimationComplete());
+
             float duration = Duration(sprite.AnimationGuid, name, null);
             float elapsed = now - start;
             if (elapsed < duration)
@@ -156,6 +164,35 @@ namespace Murder.Systems
                 e.SetSprite(ChangeBatch(e, sprite, last: true));
                 e.AddOrReplaceComponent(new AnimationCompleteComponent());
                 e.SendMessage(new AnimationCompleteMessage());
+            }
+        }
+
+        /// <summary>
+        /// Sends an <see cref="AnimationEventMessage"/> for each event of the sprite asset on the frames of the animation
+        /// reached since the last update (frame 0 as it starts, and each frame again in every round of a loop).
+        /// </summary>
+        private void SendFrameEvents(Entity e, Guid sprite, string name, float start, float now, bool loop)
+        {
+            if (Game.Data.TryGetAsset<SpriteAsset>(sprite) is not SpriteAsset asset || !asset.Animations.TryGetValue(name, out Animation animation)
+                || animation.Events.IsEmpty)
+            {
+                return;
+            }
+
+            int last = _eventFrames.TryGetValue(e.EntityId, out var seen) && seen.Animation == name && seen.Start == start ? seen.Frame : -1;
+            int frame = animation.FrameAt(now - start, loop, out _);
+            _eventFrames[e.EntityId] = (name, start, frame);
+            if (frame == last)
+            {
+                return;
+            }
+
+            // From the frame after the last one reached to this one, going round the end of a loop.
+            int count = Math.Max(1, animation.FrameCount);
+            for (int i = (last + 1) % count; ; i = (i + 1) % count)
+            {
+                if (animation.Events.TryGetValue(i, out string? message)) e.SendAnimationEventMessage(message);
+                if (i == frame) break;
             }
         }
 
