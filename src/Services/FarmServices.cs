@@ -122,6 +122,14 @@ public static class FarmServices
         tile.TryFetchChild("Water")?.Deactivate();
     }
 
+    /// <summary>
+    /// Marks the tile wet from the current time, as watering it does.
+    /// </summary>
+    public static void AddWet(this Bang.Entities.Entity tile)
+    {
+        tile.SetWet(SaveServices.GetOrCreateSave().Time);
+    }
+
     public static void PlantCropsForNpc(World world, Bang.Entities.Entity target, NpcId id)
     {
         // Covers tile0 to tile5; each index chooses its row in PlantForNpc.

@@ -56,6 +56,23 @@ public static class RoadEntityServices
     public static bool IsMoving(this Entity e) => Murder.Services.EntityServices.IsMoving(e) || e.HasIsNpcWaiting();
 
     /// <summary>
+    /// Pathfinds the agent to <paramref name="target"/>; the wait ends once it stopped moving.
+    /// </summary>
+    public static Wait PathfindToAndWait(this Entity e, Vector2 target)
+    {
+        e.SetPathfind(target, Murder.Core.Ai.PathfindAlgorithmKind.Astar);
+        return Wait.ForRoutine(WaitWhileMoving(e));
+    }
+
+    private static IEnumerator<Wait> WaitWhileMoving(Entity e)
+    {
+        while (e.IsMoving())
+        {
+            yield return Wait.NextFrame;
+        }
+    }
+
+    /// <summary>
     /// Stops the agent, only stops pathfinding and route navigation.
     /// </summary>
     /// <param name="e"></param>

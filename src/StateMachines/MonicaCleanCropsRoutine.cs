@@ -1,6 +1,7 @@
 using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
+using Murder.Components;
 using Murder.Diagnostics;
 using Murder.Services;
 using Road.Assets;
@@ -36,7 +37,7 @@ public class MonicaCleanCropsRoutine : RoutineStateMachine
                 // lines up with the pot.
                 var anchor = plant.Get<AnchorComponent>().Point + new Vector2(0, 12);
                 monica.SetFacing(Murder.Helpers.Direction.Down);
-                monica.PathfindToAndWait(anchor);
+                yield return monica.PathfindToAndWait(anchor);
                 monica.SetFacing(Murder.Helpers.Direction.Down);
                 EntityServices.PlayAnimationOverload(monica, "clean_crop");
                 // The sprite swap waits 0.4 seconds so the pot resets partway through the clean

@@ -1,6 +1,7 @@
 using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
+using Murder.Components;
 using Murder.Diagnostics;
 using Murder.Services;
 using Murder.Utilities;

@@ -257,6 +257,14 @@ public abstract class RoutineStateMachine : CutsceneStateMachine
         Transition(Finish);
     }
 
+    /// <summary>
+    /// Shows <paramref name="text"/> in a floating balloon over this routine's entity; the balloon goes away by itself.
+    /// </summary>
+    protected void Say(string text)
+    {
+        World.AddEntity(new Bang.Components.PositionComponent(Entity.GetGlobalPosition()), new Components.FloatingBalloonComponent(text));
+    }
+
     protected virtual bool ActivateOnStart => true;
 
     protected Entity? TryFetchRequiredActor(Core.NpcId id, NpcInitializeFlags flags) =>

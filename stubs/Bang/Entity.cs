@@ -48,6 +48,7 @@ namespace Bang.Entities
 
         public T GetComponent<T>(int index) where T : IComponent => (T)_components[index];
         public T GetComponent<T>() where T : IComponent => GetComponent<T>(_world.Lookup.Id(typeof(T)));
+        public T Get<T>() where T : IComponent => GetComponent<T>();
 
         public bool TryGetComponent<T>([NotNullWhen(true)] out T? component) where T : IComponent
         {

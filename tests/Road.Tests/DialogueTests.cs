@@ -87,4 +87,18 @@ public class DialogueTests
         Assert.DoesNotContain("Home at last.", parts[0]);
         Assert.Contains("[screen] Home at last. The train ride took all day.", parts[1]);
     }
+
+    [Fact]
+    public void MonicasAfternoonRoutineSowsAndWetsHerField()
+    {
+        string printed = Play.Run(Play.NewGame + "wait 120\n");
+
+        // A new game starts in the afternoon, Monica's slot: her routine made her and sowed the five tiles of her field.
+        Assert.Contains("Ooh, soft soil!", Lines(printed));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.NotNull(NpcServices.FindEntityWithNpcId(world, NpcId.Monica));
+        var wet = world.GetEntitiesWith(typeof(Road.Components.Harvest.WetComponent));
+        Assert.Equal(5, wet.Length);
+        Assert.All(wet, tile => Assert.True(tile.TryFetchChild("Plant")!.IsActive));
+    }
 }

@@ -70,9 +70,10 @@ namespace Murder.Components
         public AlphaComponent(float alpha) => Alpha = alpha;
     }
 
-    /// <summary>Plays an animation over whatever the sprite would otherwise show.</summary>
-    public readonly struct AnimationOverloadComponent : IComponent
+    /// <summary>Plays an animation over whatever the sprite would otherwise show; its flip may be set on a copy.</summary>
+    public struct AnimationOverloadComponent : IComponent
     {
+        public Murder.Helpers.FlippedKind Flip;
         public readonly ImmutableArray<string> Animations;
         public readonly bool Loop;
         public readonly bool IgnoreFacing;

@@ -184,6 +184,9 @@ public static class EntityServices
         return target;
     }
 
+    /// <summary>The entity's target named <paramref name="name"/> in its own world; logs when there is none.</summary>
+    public static Entity? FetchEntity(this Entity e, string name) => e.FetchTarget(e.OwnerWorld, name);
+
     /// <summary>Ids of the entity's targets whose names start with <paramref name="prefix"/>.</summary>
     public static IEnumerable<int> FindAllTargets(this Entity e, string prefix) =>
         e.TryGetIdTargetCollection()?.Targets?.Where(t => t.Key.StartsWith(prefix, StringComparison.Ordinal)).Select(t => t.Value) ?? [];
