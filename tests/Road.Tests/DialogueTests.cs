@@ -101,4 +101,17 @@ public class DialogueTests
         Assert.Equal(5, wet.Length);
         Assert.All(wet, tile => Assert.True(tile.TryFetchChild("Plant")!.IsActive));
     }
+
+    [Fact]
+    public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
+    {
+        // Up, right and up to Monica by her field; her talk, then Escape closes her menu.
+        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n");
+
+        // Her talk's reaction charmed her (2 × 3) up to her first closeness milestone (6); the soul bond that the talk's
+        // end started unlocked that beat, so no milestone is left to reach.
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
+        Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
+    }
 }
