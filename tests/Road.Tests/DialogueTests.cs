@@ -87,4 +87,31 @@ public class DialogueTests
         Assert.DoesNotContain("Home at last.", parts[0]);
         Assert.Contains("[screen] Home at last. The train ride took all day.", parts[1]);
     }
+
+    [Fact]
+    public void MonicasAfternoonRoutineSowsAndWetsHerField()
+    {
+        string printed = Play.Run(Play.NewGame + "wait 120\n");
+
+        // A new game starts in the afternoon, Monica's slot: her routine made her and sowed the five tiles of her field.
+        Assert.Contains("Ooh, soft soil!", Lines(printed));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.NotNull(NpcServices.FindEntityWithNpcId(world, NpcId.Monica));
+        var wet = world.GetEntitiesWith(typeof(Road.Components.Harvest.WetComponent));
+        Assert.Equal(5, wet.Length);
+        Assert.All(wet, tile => Assert.True(tile.TryFetchChild("Plant")!.IsActive));
+    }
+
+    [Fact]
+    public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
+    {
+        // Up, right and up to Monica by her field; her talk, then Escape closes her menu.
+        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n");
+
+        // Her talk's reaction charmed her (2 × 3) up to her first closeness milestone (6); the soul bond that the talk's
+        // end started unlocked that beat, so no milestone is left to reach.
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
+        Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
+    }
 }
