@@ -15,11 +15,11 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
 {
     /// <summary>
     /// First ID left free after this layer, for any lookup built on top of it. It is the base
-    /// layer's next free ID shifted up by a fixed 468, so if MurderNextLookupId were 100 this would
-    /// return 568. Any further layer should start numbering from here. If more IDs are handed out
+    /// layer's next free ID shifted up by a fixed 469, so if MurderNextLookupId were 100 this would
+    /// return 569. Any further layer should start numbering from here. If more IDs are handed out
     /// here, the offset has to grow with them, or the next layer's IDs will overlap these.
     /// </summary>
-    public static int NeverwayNextLookupId { get => 468 + MurderComponentsLookup.MurderNextLookupId; }
+    public static int NeverwayNextLookupId { get => 469 + MurderComponentsLookup.MurderNextLookupId; }
 
     /// <summary>
     /// Left empty on purpose, so merging it adds nothing to RelativeComponents. It is kept so the
@@ -334,6 +334,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Road.Components.ProcessingItemSoundsComponent), NeverwayComponentTypes.ProcessingItemSounds},
         {typeof(Road.Components.ProjectileComponent), NeverwayComponentTypes.Projectile},
         {typeof(Road.Components.PropagateNpcIdComponent), NeverwayComponentTypes.PropagateNpcId},
+        {typeof(Road.Components.PurchasableComponent), NeverwayComponentTypes.Purchasable},
         {typeof(Road.Components.QueuePauseMenuOnResumeComponent), NeverwayComponentTypes.QueuePauseMenuOnResume},
         {typeof(Road.Components.RandomRotationComponent), NeverwayComponentTypes.RandomRotation},
         {typeof(Road.Components.ReactedAtComponent), NeverwayComponentTypes.ReactedAt},
@@ -461,6 +462,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BuildingDoorStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ButtonPuzzleStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ButtonStateMachine>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.Interactions.Ui.BuyExclusiveFromShop>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BuyFromSellmartStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.ChapterCard>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.CheckAreaStateMachine>), 0},

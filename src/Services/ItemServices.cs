@@ -1248,6 +1248,12 @@ public static partial class ItemServices
         return true;
     }
 
+    /// <summary>
+    /// The purchasable of a stand: the entity's own, else the nearest one up its parents.
+    /// </summary>
+    public static PurchasableComponent? DeepFetchPurchasable(this Entity e) =>
+        e.TryGetPurchasable() ?? e.TryFetchParent()?.DeepFetchPurchasable();
+
     public static bool SetEmptySlotSpriteForSellmart(Entity e)
     {
         if (e.TryGetSprite() is not SpriteComponent sprite)

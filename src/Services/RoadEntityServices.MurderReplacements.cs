@@ -29,6 +29,11 @@ namespace Road.Services;
 public static class RoadEntityServices
 {
     /// <summary>
+    /// Destroys the entity a second from now, so what it started this frame can finish first.
+    /// </summary>
+    public static void DelayThenDestroy(this Entity e) => e.SetDestroyAtTime(Game.Now + 1);
+
+    /// <summary>
     /// Modify the health of a health entity and its max value.
     /// </summary>
     /// <param name="e"></param>

@@ -8,8 +8,8 @@ using Xunit;
 namespace Road.Tests;
 
 /// <summary>
-/// Jobs in the apartment, east of the spawn: the apple on the floor (x 70), the storage chest (x 130), the corner
-/// shop (x 190), the sell chest (x 240) and the rock (x 290). The player walks 1.5 units a frame.
+/// Jobs in the apartment, east of the spawn: the apple on the floor (x 70), the charm stand (100, -32), the storage
+/// chest (x 130), the corner shop (x 190), the sell chest (x 240) and the rock (x 290). The player walks 1.5 units a frame.
 /// </summary>
 [Collection("Game")]
 public class ItemsAndShopsTests
@@ -17,6 +17,7 @@ public class ItemsAndShopsTests
     private static readonly Guid Apple = new("651eb17b-d02f-4843-9a29-f3746d37a02c");
     private static readonly Guid Stone = new("cc910544-6fda-4144-8207-46271e53f5c2");
     private static readonly Guid Umbrella = new("fe6138bb-0e77-4b64-a04a-351e0010057f");
+    private static readonly Guid LuckyCharm = new("6e7f5fc1-4846-4d02-8de8-f502e53b4bfb");
 
     private static bool Printed(string printed, string line) => Play.Screens(printed).Any(s => s.Contains(line));
 
@@ -81,5 +82,18 @@ public class ItemsAndShopsTests
         Assert.True(Printed(printed, "Sell"));
         Assert.Equal(0, save.GetItemQuantity(Stone));
         Assert.Equal(10 + 3 * 2, save.GoldPoints);
+    }
+
+    [Fact]
+    public void TheCharmStandSellsItsOnlyCharmOnce()
+    {
+        // Interact at the stand buys its exclusive charm for $25; a second press finds it sold out.
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 66\nwait 5\nhold W 12\nwait 20\nE\nwait 60\nE\nwait 60\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(Printed(printed, "Buy the lucky charm"));
+        Assert.True(Printed(printed, "Lucky charm"));
+        Assert.Equal(1, save.GetItemQuantity(LuckyCharm));
+        Assert.Equal(110 - 25, save.GoldPoints);
     }
 }

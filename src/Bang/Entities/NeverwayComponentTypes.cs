@@ -459,5 +459,9 @@ namespace Bang.Entities
         /// room for component ids past MurderNextLookupId has to allow for the new total count.
         /// </summary>
         public static int Zoom => Bang.MurderComponentsLookup.MurderNextLookupId + 387;
+        /// <summary>
+        /// Added after the messages (388 to 467), so no id moves; the lookup's next free id follows it.
+        /// </summary>
+        public static int Purchasable => Bang.MurderComponentsLookup.MurderNextLookupId + 468;
     }
 }

@@ -62,6 +62,8 @@ namespace Bang.Entities
 
         public static Road.Components.PropagateNpcIdComponent GetPropagateNpcId(this Entity e) => e.GetComponent<Road.Components.PropagateNpcIdComponent>(NeverwayComponentTypes.PropagateNpcId);
 
+        public static Road.Components.PurchasableComponent GetPurchasable(this Entity e) => e.GetComponent<Road.Components.PurchasableComponent>(NeverwayComponentTypes.Purchasable);
+
         public static Road.Components.QueuePauseMenuOnResumeComponent GetQueuePauseMenuOnResume(this Entity e) => e.GetComponent<Road.Components.QueuePauseMenuOnResumeComponent>(NeverwayComponentTypes.QueuePauseMenuOnResume);
 
         public static Road.Components.RandomRotationComponent GetRandomRotation(this Entity e) => e.GetComponent<Road.Components.RandomRotationComponent>(NeverwayComponentTypes.RandomRotation);

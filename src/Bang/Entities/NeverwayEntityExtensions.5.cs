@@ -183,6 +183,11 @@ public static partial class NeverwayEntityExtensions
         return e.HasComponent(NeverwayComponentTypes.PropagateNpcId);
     }
 
+    public static bool HasPurchasable(this Entity e)
+    {
+        return e.HasComponent(NeverwayComponentTypes.Purchasable);
+    }
+
     public static bool HasQueuePauseMenuOnResume(this Entity e)
     {
         return e.HasComponent(NeverwayComponentTypes.QueuePauseMenuOnResume);

@@ -100,6 +100,7 @@ public static partial class NeverwayEntityExtensions
     public static Road.Components.ProcessingItemSoundsComponent? TryGetProcessingItemSounds(this Entity e) => e.HasProcessingItemSounds() ? e.GetProcessingItemSounds() : null;
     public static Road.Components.ProjectileComponent? TryGetProjectile(this Entity e) => e.HasProjectile() ? e.GetProjectile() : null;
     public static Road.Components.PropagateNpcIdComponent? TryGetPropagateNpcId(this Entity e) => e.HasPropagateNpcId() ? e.GetPropagateNpcId() : null;
+    public static Road.Components.PurchasableComponent? TryGetPurchasable(this Entity e) => e.HasPurchasable() ? e.GetPurchasable() : null;
     public static Road.Components.QueuePauseMenuOnResumeComponent? TryGetQueuePauseMenuOnResume(this Entity e) => e.HasQueuePauseMenuOnResume() ? e.GetQueuePauseMenuOnResume() : null;
     public static Road.Components.RandomRotationComponent? TryGetRandomRotation(this Entity e) => e.HasRandomRotation() ? e.GetRandomRotation() : null;
 

@@ -9,6 +9,7 @@ using Murder.Core;
 using Murder.Core.Graphics;
 using Murder.Core.Input;
 using Murder.Messages;
+using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
 using Road.Assets.Inventory;
@@ -82,11 +83,12 @@ public class BuyExclusiveFromShop : StateMachine
     {
         // The sound database and save data are fetched before freezing so both are ready for the
         // purchase branch after the freeze completes.
-        UiSoundDatabaseAsset sounds = new LazyAsset<UiSoundDatabaseAsset>(GameProfile.UiSoundDatabase).Value;
-        RoadSaveData data = Game.Data.GetAsset<RoadSaveData>();
+        UiSoundDatabaseAsset sounds = LibraryServices.GetUiSoundDatabase();
+        RoadSaveData data = SaveServices.GetOrCreateSave();
 
-        using FreezeForCutscene freezer = new();
-        yield return freezer.Freeze();
+        // The freeze starts here and ends when this routine does.
+        using FreezeForCutscene freezer = new(World);
+        yield return Wait.NextFrame;
 
         // If a chest asset is set, the stand is not a shop: it schedules its own destruction,
         // shows the sold-out look and unfreezes without touching the purchasable.
@@ -95,7 +97,6 @@ public class BuyExclusiveFromShop : StateMachine
             Entity.DelayThenDestroy();
             ApplySoldOut();
 
-            yield return freezer.Unfreeze();
             yield break;
         }
 
@@ -105,7 +106,7 @@ public class BuyExclusiveFromShop : StateMachine
         _targetItem = pc.PopExclusiveItem();
 
         // Both conditions must hold; a missing item or too little gold skips the purchase, sound
-        // and sold-out look but still unfreezes below.
+        // and sold-out look but still unfreezes when the routine ends.
         if (_targetItem is not null && data.HasGold(pc.SellToPlayerCost))
         {
             // Buy from pc.
@@ -117,13 +118,11 @@ public class BuyExclusiveFromShop : StateMachine
                 1);
 
             Game.Data.AddToGlobalTask(pt);
-            sounds.Shop.Play();
+            sounds.ShopBuy.Play();
 
             // Disable the object.
             ApplySoldOut();
         }
-
-        yield return freezer.Unfreeze();
     }
 
     private void ApplyRestocked()

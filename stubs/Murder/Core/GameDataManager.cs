@@ -135,6 +135,8 @@ namespace Murder.Data
         public void AddToGlobalTask(Task task)
         {
             _globalTasks.RemoveAll(t => t.IsCompleted);
+            // A task handed over unstarted runs now, on the game's thread.
+            if (task.Status == TaskStatus.Created) task.RunSynchronously();
             _globalTasks.Add(task);
         }
 
