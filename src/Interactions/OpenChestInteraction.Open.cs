@@ -11,7 +11,9 @@ using Murder.Core.Input;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
+using Road.Assets.Inventory;
 using Road.Core;
+using Road.Core.Input;
 using Road.Core.Inventory;
 using Road.Services;
 using System.Collections.Immutable;
@@ -24,9 +26,10 @@ public readonly partial struct OpenChestInteraction
     private const int Rows = 3;
 
     /// <summary>
-    /// Opens the chest as a grid of its items while the player is frozen: submitting takes the
-    /// selected stack into the player's inventory (it stays in the chest when the inventory can't
-    /// take it), cancelling closes it. On close the close interactions run; an emptied chest plays
+    /// Opens the chest as a grid of its items, over a grid of the inventory, while the player is
+    /// frozen: submitting takes the selected stack into the player's inventory (it stays in the
+    /// chest when the inventory can't take it); Skip switches to the inventory, where submitting
+    /// puts the selected stack in the chest while it has room; cancelling closes it. On close the close interactions run; an emptied chest plays
     /// 'open,opened', runs its empty interactions and, as set, loses this interaction or stops
     /// being saved.
     /// </summary>
@@ -40,6 +43,16 @@ public readonly partial struct OpenChestInteraction
 
         List<RuntimeItem> items = [.. save.FetchAndInitializeChestItems(key, chestAsset, startingItems)];
         MenuInfo menu = new(Math.Max(items.Count, Columns * Rows));
+        List<RuntimeItem> playerItems = [.. save.FetchItems()];
+        MenuInfo playerMenu = new(Math.Max(playerItems.Count, Columns * Rows));
+        ItemServices.CheckAvailabilityForPlayerItemsInChest(ref playerMenu, playerItems);
+        bool putting = false;
+        void RefreshInventory()
+        {
+            playerItems = [.. save.FetchItems()];
+            playerMenu.Resize(Math.Max(playerItems.Count, Columns * Rows));
+            ItemServices.CheckAvailabilityForPlayerItemsInChest(ref playerMenu, playerItems);
+        }
         float open = Game.NowUnscaled;
 
         chest.SendAnimationEventMessage("open");
@@ -51,11 +64,26 @@ public readonly partial struct OpenChestInteraction
             float tween = Ease.BackOut(Calculator.ClampTime(Game.NowUnscaled - open, 0.3f));
             Rectangle box = new(render.Camera.Width / 2f - 80, render.Camera.Height / 2f - 50 + (1 - tween) * 20, 160, 100);
             UiServices.DrawGridView(render, box, Rows, Columns, capacity, Math.Max(items.Count, Columns * Rows), items, in menu, ViewFlags.DrawItemName);
+            RenderServices.DrawText(render.UiBatch, 11, putting ? "Put in" : "Take", box.TopCenter - new System.Numerics.Vector2(0, 12), new DrawInfo(0.5f));
+            UiServices.DrawGridView(render, box.AddPosition(new System.Numerics.Vector2(0, 104)), Rows, Columns, save.InventoryLimit, playerMenu.Length, playerItems, in playerMenu, ViewFlags.DrawItemName | ViewFlags.ShowFadedIfDisabled);
         });
 
         while (true)
         {
-            if (Game.Input.GridMenu(ref menu, Columns, Rows, menu.Length, PlayerInput.GridMenuFlags.ClampAllDirections) &&
+            putting ^= Game.Input.Pressed(InputButtons.Skip);
+            if (putting)
+            {
+                if (Game.Input.GridMenu(ref playerMenu, Columns, Rows, playerMenu.Length, PlayerInput.GridMenuFlags.ClampAllDirections) &&
+                    playerMenu.Selection < playerItems.Count && items.Count < capacity)
+                {
+                    RuntimeItem item = playerItems[playerMenu.Selection];
+                    save.AddChestItems(chestAsset != Guid.Empty ? null : key, chestAsset, [new ChestAsset.ItemsInChest(item.AssetGuid, item.Quantity)]);
+                    save.RemoveItem(world, item.AssetGuid, item.Quantity);
+                    items = [.. save.FetchAndInitializeChestItems(key, chestAsset, startingItems).Where(i => i.Quantity > 0)];
+                    RefreshInventory();
+                }
+            }
+            else if (Game.Input.GridMenu(ref menu, Columns, Rows, menu.Length, PlayerInput.GridMenuFlags.ClampAllDirections) &&
                 menu.Selection < items.Count)
             {
                 RuntimeItem item = items[menu.Selection];
@@ -77,10 +105,11 @@ public readonly partial struct OpenChestInteraction
                     }
 
                     items = [.. save.FetchAndInitializeChestItems(key, chestAsset, startingItems).Where(i => i.Quantity > 0)];
+                    RefreshInventory();
                 }
             }
 
-            if (menu.Canceled)
+            if (menu.Canceled || playerMenu.Canceled)
             {
                 break;
             }

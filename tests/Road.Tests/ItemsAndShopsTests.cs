@@ -2,6 +2,7 @@ using Bang;
 using Murder;
 using Road.Assets;
 using Bang.Entities;
+using Road.Core.Inventory;
 using Road.Services;
 using Xunit;
 
@@ -18,6 +19,7 @@ public class ItemsAndShopsTests
     private static readonly Guid Stone = new("cc910544-6fda-4144-8207-46271e53f5c2");
     private static readonly Guid Umbrella = new("fe6138bb-0e77-4b64-a04a-351e0010057f");
     private static readonly Guid LuckyCharm = new("6e7f5fc1-4846-4d02-8de8-f502e53b4bfb");
+    private static readonly Guid StorageChest = new("a48fa99f-85b9-406b-86c3-9427bcff1be6");
 
     private static bool Printed(string printed, string line) => Play.Screens(printed).Any(s => s.Contains(line));
 
@@ -95,5 +97,20 @@ public class ItemsAndShopsTests
         Assert.True(Printed(printed, "Lucky charm"));
         Assert.Equal(1, save.GetItemQuantity(LuckyCharm));
         Assert.Equal(110 - 25, save.GoldPoints);
+    }
+
+    [Fact]
+    public void CharmPutInTheStorageChestLeavesTheInventory()
+    {
+        // After buying the charm, Skip (X) switches the chest to the inventory's grid, where Submit puts it in.
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 66\nwait 5\nhold W 12\nwait 20\nE\nwait 60\n" +
+            "hold S 12\nhold D 12\nwait 20\nE\nwait 40\nX\nwait 5\nEnter\nwait 10\nEscape\nwait 30\n");
+
+        List<RuntimeItem> chest = [];
+        Dictionary<Guid, int> rows = [];
+        ItemServices.FetchChestItems(StorageChest, ref chest, ref rows);
+        Assert.True(Printed(printed, "Put in"));
+        Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(LuckyCharm));
+        Assert.Equal(1, chest[rows[LuckyCharm]].Quantity);
     }
 }
