@@ -10,7 +10,8 @@ namespace Road.Tests;
 
 /// <summary>
 /// Jobs in the apartment, east of the spawn: the apple on the floor (x 70), the charm stand (100, -32), the storage
-/// chest (x 130), the corner shop (x 190), the sell chest (x 240) and the rock (x 290). The player walks 1.5 units a frame.
+/// chest (x 130), the corner shop (x 190), the sell chest (x 240) and the rock (x 290); south of them the Sellmart
+/// shelves (160, 34) and (200, 34). The player walks 1.5 units a frame.
 /// </summary>
 [Collection("Game")]
 public class ItemsAndShopsTests
@@ -112,5 +113,18 @@ public class ItemsAndShopsTests
         Assert.True(Printed(printed, "Put in"));
         Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(LuckyCharm));
         Assert.Equal(1, chest[rows[LuckyCharm]].Quantity);
+    }
+
+    [Fact]
+    public void TheSellmartCartPricesTheSaleOfTheDayAtHalf()
+    {
+        // South of the path, the shelf of the day's sale (umbrellas, $20) and the stock shelf (stones, $3); a tap on
+        // Interact puts one in the cart.
+        string printed = Play.Run(Play.NewGame + "hold D 107\nhold S 12\nwait 10\nE\nwait 30\nhold D 27\nwait 10\nE\nwait 30\n");
+
+        Assert.True(Printed(printed, "Umbrella x1"));
+        Assert.True(Printed(printed, "Stone x1"));
+        Assert.Equal(Umbrella, SaveServices.GetOrCreateSave().ItemOnSaleOfTheDay);
+        Assert.Equal(10 + 3, SaveServices.GetOrCreateSave().GameplayBlackboard.CartPrice);
     }
 }
