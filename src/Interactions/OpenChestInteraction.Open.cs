@@ -29,9 +29,9 @@ public readonly partial struct OpenChestInteraction
     /// Opens the chest as a grid of its items, over a grid of the inventory, while the player is
     /// frozen: submitting takes the selected stack into the player's inventory (it stays in the
     /// chest when the inventory can't take it); Skip switches to the inventory, where submitting
-    /// puts the selected stack in the chest while it has room; cancelling closes it. On close the close interactions run; an emptied chest plays
-    /// 'open,opened', runs its empty interactions and, as set, loses this interaction or stops
-    /// being saved.
+    /// puts the selected stack in the chest while it has room; cancelling closes it. On close the
+    /// close interactions run; an emptied chest plays 'open,opened', runs its empty interactions
+    /// and, as set, loses this interaction or stops being saved.
     /// </summary>
     private IEnumerator<Wait> OpenChest(World world, Entity chest)
     {
@@ -74,7 +74,7 @@ public readonly partial struct OpenChestInteraction
             if (putting)
             {
                 if (Game.Input.GridMenu(ref playerMenu, Columns, Rows, playerMenu.Length, PlayerInput.GridMenuFlags.ClampAllDirections) &&
-                    playerMenu.Selection < playerItems.Count && items.Count < capacity)
+                    playerMenu.Selection < playerItems.Count && playerMenu.Options[playerMenu.Selection].Enabled && items.Count < capacity)
                 {
                     RuntimeItem item = playerItems[playerMenu.Selection];
                     save.AddChestItems(chestAsset != Guid.Empty ? null : key, chestAsset, [new ChestAsset.ItemsInChest(item.AssetGuid, item.Quantity)]);
