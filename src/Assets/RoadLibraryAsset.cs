@@ -945,6 +945,27 @@ namespace Road.Assets
             public readonly Guid ProduceChest;
 
             public readonly ImmutableDictionary<PetKind, PetResourceData> Info = ImmutableDictionary<PetKind, PetResourceData>.Empty;
+
+            /// <summary>
+            /// The word after the feeder's count of days of food.
+            /// </summary>
+            public readonly CountedWord DayTextWord = new();
+
+            public readonly Murder.Core.Graphics.Color ActionTextColorHappy = Murder.Core.Graphics.Color.White;
+
+            public readonly Murder.Core.Graphics.Color ActionTextColorMad = Murder.Core.Graphics.Color.White;
+        }
+
+        /// <summary>
+        /// A word in its singular and plural, picked by a count.
+        /// </summary>
+        public readonly struct CountedWord()
+        {
+            public readonly LocalizedString Singular = new();
+
+            public readonly LocalizedString Plural = new();
+
+            public string GetWord(int count) => count == 1 ? Singular : Plural;
         }
 
         public readonly struct MapData()

@@ -449,6 +449,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.AuroraStudyAtBedroomRoutine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.Barduc.BarducGameManager>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BaristaJob>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BarnFeeder>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BarnStatus>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BathCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BathtubIntroFullCutscene>), 0},

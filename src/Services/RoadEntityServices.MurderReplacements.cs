@@ -382,4 +382,12 @@ public static class RoadEntityServices
 
     }
     #endregion  
+
+    /// <summary>
+    /// Shows <paramref name="text"/> where the entity stands, in its tint (white without one), until
+    /// replaced or the entity is gone.
+    /// </summary>
+    public static void SetText(this Entity e, string text) =>
+        e.SetCustomDraw(render => render.GameUiBatch.DrawText(11, text, e.GetGlobalPosition(),
+            new Murder.Core.Graphics.DrawInfo(0.4f) { Color = e.TryGetComponent(out TintComponent tint) ? tint.TintColor : Murder.Core.Graphics.Color.White }));
 } //class RoadEntityServices

@@ -98,7 +98,7 @@ namespace Road.StateMachines
 
             var buttons = RoadServices.FetchButtonTutorial();
 
-            buttons.SetPosition(new(RoadServices.Screen.Width, 0));
+            buttons.SetPosition(new(WorldServices.ViewSize.X, 0));
 
             // Keeps the cursor on a menu that can be selected. If only one side has enabled
             // entries, the cursor goes there.
@@ -169,8 +169,8 @@ namespace Road.StateMachines
                     {
                         // Shows the whole-day count. With no pets it shows -1 and uses the unhappy
                         // colour.
-                        actionText.SetText($"{_daysOfFood} {RoadServices.Library.PetLibrary.DayTextWord.GetWord(_daysOfFood)}");
-                        actionText.SetColorReplace(_daysOfFood > 0 ? RoadServices.Library.PetLibrary.ActionTextColorHappy : RoadServices.Library.PetLibrary.ActionTextColorMad);
+                        actionText.SetText($"{_daysOfFood} {LibraryServices.GetRoadLibrary().Pets.DayTextWord.GetWord(_daysOfFood)}");
+                        actionText.SetTint(_daysOfFood > 0 ? LibraryServices.GetRoadLibrary().Pets.ActionTextColorHappy : LibraryServices.GetRoadLibrary().Pets.ActionTextColorMad);
                     }
 
                     // Confirming waits one frame before leaving, so this Submit press is not read
@@ -184,6 +184,12 @@ namespace Road.StateMachines
                     {
                         cancel = true;
                         break;
+                    }
+                    else if (Game.Input.Pressed(InputButtons.Erase) || Game.Input.Pressed(InputButtons.OpenThirdMenu))
+                    {
+                        // Move All (Erase) or Move One (OpenThirdMenu) of the selection to the other side.
+                        MoveSelected(all: Game.Input.Pressed(InputButtons.Erase));
+                        sfx.BaseMenu.Play();
                     }
 
                     if (Game.Input.GetAxis(InputAxis.Ui).Tick.Y < 0)
@@ -284,7 +290,7 @@ namespace Road.StateMachines
 
                     // Rows are 12 units tall, with 4 rows kept back. For example, a world height
                     // of 240 gives 20 - 4 = 16 visible rows.
-                    int maxVisibleItems = (int)(RoadServices.Screen.GetWorldHeight() / 12.0f) - 4;
+                    int maxVisibleItems = (int)(WorldServices.ViewSize.Y / 12.0f) - 4;
                     
                     _playerMenu.VisibleItems = _feederMenu.VisibleItems = maxVisibleItems;
 
@@ -314,7 +320,7 @@ namespace Road.StateMachines
             // Move everything back down
             Func<float, bool> moveDown = delegate (float x)
             {
-                buttons.SetPosition(new(RoadServices.Screen.XRatio(0.5f) - (float)buttons.GetFullSize().X / 2f, Calculator.Lerp(_close, _open, EaseFunctions.EaseInSquare(x))));
+                buttons.SetPosition(new(WorldServices.ViewSize.X * 0.5f - (float)buttons.GetFullSize().X / 2f, Calculator.Lerp(_close, _open, Ease.QuadIn(x))));
                 return x < 1;
             };
             for (float start = Game.Now; moveDown((Game.Now - start) / 0.5f);)
@@ -335,7 +341,7 @@ namespace Road.StateMachines
             // Writes the feeder chest and the player inventory from the working lists. Both use
             // copies.
             save.SetChestItems(null, library.Pets.FeederChest, [.. _feederItems]);
-            save.SetItems([.._playerItems]);
+            save.ReplaceInventory(World, World.GetUniqueEntityPlayer(), [.._playerItems]);
 
             yield return Wait.NextFrame;
         }
@@ -371,14 +377,51 @@ namespace Road.StateMachines
             // picked. Close is always shown.
             if (_playerMenu.HasAvailableOptions || _feederMenu.HasAvailableOptions)
             {
-                builder.Add(new(105, RoadGame.Resources.Buttons.MoveStack, InputType.Button));
-                builder.Add(new(105, RoadGame.Resources.Buttons.MoveOne, InputType.Button));
+                builder.Add(new(InputButtons.Erase, RoadGame.Resources.Buttons.MoveStack, InputType.Button));
+                builder.Add(new(InputButtons.OpenThirdMenu, RoadGame.Resources.Buttons.MoveOne, InputType.Button));
                 builder.Add(new(102, RoadGame.Resources.Buttons.SelectLocation, InputType.AxisX));
             }
 
             builder.Add(new(106, RoadGame.Resources.Buttons.Close, InputType.Button));
 
             _buttons = builder.ToImmutable();
+        }
+
+        /// <summary>
+        /// Moves the selected item of the side being browsed to the other side, the whole stack or one,
+        /// joining a stack of the same item there.
+        /// </summary>
+        private void MoveSelected(bool all)
+        {
+            var (from, to, menu) = _selectedInventory ? (_playerItems, _feederItems, _playerMenu) : (_feederItems, _playerItems, _feederMenu);
+            if (!menu.IsEnabled(menu.Index) || menu.Index >= from.Count)
+            {
+                return;
+            }
+
+            RuntimeItem item = from[menu.Index];
+            int amount = all ? item.Quantity : 1;
+
+            if (item.Quantity > amount)
+            {
+                from[menu.Index] = item with { Quantity = item.Quantity - amount };
+            }
+            else
+            {
+                from.RemoveAt(menu.Index);
+            }
+
+            int stack = to.FindIndex(i => i.AssetGuid == item.AssetGuid);
+            if (stack >= 0)
+            {
+                to[stack] = to[stack] with { Quantity = to[stack].Quantity + amount };
+            }
+            else
+            {
+                to.Add(item with { Quantity = amount });
+            }
+
+            RefreshMenuStatus(SaveServices.GetOrCreateSave());
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ public class FarmTests
     private static readonly Guid Wool = new("5f1c5f8c-bc05-4b07-9b7c-085712d8b89e");
     private static readonly Guid Carp = new("abc174d0-afe1-4c7c-a315-aa20b08b2c44");
     private static readonly Guid Berry = new("0c697ff9-2af7-4ab6-ae8f-b95472b81b00");
+    private static readonly Guid ChickenFeed = new("c7d05265-083a-49f2-9323-f82ad287623e");
 
     [Fact]
     public void DigPlantWaterGrowAndHarvestATurnip()
@@ -114,6 +115,21 @@ public class FarmTests
         List<string[]> screens = Play.Screens(printed);
         Assert.Contains(screens, s => s.Contains("is under maintenance"));
         Assert.DoesNotContain("is under maintenance", screens[^1]);
+    }
+
+    [Fact]
+    public void MoveTheFeedIntoTheBarnFeeder()
+    {
+        // Walk over the chicken feed to the feeder and open it (Interact); select the feed (Down), move all of it
+        // to the feeder (O) and confirm (Enter).
+        string printed = Play.Run(Play.NewGame + "hold S 167\nhold A 74\nwait 10\nE\nwait 60\nDown\nwait 10\nO\nwait 30\nEnter\nwait 60\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Move All") && s.Contains("-1 days"));
+        Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(ChickenFeed));
+        List<Road.Core.Inventory.RuntimeItem> feeder = [];
+        Dictionary<Guid, int> index = [];
+        ItemServices.FetchChestItems(LibraryServices.GetRoadLibrary().Pets.FeederChest, ref feeder, ref index);
+        Assert.Equal(3, feeder.Single(i => i.AssetGuid == ChickenFeed).Quantity);
     }
 
     [Fact]
