@@ -107,6 +107,17 @@ public class FarmTests
     }
 
     [Fact]
+    public void CutTheWildBerryBushWithTheSword()
+    {
+        // With the sword unlocked, walk to the bush and swing at it (Attack): the cut drops its berry, which flies to the player.
+        Play.Run(Play.NewGame + "/sword\n/blackboard Sword true\nwait 30\nhold S 60\nhold D 50\nwait 10\nJ\nwait 200\n");
+
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Berry));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(HarvestState.Empty, world.GetEntitiesWith(typeof(CanBeHarvestedComponent)).Single().GetHarvestState().State);
+    }
+
+    [Fact]
     public void TheBarnShowsItsStatusUntilClosed()
     {
         // Walk to the barn and open its status (Interact); before it is fixed it is out of order; Escape closes it.
