@@ -14,6 +14,7 @@ using Murder.Messages;
 using Murder.Serialization;
 using Murder.Services;
 using Murder.Utilities;
+using Road.Assets;
 using Road.Components;
 using Road.Core;
 using Road.Services;
@@ -231,6 +232,12 @@ public partial class MonicaWakeUpWithChickenRoutine : RoutineStateMachine
         // The chicken state machine reads its pen from the "anchor" id target.
         var builder = System.Collections.Immutable.ImmutableDictionary.CreateBuilder<string, int>();
         builder["anchor"] = anchor.EntityId;
+
+        // The player took the chicken: it is adopted once, and its pet id is its slot in the save.
+        if (!chicken.HasPetId())
+        {
+            chicken.SetPetId(SaveServices.GetOrCreateSave().Adopt(PetKind.Chicken, _chickenName));
+        }
 
         chicken.RemoveOverrideAgentSpeed();
         chicken.SetIdTargetCollection(builder.ToImmutable());
