@@ -50,7 +50,8 @@ public class ButtonTutorial
     /// Gives the hints of <paramref name="button"/> another text.
     /// </summary>
     public void ChangeText(int button, string text) =>
-        _infos = [.. _infos.Select(i => i.Button == button ? new ButtonTutorialInfo(i.Button, text, i.InputType) : i)];
+        _infos = [.. _infos.Select(i => i.Button == button ?
+            new ButtonTutorialInfo(i.Button, text, i.InputType) { AlwaysNotify = i.AlwaysNotify, SkipNotify = i.SkipNotify } : i)];
 
     public Point GetFullSize() =>
         new(IconWidth + _infos.Select(i => MurderFontServices.GetLineWidth(Font, i.Text)).DefaultIfEmpty(0).Max(), _infos.Length * RowHeight);
