@@ -8,6 +8,7 @@ using Murder.Utilities;
 using Road.Components;
 using Road.Core;
 using Road.Core.Input;
+using Road.Messages;
 using Road.Services;
 
 namespace Road.StateMachines;
@@ -15,11 +16,12 @@ namespace Road.StateMachines;
 public partial class MagicDoorFullStateMachine
 {
     /// <summary>
-    /// Shows the door's images full screen; the movement axis nudges the view around while it
-    /// shows, and a NextMessage closes it.
+    /// Once a StartMessage arrives, shows the door's images full screen; the movement axis nudges
+    /// the view around while it shows, and a NextMessage closes it.
     /// </summary>
     public IEnumerator<Wait> Start()
     {
+        yield return Wait.ForMessage<StartMessage>();
         InitializeOnScreen();
 
         using var freeze = new FreezeForCutscene(World, FreezeForCutsceneFlags.StopPlayer);

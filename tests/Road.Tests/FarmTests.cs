@@ -162,4 +162,19 @@ public class FarmTests
         Assert.Equal(0, chicken.GetVerticalPosition().Z);
         Assert.False(chicken.TryFetchChild("Pickup")!.HasDisableInteractOnButtonPress());
     }
+
+    [Fact]
+    public void AcceptMonicasChickenAndAdoptIt()
+    {
+        // At night (/skip) Monica knocks with a chicken and the player is in bed: any key wakes the player, who walks
+        // to the front door and peeks (Interact), looks out (Enter), and answers her: Yes takes the chicken.
+        Play.Run(Play.NewGame + "/day 4\n/time 0.1\nwait 420\nhold W 5\nwait 400\nhold A 34\nhold W 62\nwait 10\nE\nwait 60\nEnter\nwait 300\n" +
+            "Enter\nwait 60\nhold Enter 50\nwait 120\nEnter\nwait 600\n");
+
+        // She walked it to Thomas's chicken area, where it was adopted: its pet id is its slot in the save.
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity chicken = world.GetEntitiesWith(typeof(PetIdComponent)).Single();
+        PetInformation pet = SaveServices.GetOrCreateSave().GetPetAt(chicken.GetPetId().Id);
+        Assert.Equal((PetKind.Chicken, "Pepper", 1), (pet.Kind, pet.Name, SaveServices.GetOrCreateSave().TotalPets));
+    }
 }
