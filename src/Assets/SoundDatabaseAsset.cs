@@ -252,6 +252,8 @@ namespace Road.Assets
         public readonly SoundEventId TextboxDisappear;
 
         public readonly SoundEventId ExitSimulation;
+
+        public readonly ComplexDictionary<DiskKind, SoundEventId> Disks = new();
     }
 
     public class BuffsSounds

@@ -517,6 +517,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingFangAppearWithShadowsCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingFangReactingWhileTrainingBossCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingFangSoulbondCutscene>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingLancelotCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.FullCutscenes.DigitalTrainingLancelotFullCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingMonicaSoulbond>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.DigitalTrainingPickFakeSoulbondStateMachine>), 0},

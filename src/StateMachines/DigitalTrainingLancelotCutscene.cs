@@ -3,6 +3,7 @@ using Bang.Entities;
 using Bang.StateMachines;
 using Murder;
 using Murder.Assets;
+using Murder.Assets.Graphics;
 using Murder.Attributes;
 using Murder.Components;
 using Murder.Core;
@@ -95,11 +96,11 @@ public partial class DigitalTrainingLancelotCutscene : CutsceneStateMachine
 
         lancelot.SendAnimationEventMessage("strike");
 
-        AssetComponent anim = lancelot.GetAnimation();
+        SpriteAsset anim = Game.Data.GetAsset<SpriteAsset>(lancelot.GetSprite().AnimationGuid);
         // The transformation continues 0.65s before the "death" animation ends. For example, a
         // 2.0s animation gives length 1.35s, and the disk sound fires at 0.85s, half a second
         // before the wait below finishes.
-        float length = anim.GetAnimation("death").Duration - 0.65f;
+        float length = anim.Animations["death"].AnimationDuration - 0.65f;
 
         DiskSoundServices.TriggerDiskSound(DiskKind.Disk4, length - 0.5f);
 
