@@ -39,6 +39,10 @@ namespace Road.Assets
 
         public readonly ParameterId SwordSpeakerGlitch = new();
 
+        public readonly SoundEventId MenuTyping;
+        public readonly ParameterId MenuTypingParamInput = new();
+        public readonly ParameterId MenuTypingParamPosition = new();
+
         [Folder]
         public readonly DigitalWorldSounds Digital = new();
 

@@ -452,6 +452,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BarnStatus>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BathCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BathtubIntroFullCutscene>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BathtubIntroStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<BiancaOnComputerAtHomeRoutine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BirdwatchBreakCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.BlueprintStateMachine>), 0},

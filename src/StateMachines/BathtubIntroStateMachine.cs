@@ -162,7 +162,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                 if (!ValidInput)
                 {
                     // Picking a default name
-                    next = Calculator.RandomChoice(RoadGame.Resources.DefaultVillageName.ToCharArray());
+                    next = Calculator.RandomChoice(((string)RoadGame.Resources.DefaultVillageName).ToCharArray());
                 }
                 else if (!_typedAnyInput)
                 {

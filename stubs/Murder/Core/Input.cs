@@ -169,9 +169,58 @@ namespace Murder.Core.Input
     /// <summary>Keeps typed text in <see cref="PlayerInput.GetKeyboardInput"/> while it lives.</summary>
     public sealed class ListenKeyboardHelper : IDisposable
     {
-        public ListenKeyboardHelper() => Game.Input.ListenToKeyboardInput(true);
-        public void Dispose() => Game.Input.ListenToKeyboardInput(false);
+        private static readonly string[] Rows = ["1234567890", "qwertyuiop", "asdfghjkl", "zxcvbnm", " "];
+
+        private readonly Queue<char> _chars = new();
+
+        public ListenKeyboardHelper()
+        {
+            Game.Input.ListenToKeyboardInput(true);
+            Game.Input.CharTyped += OnCharTyped;
+        }
+
+        public void Dispose()
+        {
+            Game.Input.CharTyped -= OnCharTyped;
+            Game.Input.ListenToKeyboardInput(false);
+        }
+
         public static void Clamp(int length) => Game.Input.ClampKeyboardInput(length);
+
+        /// <summary>Whether the player types on the keyboard (else they pick letters with a pad).</summary>
+        public bool ListeningKeyboard => Game.Input.UsingKeyboard;
+
+        /// <summary>Where the key of the last letter typed lies on the keyboard: its column (X) and row (Y).</summary>
+        public Point Location { get; private set; }
+
+        /// <summary>The next letter typed since this helper began listening, in order.</summary>
+        public bool TryGetNextChar(out char next) => _chars.TryDequeue(out next);
+
+        private void OnCharTyped(char c)
+        {
+            _chars.Enqueue(c);
+            for (int row = 0; row < Rows.Length; row++)
+            {
+                int column = Rows[row].IndexOf(char.ToLowerInvariant(c));
+                if (column >= 0) Location = new Point(column, row);
+            }
+        }
+    }
+
+    /// <summary>The kind of device the player used last.</summary>
+    public enum InputMode { Keyboard, Gamepad, Touch }
+
+    /// <summary>Where on the screen a touch button sits.</summary>
+    public enum UINinePatchOrigin { BottomLeft, BottomCenter }
+
+    /// <summary>The pad's buttons.</summary>
+    public static class Gamepad
+    {
+        public static class Button
+        {
+            public const Buttons A = Buttons.A, B = Buttons.B,
+                DPadLeft = Buttons.DPadLeft, DPadRight = Buttons.DPadRight, DPadUp = Buttons.DPadUp, DPadDown = Buttons.DPadDown;
+        }
     }
 
     public class PlayerInput
@@ -243,13 +292,84 @@ namespace Murder.Core.Input
         public void SetKey(Keys key, bool down) => Set(new InputButton(key), down);
         public void SetPadButton(Buttons button, bool down) => Set(new InputButton(button), down);
         public void SetMouseButton(MouseButtons button, bool down) => Set(new InputButton(button), down);
-        public void SetStick(GamepadAxis axis, Vector2 value) { _sticks[axis] = value; if (value != Vector2.Zero) UsingKeyboard = false; }
+        public void SetStick(GamepadAxis axis, Vector2 value) { _sticks[axis] = value; if (value != Vector2.Zero) SetUsingKeyboard(false); }
 
         private void Set(InputButton b, bool down)
         {
-            if (down) { _held.Add(b); _sinceUpdate.Add(b); UsingKeyboard = b.Source is InputSource.Keyboard or InputSource.Mouse; }
+            if (down)
+            {
+                if (b.Keyboard is Keys key && !_held.Contains(b))
+                {
+                    LastKeyboardUsed = key;
+                    if (_listeners > 0 && KeyChar(key) is char c && c != '\0')
+                    {
+                        bool shift = _held.Contains(new InputButton(Keys.LeftShift)) || _held.Contains(new InputButton(Keys.RightShift));
+                        c = shift ? char.ToUpperInvariant(c) : c;
+                        Type(c.ToString());
+                        CharTyped?.Invoke(c);
+                    }
+                    else if (key == Keys.Back) Type("\b");
+                }
+                _held.Add(b); _sinceUpdate.Add(b);
+                SetUsingKeyboard(b.Source is InputSource.Keyboard or InputSource.Mouse);
+            }
             else _held.Remove(b);
         }
+
+        private void SetUsingKeyboard(bool keyboard)
+        {
+            if (UsingKeyboard != keyboard) ControlChange = Game.Instance is null ? 0 : Game.NowUnscaled;
+            UsingKeyboard = keyboard;
+        }
+
+        /// <summary>When the player last switched between the keyboard and a pad.</summary>
+        public float ControlChange { get; private set; }
+
+        /// <summary>The keyboard key last pressed (a caller may set it).</summary>
+        public Keys LastKeyboardUsed { get; set; }
+
+        /// <summary>The key after <see cref="LastKeyboardUsed"/>, in the order of <see cref="Keys"/>.</summary>
+        public Keys NextKeyboard()
+        {
+            Keys[] keys = Enum.GetValues<Keys>();
+            return keys[(Array.IndexOf(keys, LastKeyboardUsed) + 1) % keys.Length];
+        }
+
+        /// <summary>The device the player used last: there is no touch screen here.</summary>
+        public InputMode GetLastUsedInput() => UsingKeyboard ? InputMode.Keyboard : InputMode.Gamepad;
+
+        /// <summary>A touch on the screen this frame and where; there is no touch screen here, so never.</summary>
+        public bool Touch(out Vector2 position)
+        {
+            position = Vector2.Zero;
+            return false;
+        }
+
+        /// <summary>Whether <paramref name="position"/> (window pixels) lies in the bottom third of the window, in the third across that <paramref name="origin"/> names.</summary>
+        public bool PressedUi(UINinePatchOrigin origin, Vector2 position)
+        {
+            Microsoft.Xna.Framework.Point size = Game.Instance.GetWindowSize();
+            int column = origin == UINinePatchOrigin.BottomLeft ? 0 : 1;
+            return position.Y >= size.Y * 2 / 3f && position.X >= size.X * column / 3f && position.X < size.X * (column + 1) / 3f;
+        }
+
+        /// <summary>Letters typed while someone listens, each as its key goes down.</summary>
+        internal event Action<char>? CharTyped;
+
+        private readonly Dictionary<InputButton, float> _downSince = new();
+
+        /// <summary><paramref name="key"/> pressed this frame, or held past <paramref name="delay"/> and repeating each <paramref name="interval"/>.</summary>
+        public bool PressedRepeat(Keys key, float delay = 0.4f, float interval = 0.1f)
+        {
+            InputButton b = new(key);
+            if (RawPressed(b)) return true;
+            if (!IsDown(b) || !_downSince.TryGetValue(b, out float since)) return false;
+            float held = Game.NowUnscaled - since - delay;
+            return held >= 0 && MathF.Floor(held / interval) != MathF.Floor((held - Game.UnscaledDeltaTime) / interval);
+        }
+
+        /// <summary>The pad <paramref name="button"/> pressed this frame (there are no input layers here to pass through).</summary>
+        public bool PressedLayered(Buttons button) => Pressed(button);
 
         internal bool IsDown(InputButton b) => Enabled && (b.Source == InputSource.Axis ? b.Axis is GamepadAxis a && Stick(a) != Vector2.Zero : _held.Contains(b) || _sinceUpdate.Contains(b));
         internal Vector2 Stick(GamepadAxis a) => _sticks.GetValueOrDefault(a);
@@ -266,6 +386,7 @@ namespace Murder.Core.Input
             _current.Clear();
             _current.UnionWith(_held.Concat(_sinceUpdate));
             _sinceUpdate.Clear();
+            foreach (InputButton b in _current) if (!_previous.Contains(b)) _downSince[b] = now;
         }
 
         public void Enable() => Enabled = true;
@@ -386,13 +507,17 @@ namespace Murder.Core.Input
             foreach (InputButton b in _held.Concat(_sinceUpdate))
             {
                 if (b.Keyboard is not Keys k || (key is not null && k != key) || !RawPressed(b)) continue;
-                if (k is >= Keys.A and <= Keys.Z) read = (char)('a' + (k - Keys.A));
-                else if (k is >= Keys.D0 and <= Keys.D9) read = (char)('0' + (k - Keys.D0));
-                else if (k == Keys.Space) read = ' ';
+                read = KeyChar(k);
                 return true;
             }
             return false;
         }
+
+        /// <summary>The letter, digit or space a key types; '\0' for other keys.</summary>
+        private static char KeyChar(Keys k) =>
+            k is >= Keys.A and <= Keys.Z ? (char)('a' + (k - Keys.A))
+            : k is >= Keys.D0 and <= Keys.D9 ? (char)('0' + (k - Keys.D0))
+            : k == Keys.Space ? ' ' : '\0';
 
         private readonly System.Text.StringBuilder _typed = new();
         private int _listeners;

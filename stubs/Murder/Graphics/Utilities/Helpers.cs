@@ -29,6 +29,12 @@ namespace Murder.Core
 
 namespace Murder.Utilities
 {
+    public static class EnumHelper
+    {
+        /// <summary>Every value of <typeparamref name="T"/>.</summary>
+        public static T[] GetAllValues<T>() where T : struct, Enum => Enum.GetValues<T>();
+    }
+
     public static class GridHelper
     {
         /// <summary>The cell that holds the world position.</summary>
