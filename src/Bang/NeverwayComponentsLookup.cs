@@ -584,6 +584,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.GenericNpcStatusUiStateMachine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.GoToIslandFullCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.Cutscenes.Guide.GuidePointToSwordCutscene>), 0},
+        {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.GunterAtBeachCutscene>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.GunterAtSellMartRoutine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.GunterCleanMugsRoutine>), 0},
         {typeof(Bang.StateMachines.StateMachineComponent<Road.StateMachines.Routines.GunterCookRoutine>), 0},

@@ -29,4 +29,9 @@ public readonly struct DropShadowComponent : IComponent
     public DropShadowComponent()
     {
     }
+
+    public DropShadowComponent(Point offset)
+    {
+        Offset = offset;
+    }
 }

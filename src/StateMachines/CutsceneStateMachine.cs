@@ -226,6 +226,20 @@ public abstract class CutsceneStateMachine : StateMachine
         return Wait.NextFrame;
     }
 
+    /// <summary>
+    /// <paramref name="e"/> plays <paramref name="start"/>, then loops <paramref name="talk"/> while this cutscene's dialog
+    /// <paramref name="situationName"/> talks (see <see cref="TalkOnce"/>), then loops <paramref name="idle"/>.
+    /// </summary>
+    protected Wait SayWithAnimation(Entity e, string start, string talk, string idle, string situationName) =>
+        Wait.ForRoutine(DoSayWithAnimation(e, start, talk, idle, situationName));
+
+    private IEnumerator<Wait> DoSayWithAnimation(Entity e, string start, string talk, string idle, string situationName)
+    {
+        e.PlayAnimationOverload([start, talk], AnimationOverloadProperties.Loop);
+        yield return TalkOnce(situationName);
+        e.PlayAnimationOverload(idle, AnimationOverloadProperties.Loop);
+    }
+
     protected Entity StartTalkOnNoFreeze(SituationComponent situation)
     {
         // The dialogue child is reused by name, so repeated calls update the same entity instead

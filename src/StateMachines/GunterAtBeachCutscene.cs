@@ -13,6 +13,10 @@ using Road.Services;
 using System.Numerics;
 using Bang;
 using Murder.Components;
+using Murder;
+using Murder.Core.Ai;
+using Murder.Messages;
+using Murder.Services;
 
 namespace Road.StateMachines;
 
@@ -54,7 +58,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
 
         Entity fire = FetchRequiredTarget("fire");
 
-        gunter.MakeInvisible();
+        gunter.SetInvisible();
         player.SetDropShadow(new DropShadowComponent(new Point(7, 0)));
 
         // Places the symbol just below the player, at an offset of (2, 9) from the player's
@@ -64,50 +68,50 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         symbol.TryFetchChild("S")!.Activate();
         symbol.TryFetchChild("D")!.Deactivate();
 
-        player.MakeInvisible();
+        player.SetInvisible();
         // The player is hidden but still carries the "dream_eat" sprite; it stays until the sprite
         // is reset near the end.
-        player.SetAgentSprite(new SpriteComponent(player.FetchPlayerSpriteAsset(), "dream_eat"));
+        player.SetAgentSprite(player.GetAgentSprite().WithIdleAndWalkPrefix("dream_eat", "dream_eat"));
 
         // A separate drawing shows Gunter's "cutscene" sprite at his spot while the real actor
         // stays hidden; it is destroyed in cleanup.
-        Entity dreamGunter = World.CreateDrawing("dreamGunter");
+        Entity dreamGunter = World.AddEntity();
         dreamGunter.SetPosition(gunter.GetGlobalPosition());
-        dreamGunter.SetAgentSprite(new SpriteComponent(gunter.FetchNpcSpriteAsset(), "cutscene"));
+        dreamGunter.SetSprite(new SpriteComponent(gunter.GetAgentSprite().AnimationGuid, "cutscene"));
 
         Entity white = FetchRequiredTarget("white");
 
         Entity box = FetchRequiredTarget("box");
         Entity blanket = FetchRequiredTarget("blanket");
 
-        Entity gunter1Pos =  SearchAnchor("gunter1")!;
+        Entity gunter1Pos =  FetchRequiredTarget("gunter1");
 
-        Entity showerThought = NavigatePath(gunter1Pos, true);
+        Entity showerThought = gunter1Pos;
         showerThought.Activate();
 
-        // The scene only moves on once the shower thought reports it has finished.
-        yield return Wait.ForMessage<ShowerThoughtFinishMessage>(showerThought);
+        // The scene only moves on once the shower thought's animation has finished.
+        yield return Wait.ForMessage<AnimationCompleteMessage>(showerThought);
 
         yield return Wait.NextFrame;
-
-        // Freezing waits until the shower thought is done and one frame has passed, so that
-        // sequence runs unfrozen.
-        freeze.Perform();
 
         // A zero offset keeps his shadow directly under him during the walk; the saved shadow is
         // put back in cleanup.
         gunter.SetDropShadow(new DropShadowComponent(new Point(0, 0)));
-        yield return MoveToPath(gunter, FetchRequiredAnchor("gunter2"));
+        gunter.SetPathfind(FetchRequiredAnchor("gunter2"), PathfindAlgorithmKind.Astar);
+        while (gunter.IsMoving())
+        {
+            yield return Wait.NextFrame;
+        }
 
         gunter.SetFacing(Direction.Right);
         yield return Wait.NextFrame;
 
         yield return Wait.ForSeconds(1);
-        yield return gunter.SayWithAnimation("sit_wonder", "sit_wonder_talk", "sit_wonder_idle", Loc.Tr("chap01.gunter_beachCutscene_0_00"));
+        yield return SayWithAnimation(gunter, "sit_wonder", "sit_wonder_talk", "sit_wonder_idle", "chap01.gunter_beachCutscene_0_00");
 
         // The box and blanket swap, and Gunter reappears at gunter3, while the screen is faded
         // out.
-        yield return Fader.FadeOut(black: false, half: false);
+        Entity.SetFadeScreenWithSolidColor(Palette.Colors[6], FadeType.FadeOut);
 
         yield return Wait.ForSeconds(1f);
 
@@ -117,7 +121,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         yield return Wait.ForSeconds(1f);
 
         gunter.Activate();
-        gunter.MakeVisible();
+        gunter.RemoveInvisible();
 
         saturn.Activate();
 
@@ -134,14 +138,15 @@ public class GunterAtBeachCutscene : RoutineStateMachine
 
         yield return Wait.ForSeconds(0.2f);
 
-        yield return gunter.SayWithAnimation("sleep_idle", "sleep", "sleep_idle", Loc.Tr("chap01.gunter_beachCutscene_0_0"));
+        yield return SayWithAnimation(gunter, "sleep_idle", "sleep", "sleep_idle", "chap01.gunter_beachCutscene_0_0");
 
-        symbol.SetGlobalPosition(gunter.GetSpeakAnchorPosition());
+        symbol.SetGlobalPosition((RoadDialogueServices.FetchBalloonTarget(gunter) ?? gunter).GetGlobalPosition());
         // "S" is hidden while the symbol's "idle" plays at Gunter's speak anchor, then "S" and "D"
         // are both shown.
         symbol.TryFetchChild("S")!.Deactivate();
 
-        yield return symbol.Play("idle", false);
+        symbol.PlaySpriteAnimation("idle");
+        yield return Wait.ForMessage<AnimationCompleteMessage>(symbol);
 
         symbol.TryFetchChild("S")!.Activate();
         symbol.TryFetchChild("D")!.Activate();
@@ -154,7 +159,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         yield return Wait.NextFrame;
 
         // cleanup
-        gunter.SetAgentSprite(gunter.FetchNpcSpriteAsset());
+        gunter.SetAgentSprite(gunter.GetAgentSprite().AnimationGuid);
         dreamGunter.Destroy();
 
         if (oldDropShadow.HasValue)
@@ -163,7 +168,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         }
 
         gunter.RemoveAnimationOverload();
-        gunter.MakeVisible();
+        gunter.RemoveInvisible();
 
         yield return Wait.ForFrames(2);
         yield return Wait.ForSeconds(1);
@@ -179,23 +184,21 @@ public class GunterAtBeachCutscene : RoutineStateMachine
             player.SetOverrideDropShadow(new Point(3, 0));
         }
 
-        fire.Add<DestroyAfterSecondsComponent>();
+        fire.SetDestroyAtTime(new DestroyAtTimeComponent());
 
-        saturn.Add<DestroyAfterSecondsComponent>();
+        saturn.SetDestroyAtTime(new DestroyAtTimeComponent());
         // The default timer is overridden to 0.8s for saturn only; fire keeps the component's
         // default.
-        saturn.Get<DestroyAfterSecondsComponent>()!.Seconds = 0.8f;
+        saturn.SetDestroyAtTime(new DestroyAtTimeComponent(Game.Now + 0.8f));
         
-        player.SetAgentSprite(player.FetchPlayerSpriteComponent());
+        player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(false));
 
-        // The buff message shows before the pickup effect is added; the pickup state is then
-        // cleared.
-        yield return this.ShowBuffAsMessage(_sweetBuff);
+        // The buff's message shows before the pickup effect plays.
+        SaveServices.GetOrCreateSave().AddBuff(World, player, _sweetBuff, notifyOnAdded: true);
 
         yield return Wait.ForSeconds(0.5f);
 
-        player.TryAdd(new DoPickupGetEffectComponent());
-        player.RemoveDoPickupIfExists();
+        EntityServices.PlayAnimationOverload(player, "pickup_n", AnimationOverloadProperties.IgnoreFacing, 0, LibraryServices.TryGetAnimation(PlayerAnimation.Pickup));
     }
 
     /// <summary>
