@@ -268,7 +268,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                 while (Game.Input.AnyInputPressed())
                 {
                     yield return Wait.NextFrame;
-                    yield return Wait.NextFrame;
+                    yield return Wait.ForEndOfFrame;
                     
                     // While keys are held, the start time keeps moving forward so the panel does
                     // not reopen under the closing animation.
@@ -298,7 +298,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
             }
 
             yield return Wait.NextFrame;
-            yield return Wait.NextFrame;
+            yield return Wait.ForEndOfFrame;
         }
 
         // Local function shared by the listener and the direct key path; it plays the typing

@@ -4,7 +4,7 @@ using Bang.Entities;
 
 namespace Bang.StateMachines
 {
-    public enum WaitKind { Stop, Frames, Seconds, RealSeconds, Message, Routine }
+    public enum WaitKind { Stop, Frames, Seconds, RealSeconds, Message, Routine, EndOfFrame }
 
     /// <summary>What a routine waits for before it goes on.</summary>
     public sealed class Wait
@@ -22,6 +22,8 @@ namespace Bang.StateMachines
         /// <summary>Ends the state machine's routines.</summary>
         public static Wait Stop => new(WaitKind.Stop);
         public static Wait NextFrame => ForFrames(1);
+        /// <summary>Until the end of this frame: the systems of a headless frame have nothing left to do, so the routine goes on at once.</summary>
+        public static Wait ForEndOfFrame => new(WaitKind.EndOfFrame);
         public static Wait ForFrames(int frames) => new(WaitKind.Frames, frames: frames);
         public static Wait ForSeconds(float seconds) => new(WaitKind.Seconds, seconds);
         public static Wait ForMs(int ms) => ForSeconds(ms / 1000f);
@@ -153,6 +155,7 @@ namespace Bang.StateMachines
                 {
                     case WaitKind.Stop: End(); return;
                     case WaitKind.Routine: _routines.Push(w.Routine!); continue;
+                    case WaitKind.EndOfFrame: continue;
                 }
 
                 Begin(w);

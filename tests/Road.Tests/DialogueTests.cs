@@ -87,4 +87,23 @@ public class DialogueTests
         Assert.DoesNotContain("Home at last.", parts[0]);
         Assert.Contains("[screen] Home at last. The train ride took all day.", parts[1]);
     }
+
+    [Fact]
+    public void TheBathIntroductionTakesTypedLettersUntilEnter()
+    {
+        // The bathroom's door stands up and right of the spawn; its introduction asks for the village's name: each
+        // letter typed sounds, Enter ends it, and it has moved the day on and marked itself as played. The game keeps its
+        // UI texts for the rest of the process: drop those another test made, so the shipped ones are read.
+        typeof(RoadGame).GetField("_resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
+
+        Assert.Contains("[log] World 'Bathroom' created: 71 systems, 4 entities, state machines: BathtubIntroStateMachine.", printed);
+        Assert.Equal(2, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(save.GameplayBlackboard.PlayedBathIntroduction);
+        Assert.Equal(43, save.Time.Day);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
+            e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.BathtubIntroStateMachine);
+    }
 }
