@@ -106,4 +106,23 @@ public class DialogueTests
         Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
             e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.BathtubIntroStateMachine);
     }
+
+    [Fact]
+    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFang()
+    {
+        // The training's door stands up and left of the spawn. Interacting with its dummy plays Lancelot's fight; the
+        // transformation (its disk sound) waits until the player walks right to Fang.
+        const string ToDummy = "hold W 40\nhold A 80\nhold W 60\nwait 200\nE\nwait 500\n";
+        string standing = Play.Run(Play.NewGame + ToDummy + "wait 250\n");
+        Assert.DoesNotContain("FMOD: event started event:/Digital/Disk4", standing);
+
+        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n");
+
+        Assert.Contains("FMOD: event started event:/Digital/Disk4", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
+            e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.DigitalTrainingLancelotCutscene);
+        Entity transformed = world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)).Single(e => e.GetSprite().HasAnimation("death"));
+        Assert.Equal(new System.Numerics.Vector2(140, 0), transformed.GetGlobalPosition());
+    }
 }
