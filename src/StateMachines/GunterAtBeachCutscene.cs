@@ -71,7 +71,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         player.SetInvisible();
         // The player is hidden but still carries the "dream_eat" sprite; it stays until the sprite
         // is reset near the end.
-        player.SetAgentSprite(player.GetAgentSprite().WithIdleAndWalkPrefix("dream_eat", "dream_eat"));
+        player.SetAgentSprite(PlayerServices.GetPlayerSpriteComponent(false).WithIdleAndWalkPrefix("dream_eat", "dream_eat"));
 
         // A separate drawing shows Gunter's "cutscene" sprite at his spot while the real actor
         // stays hidden; it is destroyed in cleanup.

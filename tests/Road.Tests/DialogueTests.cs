@@ -125,4 +125,17 @@ public class DialogueTests
         Entity transformed = world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)).Single(e => e.GetSprite().HasAnimation("death"));
         Assert.Equal(new System.Numerics.Vector2(140, 0), transformed.GetGlobalPosition());
     }
+
+    [Fact]
+    public void GuntersBeachCutsceneSaysItsTwoLinesAndGivesItsBuff()
+    {
+        // The beach's door stands up and right of the spawn, past the bathroom's. Gunter walks to the fire and says his
+        // line (Enter, then Enter again once it is typed out), falls asleep saying the second, and the cutscene gives
+        // its buff.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 133\nhold W 60\nwait 400\nEnter\nwait 200\nEnter\nwait 200\nEnter\nwait 300\n");
+
+        Assert.Contains("[screen] Do you ever wonder what's past the horizon?", printed);
+        Assert.Contains("[screen] Zzz... the stars are warm tonight...", printed);
+        Assert.True(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(new Guid("73fad93d-a08e-4217-9fb4-9f68df93dd36")));
+    }
 }
