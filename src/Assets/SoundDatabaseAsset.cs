@@ -39,6 +39,10 @@ namespace Road.Assets
 
         public readonly ParameterId SwordSpeakerGlitch = new();
 
+        public readonly SoundEventId MenuTyping;
+        public readonly ParameterId MenuTypingParamInput = new();
+        public readonly ParameterId MenuTypingParamPosition = new();
+
         [Folder]
         public readonly DigitalWorldSounds Digital = new();
 
@@ -252,6 +256,8 @@ namespace Road.Assets
         public readonly SoundEventId TextboxDisappear;
 
         public readonly SoundEventId ExitSimulation;
+
+        public readonly ComplexDictionary<DiskKind, SoundEventId> Disks = new();
     }
 
     public class BuffsSounds

@@ -114,4 +114,55 @@ public class DialogueTests
         Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
         Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
     }
+
+    [Fact]
+    public void TheBathIntroductionTakesTypedLettersUntilEnter()
+    {
+        // The bathroom's door stands up and right of the spawn; its introduction asks for the village's name: each
+        // letter typed sounds, Enter ends it, and it has moved the day on and marked itself as played. The game keeps its
+        // UI texts for the rest of the process: drop those another test made, so the shipped ones are read.
+        typeof(RoadGame).GetField("_resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
+
+        Assert.Contains("[log] World 'Bathroom' created: 71 systems, 4 entities, state machines: BathtubIntroStateMachine.", printed);
+        Assert.Equal(2, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.True(save.GameplayBlackboard.PlayedBathIntroduction);
+        Assert.Equal(43, save.Time.Day);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
+            e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.BathtubIntroStateMachine);
+    }
+
+    [Fact]
+    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFang()
+    {
+        // The training's door stands up and left of the spawn. Interacting with its dummy plays Lancelot's fight; the
+        // transformation (its disk sound) waits until the player walks right to Fang.
+        const string ToDummy = "hold W 40\nhold A 80\nhold W 60\nwait 200\nE\nwait 500\n";
+        string standing = Play.Run(Play.NewGame + ToDummy + "wait 250\n");
+        Assert.DoesNotContain("FMOD: event started event:/Digital/Disk4", standing);
+
+        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n");
+
+        Assert.Contains("FMOD: event started event:/Digital/Disk4", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
+            e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.DigitalTrainingLancelotCutscene);
+        Entity transformed = world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)).Single(e => e.GetSprite().HasAnimation("death"));
+        Assert.Equal(new System.Numerics.Vector2(140, 0), transformed.GetGlobalPosition());
+    }
+
+    [Fact]
+    public void GuntersBeachCutsceneSaysItsTwoLinesAndGivesItsBuff()
+    {
+        // The beach's door stands up and right of the spawn, past the bathroom's. Gunter walks to the fire and says his
+        // line (Enter, then Enter again once it is typed out), falls asleep saying the second, and the cutscene gives
+        // its buff.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 187\nhold W 60\nwait 400\nEnter\nwait 200\nEnter\nwait 200\nEnter\nwait 300\n");
+
+        Assert.Contains("[screen] Do you ever wonder what's past the horizon?", printed);
+        Assert.Contains("[screen] Zzz... the stars are warm tonight...", printed);
+        Assert.True(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(new Guid("73fad93d-a08e-4217-9fb4-9f68df93dd36")));
+    }
 }
