@@ -119,9 +119,7 @@ public class DialogueTests
     public void TheBathIntroductionTakesTypedLettersUntilEnter()
     {
         // The bathroom's door stands up and right of the spawn; its introduction asks for the village's name: each
-        // letter typed sounds, Enter ends it, and it has moved the day on and marked itself as played. The game keeps its
-        // UI texts for the rest of the process: drop those another test made, so the shipped ones are read.
-        typeof(RoadGame).GetField("_resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
+        // letter typed sounds, Enter ends it, and it has moved the day on and marked itself as played.
         string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
 
         Assert.Contains("[log] World 'Bathroom' created: 71 systems, 4 entities, state machines: BathtubIntroStateMachine.", printed);

@@ -34,6 +34,8 @@ internal static class Play
     private static string Run(TextReader script, string? saveFolder, StringWriter printed)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", saveFolder ?? NewFolder());
+        // As in a new process, the UI texts that the game keeps for the process are read anew from the shipped data.
+        typeof(RoadGame).GetField("_resources", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
         TextWriter console = Console.Out;
         Console.SetOut(printed);
         Game game = new(new RoadGame()) { InputReader = script };
