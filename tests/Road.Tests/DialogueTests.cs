@@ -14,7 +14,8 @@ public class DialogueTests
 {
     // From where the new game starts, the sign stands 100 units up and Edgar's bench 180 up.
     private const string ReadSign = "hold W 60\nwait 30\nE\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\n";
-    private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 120\nEnter\nwait 60\n";
+    // The player stops close to Edgar and steps back for half a second before he talks (NpcTalkToInteraction).
+    private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 150\nEnter\nwait 60\n";
 
     private static readonly Guid SayHiToEdgar = new("e440da97-1161-454e-ac1a-866f36e2e166");
     private static readonly Guid Newspaper = new("7f067feb-b347-4c45-98e2-9c76d17e4932");

@@ -95,10 +95,11 @@ namespace Murder.Systems
         {
             World world = context.World;
             ImmutableArray<Entity> grids = world.GetEntitiesWith(typeof(TileGridComponent));
-            if (grids.IsEmpty || world.TryGetUnique<MapComponent>() is not null) return;
+            if (world.TryGetUnique<MapComponent>() is not null) return;
 
-            int width = grids.Max(g => g.GetTileGrid().Rectangle.X + g.GetTileGrid().Rectangle.Width);
-            int height = grids.Max(g => g.GetTileGrid().Rectangle.Y + g.GetTileGrid().Rectangle.Height);
+            // A world with no tile grid still has its (empty) map.
+            int width = grids.IsEmpty ? 0 : grids.Max(g => g.GetTileGrid().Rectangle.X + g.GetTileGrid().Rectangle.Width);
+            int height = grids.IsEmpty ? 0 : grids.Max(g => g.GetTileGrid().Rectangle.Y + g.GetTileGrid().Rectangle.Height);
             Map map = new(width, height);
             world.AddEntity(new MapComponent(map));
 
