@@ -116,15 +116,20 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
-    public void TheSellmartCartPricesTheSaleOfTheDayAtHalf()
+    public void TheSellmartCartPricesTheSaleOfTheDayAtHalfAndIsPaidAtTheCheckout()
     {
         // South of the path, the shelf of the day's sale (umbrellas, $20) and the stock shelf (stones, $3); a tap on
-        // Interact puts one in the cart.
-        string printed = Play.Run(Play.NewGame + "hold D 107\nhold S 12\nwait 10\nE\nwait 30\nhold D 27\nwait 10\nE\nwait 30\n");
+        // Interact puts one in the cart. At the checkout (240, 34) Interact pays the cart, Enter ends the line.
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 107\nhold S 12\nwait 10\nE\nwait 30\nhold D 27\nwait 10\nE\nwait 30\n" +
+            "hold D 27\nwait 10\nhold S 4\nwait 10\nE\nwait 120\nEnter\nwait 300\n");
 
+        RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.True(Printed(printed, "Umbrella x1"));
         Assert.True(Printed(printed, "Stone x1"));
-        Assert.Equal(Umbrella, SaveServices.GetOrCreateSave().ItemOnSaleOfTheDay);
-        Assert.Equal(10 + 3, SaveServices.GetOrCreateSave().GameplayBlackboard.CartPrice);
+        Assert.Equal(Umbrella, save.ItemOnSaleOfTheDay);
+        Assert.Equal(110 - (10 + 3), save.GoldPoints);
+        Assert.Equal(1, save.GetItemQuantity(Umbrella));
+        Assert.Equal(1, save.GetItemQuantity(Stone));
+        Assert.Equal(0, save.GameplayBlackboard.CartPrice);
     }
 }
