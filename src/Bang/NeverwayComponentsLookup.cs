@@ -883,6 +883,7 @@ public class NeverwayComponentsLookup : MurderComponentsLookup
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.ReplaceEntityInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.RoadTalkToInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.SaveCartOnExitInteraction>), 1},
+        {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.SellItemsInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.SendInteractMessageToTargetInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.SendSpeakerEventInteraction>), 1},
         {typeof(Bang.Interactions.InteractiveComponent<Road.Interactions.SetGlitchInteraction>), 1},

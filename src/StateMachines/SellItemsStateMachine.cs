@@ -107,6 +107,15 @@ public class SellItemsStateMachine : StateMachine
     }
 
     /// <summary>
+    /// A session that an interaction (<see cref="SellItemsInteraction"/>) started: it opens at once.
+    /// </summary>
+    public SellItemsStateMachine(Guid chest, Portrait fionaPortrait, Guid tube, LocalizedString sell)
+    {
+        (_chest, _fionaPortrait, _tube, _sell) = (chest, fionaPortrait, tube, sell);
+        State(Open);
+    }
+
+    /// <summary>
     /// Idle state: nothing happens until the entity receives an InteractMessage.
     /// </summary>
     public IEnumerator<Wait> WaitUntilInteract()
@@ -415,6 +424,7 @@ public class SellItemsStateMachine : StateMachine
                 _close = Game.NowUnscaled;
                 yield return Wait.ForSeconds(0.1f);
 
+                Entity.RemoveContext<SellItemsInteraction.SellItemsContext>();
                 Entity.RemoveCustomDraw();
                 
                 Entity.PlaySpriteAnimation("opened");

@@ -20,6 +20,7 @@ namespace Bang.Entities
         private readonly List<int> _children = new();
         private readonly Dictionary<int, string?> _childNames = new();
         private readonly Dictionary<int, Action> _watchers = new();
+        private readonly Dictionary<Type, object> _contexts = new();
         private bool _deactivatedByParent;
 
         /// <summary>Called with (entity, message id, message) for each message this entity receives.</summary>
@@ -120,6 +121,11 @@ namespace Bang.Entities
         internal void ClearMessages() => _messages.Clear();
         internal void DropComponents() => _components.Clear();
         internal IMessage? TryGetMessage(int index) => _messages.TryGetValue(index, out IMessage? m) ? m : null;
+
+        /// <summary>Keeps <paramref name="context"/> on the entity, one of each type, until it is removed.</summary>
+        public void AddContext<T>(T context) where T : class => _contexts[typeof(T)] = context;
+        public bool HasContext<T>() where T : class => _contexts.ContainsKey(typeof(T));
+        public bool RemoveContext<T>() where T : class => _contexts.Remove(typeof(T));
 
         public void Activate()
         {

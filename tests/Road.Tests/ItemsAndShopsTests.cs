@@ -77,9 +77,10 @@ public class ItemsAndShopsTests
     [Fact]
     public void StonesPutInTheSellChestArePaidAtTheEndOfTheDay()
     {
-        // Submit moves about half a stack (3 stones: 2, then 1); Interact closes the sell screen.
+        // Submit moves about half a stack (3 stones: 2, then 1); Interact closes the sell screen, and opens it again.
         string printed = Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nEnter\nEscape\nwait 30\n" +
-            "hold D 73\nwait 20\nE\nwait 60\nEnter\nwait 20\nEnter\nwait 20\nE\nwait 30\n/end\nwait 600\nEnter\nwait 300\nEnter\nwait 300\n");
+            "hold D 73\nwait 20\nE\nwait 60\nEnter\nwait 20\nE\nwait 60\nE\nwait 60\nEnter\nwait 20\nE\nwait 30\n" +
+            "/end\nwait 600\nEnter\nwait 300\nEnter\nwait 300\n");
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.True(Printed(printed, "Sell"));
