@@ -128,6 +128,9 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
         yield return Wait.NextFrame;
 
         yield return Wait.ForRoutine(GetVillageName());
+        SaveServices.SetGameplayValue("VillageName", GetChosenVillageName());
+
+        yield return GoTo(WaitUntilEnd);
     }
 
     /// <summary>
@@ -151,6 +154,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
         using var numpad = new ListenKeyboardHelper();
 
         _startTypingTime = Game.NowUnscaled;
+        Entity.SetCustomDraw(render => { Draw(render); DrawPlayerInput(render); });
         
         while (true)
         {
@@ -170,10 +174,9 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                     Game.Input.LastKeyboardUsed = Calculator.RandomChoice(EnumHelper.GetAllValues<Keys>());
                 }
                 
-                // Characters from the listener are appended here and again inside AppendInput, so
-                // the same logic does not double-append.
-                _input += next;
+                // AppendInput sees the input as it was before this character, then it is appended.
                 AppendInput(next);
+                _input += next;
             }
             
             // Don't listen for keyboard if we are releasing
@@ -306,7 +309,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
         void AppendInput(char read)
         {
             // The input-parameter sound, and setting _typedAnyInput, only happen when the input
-            // matches _previousInput, which is never updated here.
+            // matches _previousInput, which stays empty: on the first letter of an empty input.
             if (_previousInput == _input)
             {
                 // Play a sound event

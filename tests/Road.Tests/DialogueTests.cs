@@ -119,13 +119,16 @@ public class DialogueTests
     [Fact]
     public void TheBathIntroductionTakesTypedLettersUntilEnter()
     {
-        // The bathroom's door stands up and right of the spawn; its introduction asks for the village's name: each
-        // letter typed sounds, Enter ends it, and it has moved the day on and marked itself as played.
+        // The bathroom's door stands up and right of the spawn; its introduction prints its question and the name typed:
+        // each letter sounds (the first twice), Enter names the village, moves the day on and marks itself as played.
         string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
 
         Assert.Contains("[log] World 'Bathroom' created: 71 systems, 4 entities, state machines: BathtubIntroStateMachine.", printed);
-        Assert.Equal(2, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
+        Assert.Contains("[screen] Write the name of your village\n[screen] Roadside\n", printed);
+        Assert.Contains("[screen] Write the name of your village\n[screen] Hu\n", printed);
+        Assert.Equal(3, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
         RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal("Hu", save.GameplayBlackboard.VillageName);
         Assert.True(save.GameplayBlackboard.PlayedBathIntroduction);
         Assert.Equal(43, save.Time.Day);
         World world = Game.Instance.ActiveScene!.World!;
