@@ -855,7 +855,7 @@ public partial class MainMenu : StateMachine
         // adding the new one. "Add keybind..." leaves it false, so the new input is appended.
         if (_clearPreviousKeybinds)
         {
-            Game.Input.ClearButton(id);
+            Game.Input.ClearBinds(id);
         }
 
         if (key != null)

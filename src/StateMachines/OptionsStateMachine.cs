@@ -255,8 +255,8 @@ public partial class OptionsStateMachine : StateMachine
             new(RoadGame.Resources.Menu.ShaderQuality) { Setting = ChooseBestSetting(_shaderQualitySettings, RoadGame.Preferences.ShaderQuality) },
         ];
 
-        // The Resolution row must be the last video row, because the Left and Right handlers only
-        // recognise it at the final index.
+        // The Resolution row is the last video row; the Left and Right handlers find it by its
+        // label.
         if (RoadGame.Preferences.Fullscreen)
         {
             videoOptions.Add(new(RoadGame.Resources.Menu.Resolution) { Setting = currentResolution });
@@ -387,7 +387,7 @@ public partial class OptionsStateMachine : StateMachine
                     switch ((OptionsTabs)_tabsMenu.Index)
                     {
                         case OptionsTabs.General:
-                            switch (_optionsMenu.Index)
+                            switch (_optionsMenu.Index - 1)
                             {
                                 case (int)GeneralOptions.Credits:
                                     _optionsMenu.PlaySfx(false);
@@ -400,6 +400,7 @@ public partial class OptionsStateMachine : StateMachine
                                     {
                                         preferences.SetSendCrashData(!preferences.SendCrashData);
                                     });
+                                    _optionsMenu.SetChecked(_optionsMenu.Index, RoadGame.Preferences.SendCrashData);
                                     _optionsMenu.SetEntrySound(OptionSound.Submit, _optionsMenu.Index);
                                     _optionsMenu.PlaySfx();
                                     Game.SendMessage(new RefreshPreferencesMessage());
@@ -417,11 +418,11 @@ public partial class OptionsStateMachine : StateMachine
                                     _optionsMenu = _optionsMenu with
                                     {
                                         Options = MurderMenuHelpers.SetActive(_optionsMenu.Options,
-                                        index: (int)GeneralOptions.Language, visibleLabel: RoadGame.Resources.Menu.CurrentLanguage)
+                                        index: (int)GeneralOptions.Language + 1, visibleLabel: RoadGame.Resources.Menu.CurrentLanguage)
                                     };
                                     _optionsMenu.PlaySfx();
                                     break;
-                                case (int)GeneralOptions.ResetInputs:
+                                case (int)GeneralOptions.ResetInputs when !IsPlayingGame:
                                     _optionsMenu.PlaySfx(false);
 
                                     // Bindings are saved right after the reset, so the defaults
@@ -430,6 +431,8 @@ public partial class OptionsStateMachine : StateMachine
                                     Game.Input.SaveBindings();
                                     Game.SendMessage(new RefreshPreferencesMessage());
                                     break;
+                                // While playing, Reset Inputs is not listed and Reset Settings takes its place.
+                                case (int)GeneralOptions.ResetInputs:
                                 case (int)GeneralOptions.ResetSettings:
                                     _optionsMenu.PlaySfx(false);
                                     ResetSettings();
@@ -438,7 +441,7 @@ public partial class OptionsStateMachine : StateMachine
                             break;
                         // The Controls row asks the main menu (the owner of this menu) for the bindings screen
                         // and closes the options; while playing it is only shown with its tooltip.
-                        case OptionsTabs.GameplayTab when _optionsMenu.Index == (int)GameplayOptions.Controls && !IsPlayingGame:
+                        case OptionsTabs.GameplayTab when _optionsMenu.Index - 1 == (int)GameplayOptions.Controls && !IsPlayingGame:
                             _optionsMenu.PlaySfx();
                             Entity.TryFetchParent()?.SendMessage(new TriggeredMessage(1));
                             yield break;
@@ -525,14 +528,14 @@ public partial class OptionsStateMachine : StateMachine
                         switch ((OptionsTabs)_tabsMenu.Index)
                         {
                             case OptionsTabs.VideoTab:
-                                switch (_optionsMenu.Index)
+                                switch (_optionsMenu.Index - 1)
                                 {
                                     case (int)VideoOptions.Fullscreen:
                                         {
                                             _optionsMenu.PlaySfx(false);
                                             // The checkbox is on the row after the enum index,
                                             // matching the +1 offset for the leading blank row.
-                                            int control = _optionsMenu.Index + 1;
+                                            int control = (int)VideoOptions.Fullscreen + 1;
                                             // The flag is read before the change. Both the
                                             // checkbox and the preference get its inverse.
                                             bool currentFullscreen = RoadGame.Preferences.Fullscreen;
@@ -613,12 +616,12 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.PlaySfx();
                                         }
                                         break;
-                                    // The Resolution row has no fixed enum value. It is matched as
-                                    // the last row with the Resolution label.
-                                    case var i when i == _optionsMenu.Options.Length - 1 && _optionsMenu.Options[i].Label == RoadGame.Resources.Menu.Resolution:
+                                    // The Resolution row has no fixed enum value. It is matched by
+                                    // its label.
+                                    case var i when _optionsMenu.Options[i + 1].Label == RoadGame.Resources.Menu.Resolution:
                                         {
                                             _optionsMenu.PlaySfx(false);
-                                            int control = _optionsMenu.Index + 1;
+                                            int control = _optionsMenu.Index;
                                             SettingData[] resolutions = GetFullscreenResolutions();
                                             // The current value is read from the focused row, and
                                             // the list of modes is fetched again on each press.
@@ -641,7 +644,7 @@ public partial class OptionsStateMachine : StateMachine
                                 }
                                 break;
                             case OptionsTabs.GameplayTab:
-                                switch (_optionsMenu.Index)
+                                switch (_optionsMenu.Index - 1)
                                 {
                                     case (int)GameplayOptions.ScreenShake:
                                         {
@@ -723,14 +726,14 @@ public partial class OptionsStateMachine : StateMachine
                         switch ((OptionsTabs)_tabsMenu.Index)
                         {
                             case OptionsTabs.VideoTab:
-                                switch (_optionsMenu.Index)
+                                switch (_optionsMenu.Index - 1)
                                 {
                                     // The Left handlers match the Right ones for toggles. Only
                                     // cycling settings use direction -1.
                                     case (int)VideoOptions.Fullscreen: // Fullscreen
                                         {
                                             _optionsMenu.PlaySfx(false);
-                                            int control = _optionsMenu.Index + 1;
+                                            int control = (int)VideoOptions.Fullscreen + 1;
                                             bool currentFullscreen = RoadGame.Preferences.Fullscreen;
                                             _optionsMenu.SetChecked(control, !currentFullscreen);
                                             RoadGame.ChangePreferences(preferences =>
@@ -803,10 +806,10 @@ public partial class OptionsStateMachine : StateMachine
                                             _optionsMenu.PlaySfx();
                                         }
                                         break;
-                                    case var i when i == _optionsMenu.Options.Length - 1 && _optionsMenu.Options[i].Label == RoadGame.Resources.Menu.Resolution:
+                                    case var i when _optionsMenu.Options[i + 1].Label == RoadGame.Resources.Menu.Resolution:
                                         {
                                             _optionsMenu.PlaySfx(false);
-                                            int control = _optionsMenu.Index + 1;
+                                            int control = _optionsMenu.Index;
                                             SettingData[] resolutions = GetFullscreenResolutions();
                                             SettingData next = ChooseNextSetting(resolutions, _optionsMenu.Options[_optionsMenu.Index].Setting, -1);
 
@@ -825,7 +828,7 @@ public partial class OptionsStateMachine : StateMachine
                                 }
                                 break;
                             case OptionsTabs.GameplayTab:
-                                switch (_optionsMenu.Index)
+                                switch (_optionsMenu.Index - 1)
                                 {
                                     case (int)GameplayOptions.ScreenShake:
                                         {

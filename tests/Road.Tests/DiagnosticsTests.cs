@@ -103,8 +103,9 @@ public class DiagnosticsTests
         Directory.CreateDirectory(Path.Join(folder, "Neverway"));
         File.WriteAllText(Path.Join(folder, "Neverway", "preferences.json"), """{ "MusicVolume": 0.5 }""");
 
-        // Options, down to "Reset settings", which resets the music volume.
-        const string reset = "Down\nwait 5\nDown\nwait 5\nDown\nwait 5\nDown\nwait 5\nDown\nwait 5\nEnter\nwait 30\n";
+        // Options, down to "Reset settings" (past the tab's title, Credits, Language, Send bug reports and Reset
+        // inputs), which resets the music volume.
+        const string reset = "Down\nwait 5\nDown\nwait 5\nDown\nwait 5\nDown\nwait 5\nDown\nwait 5\nDown\nwait 5\nEnter\nwait 30\n";
         string[] fmod = Fmod(Play.Run("wait 300\nEnter\nwait 60\nDown\nwait 10\nEnter\nwait 60\n" + reset, folder));
         int start = Array.IndexOf(fmod, "[log] FMOD: vca volume set vca:/Music = 0.5");
         int music = Array.IndexOf(fmod, "[log] FMOD: event started event:/Music/MainMenu");

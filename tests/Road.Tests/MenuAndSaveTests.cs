@@ -8,6 +8,7 @@ using Murder.Core;
 using Murder.Services;
 using Murder.Utilities;
 using Road.Assets;
+using Road.Core.Input;
 using Road.Data;
 using Road.Services;
 using Xunit;
@@ -61,12 +62,19 @@ public class MenuAndSaveTests
         string folder = Play.NewFolder();
         const string options = "Down Enter\nwait 60\n", close = "Escape\nwait 60\n";
         // Main menu > Options: the language (General tab), all volume (Sound tab), text speed (Gameplay tab); then a new
-        // game, Esc > System > Options: crash reports. Left and Right change the tab where the options open.
-        Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Enter\nwait 10\n" + close +
+        // game, Esc > System > Options: crash reports. Left and Right change the tab where the options open; Down goes
+        // down the rows as they are shown, from the tab's title, and Enter or Left/Right act on the row reached.
+        string printed = Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Down Enter\nwait 10\n" + close +
             options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
-            options + "Left\nwait 5\nDown Down Down\nRight\nwait 10\n" + close +
-            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Enter\nwait 10\n", folder);
+            options + "Left\nwait 5\nDown Down Down Down\nRight\nwait 10\n" + close +
+            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Down Enter\nwait 10\n", folder);
         Assert.True(File.Exists(Path.Join(folder, "Neverway", "preferences.json")));
+        // The options show their tabs, then each row with its value beside it.
+        string[] shown = Play.Screens(printed).Select(screen => string.Join("\n", screen)).ToArray();
+        Assert.Contains(shown, s => s.Contains("General\nAudio\nDisplay\nGameplay\nGeneral\nCredits\nLanguage"));
+        Assert.Contains(shown, s => s.Contains("Audio\nEverything\n95\nSound\n100"));
+        Assert.Contains(shown, s => s.Contains("Screen shake\nNormal\nText speed\nFast\nHaptic feedback\nOn"));
+        Assert.Contains(shown, s => s.Contains("Send bug reports\nOff\nReset settings") && s.Contains("Bank Account"));
 
         Play.Run("wait 1\n", folder);
         RoadGamePreferences read = RoadGame.Preferences;
@@ -74,6 +82,18 @@ public class MenuAndSaveTests
         Assert.Equal(0.95f, read.AllVolume);
         Assert.Equal(0.9f, read.TextSpeed);
         Assert.False(read.SendCrashData);
+    }
+
+    [Fact]
+    public void ChangeToInTheControlsScreenReplacesTheKeyAndTheNewKeyIsKeptAtTheNextStart()
+    {
+        string folder = Play.NewFolder();
+        // Main menu > Options > Gameplay > Controls; Interact (the first action) > "Change to...", then K.
+        Play.Run("wait 300\nEnter\nwait 60\nDown Enter\nwait 60\nLeft\nwait 5\nDown Down\nEnter\nwait 60\n" +
+            "Enter\nwait 30\nEnter\nwait 30\nK\nwait 30\n", folder);
+
+        Play.Run("wait 1\n", folder);
+        Assert.Equal(["Keyboard:K"], Game.Input.GetOrCreateButton(InputButtons.Interact).Buttons.Select(b => b.ToString()));
     }
 
     [Fact]
