@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework.Graphics;
 using Murder;
 using Murder.Assets;
 using SDL2;
@@ -83,8 +82,17 @@ public partial class OptionsStateMachine
     /// </summary>
     private SettingData[] GetFullscreenResolutions()
     {
-        return GraphicsAdapter.DefaultAdapter.SupportedDisplayModes
-            .Select(mode => new ResolutionData(mode.Width, mode.Height).ToString())
+        var modes = new List<ResolutionData>();
+        for (int i = 0; i < SDL.SDL_GetNumDisplayModes(0); i++)
+        {
+            if (SDL.SDL_GetDisplayMode(0, i, out SDL.SDL_DisplayMode mode) == 0 && ResolutionData.TryParse(mode, out ResolutionData resolution))
+            {
+                modes.Add(resolution);
+            }
+        }
+
+        return modes.OrderBy(mode => mode.Width).ThenBy(mode => mode.Height)
+            .Select(mode => mode.ToString())
             .Distinct()
             .Select(label => new SettingData(new LocalizedString(label), 0f))
             .ToArray();

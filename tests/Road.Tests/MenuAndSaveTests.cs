@@ -61,11 +61,13 @@ public class MenuAndSaveTests
     {
         string folder = Play.NewFolder();
         const string options = "Down Enter\nwait 60\n", close = "Escape\nwait 60\n";
-        // Main menu > Options: the language (General tab), all volume (Sound tab), text speed (Gameplay tab); then a new
-        // game, Esc > System > Options: crash reports. Left and Right change the tab where the options open; Down goes
-        // down the rows as they are shown, from the tab's title, and Enter or Left/Right act on the row reached.
+        // Main menu > Options: the language (General tab), all volume (Sound tab), full screen (Display tab), text speed
+        // (Gameplay tab); then a new game, Esc > System > Options: crash reports. Left and Right change the tab where the
+        // options open; Down goes down the rows as they are shown, from the tab's title, and Enter or Left/Right act on the
+        // row reached.
         string printed = Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Down Enter\nwait 10\n" + close +
             options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
+            options + "Right\nwait 5\nRight\nwait 5\nDown Down\nRight\nwait 10\n" + close +
             options + "Left\nwait 5\nDown Down Down Down\nRight\nwait 10\n" + close +
             "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Down Enter\nwait 10\n", folder);
         Assert.True(File.Exists(Path.Join(folder, "Neverway", "preferences.json")));
@@ -80,6 +82,7 @@ public class MenuAndSaveTests
         RoadGamePreferences read = RoadGame.Preferences;
         Assert.Equal(Game.Data.PickLanguage(LanguageId.English, 1), read.Language);
         Assert.Equal(0.95f, read.AllVolume);
+        Assert.True(read.Fullscreen);
         Assert.Equal(0.9f, read.TextSpeed);
         Assert.False(read.SendCrashData);
     }

@@ -209,6 +209,10 @@ namespace Murder
         public void Begin()
         {
             GameLogger.Log($"Starting {_game.Name} {_game.Version} (headless: no window, nothing is drawn).");
+            // The display the game reads its modes from: SDL's video, on its window-less (dummy) driver, as nothing opens a window.
+            SDL2.SDL.SDL_SetHint("SDL_VIDEODRIVER", "dummy");
+            if (SDL2.SDL.SDL_Init(SDL2.SDL.SDL_INIT_VIDEO) < 0)
+                GameLogger.Warning($"No display: {SDL2.SDL.SDL_GetError()}");
             _data.LoadContent();
             if (_data.FilterAllAssets(typeof(GameProfile)).Values.FirstOrDefault() is GameProfile profile)
             {
