@@ -167,4 +167,22 @@ public class DialogueTests
         Assert.Contains("[screen] Zzz... the stars are warm tonight...", printed);
         Assert.True(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(new Guid("73fad93d-a08e-4217-9fb4-9f68df93dd36")));
     }
+
+    [Fact]
+    public void TheCameraTravelsToTheClashWhichFlashesUntilTheCameraIsBack()
+    {
+        // The clash's door stands far up and left of the spawn. The camera travels to the clash, which starts (a flash)
+        // once it is there and quits (a flash again) once the camera is back on the player; then its overlay goes.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold A 133\nhold W 273\nwait 400\n");
+
+        string[] log = printed.Split('\n').Where(l => l.Contains("cameraTargetTravel") || l == "[log] Flash").ToArray();
+        Assert.Equal(["[log] FMOD: event started event:/SFX/Player/cameraTargetTravel", "[log] Flash",
+            "[log] FMOD: event started event:/SFX/Player/cameraTargetTravel", "[log] Flash"], log);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)), e => e.TryGetComponent(
+            out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.CinematicCameraMovementStateMachine
+            or Road.StateMachines.HunterFionaClashFullCutscene);
+        Assert.Empty(world.GetEntitiesWith(typeof(Murder.Components.CustomDrawComponent)));
+        Assert.Null(world.GetUniqueEntityCameraFollow().GetCameraFollow().TargetPosition);
+    }
 }

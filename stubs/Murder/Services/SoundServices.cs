@@ -40,7 +40,7 @@ public static class SoundServices
 
     private static ValueTask PlayEvent(SoundEventId id, Entity? target, SoundLayer layer, SoundProperties properties, params SoundParameter[] parameters)
     {
-        if (Player is not ISoundPlayer player || id.IsGuidEmpty)
+        if (Player is not ISoundPlayer player || (id.IsGuidEmpty && string.IsNullOrEmpty(id.Path)))
         {
             return default;
         }
