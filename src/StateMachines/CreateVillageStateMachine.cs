@@ -50,7 +50,7 @@ public class CreateVillageStateMachine : StateMachine
     /// </summary>
     private readonly string[] _messages = new string[2];
 
-    [ShowInEditor, GameAssetId(typeof(WorldAsset))]
+    [Serialize, ShowInEditor, GameAssetId(typeof(WorldAsset))]
     private readonly Guid _nextWorld = Guid.Empty;
 
     private MenuInfo _menu = new(); // rebuild at will

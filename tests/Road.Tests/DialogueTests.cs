@@ -167,4 +167,18 @@ public class DialogueTests
         Assert.Contains("[screen] Zzz... the stars are warm tonight...", printed);
         Assert.True(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(new Guid("73fad93d-a08e-4217-9fb4-9f68df93dd36")));
     }
+
+    [Fact]
+    public void FoundingTheVillageRenamesTheSaveAfterItAndGoesBackToTheApartment()
+    {
+        // The founding's door stands far up the apartment. "Not yet" asks again; "Yes" founds the village: the save is
+        // renamed after the village's name and the game goes back to the apartment.
+        string printed = Play.Run(Play.NewGame + "/blackboard VillageName Hu\nhold W 40\nhold D 27\nhold W 280\nwait 200\n" +
+            "Right\nwait 10\nEnter\nwait 300\nEnter\nwait 400\n");
+
+        Assert.Contains("[screen] Found the village now?", printed);
+        Assert.Contains("[screen] The village is founded.", printed);
+        Assert.Equal("Hu", SaveServices.GetOrCreateSave().SaveName);
+        Assert.Equal(new Guid("be147e29-8557-4e52-a1cb-718ef8ce2c77"), ((Murder.Core.MonoWorld)Game.Instance.ActiveScene!.World!).WorldAssetGuid);
+    }
 }
