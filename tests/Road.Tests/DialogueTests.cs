@@ -167,4 +167,20 @@ public class DialogueTests
         Assert.Contains("[screen] Zzz... the stars are warm tonight...", printed);
         Assert.True(SaveServices.GetOrCreateSave().UniqueModifiers.ContainsKey(new Guid("73fad93d-a08e-4217-9fb4-9f68df93dd36")));
     }
+
+    [Fact]
+    public void MonicasDigitalSoulBondGrowsHerPlantThenFangAppearsAndSheIsGone()
+    {
+        // The soul bond's door stands far up and right of the spawn. Monica asks for water (Interact with her), the
+        // water by her tile starts the rest (Interact there); each line takes Enter twice (typed out, then next).
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 267\nhold W 275\nwait 200\nhold D 30\nhold W 5\nwait 20\nE\nwait 120\n" +
+            "Enter\nwait 60\nEnter\nwait 60\nhold A 20\nhold W 14\nwait 20\nE\nwait 400\n" +
+            string.Concat(Enumerable.Repeat("Enter\nwait 60\nEnter\nwait 400\n", 4)));
+
+        // Fang speaks only once the sword's NPC profile replaced him with its prefab; Monica and her props are gone.
+        Assert.Contains("[screen] Keep her bond close. The training is over.", printed);
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.True(NpcServices.FindEntityWithNpcId(world, NpcId.Monica)!.IsDeactivated);
+        Assert.Empty(world.GetEntitiesWith(typeof(Road.Components.MonicaPropComponent)));
+    }
 }
