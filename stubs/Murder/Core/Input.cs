@@ -275,6 +275,7 @@ namespace Murder.Core.Input
             (11, [new(Keys.I, Keys.J, Keys.K, Keys.L), new(GamepadAxis.RightThumb)]),   // Pointer
             (100, [Arrows, Wasd, DPad, new(GamepadAxis.LeftThumb)]),          // movement of the board and the player's skills
             (101, [Arrows, Wasd, DPad]),                                      // two-row choice
+            (102, [Arrows, Wasd, DPad]),                                      // a location in the sell and feeder grids
         ];
 
         public PlayerInput()
