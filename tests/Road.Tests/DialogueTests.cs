@@ -120,10 +120,11 @@ public class DialogueTests
     public void TheBathIntroductionTakesTypedLettersUntilEnter()
     {
         // The bathroom's door stands up and right of the spawn; its introduction prints its question and the name typed:
-        // each letter sounds (the first twice), Enter names the village, moves the day on and marks itself as played.
+        // each letter sounds (the first twice), Enter names the village, moves the day on, marks itself as played and empties
+        // the bath.
         string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
 
-        Assert.Contains("[log] World 'Bathroom' created: 71 systems, 4 entities, state machines: BathtubIntroStateMachine.", printed);
+        Assert.Contains("[log] World 'Bathroom' created: 71 systems, 5 entities, state machines: BathtubIntroStateMachine.", printed);
         Assert.Contains("[screen] Write the name of your village\n[screen] Roadside\n", printed);
         Assert.Contains("[screen] Write the name of your village\n[screen] Hu\n", printed);
         Assert.Equal(3, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
@@ -134,6 +135,7 @@ public class DialogueTests
         World world = Game.Instance.ActiveScene!.World!;
         Assert.DoesNotContain(world.GetEntitiesWith(typeof(Bang.StateMachines.IStateMachineComponent)),
             e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.BathtubIntroStateMachine);
+        Assert.Contains(world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)), e => e.GetSprite().CurrentAnimation == "empty");
     }
 
     [Fact]
