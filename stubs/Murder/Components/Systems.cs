@@ -38,17 +38,16 @@ namespace Murder.Systems
         protected virtual bool ShouldUpdate(Entity e) => true;
     }
 
-    /// <summary>Ends an entity's <see cref="IgnoreUntilComponent"/> and <see cref="IgnoreTriggersUntilComponent"/> once their time has come.</summary>
-    [Filter(ContextAccessorFilter.AnyOf, typeof(IgnoreUntilComponent), typeof(IgnoreTriggersUntilComponent))]
+    /// <summary>Ends an entity's <see cref="IgnoreUntilComponent"/> once its time has come (the game's own
+    /// <c>IgnoreTriggerUntilSystem</c> does the same for <see cref="IgnoreTriggersUntilComponent"/>).</summary>
+    [Filter(typeof(IgnoreUntilComponent))]
     public class IgnoreUntilSystem : IUpdateSystem
     {
         public void Update(Context context)
         {
             foreach (Entity e in context.Entities)
             {
-                if (e.TryGetIgnoreUntil() is { } ignore && ignore.Until <= Game.Now) e.RemoveComponent(MurderComponentTypes.IgnoreUntil);
-                if (e.HasComponent(MurderComponentTypes.IgnoreTriggersUntil) &&
-                    e.GetComponent<IgnoreTriggersUntilComponent>(MurderComponentTypes.IgnoreTriggersUntil).Until <= Game.Now) e.RemoveIgnoreTriggersUntil();
+                if (e.TryGetIgnoreUntil()!.Value.Until <= Game.Now) e.RemoveComponent(MurderComponentTypes.IgnoreUntil);
             }
         }
     }
