@@ -170,7 +170,7 @@ public class BlueprintStateMachine : StateMachine
                         done = true;
                         if (blueprint.Recipe.TryAsset is Road.Assets.Inventory.CraftingRecipeAsset builtRecipe)
                         {
-                            ItemServices.RemoveItems(World, builtRecipe.Requirements, new ItemServices.InventoryInformation(World));
+                            ItemServices.SpendRecipe(World, builtRecipe, new ItemServices.InventoryInformation(World));
                         }
                         // Destroyed before its position is read for the sound. This relies on the
                         // position still being readable from a destroyed entity.
