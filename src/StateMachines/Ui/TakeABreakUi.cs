@@ -206,60 +206,23 @@ public partial class TakeABreakUi : StateMachine
                 {
                     SaveServices.SetGameplayValue("SkippedLastCycleBeforeDone", false);
 
-                    int slot = (int)save.Time.Slot;
-                    if (World.TryGetEntity(_activityEntityId) is Entity activity &&
-                        activity.TryGetLastUsedAtTimeSlot() is LastUsedAtTimeSlotComponent c)
-                    {
-                        slot = c.TimeUsedInSlots;
-                    }
-
-                    // Calculator.Bounces keeps the slot inside the range 0 to 3. The bounced value
-                    // is used as the target time slot of the advance event built below.
-                    slot = Calculator.Bounces(slot, 0, 3);
-                    // If the bounced slot matches the current one, the prompt would show no
-                    // change. Stepping one further lets Bounces fold it back on the next pass.
-                    if (slot == (int)save.Time.Slot)
-                    {
-                        // Between Evening and Morning we go to the next time
-                        slot++; // This will make things bounce back
-                    }
-
                     // The prompt shows the time slot that the break led to.
                     yield return Wait.ForRoutine(ShowTimePrompt(save));
-
-                    // Exiting is held until the cinematic border exists, so the menu never closes
-                    // before the border covers the screen.
-                    while (World.TryGetUniqueEntityCinematicBorder() is null)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    Entity.Destroy();
                 }
-                else if (_showPrompt)
+                else if (_showPrompt && save.Time != save.LastTimePrompted)
                 {
                     // The time advanced by AdvanceTime is prompted once.
-                    if (save.Time != save.LastTimePrompted)
-                    {
-                        yield return Wait.ForRoutine(ShowTimePrompt(save));
-                    }
-
-                    while (World.TryGetUniqueEntityCinematicBorder() is null)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    Entity.Destroy();
+                    yield return Wait.ForRoutine(ShowTimePrompt(save));
                 }
-                else
+
+                // Exiting is held until the cinematic border exists, so the menu never closes
+                // before the border covers the screen.
+                while (World.TryGetUniqueEntityCinematicBorder() is null)
                 {
-                    while (World.TryGetUniqueEntityCinematicBorder() is null)
-                    {
-                        yield return Wait.NextFrame;
-                    }
-
-                    Entity.Destroy();
+                    yield return Wait.NextFrame;
                 }
+
+                Entity.Destroy();
 
                 _failClick = Game.NowUnscaled;
                 yield break;
