@@ -14,7 +14,6 @@ using System.Numerics;
 using Bang;
 using Murder.Components;
 using Murder;
-using Murder.Core.Ai;
 using Murder.Messages;
 using Murder.Services;
 
@@ -97,11 +96,7 @@ public class GunterAtBeachCutscene : RoutineStateMachine
         // A zero offset keeps his shadow directly under him during the walk; the saved shadow is
         // put back in cleanup.
         gunter.SetDropShadow(new DropShadowComponent(new Point(0, 0)));
-        gunter.SetPathfind(FetchRequiredAnchor("gunter2"), PathfindAlgorithmKind.Astar);
-        while (gunter.IsMoving())
-        {
-            yield return Wait.NextFrame;
-        }
+        yield return gunter.PathfindToAndWait(FetchRequiredAnchor("gunter2"));
 
         gunter.SetFacing(Direction.Right);
         yield return Wait.NextFrame;
