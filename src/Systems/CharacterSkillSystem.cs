@@ -28,17 +28,18 @@ namespace Road.Systems
                 return;
             }
 
+            RoadSaveData save = SaveServices.GetOrCreateSave();
+
             // Dash pushes the player along the movement axis, else where it faces, as the library says (DashSystem).
             if (input.Button == Core.Input.InputButtons.Dash)
             {
-                RoadSaveData dashSave = SaveServices.GetOrCreateSave();
-                if (SkillServices.CanDash(dashSave, entity) && dashSave.DashCooldown.Available)
+                if (SkillServices.CanDash(save, entity) && save.DashCooldown.Available)
                 {
                     RoadLibraryAsset library = LibraryServices.GetRoadLibrary();
                     Vector2 move = Game.Input.GetAxis(Core.Input.InputAxis.Movement).Value;
                     Vector2 direction = move.HasValue() ? move.Normalized() : entity.GetFacing().Direction.ToVector();
                     entity.SetDashing(library.DashSpeed, Game.FixedNow, Game.FixedNow + library.DashDuration, direction);
-                    dashSave.DashCooldown.StartCooldown(library.DashDuration);
+                    save.DashCooldown.StartCooldown(library.DashDuration);
                 }
                 return;
             }
@@ -56,7 +57,6 @@ namespace Road.Systems
                 return;
             }
 
-            RoadSaveData save = SaveServices.GetOrCreateSave();
             if (save.TryGetSkillAt(slot) is not Core.Skills.CharacterSkill skill)
             {
                 return;
