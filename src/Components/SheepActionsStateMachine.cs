@@ -42,19 +42,10 @@ public class SheepActionsStateMachine : StateMachine
 
     protected IEnumerator<Wait> GetFur()
     {
-        // Sprite and resources live on the parent entity, so the state stops if there is none.
-        var parent = Entity.TryFetchParent();
-        if (parent == null)
+        if (SetFur(true) is null)
         {
-            Murder.Diagnostics.GameLogger.Error($"Unable to fetch sheep parent?");
             yield break;
         }
-
-        var agentSprite = parent.GetAgentSprite();
-        agentSprite.AnimationGuid = FurSprite;
-        parent.SetAgentSprite(agentSprite);
-        // Marks the parent as having resources again once the fur sprite is set.
-        parent.SetResources(true);
 
         yield return GoTo(Idle);
     }
@@ -65,17 +56,10 @@ public class SheepActionsStateMachine : StateMachine
     /// </summary>
     protected IEnumerator<Wait> LoseFur()
     {
-        var parent = Entity.TryFetchParent();
-        if (parent == null)
+        if (SetFur(false) is not Entity parent)
         {
-            Murder.Diagnostics.GameLogger.Error($"Unable to fetch sheep parent?");
             yield break;
         }
-
-        var agentSprite = parent.GetAgentSprite();
-        agentSprite.AnimationGuid = NoFurSprite;
-        parent.SetAgentSprite(agentSprite);
-        parent.SetResources(false);
 
         if (Wool.TryAsset is ItemAsset wool)
         {
@@ -84,6 +68,26 @@ public class SheepActionsStateMachine : StateMachine
         }
 
         yield return GoTo(Idle);
+    }
+
+    /// <summary>
+    /// Shows the parent with or without fur and marks whether it has resources; null, with an error, when the sheep
+    /// has no parent (sprite and resources live on the parent entity).
+    /// </summary>
+    private Entity? SetFur(bool fur)
+    {
+        var parent = Entity.TryFetchParent();
+        if (parent == null)
+        {
+            Murder.Diagnostics.GameLogger.Error($"Unable to fetch sheep parent?");
+            return null;
+        }
+
+        var agentSprite = parent.GetAgentSprite();
+        agentSprite.AnimationGuid = fur ? FurSprite : NoFurSprite;
+        parent.SetAgentSprite(agentSprite);
+        parent.SetResources(fur);
+        return parent;
     }
 
     /// <summary>
