@@ -138,7 +138,11 @@ namespace Murder.Core.Graphics
         public Point Measure(string text, int maxWidth = -1, float scale = 1)
         {
             string plain = TextDataServices.GetOrCreateText(Index, text, new TextSettings()).Text;
-            List<string> lines = WrapLines(plain, maxWidth);
+            return Size(WrapLines(plain, maxWidth), scale);
+        }
+
+        private Point Size(List<string> lines, float scale)
+        {
             int width = lines.Count == 0 ? 0 : lines.Max(GetLineWidth);
             return new Point(MathF.Round(width * scale), MathF.Round(lines.Count * LineHeight * scale));
         }
@@ -157,8 +161,8 @@ namespace Murder.Core.Graphics
 
         private Point Draw(string plain, int maxWidth, Vector2 position, Vector2 origin, Vector2 scale, Color color, int visibleCharacters)
         {
-            Point size = Measure(plain, maxWidth, scale.X);
             List<string> lines = WrapLines(plain, maxWidth);
+            Point size = Size(lines, scale.X);
             // Text still being typed out, and text that can't be seen, is not on screen as text.
             if (color.A > 0 && (visibleCharacters < 0 || visibleCharacters >= plain.Length))
             {
