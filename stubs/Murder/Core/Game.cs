@@ -416,7 +416,7 @@ namespace Murder.Core
         public System.Collections.Immutable.ImmutableDictionary<int, Bang.Systems.ISystem> IdToSystem { get; }
 
         /// <summary>The render systems, their contexts, and the Draw of the <see cref="IMurderRenderSystem{T}"/> they are, if any.</summary>
-        private readonly (Bang.Systems.ISystem System, Bang.Contexts.Context Context, MethodInfo? DrawAs)[] _renderSystems;
+        private readonly (Bang.Systems.ISystem System, Bang.Contexts.Context Context, MethodInfo? DrawAs, Type? DrawsOn)[] _renderSystems;
 
         public MonoWorld(IList<(Bang.Systems.ISystem system, bool isActive)> systems, Camera2D camera, Guid worldAssetGuid, ComponentsLookup? lookup = null)
             : base(systems, lookup)
@@ -426,7 +426,8 @@ namespace Murder.Core
             IdToSystem = systems.Select((s, i) => (i, s.system)).ToImmutableDictionary(p => p.i, p => p.system);
             _renderSystems = [.. systems.Where(s => s.system is Bang.Systems.IRenderSystem).Select(s => (s.system,
                 new Bang.Contexts.Context(this, s.system.GetType().GetCustomAttributes<Bang.Systems.FilterAttribute>(true)),
-                s.system.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMurderRenderSystem<>))?.GetMethod("Draw")))];
+                s.system.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMurderRenderSystem<>))?.GetMethod("Draw")))
+                .Select(s => (s.system, s.Item2, s.Item3, s.Item3?.GetParameters()[0].ParameterType))];
         }
 
         /// <summary>
@@ -436,14 +437,14 @@ namespace Murder.Core
         public void Draw(RenderContext render)
         {
             var active = _renderSystems.Where(s => IsSystemActive(s.System.GetType())).ToArray();
-            foreach (var (system, context, _) in active) (system as IMonoPreRenderSystem)?.BeforeDraw(context);
-            foreach (var (system, context, drawAs) in active)
+            foreach (var (system, context, _, _) in active) (system as IMonoPreRenderSystem)?.BeforeDraw(context);
+            foreach (var (system, context, drawAs, drawsOn) in active)
             {
                 (system as IMurderRenderSystem)?.Draw(render, context);
                 // A draw that makes a render target of its own needs the graphics device there isn't: it draws nothing.
                 try
                 {
-                    if (drawAs is not null && drawAs.GetParameters()[0].ParameterType.IsInstanceOfType(render))
+                    if (drawAs is not null && drawsOn!.IsInstanceOfType(render))
                         drawAs.Invoke(system, BindingFlags.DoNotWrapExceptions, null, [render, context], null);
                 }
                 catch (ArgumentNullException ex) when (ex.ParamName == "graphicsDevice") { }
