@@ -43,9 +43,8 @@ public readonly partial struct OpenChestInteraction
 
         List<RuntimeItem> items = [.. save.FetchAndInitializeChestItems(key, chestAsset, startingItems)];
         MenuInfo menu = new(Math.Max(items.Count, Columns * Rows));
-        List<RuntimeItem> playerItems = [.. save.FetchItems()];
-        MenuInfo playerMenu = new(Math.Max(playerItems.Count, Columns * Rows));
-        ItemServices.CheckAvailabilityForPlayerItemsInChest(ref playerMenu, playerItems);
+        List<RuntimeItem> playerItems = [];
+        MenuInfo playerMenu = new(Columns * Rows);
         bool putting = false;
         void RefreshInventory()
         {
@@ -53,6 +52,7 @@ public readonly partial struct OpenChestInteraction
             playerMenu.Resize(Math.Max(playerItems.Count, Columns * Rows));
             ItemServices.CheckAvailabilityForPlayerItemsInChest(ref playerMenu, playerItems);
         }
+        RefreshInventory();
         float open = Game.NowUnscaled;
 
         chest.SendAnimationEventMessage("open");
