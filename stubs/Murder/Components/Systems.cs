@@ -102,7 +102,8 @@ namespace Murder.Systems
             Map map = new(width, height);
             world.AddEntity(new MapComponent(map));
 
-            ImmutableArray<Guid> tilesets = world.TryGetUnique<TilesetComponent>()?.Tilesets ?? ImmutableArray<Guid>.Empty;
+            Murder.Assets.Graphics.TilesetAsset?[] tilesets = [.. (world.TryGetUnique<TilesetComponent>()?.Tilesets ?? ImmutableArray<Guid>.Empty)
+                .Select(g => Game.Data.TryGetAsset<Murder.Assets.Graphics.TilesetAsset>(g))];
             foreach (Entity e in grids)
             {
                 TileGrid grid = e.GetTileGrid().Grid;
@@ -110,8 +111,7 @@ namespace Murder.Systems
                     for (int x = grid.Origin.X; x < grid.Origin.X + grid.Width; x++)
                         for (int i = 0; i < tilesets.Length; i++)
                         {
-                            if ((grid.AtGridPosition(new Murder.Core.Geometry.Point(x, y)) & (1 << i)) == 0 ||
-                                Game.Data.TryGetAsset<Murder.Assets.Graphics.TilesetAsset>(tilesets[i]) is not { } tileset) continue;
+                            if ((grid.AtGridPosition(new Murder.Core.Geometry.Point(x, y)) & (1 << i)) == 0 || tilesets[i] is not { } tileset) continue;
                             map.SetOccupiedAsStatic(x, y, tileset.CollisionLayer);
                             if (tileset.Properties is ITileProperties properties) InitializeTile(map, x, y, properties);
                         }
