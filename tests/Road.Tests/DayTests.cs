@@ -50,7 +50,7 @@ public class DayTests
     }
 
     [Fact]
-    public void TheFirstNightInBedEndsTheDemo()
+    public void TheFirstNightInBedEndsTheDemoAndRecordsASteamStat()
     {
         string printed = Play.Run(Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n");
         // The end of the demo asks the next main menu (of this process) to show the unlock: the other tests start afresh.
@@ -59,6 +59,10 @@ public class DayTests
         Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
         Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
         Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
+        // The new game stopped the menu music before the end of the demo recorded its stat.
+        int stopped = printed.IndexOf("[log] FMOD: event stopped event:/Music/MainMenu (ALLOWFADEOUT)");
+        int stat = printed.IndexOf("[log] Recorded stat: FinishedFirstPart to 1!");
+        Assert.True(0 <= stopped && stopped < stat);
     }
 
     [Fact]

@@ -97,7 +97,7 @@ public class DiagnosticsTests
     }
 
     [Fact]
-    public void MenuSoundsMusicAndTheVolumeReachFmodAndTheDemoEndRecordsASteamStat()
+    public void MenuSoundsMusicAndTheVolumeReachFmod()
     {
         string folder = Play.NewFolder();
         Directory.CreateDirectory(Path.Join(folder, "Neverway"));
@@ -113,14 +113,6 @@ public class DiagnosticsTests
         int moved = Array.IndexOf(fmod, "[log] FMOD: event started event:/UI/Menu/Submit");
         int reseted = Array.IndexOf(fmod, "[log] FMOD: vca volume set vca:/Music = 1");
         Assert.True(0 <= start && start < music && music < logo && logo < moved && moved < reseted, string.Join('\n', fmod));
-
-        // A new game stops the menu music; the first night in bed ends the demo.
-        const string bed = "/time 0.9\nhold D 272\nwait 20\nE\nwait 90\nEnter\nwait 30\nEnter\nwait 400\nEnter\nwait 900\n";
-        fmod = Fmod(Play.Run(Play.NewGame + bed));
-        RoadGame.ConsumeShowUnlockedDemoOnMainMenu();
-        int stopped = Array.IndexOf(fmod, "[log] FMOD: event stopped event:/Music/MainMenu (ALLOWFADEOUT)");
-        int stat = Array.IndexOf(fmod, "[log] Recorded stat: FinishedFirstPart to 1!");
-        Assert.True(0 <= stopped && stopped < stat, string.Join('\n', fmod));
     }
 
     [Fact]
@@ -142,8 +134,7 @@ public class DiagnosticsTests
         Assert.Contains("\"Name\":\"Apartment\"", journey);
     }
 
-    private static string[] Fmod(string printed) =>
-        printed.Split('\n').Where(l => l.StartsWith("[log] FMOD: ") || l.StartsWith("[log] Recorded stat")).ToArray();
+    private static string[] Fmod(string printed) => printed.Split('\n').Where(l => l.StartsWith("[log] FMOD: ")).ToArray();
 
     /// <summary>
     /// The script, read once the game has its profile, which it then sets to record the journey (the shipped
