@@ -683,7 +683,7 @@ public partial class RoadSaveData : SaveData
 
                 // The routines are sorted by priority: the first one that can play here wins.
                 if (!found && CanPlayRoutineAt(id) &&
-                    schedule.Info.Routines.Any(r => r.CutsceneEntity.World == Guid.Empty || r.CutsceneEntity.World == mapId))
+                    schedule.Info.Routines.Any(r => StoryServices.PlaysIn(r.CutsceneEntity, mapId)))
                 {
                     result.Add(new(npc, (schedule, id)));
                     found = true;

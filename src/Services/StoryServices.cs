@@ -217,7 +217,7 @@ internal static class StoryServices
     /// </summary>
     public static bool CheckAndPlay(World world, PlayOnlyWhen when)
     {
-        if (when.Entity.World != Guid.Empty && when.Entity.World != Murder.Services.WorldServices.Guid(world))
+        if (!PlaysIn(when.Entity, Murder.Services.WorldServices.Guid(world)))
         {
             return false;
         }
@@ -233,15 +233,7 @@ internal static class StoryServices
         Entity? cutscene = null;
         if (when.Cutscene is IStateMachineComponent machine)
         {
-            if (when.Entity.Entity != Guid.Empty && SaveServices.GuidToEntity(world, when.Entity.Entity) is Entity e)
-            {
-                e.AddOrReplaceComponent(machine, machine.GetType());
-                cutscene = e;
-            }
-            else
-            {
-                cutscene = world.AddEntity(machine);
-            }
+            cutscene = PlayOn(world, when.Entity, machine);
         }
         if (when.Action is IInteractiveComponent action && world.TryGetUniqueEntityPlayer() is Entity player)
         {
@@ -249,6 +241,23 @@ internal static class StoryServices
         }
 
         return true;
+    }
+
+    /// <summary>Whether what <paramref name="entity"/> names plays in the world asset <paramref name="world"/>: it names
+    /// that world, or none.</summary>
+    public static bool PlaysIn(WorldAssetEntityInfo entity, Guid world) => entity.World == Guid.Empty || entity.World == world;
+
+    /// <summary>Puts <paramref name="machine"/> on the world's entity made from <paramref name="entity"/>'s instance, else
+    /// on a new entity, and returns that entity.</summary>
+    public static Entity PlayOn(World world, WorldAssetEntityInfo entity, IStateMachineComponent machine)
+    {
+        if (entity.Entity != Guid.Empty && SaveServices.GuidToEntity(world, entity.Entity) is Entity e)
+        {
+            e.AddOrReplaceComponent(machine, machine.GetType());
+            return e;
+        }
+
+        return world.AddEntity(machine);
     }
 
     /// <summary>

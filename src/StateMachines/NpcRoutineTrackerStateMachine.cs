@@ -152,19 +152,12 @@ public partial class NpcRoutineTrackerStateMachine : StateMachine
         int seconds = save.Time.ToSeconds();
         if (_nextRoutineIndex is not null && FetchRoutine() is { } schedule &&
             FetchRoutine(schedule, seconds, Entity.GetActiveRoutineTracker().Id) is { Routine: { } routine } part &&
-            (part.CutsceneEntity.World == Guid.Empty || part.CutsceneEntity.World == Murder.Services.WorldServices.Guid(World)))
+            StoryServices.PlaysIn(part.CutsceneEntity, Murder.Services.WorldServices.Guid(World)))
         {
             // The routine runs on the part's cutscene entity of this world (with its anchors and targets) when it names one.
-            if (part.CutsceneEntity.Entity != Guid.Empty && SaveServices.GuidToEntity(World, part.CutsceneEntity.Entity) is { } cutscene)
-            {
-                cutscene.AddOrReplaceComponent(routine, routine.GetType());
-                cutscene.SetRoutinePlayingId(_nextRoutineIndex);
-                _entityIdRoutine = cutscene.EntityId;
-            }
-            else
-            {
-                _entityIdRoutine = World.AddEntity(routine, new RoutinePlayingIdComponent(_nextRoutineIndex)).EntityId;
-            }
+            Entity cutscene = StoryServices.PlayOn(World, part.CutsceneEntity, routine);
+            cutscene.SetRoutinePlayingId(_nextRoutineIndex);
+            _entityIdRoutine = cutscene.EntityId;
             _triggerNextRoutineAfter = schedule.Info.GetTimeRoutineEndsDuring(seconds);
             Entity.SetActiveRoutineTrackerRoutineId(_nextRoutineIndex, save.Time);
         }
