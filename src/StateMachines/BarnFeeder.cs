@@ -328,11 +328,11 @@ namespace Road.StateMachines
                 yield return Wait.NextFrame;
             }
 
-            // Cancel returns before anything is saved, so the item lists on the save stay as they
-            // were.
+            // Cancel goes back to waiting before anything is saved, so the item lists on the save
+            // stay as they were.
             if (cancel)
             {
-                yield break;
+                yield return GoTo(WaitUntilInteract);
             }
 
             var save = SaveServices.GetOrCreateSave();
@@ -343,7 +343,7 @@ namespace Road.StateMachines
             save.SetChestItems(null, library.Pets.FeederChest, [.. _feederItems]);
             save.ReplaceInventory(World, World.GetUniqueEntityPlayer(), [.._playerItems]);
 
-            yield return Wait.NextFrame;
+            yield return GoTo(WaitUntilInteract);
         }
 
         /// <summary>

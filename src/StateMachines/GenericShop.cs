@@ -207,7 +207,7 @@ namespace Road.StateMachines
                                     _confirming = false;
                                     // wait for the context to change.
                                     _close = Game.NowUnscaled;
-                                    yield break;
+                                    break;
                                 }
                                 else
                                 {
@@ -263,6 +263,11 @@ namespace Road.StateMachines
                     yield return Wait.NextFrame;
                 }
             }
+
+            // The window slides out over its close ramp, then goes; the counter waits for the next visit.
+            yield return Wait.ForSecondsRealtime(0.1f);
+            Entity.RemoveCustomDraw();
+            yield return GoTo(Idle);
         }
 
         /// <summary>

@@ -131,9 +131,10 @@ public class FarmTests
     [Fact]
     public void MoveTheFeedIntoTheBarnFeeder()
     {
-        // Walk over the chicken feed to the feeder and open it (Interact); select the feed (Down), move all of it
-        // to the feeder (O) and confirm (Enter).
-        string printed = Play.Run(Play.NewGame + "hold S 167\nhold A 74\nwait 10\nE\nwait 60\nDown\nwait 10\nO\nwait 30\nEnter\nwait 60\n");
+        // Walk over the chicken feed to the feeder and open it (Interact); select the feed (Down), move one of it
+        // to the feeder (T) and confirm (Enter). Open it again and move the rest of the stack (O).
+        string printed = Play.Run(Play.NewGame + "hold S 167\nhold A 74\nwait 10\nE\nwait 60\nDown\nwait 10\nT\nwait 30\nEnter\nwait 60\n" +
+            "E\nwait 60\nDown\nwait 10\nO\nwait 30\nEnter\nwait 60\n");
 
         Assert.Contains(Play.Screens(printed), s => s.Contains("Move All") && s.Contains("-1 days"));
         Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(ChickenFeed));

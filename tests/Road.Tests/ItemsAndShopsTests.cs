@@ -51,15 +51,20 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
-    public void HoldingSubmitInTheShopBuysAnApple()
+    public void HoldingSubmitInTheShopBuysAnAppleEachTimeItIsOpened()
     {
-        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold Enter 40\nwait 10\nEscape\nwait 30\n");
+        // The $10 of a new game buy an apple; with nothing left to afford, Submit closes the shop. With $10 more it opens
+        // again and sells a second one.
+        const string buy = "E\nwait 60\nhold Enter 40\nwait 10\nEnter\nwait 30\n";
+        string printed = Play.Run(Play.NewGame + "hold D 118\nwait 20\n" + buy + "/money 10\n" + buy);
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
-        Assert.True(Printed(printed, "CORNER SHOP"));
+        List<bool> shown = Play.Screens(printed).Select(s => s.Contains("CORNER SHOP")).ToList();
+        Assert.Equal(2, shown.Where((open, i) => open && i > 0 && !shown[i - 1]).Count());
+        Assert.False(shown[^1]);
         Assert.True(Printed(printed, "$10"));
-        Assert.Equal(1, save.GetItemQuantity(Apple));
-        Assert.Equal(100, save.GoldPoints);
+        Assert.Equal(2, save.GetItemQuantity(Apple));
+        Assert.Equal(0, save.GoldPoints);
     }
 
     [Fact]
@@ -91,8 +96,9 @@ public class ItemsAndShopsTests
     [Fact]
     public void TheCharmStandSellsItsOnlyCharmOnce()
     {
-        // Interact at the stand buys its exclusive charm for $25; a second press finds it sold out.
-        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 66\nwait 5\nhold W 12\nwait 20\nE\nwait 60\nE\nwait 60\n");
+        // The $10 of a new game can't buy the $25 charm, which stays on the stand; with $100 more Interact buys it, and a
+        // third press finds it sold out.
+        string printed = Play.Run(Play.NewGame + "hold D 66\nwait 5\nhold W 12\nwait 20\nE\nwait 60\n/money 100\nE\nwait 60\nE\nwait 60\n");
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.True(Printed(printed, "Buy the lucky charm"));

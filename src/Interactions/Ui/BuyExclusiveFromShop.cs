@@ -101,13 +101,13 @@ public class BuyExclusiveFromShop : StateMachine
         }
 
         PurchasableComponent pc = Entity.DeepFetchPurchasable()!;
-        // The exclusive item is popped before the gold check, so it is taken from the shop even
-        // when the player cannot afford it.
-        _targetItem = pc.PopExclusiveItem();
+        // The exclusive item is popped only after the gold check, so a try with too little money
+        // leaves it on the shop.
+        _targetItem = data.HasGold(pc.SellToPlayerCost) ? pc.PopExclusiveItem() : null;
 
-        // Both conditions must hold; a missing item or too little gold skips the purchase, sound
-        // and sold-out look but still unfreezes when the routine ends.
-        if (_targetItem is not null && data.HasGold(pc.SellToPlayerCost))
+        // Too little gold or no item left skips the purchase, sound and sold-out look but still
+        // unfreezes when the routine ends.
+        if (_targetItem is not null)
         {
             // Buy from pc.
             PurchaseTask pt = new(pc,
@@ -123,6 +123,9 @@ public class BuyExclusiveFromShop : StateMachine
             // Disable the object.
             ApplySoldOut();
         }
+
+        // Back to waiting for the next try.
+        yield return GoTo(Idle);
     }
 
     private void ApplyRestocked()
