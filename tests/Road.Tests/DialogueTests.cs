@@ -139,7 +139,7 @@ public class DialogueTests
     }
 
     [Fact]
-    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFang()
+    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFangAndTheHookshotPullsToItsPost()
     {
         // The training's door stands up and left of the spawn. Interacting with its dummy plays Lancelot's fight; the
         // transformation (its disk sound) waits until the player walks right to Fang.
@@ -147,7 +147,10 @@ public class DialogueTests
         string standing = Play.Run(Play.NewGame + ToDummy + "wait 250\n");
         Assert.DoesNotContain("FMOD: event started event:/Digital/Disk4", standing);
 
-        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n");
+        // The hookshot lies by the training's entrance (picked up on arrival); equipped with the wheel, it is aimed down
+        // while UseItem is held and fired at the hook post below, which pulls the player to it.
+        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n" +
+            "down G\nwait 10\nhold W 30\nup G\nwait 30\ndown F\nhold S 3\nup F\nwait 120\n");
 
         Assert.Contains("FMOD: event started event:/Digital/Disk4", printed);
         World world = Game.Instance.ActiveScene!.World!;
@@ -155,6 +158,9 @@ public class DialogueTests
             e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.DigitalTrainingLancelotCutscene);
         Entity transformed = world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)).Single(e => e.GetSprite().HasAnimation("death"));
         Assert.Equal(new System.Numerics.Vector2(140, 0), transformed.GetGlobalPosition());
+        Assert.Equal(LibraryServices.GetRoadLibrary().Quests.Hookshot, SaveServices.GetOrCreateSave().Pocket);
+        // From (55, 18) to 8 short of the post's collider (at 100, radius 6).
+        Assert.True(world.GetUniqueEntityPlayer().GetGlobalPosition().Y > 80, $"player at {world.GetUniqueEntityPlayer().GetGlobalPosition()}");
     }
 
     [Fact]
