@@ -51,9 +51,12 @@ public class DialogueTests
     [Fact]
     public void TheNewspaperGivenToEdgarPleasesHimAndKnowUnlocksHisName()
     {
-        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction.
+        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction. The liked gift's
+        // charm experience is granted once the talk's cinematic border goes: the charm trace's first level, which the
+        // pause menu's skills tab (inventory, tasks, status, social, skills) then shows.
         string printed = Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
-            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n");
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n" +
+            "Enter\nwait 300\nEscape\nwait 90\nRight\nwait 30\nRight\nwait 30\nRight\nwait 30\nRight\nwait 30\n");
 
         Assert.Contains("Today's paper! Thank you!", Lines(printed));
         Assert.Contains("[/know] Successfully met Edgar!", printed);
@@ -61,19 +64,27 @@ public class DialogueTests
         Assert.False(save.HasItem(Newspaper));
         Assert.True(save.HasTalkedToNpc(NpcId.Edgar));
         Assert.True(save.HasUnlockedNpcName(NpcId.Edgar));
+        Assert.Equal(1, save.GetLevelForTrace(LibraryServices.GetRoadLibrary().Skills.Charm));
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Skills") && s.Contains("Charm 1"));
     }
 
     [Fact]
     public void TheSignGivesATaskThatSayingHiToEdgarCompletesAndHisQuestAdvances()
     {
-        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "/quest edgar 2\nwait 10\n"));
+        // Talking to Edgar starts his quest: his menu lists it first (Up twice from its last row), and the sign's
+        // newspaper completes it.
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nUp\nwait 20\nEnter\nwait 120\nEnter\nwait 120\n"));
 
         // In reach of the sign, the interact tutorial is prompted; reading it adds the task.
         Assert.Contains("<command_interact>", lines);
         Assert.Contains("Say hi to Edgar", lines);
+        Assert.Contains("Deliver the morning paper", lines);
+        Assert.Contains("Just in time. Let's see what the ferry is up to.", lines);
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.True(ToDoServices.HasCompletedTodo(save, SayHiToEdgar));
         Assert.Equal(1, save.GetNpcIdQuestProgress(NpcId.Edgar));
+        Assert.False(save.HasItem(Newspaper));
     }
 
     [Fact]
@@ -106,12 +117,16 @@ public class DialogueTests
     [Fact]
     public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
     {
-        // Up, right and up to Monica by her field; her talk, then Escape closes her menu.
-        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n");
+        // The apple east of the spawn (its prompt closed with Enter), then up, right and up to Monica by her field; her
+        // talk, then her menu: Up to "Give to", the apple, which she likes.
+        string printed = Play.Run(Play.NewGame + "hold D 30\nE\nwait 60\nEnter\nwait 30\nhold W 30\nhold D 81\nhold W 140\nwait 30\nE\nwait 120\n" +
+            "Enter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n");
 
         // Her talk's reaction charmed her (2 × 3) up to her first closeness milestone (6); the soul bond that the talk's
         // end started unlocked that beat, so no milestone is left to reach.
+        Assert.Contains("An apple! Just what a long day of sowing needs.", Lines(printed));
         RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.False(save.HasItem(new Guid("651eb17b-d02f-4843-9a29-f3746d37a02c")));
         Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
         Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
     }
