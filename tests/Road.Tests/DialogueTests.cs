@@ -51,9 +51,12 @@ public class DialogueTests
     [Fact]
     public void TheNewspaperGivenToEdgarPleasesHimAndKnowUnlocksHisName()
     {
-        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction.
+        // Edgar's answer, then his menu: Up to "Give to", the newspaper the sign gave, and his reaction. The liked gift's
+        // charm experience is granted once the talk's cinematic border goes: the charm trace's first level, which the
+        // pause menu's skills tab (inventory, tasks, status, social, skills) then shows.
         string printed = Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
-            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n");
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n/know edgar\n" +
+            "Enter\nwait 300\nEscape\nwait 90\nRight\nwait 30\nRight\nwait 30\nRight\nwait 30\nRight\nwait 30\n");
 
         Assert.Contains("Today's paper! Thank you!", Lines(printed));
         Assert.Contains("[/know] Successfully met Edgar!", printed);
@@ -61,19 +64,27 @@ public class DialogueTests
         Assert.False(save.HasItem(Newspaper));
         Assert.True(save.HasTalkedToNpc(NpcId.Edgar));
         Assert.True(save.HasUnlockedNpcName(NpcId.Edgar));
+        Assert.Equal(1, save.GetLevelForTrace(LibraryServices.GetRoadLibrary().Skills.Charm));
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Skills") && s.Contains("Charm 1"));
     }
 
     [Fact]
     public void TheSignGivesATaskThatSayingHiToEdgarCompletesAndHisQuestAdvances()
     {
-        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar + "/quest edgar 2\nwait 10\n"));
+        // Talking to Edgar starts his quest: his menu lists it first (Up twice from its last row), and the sign's
+        // newspaper completes it.
+        string[] lines = Lines(Play.Run(Play.NewGame + ReadSign + TalkToEdgar +
+            "hold Enter 50\nwait 120\nEnter\nwait 60\nUp\nwait 20\nUp\nwait 20\nEnter\nwait 120\nEnter\nwait 120\n"));
 
         // In reach of the sign, the interact tutorial is prompted; reading it adds the task.
         Assert.Contains("<command_interact>", lines);
         Assert.Contains("Say hi to Edgar", lines);
+        Assert.Contains("Deliver the morning paper", lines);
+        Assert.Contains("Just in time. Let's see what the ferry is up to.", lines);
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.True(ToDoServices.HasCompletedTodo(save, SayHiToEdgar));
         Assert.Equal(1, save.GetNpcIdQuestProgress(NpcId.Edgar));
+        Assert.False(save.HasItem(Newspaper));
     }
 
     [Fact]
@@ -106,12 +117,16 @@ public class DialogueTests
     [Fact]
     public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
     {
-        // Up, right and up to Monica by her field; her talk, then Escape closes her menu.
-        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n");
+        // The apple east of the spawn (its prompt closed with Enter), then up, right and up to Monica by her field; her
+        // talk, then her menu: Up to "Give to", the apple, which she likes.
+        string printed = Play.Run(Play.NewGame + "hold D 30\nE\nwait 60\nEnter\nwait 30\nhold W 30\nhold D 81\nhold W 140\nwait 30\nE\nwait 120\n" +
+            "Enter\nwait 60\nUp\nwait 20\nEnter\nwait 60\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\nEnter\nwait 120\n");
 
         // Her talk's reaction charmed her (2 × 3) up to her first closeness milestone (6); the soul bond that the talk's
         // end started unlocked that beat, so no milestone is left to reach.
+        Assert.Contains("An apple! Just what a long day of sowing needs.", Lines(printed));
         RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.False(save.HasItem(new Guid("651eb17b-d02f-4843-9a29-f3746d37a02c")));
         Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
         Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
     }
@@ -139,7 +154,7 @@ public class DialogueTests
     }
 
     [Fact]
-    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFang()
+    public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFangAndTheHookshotPullsToItsPost()
     {
         // The training's door stands up and left of the spawn. Interacting with its dummy plays Lancelot's fight; the
         // transformation (its disk sound) waits until the player walks right to Fang.
@@ -147,7 +162,10 @@ public class DialogueTests
         string standing = Play.Run(Play.NewGame + ToDummy + "wait 250\n");
         Assert.DoesNotContain("FMOD: event started event:/Digital/Disk4", standing);
 
-        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n");
+        // The hookshot lies by the training's entrance (picked up on arrival); equipped with the wheel, it is aimed down
+        // while UseItem is held and fired at the hook post below, which pulls the player to it.
+        string printed = Play.Run(Play.NewGame + ToDummy + "hold D 50\nwait 200\n" +
+            "down G\nwait 10\nhold W 30\nup G\nwait 30\ndown F\nhold S 3\nup F\nwait 120\n");
 
         Assert.Contains("FMOD: event started event:/Digital/Disk4", printed);
         World world = Game.Instance.ActiveScene!.World!;
@@ -155,6 +173,9 @@ public class DialogueTests
             e => e.TryGetComponent(out Bang.StateMachines.IStateMachineComponent? c) && c.Machine is Road.StateMachines.DigitalTrainingLancelotCutscene);
         Entity transformed = world.GetEntitiesWith(typeof(Murder.Components.SpriteComponent)).Single(e => e.GetSprite().HasAnimation("death"));
         Assert.Equal(new System.Numerics.Vector2(140, 0), transformed.GetGlobalPosition());
+        Assert.Equal(LibraryServices.GetRoadLibrary().Quests.Hookshot, SaveServices.GetOrCreateSave().Pocket);
+        // From (55, 18) to 8 short of the post's collider (at 100, radius 6).
+        Assert.True(world.GetUniqueEntityPlayer().GetGlobalPosition().Y > 80, $"player at {world.GetUniqueEntityPlayer().GetGlobalPosition()}");
     }
 
     [Fact]
