@@ -50,15 +50,32 @@ public class DayTests
     }
 
     [Fact]
-    public void TheFirstNightInBedEndsTheDemoAndRecordsASteamStat()
+    public void TheFirstNightInBedEndsTheDemoAndRecordsASteamStatThenTheSecondCardOpensTheTraining()
     {
-        string printed = Play.Run(Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n");
-        // The end of the demo asks the next main menu (of this process) to show the unlock: the other tests start afresh.
-        RoadGame.ConsumeShowUnlockedDemoOnMainMenu();
+        // Once the end of the demo shows the unlock, the world and the day are read; then Escape leaves it for the main
+        // menu, where Play shows the unlocked second card: Down, Enter.
+        Queue<string> script = new((Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        string seen = "";
+        Guid? ended = null;
+        (int, float) time = default;
+        string printed = Play.Run(since =>
+        {
+            seen += since;
+            if (script.Count > 0) return script.Dequeue();
+            if (ended is not null) return null;
+            if (!seen.Contains("[screen] Training unlocked")) return "wait 30";
+            ended = Game.Instance.ActiveScene!.World!.Guid();
+            time = (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio);
+            foreach (string line in "Escape\nwait 400\nEnter\nwait 60\nDown\nwait 10\nEnter\nwait 300".Split('\n')) script.Enqueue(line);
+            return "wait 90";
+        });
 
         Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
-        Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
-        Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
+        Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, ended);
+        Assert.Equal((1, 1f), time);
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Day 26") && s.Contains("A Cheetah Cross <Simulation>"));
+        Assert.Equal(LibraryServices.GetRoadLibrary().VrTrainingWorld, Game.Instance.ActiveScene!.World!.Guid());
+        Assert.Contains("[log] World 'DigitalTraining' created", printed);
         // The new game stopped the menu music before the end of the demo recorded its stat.
         int stopped = printed.IndexOf("[log] FMOD: event stopped event:/Music/MainMenu (ALLOWFADEOUT)");
         int stat = printed.IndexOf("[log] Recorded stat: FinishedFirstPart to 1!");

@@ -104,16 +104,22 @@ public class DialogueTests
     }
 
     [Fact]
-    public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
+    public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksItsSoulbondForASoulSlot()
     {
-        // Up, right and up to Monica by her field; her talk, then Escape closes her menu.
-        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n");
+        // Up, right and up to Monica by her field; her talk, then Escape closes her menu and Enter the soul bond.
+        // Then down and left to the home computer: Soul (once its two lines are read), the first slot, its soulbond.
+        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n" +
+            "Enter\nwait 60\nhold S 140\nhold A 405\nwait 10\nE\nwait 400\nDown Down\nwait 5\nEnter\nwait 200\n" +
+            "Enter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nLeft\nwait 5\nEnter\nwait 60\n");
 
         // Her talk's reaction charmed her (2 × 3) up to her first closeness milestone (6); the soul bond that the talk's
-        // end started unlocked that beat, so no milestone is left to reach.
+        // end started unlocked that beat, so no milestone is left to reach, and its soulbond, now in the first slot.
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Equal(6, save.GameplayBlackboard.MonicaCharm);
         Assert.False(save.ReachedNextClosenessBeat(NpcId.Monica));
+        SoulbondAsset soulbond = Assert.Single(save.FetchSoulbonds());
+        Assert.Equal(NpcId.Monica, soulbond.UnlockedBy);
+        Assert.Equal(soulbond.Guid, save.GetSoulbondAt(0));
     }
 
     [Fact]

@@ -143,6 +143,7 @@ namespace Murder.Data
         // Localization
         public void ChangeLanguage(LanguageId id)
         {
+            if (Preferences is not null) Preferences.Language = id;
             CurrentLocalization = FilterAllAssets(typeof(LocalizationAsset)).Values.Cast<LocalizationAsset>()
                 .FirstOrDefault(l => l.Id == id) ?? new LocalizationAsset { Id = id };
         }

@@ -16,7 +16,7 @@ namespace Murder.Save
         [JsonInclude] public float MusicVolume { get; private set; } = 1;
         [JsonInclude] public float SoundVolume { get; private set; } = 1;
         [JsonInclude] public bool Fullscreen { get; private set; }
-        [JsonInclude] public LanguageId Language { get; private set; }
+        [JsonInclude] public LanguageId Language { get; internal set; }
         [JsonInclude] public Murder.Core.ScalingKind Scaling { get; private set; }
         /// <summary>Button bindings the player saved, by button id (see InputButton.ToString).</summary>
         [JsonInclude] public Dictionary<int, string[]> Bindings { get; private set; } = new();
