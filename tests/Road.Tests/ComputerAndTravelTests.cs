@@ -42,6 +42,37 @@ public class ComputerAndTravelTests
     }
 
     [Fact]
+    public void TheSimulationStartsItsTerminalAndLeavesTheComputerBusy()
+    {
+        // Boot, then Simulation: Submit confirms it; after its delay the simulation's terminal types its lines.
+        string printed = Play.Run(ToComputer + "E\nwait 400\nDown Down Down\nwait 5\nEnter\nwait 30\nEnter\nwait 300\n");
+
+        Assert.Contains("[screen] The Computer is now running one", printed);
+        Assert.Contains(Play.Screens(printed), s => s.Contains("$ Loading the simulation...") && s.Contains("$ Merging souls."));
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.Equal(LibraryServices.GetRoadLibrary().HomeComputerWorld, world.Guid());
+        IStateMachineComponent[] machines = world.GetEntitiesWith(typeof(IStateMachineComponent)).Select(e => e.GetComponent<IStateMachineComponent>()).ToArray();
+        Assert.True(machines.Select(m => m.Machine).OfType<ComputerStateMachine>().Single().Busy);
+        Assert.Single(machines.Select(m => m.Machine).OfType<DigitalTrainingComputerStart>());
+    }
+
+    [Fact]
+    public void AHeldCdIsInstalledAndItsSoftwareJoinsTheDesktop()
+    {
+        // The CD on the floor on the way (Interact picks it up), the computer; Install CD: a click installs it, a click
+        // once it is done closes the window.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold A 190\nE\nwait 60\nhold A 80\nwait 10\nE\nwait 400\n" +
+            "Down Down Down Down\nwait 5\nEnter\nwait 30\nMouseLeft\nwait 250\nMouseLeft\nwait 30\n");
+
+        Assert.Contains("[screen] Copying files...", printed);
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        (Guid cd, SoftwareInfo software) = Assert.Single(LibraryServices.GetRoadLibrary().CDItems);
+        Assert.Equal(software.SoftwareGuid, Assert.Single(save.DownloadedSoftwareAtHome));
+        Assert.False(save.HasItem(cd));
+        Assert.Contains(Play.Screens(printed).Last(), line => line == "Cross simulation");
+    }
+
+    [Fact]
     public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
     {
         // Tired, at the kitchen table: the menu lists its activities; the first (a nap) is chosen with Submit and confirmed.

@@ -61,11 +61,12 @@ public class MenuAndSaveTests
     {
         string folder = Play.NewFolder();
         const string options = "Down Enter\nwait 60\n", close = "Escape\nwait 60\n";
-        // Main menu > Options: the language (General tab), all volume (Sound tab), full screen (Display tab), text speed
-        // (Gameplay tab); then a new game, Esc > System > Options: crash reports. Left and Right change the tab where the
-        // options open; Down goes down the rows as they are shown, from the tab's title, and Enter or Left/Right act on the
-        // row reached.
-        string printed = Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Down Enter\nwait 10\n" + close +
+        // Main menu > Options: the credits (General tab; their next page, then Escape goes back to the main menu), the
+        // language, all volume (Sound tab), full screen (Display tab), text speed (Gameplay tab); then a new game,
+        // Esc > System > Options: crash reports. Left and Right change the tab where the options open; Down goes down the
+        // rows as they are shown, from the tab's title, and Enter or Left/Right act on the row reached.
+        string printed = Play.Run("wait 300\nEnter\nwait 60\n" + options + "Down Down Enter\nwait 600\nRight\nwait 300\nEscape\nwait 200\n" +
+            options + "Down Down Down Enter\nwait 10\n" + close +
             options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
             options + "Right\nwait 5\nRight\nwait 5\nDown Down\nRight\nwait 10\n" + close +
             options + "Left\nwait 5\nDown Down Down Down\nRight\nwait 10\n" + close +
@@ -77,6 +78,10 @@ public class MenuAndSaveTests
         Assert.Contains(shown, s => s.Contains("Audio\nEverything\n95\nSound\n100"));
         Assert.Contains(shown, s => s.Contains("Screen shake\nNormal\nText speed\nFast\nHaptic feedback\nOn"));
         Assert.Contains(shown, s => s.Contains("Send bug reports\nOff\nReset settings") && s.Contains("Bank Account"));
+        int credits = printed.IndexOf("[log] World 'Credits' created");
+        Assert.True(credits >= 0 && printed.IndexOf("[log] World 'MainMenu' created", credits) > credits);
+        Assert.Contains(shown, s => s.Contains("A game by\nThe Road team\neverything"));
+        Assert.Contains(shown, s => s.Contains("Chinese") && s.Contains("Fonts") && !s.Contains("A game by"));
 
         Play.Run("wait 1\n", folder);
         RoadGamePreferences read = RoadGame.Preferences;
@@ -85,6 +90,19 @@ public class MenuAndSaveTests
         Assert.True(read.Fullscreen);
         Assert.Equal(0.9f, read.TextSpeed);
         Assert.False(read.SendCrashData);
+    }
+
+    [Fact]
+    public void ResetSettingsPutsTheOptionsBackButKeepsTheLanguage()
+    {
+        string folder = Play.NewFolder();
+        // Main menu > Options, General tab: the language, crash reports off, then Reset settings.
+        Play.Run("wait 300\nEnter\nwait 60\nDown Enter\nwait 60\nDown Down Down Enter\nwait 10\nDown Enter\nwait 10\n" +
+            "Down Down Enter\nwait 60\n", folder);
+
+        Play.Run("wait 1\n", folder);
+        Assert.Equal(Game.Data.PickLanguage(LanguageId.English, 1), RoadGame.Preferences.Language);
+        Assert.True(RoadGame.Preferences.SendCrashData);
     }
 
     [Fact]
