@@ -132,6 +132,21 @@ public class DialogueTests
     }
 
     [Fact]
+    public void MonicasSoulBondUnlocksHerSoulbondForTheComputersSoulSlot()
+    {
+        // Up, right and up to Monica by her field; her talk, then Escape closes her menu and Enter the soul bond.
+        // Then down and left to the home computer: Soul (once its two lines are read), the first slot, its soulbond.
+        Play.Run(Play.NewGame + "hold W 30\nhold D 128\nhold W 140\nwait 30\nE\nwait 120\nEnter\nwait 60\nEscape\nwait 120\n" +
+            "Enter\nwait 60\nhold S 140\nhold A 405\nwait 10\nE\nwait 400\nDown Down\nwait 5\nEnter\nwait 200\n" +
+            "Enter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nLeft\nwait 5\nEnter\nwait 60\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        SoulbondAsset soulbond = Assert.Single(save.FetchSoulbonds());
+        Assert.Equal(NpcId.Monica, soulbond.UnlockedBy);
+        Assert.Equal(soulbond.Guid, save.GetSoulbondAt(0));
+    }
+
+    [Fact]
     public void TheBathIntroductionTakesTypedLettersUntilEnter()
     {
         // The bathroom's door stands up and right of the spawn; its introduction prints its question and the name typed:
