@@ -45,7 +45,8 @@ public class ComputerAndTravelTests
     public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
     {
         // Tired, at the kitchen table: the menu lists its activities; the first (a nap) is chosen with Submit and confirmed.
-        string printed = Play.Run(Play.NewGame + "/stamina 0.2\nhold W 67\nhold A 302\nwait 10\nE\nwait 90\nEnter\nwait 10\nEnter\nwait 400\n");
+        // Its cutscene plays (the player eats, waiting up to 10 s for the animation), then at night the table refuses.
+        string printed = Play.Run(Play.NewGame + "/stamina 0.2\nhold W 67\nhold A 302\nwait 10\nE\nwait 90\nEnter\nwait 10\nEnter\nwait 1100\nE\nwait 30\n");
 
         Assert.Contains(Play.Screens(printed), screen => screen.Contains("Take a nap") && screen.Contains("Drink some tea"));
         Assert.Contains("[log] Taking a break of Take a nap at ", printed);
@@ -54,6 +55,9 @@ public class ComputerAndTravelTests
         Assert.Equal(TimeSlot.Night, save.Time.Slot);
         Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single(e => e.GetBreakActivityId().Id == BreakActivityLocationId.MealTable);
         Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
+        // The table's cutscene sat the player at its "player-up" spot, and ended.
+        Assert.Equal(table.TryFetchChild("player-up")!.GetGlobalPosition(), Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition());
+        Assert.Contains(Play.Screens(printed), screen => screen.Contains("It's too late for that."));
     }
 
     [Fact]

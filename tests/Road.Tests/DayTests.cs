@@ -12,8 +12,12 @@ namespace Road.Tests;
 [Collection("Game")]
 public class DayTests
 {
-    /// <summary>At night: walk right to the bed, interact, pick Sleep and confirm it.</summary>
-    private const string GoToBed = "/time 0.9\nhold D 272\nwait 20\nE\nwait 90\nEnter\nwait 30\nEnter\n";
+    /// <summary>Walk right to the bed.</summary>
+    private const string ToBed = "hold D 272\nwait 20\n";
+    /// <summary>At the bed: interact, pick Sleep and confirm it.</summary>
+    private const string Sleep = "E\nwait 90\nEnter\nwait 30\nEnter\n";
+    /// <summary>At night: walk right to the bed and sleep.</summary>
+    private const string GoToBed = "/time 0.9\n" + ToBed + Sleep;
 
     [Fact]
     public void EndingTheDayShowsTheSummaryAndWakesToTheNextMorning()
@@ -52,10 +56,12 @@ public class DayTests
     [Fact]
     public void TheFirstNightInBedEndsTheDemoAndRecordsASteamStat()
     {
-        string printed = Play.Run(Play.NewGame + GoToBed + "wait 400\nEnter\nwait 900\n");
+        // By day the bed refuses, and says why; at night it takes the player.
+        string printed = Play.Run(Play.NewGame + ToBed + "E\nwait 30\n/time 0.9\nwait 20\n" + Sleep + "wait 400\nEnter\nwait 900\n");
         // The end of the demo asks the next main menu (of this process) to show the unlock: the other tests start afresh.
         RoadGame.ConsumeShowUnlockedDemoOnMainMenu();
 
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Not now, it's too early."));
         Assert.Contains(Play.Screens(printed), s => s.Contains("My first night here. Tomorrow starts everything."));
         Assert.Equal(LibraryServices.GetRoadLibrary().EndOfDemoWorld, Game.Instance.ActiveScene!.World!.Guid());
         Assert.Equal((1, 1f), (SaveServices.GetOrCreateSave().Time.Day, SaveServices.GetOrCreateSave().Time.TimeRatio));
@@ -63,6 +69,8 @@ public class DayTests
         int stopped = printed.IndexOf("[log] FMOD: event stopped event:/Music/MainMenu (ALLOWFADEOUT)");
         int stat = printed.IndexOf("[log] Recorded stat: FinishedFirstPart to 1!");
         Assert.True(0 <= stopped && stopped < stat);
+        // The apartment, as it is loaded, plays its music.
+        Assert.True(stopped < printed.IndexOf("[log] FMOD: event started event:/Music/Apartment"));
     }
 
     [Fact]
@@ -100,16 +108,20 @@ public class DayTests
     [Fact]
     public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
     {
-        // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar.
-        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nRight\nwait 60\nRight\nwait 60\n");
+        // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar;
+        // Down selects the next week's Tuesday, then close it and move on to the day after.
+        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nRight\nwait 60\nRight\nwait 60\n" +
+            "Down\nwait 30\nEscape\nwait 30\n/day 3\nwait 10\n");
 
         List<string[]> screens = Play.Screens(printed);
         Assert.Contains(screens, s => s.Contains("Status") && s.Contains("Market day") && s.Contains("+10% Speed"));
         Assert.Contains(screens, s => s.Contains("Calendar") && s.Contains("Tuesday") && s.Contains("Market day"));
+        Assert.Contains(screens, s => s.Contains("Calendar") && s.Contains("Nothing planned."));
         var save = SaveServices.GetOrCreateSave();
         // Unlocked by the board; the calendar tab, once seen, clears its notice.
         Assert.Equal((true, false), (save.HasUnlockedCalendar, save.HasPendingCalendarNotification));
+        // The market day's buff lasts its day.
         Guid marketDay = Game.Data.GetAllAssets().Values.Single(a => a.Name == "MarketDay" && a is Road.Assets.BuffAsset).Guid;
-        Assert.True(save.UniqueModifiers.ContainsKey(marketDay));
+        Assert.False(save.UniqueModifiers.ContainsKey(marketDay));
     }
 }

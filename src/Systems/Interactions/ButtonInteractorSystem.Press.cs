@@ -1,6 +1,8 @@
 using Bang;
 using Bang.Entities;
 using Bang.StateMachines;
+using Murder.Assets;
+using Murder.Utilities;
 using Road.Components;
 using Road.Components.Interactions;
 
@@ -23,6 +25,12 @@ public partial class ButtonInteractorSystem
 
         if (button.Requirements is Requirements requirements && !MatchRequirements(world, requirements))
         {
+            // A button disabled with a warning display shows it over the button: why it refuses.
+            if (requirements.DisableWithDisplay is UiWarningDisplay display)
+            {
+                entity.SendInteractionUiWarningMessage(display.Icon ?? Guid.Empty, other.GetGlobalPosition(), display.Text is LocalizedString text ? text : string.Empty);
+            }
+
             return;
         }
 
