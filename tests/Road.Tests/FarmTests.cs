@@ -168,8 +168,10 @@ public class FarmTests
     {
         // At night (/skip) Monica knocks with a chicken and the player is in bed: any key wakes the player, who walks
         // to the front door and peeks (Interact), looks out (Enter), and answers her: Yes takes the chicken.
-        Play.Run(Play.NewGame + "/day 4\n/time 0.1\nwait 420\nhold W 5\nwait 400\nhold A 34\nhold W 62\nwait 10\nE\nwait 60\nEnter\nwait 300\n" +
+        string printed = Play.Run(Play.NewGame + "/day 4\n/time 0.1\nwait 420\nhold W 5\nwait 400\nhold A 34\nhold W 62\nwait 10\nE\nwait 60\nEnter\nwait 300\n" +
             "Enter\nwait 60\nhold Enter 50\nwait 120\nEnter\nwait 600\n");
+        // Her afternoon sowing, cut short by the new day, was skipped: its skip reaches all six tiles of her field.
+        Assert.DoesNotContain("Unable to find target 'tile", printed);
 
         // She walked it to Thomas's chicken area, where it was adopted: its pet id is its slot in the save.
         World world = Game.Instance.ActiveScene!.World!;
