@@ -55,7 +55,7 @@ public class ComputerAndTravelTests
         Assert.Equal(TimeSlot.Night, save.Time.Slot);
         Entity table = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(BreakActivityIdComponent)).Single(e => e.GetBreakActivityId().Id == BreakActivityLocationId.MealTable);
         Assert.Equal(save.TimeInSlots - 1, table.GetLastUsedAtTimeSlot().TimeUsedInSlots);
-        // The table's cutscene sat the player at its "player-up" spot, and ended.
+        // The table's cutscene put the player at its "player-up" spot to eat, and ended.
         Assert.Equal(table.TryFetchChild("player-up")!.GetGlobalPosition(), Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition());
         Assert.Contains(Play.Screens(printed), screen => screen.Contains("It's too late for that."));
     }
