@@ -70,6 +70,8 @@ public partial class PauseMenu
             Game.Input.VerticalMenu(ref _todoMenu);
             if (_todoMenu.Canceled)
             {
+                // The press only leaves the list: Main's close check must not read it again.
+                Game.Input.Consume(InputButtons.Cancel);
                 _focusedOnTodoTasks = false;
                 _focusedOnTodoTasksTime = Game.NowUnscaled;
             }

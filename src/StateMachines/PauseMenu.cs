@@ -341,7 +341,7 @@ public partial class PauseMenu : StateMachine
         { Sounds = _menuSounds };
 
         _buttonsTutorial = ImmutableArray.Create(
-            new ButtonTutorialInfo(button: InputAxis.Ui, text: RoadGame.Resources.Buttons.ChangeTabs, inputType: InputType.AxisX),
+            new ButtonTutorialInfo(button: InputAxis.ChangeTabs, text: RoadGame.Resources.Buttons.ChangeTabs, inputType: InputType.AxisX),
             new ButtonTutorialInfo(button: InputButtons.Cancel, text: RoadGame.Resources.Buttons.Close, inputType: InputType.Button)
         );
 
@@ -424,6 +424,8 @@ public partial class PauseMenu : StateMachine
             builder.AddRange(save.FetchItems());
         }
         _equipItems = builder.ToImmutable();
+        // The grid selects among the items held, so its menu holds one option per item.
+        _inventoryMenuInfo.Resize(_equipItems.Length);
 
         if (World.TryGetUniqueEntityQueuePauseMenuOnResume() is Entity entityRequest)
         {
@@ -453,7 +455,6 @@ public partial class PauseMenu : StateMachine
 
         // Consumes the key that opened the menu, so the same press is not read again as a close on
         // the first Main frame.
-        Game.Input.Consume(InputButtons.Cancel);
         Game.Input.Consume(InputButtons.Cancel);
 
         Entity.SetCustomDraw(DrawPauseMenu);
@@ -540,8 +541,9 @@ public partial class PauseMenu : StateMachine
                 }
 
                 // The global close check runs after the tab routine. A tab routine that waited,
-                // for example for dialogue, has already used its frames.
-                if (Game.Input.Pressed(InputButtons.Cancel) || Game.Input.Pressed(InputButtons.Cancel))
+                // for example for dialogue, has already used its frames; one that took the press
+                // consumed it.
+                if (Game.Input.Pressed(InputButtons.Cancel))
                 {
                     _close = Game.NowUnscaled;
                     yield return Wait.ForSeconds(0.10f);
@@ -557,7 +559,7 @@ public partial class PauseMenu : StateMachine
     /// </summary>
     private bool CheckCurrentTab()
     {
-        Point pressedTab = Game.Input.GetAxis(InputAxis.Ui).PressedValue;
+        Point pressedTab = Game.Input.GetAxis(InputAxis.ChangeTabs).PressedValue;
         int startTabIndex = _currentTabIndex;
         // Wraps around. With 4 tabs, moving left from 0 gives 3, and moving right from 3 gives 0.
         _currentTabIndex = Calculator.WrapAround(_currentTabIndex + pressedTab.X, 0, _tabsDescription.Length - 1);

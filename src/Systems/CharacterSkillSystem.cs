@@ -82,9 +82,11 @@ namespace Road.Systems
             }
 
             Entity? created = CreateSkill(world, entity, skill, slot);
-            if (slot == Core.Inventory.EquipmentSlot.Pocket_Hands)
+            if (slot == Core.Inventory.EquipmentSlot.Pocket_Hands && created is not null)
             {
-                created?.SendSkillCastMessage(SkillCastState.Activate);
+                created.SendSkillCastMessage(SkillCastState.Activate);
+                // The item is used: its prompt goes.
+                SaveServices.CompleteTutorial(Core.Blackboards.Tutorial.UseItem);
             }
         }
 

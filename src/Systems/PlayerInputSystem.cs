@@ -48,13 +48,22 @@ namespace Road.Systems
 
         public void Update(Context context)
         {
+            // The player acts only when the game lets it: not while a menu, talk or cutscene holds
+            // the cinematic border, the world is frozen or typed text is read.
+            bool acts = context.World.TryGetUniqueEntityCinematicBorder() is null
+                && context.World.TryGetUniqueFreezeWorld() is null
+                && !Game.Input.ListeningToKeyboardInput;
+
             // Input is read before the timers tick, so an input cached this frame keeps its full
             // duration for one frame.
-            UpdateInput(context);
+            if (acts)
+            {
+                UpdateInput(context);
+            }
             TickCachedInput();
 
             // Cancel (Esc) opens the pause menu; the menu pauses the world, which stops this system until it closes.
-            if (Game.Input.Pressed(Road.Core.Input.InputButtons.Cancel))
+            if (acts && Game.Input.Pressed(Road.Core.Input.InputButtons.Cancel))
             {
                 LibraryServices.GetPausePrefab().Create(context.World);
             }

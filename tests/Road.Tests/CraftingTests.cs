@@ -30,9 +30,12 @@ public class CraftingTests
     [Fact]
     public void PlanksAreSawnFromTheWoodpileAndTwoAreNailedIntoAStoolByHoldingInteract()
     {
-        string printed = Play.Run(AtWorkbench + Choose(1) + Choose(1) + Choose(0) + "hold E 90\nwait 300\n");
+        // Enter on the Stool, with no planks yet, is refused (the error sound) and the menu stays open for the first plank.
+        string refused = "E\nwait 40\nEnter\nwait 15\nEnter\nwait 15\nEnter\nwait 15\nS\nwait 10\nEnter\nwait 200\n";
+        string printed = Play.Run(AtWorkbench + refused + Choose(1) + Choose(0) + "hold E 90\nwait 300\n");
 
         List<string[]> screens = Play.Screens(printed);
+        Assert.Equal(3, printed.Split("FMOD: event started event:/UI/Error").Length - 1);
         Assert.Contains(screens, s => s.Contains("Plank") && s.Contains("Wood 10/2"));
         Assert.Contains(screens, s => s.Contains("Stool") && s.Contains("Plank 2/2"));
         Assert.Equal((6, 0, 1), (InWoodpile(Wood), Has(Plank), Has(Stool)));

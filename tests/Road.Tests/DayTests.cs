@@ -69,7 +69,7 @@ public class DayTests
     public void RainSoaksThePlayerOutsideWhoThenWalksSlower()
     {
         // Walking up for 50 frames: 90 units a second, less the wet-from-rain buff's fifth; then the pause menu's status tab.
-        string printed = Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold W 50\nEscape\nwait 90\nRight\nwait 60\n");
+        string printed = Play.Run(Play.NewGame + "/rain 0.6\nwait 10\nhold W 50\nEscape\nwait 90\nPageDown\nwait 60\n");
 
         Assert.Contains(Play.Screens(printed), s => s.Contains("Wet from rain") && s.Contains("-20% Speed"));
 
@@ -86,7 +86,7 @@ public class DayTests
     public void ACupOfCoffeeSpeedsThePlayerUpForItsFewSeconds()
     {
         // The cup stands right of the notice board: drink it, look at the status tab, close it, let 5 seconds pass, look again.
-        const string Status = "Escape\nwait 90\nRight\nwait 60\n";
+        const string Status = "Escape\nwait 90\nPageDown\nwait 60\n";
         string printed = Play.Run(Play.NewGame + "hold D 364\nwait 20\nE\nwait 10\n" + Status + "Escape\nwait 300\n" + Status);
 
         List<string[]> screens = Play.Screens(printed);
@@ -101,7 +101,7 @@ public class DayTests
     public void TheNoticeBoardsEventComesOnItsDayWithItsBuff()
     {
         // Read the board (it sits right of the bed), close its prompt, move to the next day and open the pause menu's calendar.
-        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nRight\nwait 60\nRight\nwait 60\n");
+        string printed = Play.Run(Play.NewGame + "hold D 326\nwait 20\nE\nwait 200\nEnter\nwait 30\n/day 2\nwait 10\nEscape\nwait 90\nPageDown\nwait 60\nPageDown\nwait 60\n");
 
         List<string[]> screens = Play.Screens(printed);
         Assert.Contains(screens, s => s.Contains("Status") && s.Contains("Market day") && s.Contains("+10% Speed"));

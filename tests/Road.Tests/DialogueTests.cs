@@ -13,7 +13,7 @@ namespace Road.Tests;
 public class DialogueTests
 {
     // From where the new game starts, the sign stands 100 units up and Edgar's bench 180 up.
-    private const string ReadSign = "hold W 60\nwait 30\nE\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\n";
+    internal const string ReadSign = "hold W 60\nwait 30\nE\nwait 60\nEnter\nwait 60\nEnter\nwait 60\nEnter\nwait 60\n";
     // The player stops close to Edgar and steps back for half a second before he talks (NpcTalkToInteraction).
     private const string TalkToEdgar = "hold W 50\nwait 30\nE\nwait 150\nEnter\nwait 60\n";
 
@@ -120,14 +120,14 @@ public class DialogueTests
     public void TheBathIntroductionTakesTypedLettersUntilEnter()
     {
         // The bathroom's door stands up and right of the spawn; its introduction prints its question and the name typed:
-        // each letter sounds (the first twice), Enter names the village, moves the day on, marks itself as played and empties
-        // the bath.
-        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U\nwait 10\nEnter\nwait 30\n");
+        // each letter sounds (the first twice), Back only erases the last one, Enter names the village, moves the day on, marks
+        // itself as played and empties the bath.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nH U Z\nwait 10\nBack\nwait 10\nEnter\nwait 30\n");
 
         Assert.Contains("[log] World 'Bathroom' created: 71 systems, 5 entities, state machines: BathtubIntroStateMachine.", printed);
         Assert.Contains("[screen] Write the name of your village\n[screen] Roadside\n", printed);
         Assert.Contains("[screen] Write the name of your village\n[screen] Hu\n", printed);
-        Assert.Equal(3, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
+        Assert.Equal(4, printed.Split("FMOD: event started event:/UI/Menu/Typing").Length - 1);
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Equal("Hu", save.GameplayBlackboard.VillageName);
         Assert.True(save.GameplayBlackboard.PlayedBathIntroduction);

@@ -1,5 +1,6 @@
 using Bang;
 using Murder;
+using Murder.Utilities;
 using Road.Assets;
 using Bang.Entities;
 using Road.Core.Inventory;
@@ -27,10 +28,15 @@ public class ItemsAndShopsTests
     [Fact]
     public void PickedUpAppleIsEatenFromThePauseMenuInventory()
     {
-        // Interact walks to the apple; its prompt's Tab opens the pause menu on it; Submit eats it.
-        string printed = Play.Run(Play.NewGame + "hold D 30\nE\nwait 60\nTab\nwait 60\nEnter\nwait 30\nEscape\nwait 30\n");
+        // Interact walks to the apple; its prompt's Tab opens the pause menu on it; Right selects the sword beside it, Left
+        // the apple again, and Submit eats it.
+        string printed = Play.Run(Play.NewGame + "hold D 30\nE\nwait 60\n/sword\nTab\nwait 60\nRight\nwait 30\nLeft\nwait 30\n" +
+            "Enter\nwait 30\nEscape\nwait 30\n");
 
         Assert.True(Printed(printed, "Press TAB to learn more about this item"));
+        List<string[]> screens = Play.Screens(printed);
+        int sword = screens.FindIndex(s => s.Contains("SWORD"));
+        Assert.True(sword >= 0 && screens.FindIndex(sword, s => s.Contains("APPLE")) > sword);
         Assert.True(Printed(printed, "Eat"));
         Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(Apple));
     }
@@ -48,14 +54,23 @@ public class ItemsAndShopsTests
         Assert.Equal(0, save.GetItemQuantity(Stone));
         Assert.Equal(Umbrella, save.Pocket);
         Assert.True(Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().HasSkillEquipped());
+        // The Use prompt shows until the umbrella is used.
+        Assert.True(Printed(printed, "<command_quick_1> Use"));
+        Assert.DoesNotContain("<command_quick_1> Use", Play.Screens(printed)[^1]);
     }
 
     [Fact]
     public void HoldingSubmitInTheShopBuysAnApple()
     {
-        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold Enter 40\nwait 10\nEscape\nwait 30\n");
+        // While the shop is open the movement keys don't walk the player, and its Escape doesn't also pause.
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold Enter 40\nwait 10\n" +
+            "hold S 30\nEscape\nwait 30\n");
 
         RoadSaveData save = SaveServices.GetOrCreateSave();
+        World world = Game.Instance.ActiveScene!.World!;
+        Assert.False(world.IsPaused);
+        System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        Assert.True(Math.Abs(position.Y) < 2, $"player at {position}");
         Assert.True(Printed(printed, "CORNER SHOP"));
         Assert.True(Printed(printed, "$10"));
         Assert.Equal(1, save.GetItemQuantity(Apple));

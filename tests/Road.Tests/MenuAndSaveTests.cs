@@ -33,17 +33,20 @@ public class MenuAndSaveTests
     [Fact]
     public void EscOpensThePauseMenuItsTabsDrawAndSystemExitGoesBackToTheMainMenu()
     {
-        string printed = Play.Run(Play.NewGame +
-            "Escape\nwait 30\nRight\nwait 30\nRight\nwait 30\n" +  // open: inventory, status, system
-            "Escape\nwait 30\n/money 5\n" +                         // closed: the world runs again
-            "Escape\nwait 30\nLeft\nwait 30\nDown Down Enter\nwait 30\nDown Enter\nwait 120\n");
+        // The sign gives a to-do. The tab keys change tabs; Escape in the Tasks' to-do list only leaves the list.
+        string printed = Play.Run(Play.NewGame + DialogueTests.ReadSign +
+            "Escape\nwait 30\nPageDown\nwait 30\nEnter\nwait 30\n" +        // open: inventory, tasks, its to-do list
+            "Escape\nwait 30\nPageDown\nwait 30\nPageDown\nwait 30\n" +     // back to the tasks: status, system
+            "Escape\nwait 30\n/money 5\n" +                                  // closed: the world runs again
+            "Escape\nwait 30\nPageUp\nwait 30\nDown Down Enter\nwait 30\nDown Enter\nwait 120\n");
         List<string[]> screens = Play.Screens(printed);
 
         int inventory = screens.FindIndex(s => s.Contains("Backpack"));
-        int status = screens.FindIndex(inventory, s => s.Contains("Status") && s.Contains("No buffs"));
+        int tasks = screens.FindIndex(inventory, s => s.Contains("Tasks") && s.Contains("Say hi to Edgar"));
+        int status = screens.FindIndex(tasks, s => s.Contains("Status") && s.Contains("No buffs"));
         int system = screens.FindIndex(status, s => s.Contains("Settings") && s.Contains("Resume") && s.Contains("Bank Account: $10"));
         int closed = screens.FindIndex(system, s => !s.Contains("Resume"));
-        Assert.True(inventory >= 0 && status > inventory && system > status && closed > system);
+        Assert.True(inventory >= 0 && tasks > inventory && status > tasks && system > status && closed > system);
         Assert.Contains("[/money] Added $5. Total is 15", printed);
         Assert.Contains(screens.Skip(closed), s => s.Contains("Exit the game") && s.Contains("Go back"));
         Assert.Equal(LibraryServices.GetRoadLibrary().DemoAssets.MainMenu, WorldShown);
@@ -69,7 +72,7 @@ public class MenuAndSaveTests
             options + "Right\nwait 5\nDown Down\nLeft\nwait 10\n" + close +
             options + "Right\nwait 5\nRight\nwait 5\nDown Down\nRight\nwait 10\n" + close +
             options + "Left\nwait 5\nDown Down Down Down\nRight\nwait 10\n" + close +
-            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nLeft\nwait 30\n" + options + "Down Down Down Down Enter\nwait 10\n", folder);
+            "Enter\nwait 60\nEnter\nwait 120\nEscape\nwait 30\nPageUp\nwait 30\n" + options + "Down Down Down Down Enter\nwait 10\n", folder);
         Assert.True(File.Exists(Path.Join(folder, "Neverway", "preferences.json")));
         // The options show their tabs, then each row with its value beside it.
         string[] shown = Play.Screens(printed).Select(screen => string.Join("\n", screen)).ToArray();

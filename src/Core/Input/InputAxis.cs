@@ -12,4 +12,9 @@ public class InputAxis : MurderInputAxis
     /// </summary>
     public const int Fishing = 10;
     public const int Pointer = 11;
+
+    /// <summary>
+    /// The pause menu's tabs: its own axis, so the tab keys never move a menu's selection.
+    /// </summary>
+    public const int ChangeTabs = 12;
 }

@@ -270,7 +270,8 @@ public readonly struct CraftingUiInteraction : IInteraction
         CraftingRecipeAsset? chosenRecipe = null;
         while (true)
         {
-            if (Game.Input.VerticalMenu(ref menuInfo))
+            bool pressed = Game.Input.VerticalMenu(ref menuInfo);
+            if (pressed)
             {
                 if (recipes.TryGet(menuInfo.Selection) is { } recipeInfo &&
                     Game.Data.TryGetAsset<CraftingRecipeAsset>(recipeInfo.Guid) is {} recipe)
@@ -294,8 +295,9 @@ public readonly struct CraftingUiInteraction : IInteraction
                 }
             }
 
-            // Key 105 closes the menu the same way as cancel.
-            if (menuInfo.Canceled || Game.Input.PressedAndConsume(105))
+            // Key 105 closes the menu the same way as cancel, unless the menu took that press (105
+            // shares Submit's keys): a recipe that can't be made keeps the menu open.
+            if (menuInfo.Canceled || (!pressed && Game.Input.PressedAndConsume(105)))
             {
                 close = Game.NowUnscaled;
                 yield return Wait.ForSeconds(0.1f);

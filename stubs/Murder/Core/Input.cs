@@ -273,6 +273,9 @@ namespace Murder.Core.Input
             (MurderInputAxis.Ui, [Arrows, Wasd, DPad, new(GamepadAxis.LeftThumb)]),
             (10, [Arrows, Wasd, new(GamepadAxis.LeftThumb)]),                 // Fishing
             (11, [new(Keys.I, Keys.J, Keys.K, Keys.L), new(GamepadAxis.RightThumb)]),   // Pointer
+            // ChangeTabs, on keys no other menu reads: each key goes one way (Up and Left the previous tab, Down and Right the next)
+            (12, [new(Keys.PageUp, Keys.PageUp, Keys.PageDown, Keys.PageDown),
+                  new(Buttons.LeftShoulder, Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.RightShoulder)]),
             (100, [Arrows, Wasd, DPad, new(GamepadAxis.LeftThumb)]),          // movement of the board and the player's skills
             (101, [Arrows, Wasd, DPad]),                                      // two-row choice
             (102, [Arrows, Wasd, DPad]),                                      // a location in the sell and feeder grids
@@ -541,6 +544,9 @@ namespace Murder.Core.Input
                 if (c == '\b') { if (_typed.Length > 0) _typed.Length--; }
                 else _typed.Append(c);
         }
+
+        /// <summary>Whether someone listens for typed text.</summary>
+        public bool ListeningToKeyboardInput => _listeners > 0;
 
         /// <summary>The text typed so far.</summary>
         public string GetKeyboardInput() => _typed.ToString();
