@@ -53,11 +53,14 @@ public class CombatTests
     }
 
     [Fact]
-    public void ALaterDeathEndsTheDayWithItsSummaryAndRespawnsTheNextDayEachTime()
+    public void TheEnemyKillsThePlayerWhoseFirstDeathRespawnsTheNextDayAndALaterDeathEndsTheDayWithItsSummary()
     {
         const string die = "/suicide\nwait 900\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n";
-        string printed = Play.Run(Play.NewGame + "/blackboard TotalOfDeaths 1\n" + die + die);
+        string printed = Play.Run(Play.NewGame + WalkToTheEnemy + "wait 1200\n" + die);
 
+        // The first death's cutscene lays its dark palettes (read from their images) and wakes the player the next day.
+        Assert.Contains("[log] I died after obtaining the sword.", printed);
+        Assert.DoesNotContain("[error]", printed.Split("I died after obtaining the sword.")[1].Split("World 'Apartment' created from the save")[0]);
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal(3, save.Time.Day);
         Assert.Equal([1, 2], save.Deaths);

@@ -1,6 +1,7 @@
 // Stand-in for the engine's game loop (Murder.Game, IMurderGame, IPreloadGame, IShaderProvider), written from this
-// game's calls. It runs headless: no window and no graphics device. Each frame the game's drawing code runs, and the
-// text it draws is printed; typed input (stdin) is the keyboard.
+// game's calls. It runs headless: no window, and nothing is drawn on a graphics device (the one made for the textures,
+// TextureDevice, only loads them). Each frame the game's drawing code runs, and the text it draws is printed; typed
+// input (stdin) is the keyboard.
 using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Reflection;
@@ -22,7 +23,7 @@ using Murder.Services;
 namespace Murder
 {
     /// <summary>
-    /// The type of <see cref="Game.GraphicsDevice"/>, which is always null: there is no graphics device. It is handed on
+    /// The type of <see cref="Game.GraphicsDevice"/>, which is always null: nothing is drawn on a graphics device. It is handed on
     /// as MonoGame's (null) device, and setting a render target or clearing one on it does nothing.
     /// </summary>
     public sealed class HeadlessGraphicsDevice
@@ -116,7 +117,7 @@ namespace Murder
         public static GamePreferences Preferences => Data.Preferences;
         public static SaveData? Save => Data.TryGetActiveSaveData();
         public static System.Random Random { get; } = new();
-        /// <summary>Always null: the game runs without a graphics device (see <see cref="HeadlessGraphicsDevice"/>).</summary>
+        /// <summary>Always null: the game draws on no graphics device (see <see cref="HeadlessGraphicsDevice"/>).</summary>
         public static HeadlessGraphicsDevice? GraphicsDevice => null;
         public static bool CanSave => Instance._game.CanSave;
         public static string FeedbackUrl => Instance._game.FeedbackUrl;
@@ -143,6 +144,8 @@ namespace Murder
         private readonly List<TimeScaleRegion> _regions = new();
         private TypedInput? _typed;
         private string[] _screen = [];
+        private IPreloadGame? _preload;
+        private RenderContext? _preloadRender;
 
         public Scene? ActiveScene { get; private set; }
         public WorldProcessor WorldProcessor { get; }
@@ -181,10 +184,15 @@ namespace Murder
             {
                 Begin();
 
-                IPreloadGame preload = _game.TryCreatePreload();
-                while (!_exit && !preload.IsDone) Tick(preload.Update);
-                while (!_exit && !preload.WrapItUp()) Tick(null);
-                preload.Dispose();
+                // The preload is drawn each frame, as a world is, on a render context of its own that reaches no screen.
+                _preload = _game.TryCreatePreload();
+                _preloadRender = CreateRenderContext(new Camera2D(_game.GameWidth, _game.GameHeight));
+                _preloadRender.DoNotRender = true;
+                do Tick(_preload.Update); while (!_exit && !_preload.IsDone);
+                while (!_exit && !_preload.WrapItUp()) Tick(null);
+                _preload.Dispose();
+                _preload = null;
+                _preloadRender.Dispose();
 
                 if (_profile.StartingScene != Guid.Empty && _data.TryGetAsset<WorldAsset>(_profile.StartingScene) is not null)
                     QueueWorldTransition(_profile.StartingScene);
@@ -209,10 +217,10 @@ namespace Murder
         public void Begin()
         {
             GameLogger.Log($"Starting {_game.Name} {_game.Version} (headless: no window, nothing is drawn).");
-            // The display the game reads its modes from: SDL's video, on its window-less (dummy) driver, as nothing opens a window.
-            SDL2.SDL.SDL_SetHint("SDL_VIDEODRIVER", "dummy");
-            if (SDL2.SDL.SDL_Init(SDL2.SDL.SDL_INIT_VIDEO) < 0)
-                GameLogger.Warning($"No display: {SDL2.SDL.SDL_GetError()}");
+            // The textures' graphics device and the display the game reads its modes from, each started once a process.
+            if (TextureDevice.Device is null)
+                GameLogger.Warning("Textures are empty: there is no graphics device.");
+            DisplaySdl.Start();
             _data.LoadContent();
             if (_data.FilterAllAssets(typeof(GameProfile)).Values.FirstOrDefault() is GameProfile profile)
             {
@@ -290,17 +298,22 @@ namespace Murder
         }
 
         /// <summary>
-        /// Draws the active scene: its world's render systems and custom draws run. The context's End, which puts its
+        /// Draws the preload while it runs (its own context, which draws nothing, ends its frame), else the active scene:
+        /// its world's render systems and custom draws run. The context's End, which puts its
         /// render targets on the screen, needs the graphics device and is not called. The text drawn is printed as
         /// <c>[screen]</c> lines (a bare <c>[screen]</c> line, then one per line of text, top to bottom) when it changed.
         /// </summary>
         private void Draw()
         {
-            if (ActiveScene is not { World: MonoWorld world, RenderContext: RenderContext render }) return;
             ScreenText.Clear();
-            render.Begin();
-            world.Draw(render);
-            RenderServices.DrawQueuedUi(render);
+            if (_preload is not null) _preload.Draw(_preloadRender!);
+            else if (ActiveScene is { World: MonoWorld world, RenderContext: RenderContext render })
+            {
+                render.Begin();
+                world.Draw(render);
+                RenderServices.DrawQueuedUi(render);
+            }
+            else return;
 
             string[] screen = ScreenText.Lines();
             if (screen.SequenceEqual(_screen)) return;

@@ -1,7 +1,7 @@
 // Stand-in for the engine's data manager (Murder.Data.GameDataManager) and file helpers (Murder.Serialization.FileManager),
 // written from this game's calls. Assets are read from the game data (JSON files under resources/); preferences, the save
 // tracker, saves and their worlds are JSON files in a save folder, written with the game's serializer options.
-// There is no graphics device: textures and shaders are not loaded.
+// Textures are the data's images, on the stand-in's graphics device; shaders are not loaded.
 using System.Collections.Immutable;
 using System.Text.Json;
 using Bang;
@@ -44,7 +44,7 @@ namespace Murder.Data
         public ImmutableArray<Color> CurrentPalette { get; set; } = ImmutableArray<Color>.Empty;
         public LocalizationAsset CurrentLocalization { get; private set; } = new();
 
-        /// <summary>One slot per shader the game names (<see cref="IShaderProvider"/>); all null without a graphics device.</summary>
+        /// <summary>One slot per shader the game names (<see cref="IShaderProvider"/>); all null: no shader is loaded.</summary>
         public Effect?[] CustomGameShaders { get; }
         public Effect ShaderSprite => null!;
         public Effect ShaderSimple => null!;
@@ -118,9 +118,19 @@ namespace Murder.Data
         /// <summary>The first frame of the sprite asset <paramref name="id"/>.</summary>
         public Murder.Core.Geometry.Rectangle GetAsepriteFrame(Guid id) => GetAsset<SpriteAsset>(id).GetFrame(0);
 
-        // Textures: nothing is loaded without a graphics device.
-        /// <summary>The texture at <paramref name="path"/>; one that isn't there is an empty (0 by 0) texture.</summary>
-        public Texture2D FetchTexture(string path) => CachedUniqueTextures.GetValueOrDefault(path) ?? EmptyTexture;
+        // Textures: the images of the packed data, loaded on the graphics device (TextureDevice) the first time they are asked for.
+        /// <summary>
+        /// The texture of the image <c>&lt;path&gt;.png</c> of the packed data; one that isn't there (or with no graphics
+        /// device) is an empty (0 by 0) texture.
+        /// </summary>
+        public Texture2D FetchTexture(string path)
+        {
+            if (CachedUniqueTextures.TryGetValue(path, out Texture2D? cached)) return cached;
+            string file = Path.Join(PackedBinDirectoryPath, path + ".png");
+            if (TextureDevice.Device is not GraphicsDevice device || !File.Exists(file)) return EmptyTexture;
+            using FileStream stream = File.OpenRead(file);
+            return CachedUniqueTextures[path] = Texture2D.FromStream(device, stream);
+        }
 
         /// <summary>A texture of no pixels, made without a graphics device (so it is never disposed).</summary>
         private static readonly Texture2D EmptyTexture = CreateEmptyTexture();
