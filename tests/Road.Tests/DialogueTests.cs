@@ -203,6 +203,22 @@ public class DialogueTests
     }
 
     [Fact]
+    public void TheDigitalWorldEntrancePlaysItsLastPartWithItsPaletteToItsEndBackInTheApartment()
+    {
+        // Beside the founding's door: the sword's first lines, the gate terminal, three waves of skulls (/kill); then the
+        // last part lays its digital palette (read from its image), the terminal (Interact) starts the sword's crisis.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 107\nhold W 280\nwait 300\nEnter\nwait 100\nEnter\nwait 100\n" +
+            "hold W 25\nwait 10\nE\nwait 200\n" + string.Concat(Enumerable.Repeat("Enter\nwait 100\n", 4)) +
+            string.Concat(Enumerable.Repeat("wait 200\n/kill\nwait 100\n", 3)) + "hold W 12\nwait 10\nE\nwait 400\n" +
+            string.Concat(Enumerable.Repeat("Enter\nwait 100\n", 5)) + "wait 300\n" + string.Concat(Enumerable.Repeat("Enter\nwait 100\n", 4)) + "wait 300\n");
+
+        Assert.Contains("[screen] I can't hold it together.", printed);
+        Assert.Contains("[screen] I'm back. Let's get out of here.", printed);
+        Assert.DoesNotContain("[exception]", printed);
+        Assert.Equal(new Guid("be147e29-8557-4e52-a1cb-718ef8ce2c77"), ((Murder.Core.MonoWorld)Game.Instance.ActiveScene!.World!).WorldAssetGuid);
+    }
+
+    [Fact]
     public void MonicasDigitalSoulBondGrowsHerPlantThenFangAppearsAndSheIsGone()
     {
         // The soul bond's door stands far up and right of the spawn. Monica asks for water (Interact with her), the
