@@ -42,18 +42,32 @@ public class ComputerAndTravelTests
     }
 
     [Fact]
-    public void TheSimulationStartsItsTerminalAndLeavesTheComputerBusy()
+    public void TheSimulationStartsItsTerminalLeavesTheComputerBusyAndMergesIntoTheTraining()
     {
-        // Boot, then Simulation: Submit confirms it; after its delay the simulation's terminal types its lines.
-        string printed = Play.Run(ToComputer + "E\nwait 400\nDown Down Down\nwait 5\nEnter\nwait 30\nEnter\nwait 300\n");
+        // Boot, then Simulation: Submit confirms it; after its delay the simulation's terminal types its lines. While it
+        // merges souls, the computer is read; then the simulation goes on to the digital training.
+        Queue<string> script = new((ToComputer + "E\nwait 400\nDown Down Down\nwait 5\nEnter\nwait 30\nEnter\n").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        string seen = "";
+        bool? busy = null;
+        int merging = 0, waits = 0;
+        string printed = Play.Run(since =>
+        {
+            seen += since;
+            if (script.Count > 0) return script.Dequeue();
+            if (busy is null && seen.Contains("$ Merging souls."))
+            {
+                IStateMachineComponent[] machines = Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(IStateMachineComponent)).Select(e => e.GetComponent<IStateMachineComponent>()).ToArray();
+                busy = machines.Select(m => m.Machine).OfType<ComputerStateMachine>().Single().Busy;
+                merging = machines.Select(m => m.Machine).OfType<DigitalTrainingComputerStart>().Count();
+            }
+            bool trained = busy is not null && Game.Instance.ActiveScene!.World!.Guid() == LibraryServices.GetRoadLibrary().Cross.DigitalTraining;
+            return trained || ++waits > 60 ? null : "wait 30";
+        });
 
         Assert.Contains("[screen] The Computer is now running one", printed);
-        Assert.Contains(Play.Screens(printed), s => s.Contains("$ Loading the simulation...") && s.Contains("$ Merging souls."));
-        World world = Game.Instance.ActiveScene!.World!;
-        Assert.Equal(LibraryServices.GetRoadLibrary().HomeComputerWorld, world.Guid());
-        IStateMachineComponent[] machines = world.GetEntitiesWith(typeof(IStateMachineComponent)).Select(e => e.GetComponent<IStateMachineComponent>()).ToArray();
-        Assert.True(machines.Select(m => m.Machine).OfType<ComputerStateMachine>().Single().Busy);
-        Assert.Single(machines.Select(m => m.Machine).OfType<DigitalTrainingComputerStart>());
+        Assert.True(busy);
+        Assert.Equal(1, merging);
+        Assert.Equal(LibraryServices.GetRoadLibrary().Cross.DigitalTraining, Game.Instance.ActiveScene!.World!.Guid());
     }
 
     [Fact]
