@@ -116,6 +116,17 @@ public class DiagnosticsTests
     }
 
     [Fact]
+    public void TheApartmentsMusicPlaysOnThroughThePauseMenuAndATalkAndFadesOutAsThePlayerLeaves()
+    {
+        // The pause menu opened and closed, the sign read, then the path on the apartment's west edge.
+        string printed = Play.Run(Play.NewGame + "Escape\nwait 30\nEscape\nwait 30\n" + DialogueTests.ReadSign + "hold S 20\nhold A 390\nwait 200\n");
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Backpack"));
+        Assert.Contains("[screen] The village is to the north.", printed);
+        string[] log = printed.Split('\n').Where(l => l.Contains("event:/Music/Apartment") || l.StartsWith("[log] World 'Outskirts'")).Select(l => l.Split(" created")[0]).ToArray();
+        Assert.Equal(["[log] FMOD: event started event:/Music/Apartment", "[log] FMOD: event stopped event:/Music/Apartment (ALLOWFADEOUT)", "[log] World 'Outskirts'"], log);
+    }
+
+    [Fact]
     public void WithTheProfileRecordingTheJourneyTheSaveWritesItsLog()
     {
         string printed = Play.Run(new RecordingJourney(Play.NewGame + "hold D 120\n/learn all\nhold A 60\n"));

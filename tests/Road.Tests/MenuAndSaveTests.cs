@@ -53,6 +53,19 @@ public class MenuAndSaveTests
     }
 
     [Fact]
+    public void TheDemosUnlockIsReadAtTheNextStartWhichOpensTheTrainingAndNoSaveIsWritten()
+    {
+        // The first night in bed ends the demo; the next start (same save folder) offers the second card: Right, Enter.
+        string folder = Play.NewFolder();
+        Assert.Contains("[screen] Training unlocked", Play.Run(Play.NewGame + "/time 0.9\nhold D 272\nwait 20\nE\nwait 90\nEnter\nwait 30\nEnter\nwait 400\nEnter\nwait 900\n", folder));
+        string printed = Play.Run("wait 300\nEnter\nwait 60\nEnter\nwait 60\nRight\nwait 10\nEnter\nwait 300\n", folder);
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("A Cheetah Cross <Simulation>"));
+        Assert.Equal(LibraryServices.GetRoadLibrary().VrTrainingWorld, WorldShown);
+        Assert.Equal([Path.Join(folder, "Neverway", "tracker.json")], Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
+    }
+
+    [Fact]
     public void ExitFromTheMainMenuEndsTheGame()
     {
         Play.Run("wait 300\nEnter\nwait 60\nDown Down Enter\nwait 100000\n");

@@ -82,7 +82,7 @@ public class SaveTests : IDisposable
         save.AcquireGems(3);
         SaveServices.QuickSave();
 
-        // Neither the save nor the tracker of saves reaches the save folder.
-        Assert.Empty(Directory.Exists(_folder) ? Directory.GetFiles(_folder, "*", SearchOption.AllDirectories) : []);
+        // The save doesn't reach the save folder; the tracker, which holds the demo's own record, does.
+        Assert.Equal([Path.Join(_folder, "tracker.json")], Directory.GetFiles(_folder, "*", SearchOption.AllDirectories));
     }
 }

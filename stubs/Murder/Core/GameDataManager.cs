@@ -247,10 +247,10 @@ namespace Murder.Data
             return removed;
         }
 
-        /// <summary>Writes the active save and the tracker, unless the game can't save.</summary>
+        /// <summary>Writes the active save, unless the game can't save, and the tracker.</summary>
         public bool QuickSave()
         {
-            if (!_game.CanSave || _activeSave is not SaveData save) return false;
+            if (!_game.CanSave || _activeSave is not SaveData save) { SaveTracker(); return false; }
             save.OnBeforeSave(SaveBasePath);
             FileManager.SaveSerialized(save, SavePath(save.SaveSlot));
             foreach (Guid saved in save.SavedWorlds.Values)
@@ -261,7 +261,7 @@ namespace Murder.Data
 
         private void SaveTracker()
         {
-            if (!_game.CanSave || Tracker is null) return;
+            if (Tracker is null) return;
             Tracker.OnBeforeSave();
             FileManager.SaveSerialized(Tracker, TrackerPath);
         }

@@ -17,9 +17,9 @@ public readonly struct SoundEventId : IEquatable<SoundEventId>
     public SoundEventId WithPath(string? path) => this with { Path = path };
 
     public bool Equals(SoundEventId other) =>
-        Data1 == other.Data1 && Data2 == other.Data2 && Data3 == other.Data3 && Data4 == other.Data4;
+        Data1 == other.Data1 && Data2 == other.Data2 && Data3 == other.Data3 && Data4 == other.Data4 && (!IsGuidEmpty || Path == other.Path);
     public override bool Equals(object? obj) => obj is SoundEventId other && Equals(other);
-    public override int GetHashCode() => HashCode.Combine(Data1, Data2, Data3, Data4);
+    public override int GetHashCode() => IsGuidEmpty ? Path?.GetHashCode() ?? 0 : HashCode.Combine(Data1, Data2, Data3, Data4);
     public static bool operator ==(SoundEventId a, SoundEventId b) => a.Equals(b);
     public static bool operator !=(SoundEventId a, SoundEventId b) => !a.Equals(b);
     public override string ToString() => Path ?? $"{Data1:x8}-{Data2:x8}-{Data3:x8}-{Data4:x8}";
