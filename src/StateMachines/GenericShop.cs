@@ -66,6 +66,7 @@ namespace Road.StateMachines
         private float _open;
         private float _previousConfirmY = 0;
         private bool _confirming;
+        private bool _backedOut;
         private float _showConfirmationStart;
         private float _pressedConfirmationStart = -1;
         private float _invalidConfirmationStart;
@@ -109,6 +110,7 @@ namespace Road.StateMachines
             // Open
             {
                 _lastXInput = 0;
+                _backedOut = false;
 
                 SoundServices.Play(sounds.ShopUiOpen);
 
@@ -166,8 +168,8 @@ namespace Road.StateMachines
                     if (hasItems && price * _currentQuantity <= save.GoldPoints)
                     {
                         // IF we are not confirming that we want to buy an item, and the save has
-                        // some money. Then we can start the confirmation.
-                        if (!_confirming && !frameInput.Down)
+                        // some money. Then we can start the confirmation, unless Cancel backed out of it.
+                        if (!_confirming && !_backedOut && !frameInput.Down)
                         {
                             _confirming = true;
                             _showConfirmationStart = Game.NowUnscaled;
@@ -248,13 +250,15 @@ namespace Road.StateMachines
                         if (_confirming)
                         {
                             _confirming = false;
+                            _backedOut = true;
                             SoundServices.Play(sounds.ShopCancel);
                         }
                         else
                         {
                             SoundServices.Play(sounds.ShopUiClose);
 
-                            // Just leave.
+                            // Just leave. The Cancel press is spent here, so it doesn't also pause.
+                            Game.Input.Consume(MurderInputButtons.Cancel);
                             _close = Game.NowUnscaled;
                             break;
                         }

@@ -87,7 +87,7 @@ public class ComputerAndTravelTests
     }
 
     [Fact]
-    public void ABreakAtTheKitchenTableAppliesTheActivityRestoresStaminaAndAdvancesTime()
+    public void ABreakAtTheKitchenTableAppliesTheActivityOnceRestoresStaminaAndAdvancesTime()
     {
         // Tired, at the kitchen table: the menu lists its activities; the first (a nap) is chosen with Submit and confirmed.
         // Its cutscene plays (the player eats, waiting up to 10 s for the animation), then at night the table refuses.
@@ -95,6 +95,8 @@ public class ComputerAndTravelTests
 
         Assert.Contains(Play.Screens(printed), screen => screen.Contains("Take a nap") && screen.Contains("Drink some tea"));
         Assert.Contains("[log] Taking a break of Take a nap at ", printed);
+        // The nap's +3 stamina is applied, and shown, once.
+        Assert.Equal(1, Play.Screens(printed).Max(screen => screen.Count(line => line == "+3")));
         RoadSaveData save = SaveServices.GetOrCreateSave();
         Assert.Equal(save.MaxStaminaWithModifiers, save.Stamina);
         Assert.Equal(TimeSlot.Night, save.Time.Slot);

@@ -77,17 +77,19 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
-    public void TheOpenShopHoldsThePlayerAndItsEscapeDoesNotPause()
+    public void TheOpenShopHoldsThePlayerEscapeBacksOutOfItsBoxThenLeavesItWithoutPausing()
     {
-        // While the shop is open the movement keys don't walk the player, and its Escape doesn't also pause.
-        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold Enter 40\nwait 10\n" +
-            "hold S 30\nEscape\nwait 30\n");
+        // With money the shop opens on the apple's confirm box; while the shop is open the movement keys don't walk the
+        // player. Escape closes the box, a second Escape leaves the shop without also pausing, and the player walks again.
+        string printed = Play.Run(Play.NewGame + "/money 100\nhold D 118\nwait 20\nE\nwait 60\nhold S 30\nEscape\nwait 30\n" +
+            "Escape\nwait 30\nhold S 30\nwait 10\n");
 
         World world = Game.Instance.ActiveScene!.World!;
         Assert.False(world.IsPaused);
         System.Numerics.Vector2 position = world.GetUniqueEntityPlayer().GetGlobalPosition();
-        Assert.True(Math.Abs(position.Y) < 2, $"player at {position}");
-        Assert.True(Printed(printed, "CORNER SHOP"));
+        Assert.InRange(position.Y, 40, 60);
+        Assert.True(Printed(printed, "Apple x1: 10"));
+        Assert.DoesNotContain("CORNER SHOP", Play.Screens(printed)[^1]);
     }
 
     [Fact]
