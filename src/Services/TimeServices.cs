@@ -219,18 +219,18 @@ public static class TimeServices
     };
 
     /// <summary>
-    /// Picks the coarsest format that still fits: 0.5 seconds gives "0.50", 90 seconds gives
+    /// Picks the coarsest format that still fits: 0.5 seconds gives "0.50s", 90 seconds gives
     /// "01:30", and a day or more adds the day count before the clock.
     /// </summary>
     public static string FormatTimeSpanDynamically(TimeSpan timeSpan)
     {
         if (timeSpan.TotalSeconds < 1)
         {
-            return $"{timeSpan:s\\.ff} {RoadGame.Resources.Time.Seconds}";
+            return RoadGame.Resources.Time.Seconds.FormatSafe($"{timeSpan:s\\.ff}");
         }
         else if (timeSpan.TotalMinutes < 1)
         {
-            return $"{timeSpan:%s} {RoadGame.Resources.Time.Seconds}";
+            return RoadGame.Resources.Time.Seconds.FormatSafe($"{timeSpan:%s}");
         }
         else if (timeSpan.TotalHours < 1)
         {
@@ -242,7 +242,7 @@ public static class TimeServices
         }
         else
         {
-            return $"{timeSpan:dd} {RoadGame.Resources.Time.Days}, {timeSpan:hh\\:mm\\:ss}";
+            return $"{RoadGame.Resources.Time.Days.FormatSafe($"{timeSpan:dd}")}, {timeSpan:hh\\:mm\\:ss}";
         }
     }
 

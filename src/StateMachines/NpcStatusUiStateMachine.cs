@@ -400,7 +400,7 @@ class NpcStatusUiStateMachine : StatusUiStateMachine
         var giftableItems = save.FetchItemsForGift(World, profile.Id);
         if (giftableItems.Count > 0)
         {
-            menuOptions.Add(new MenuOption(RoadGame.Resources.GenericNpcs.Give, true));
+            menuOptions.Add(new MenuOption(RoadGame.Resources.GenericNpcs.Give.FormatSafe(_title), true));
             optionAction.Add(OptionAction.Gift);
 
             var giftIcon = icons.Icons.GiveItemSmall;

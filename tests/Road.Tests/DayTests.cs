@@ -115,7 +115,7 @@ public class DayTests
         string printed = Play.Run(Play.NewGame + "hold D 364\nwait 20\nE\nwait 10\n" + Status + "Escape\nwait 300\n" + Status);
 
         List<string[]> screens = Play.Screens(printed);
-        int buffed = screens.FindIndex(s => s.Contains("Coffee") && s.Contains("+10% Speed"));
+        int buffed = screens.FindIndex(s => s.Contains("Coffee") && s.Contains("+10% Speed") && s.Contains("Resets in 1s"));
         Assert.True(buffed >= 0);
         Assert.Contains(screens.Skip(buffed), s => s.Contains("Status") && s.Contains("No buffs"));
         Guid coffee = Game.Data.GetAllAssets().Values.Single(a => a.Name == "Coffee" && a is Road.Assets.BuffAsset).Guid;
