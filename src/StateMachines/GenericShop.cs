@@ -146,8 +146,9 @@ namespace Road.StateMachines
                         SoundServices.Play(sounds.ShopMenuSound);
                         _leftMenuInfo.Select(_leftMenuInfo.Next());
                         // Moving to another item resets the quantity, because the old count may
-                        // exceed what the player can afford of the new item.
+                        // exceed what the player can afford of the new item. Its confirm box may open again.
                         _currentQuantity = 1;
+                        _backedOut = false;
                     }
 
                     if (yaxis.Tick.Y < 0)
@@ -155,6 +156,7 @@ namespace Road.StateMachines
                         SoundServices.Play(sounds.ShopMenuSound);
                         _leftMenuInfo.Select(_leftMenuInfo.Previous());
                         _currentQuantity = 1;
+                        _backedOut = false;
                     }
 
                     VirtualButton frameInput = Game.Input.GetOrCreateButton(MurderInputButtons.Submit);
