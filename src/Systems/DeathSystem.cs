@@ -139,8 +139,9 @@ class DeathSystem : IMessagerSystem
             SaveServices.GetOrCreateSave().TutorialBlackboard.Clear();
 
             // Input is turned off before the cutscene coroutine starts, so the player cannot act
-            // during the game over.
+            // during the game over; the health child takes no more hits, as in a cutscene.
             world.DeactivateSystem<PlayerInputSystem>();
+            entity.SetIndestructible();
             PlayerServices.RecordStatusAfterDying();
 
             // TotalOfDeaths is checked as zero here, so the first-death cutscene runs only if this

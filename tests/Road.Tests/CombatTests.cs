@@ -64,9 +64,22 @@ public class CombatTests
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal(3, save.Time.Day);
         Assert.Equal([1, 2], save.Deaths);
+        Assert.Equal(2, save.GameplayBlackboard.TotalOfDeaths);
         World world = Game.Instance.ActiveScene!.World!;
         Assert.Equal(LibraryServices.GetRoadLibrary().RespawnWorld, world.Guid());
         Assert.Contains("[log] World 'Apartment' created from the save", printed);
         Assert.True(world.GetUniqueEntityPlayer().IsActive);
+    }
+
+    [Fact]
+    public void TheApartmentRebuiltFromTheSaveAfterADeathLetsThePlayerWalkAndPause()
+    {
+        // The game over writes the world under its cinematic border, which is runtime-only: the rebuilt world holds none,
+        // so the player, back at the start (0, 0), walks right and Escape opens the pause menu.
+        string printed = Play.Run(Play.NewGame + "/suicide\nwait 900\nhold D 30\nEscape\nwait 60\n");
+
+        string reloaded = printed.Split("[log] World 'Apartment' created from the save")[1];
+        Assert.True(Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer().GetGlobalPosition().X > 20);
+        Assert.Contains("[screen] Backpack", reloaded);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the engine's editor and serialization attributes (Murder.Attributes, Murder.Utilities.Attributes,
-// Murder.Diagnostics, Murder.Core.Dialogs), written from this game's calls. They only mark code; nothing reads them.
+// Murder.Diagnostics, Murder.Core.Dialogs), written from this game's calls. The save reads the persistence marks and
+// [RuntimeOnly]; the rest only mark code.
 namespace Murder.Attributes
 {
     public class TooltipAttribute : Attribute { public readonly string Text; public TooltipAttribute(string tooltip) => Text = tooltip; }

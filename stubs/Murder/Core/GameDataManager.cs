@@ -269,7 +269,8 @@ namespace Murder.Data
         /// <summary>
         /// Keeps the entities of <paramref name="world"/> in the active save, to build it from when it is next loaded:
         /// each entity with no parent, its children under their names, but for entities and components that the game
-        /// marks as not persisted on save and components that hold code. The save writes it with itself.
+        /// marks as not persisted on save or [RuntimeOnly] (unless [PersistOnSave]) and components that hold code. The
+        /// save writes it with itself.
         /// </summary>
         public void SaveWorld(MonoWorld world)
         {
@@ -297,7 +298,7 @@ namespace Murder.Data
         {
             Guid = guid,
             Name = name ?? string.Empty,
-            Components = e.Components.Where(c => !TypeOf(c).IsDefined(typeof(DoNotPersistOnSaveAttribute), true) && !HoldsCode(c)).ToImmutableArray(),
+            Components = e.Components.Where(c => !TypeOf(c).IsDefined(typeof(DoNotPersistOnSaveAttribute), true) && !RuntimeOnly(c) && !HoldsCode(c)).ToImmutableArray(),
             Children = e.FetchChildrenWithNames.Where(kv => world.TryGetEntity(kv.Key) is Entity c && !c.IsDestroyed && Persists(c))
                 .Select(kv => Persist(world, world.GetEntity(kv.Key), kv.Value, Guid.NewGuid())).ToImmutableArray()
         };
@@ -305,12 +306,18 @@ namespace Murder.Data
         private static IComponent[] OnlyPersisted(Entity e) =>
             e.Components.Where(c => TypeOf(c).IsDefined(typeof(OnlyPersistThisComponentForEntityOnSaveAttribute), true)).ToArray();
 
+        /// <summary>Whether <paramref name="c"/> is marked [RuntimeOnly] but not [PersistOnSave]: made while playing, never kept.</summary>
+        private static bool RuntimeOnly(IComponent c) =>
+            TypeOf(c).IsDefined(typeof(Murder.Utilities.Attributes.RuntimeOnlyAttribute), true) && !TypeOf(c).IsDefined(typeof(PersistOnSaveAttribute), true);
+
         /// <summary>Whether <paramref name="c"/> holds a delegate (a custom draw, a callback): code, which no save keeps.</summary>
         private static bool HoldsCode(IComponent c) =>
             c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                 .Any(f => typeof(Delegate).IsAssignableFrom(f.FieldType));
 
-        private static bool Persists(Entity e) => !e.Components.Any(c => c is DoNotPersistEntityOnSaveComponent || TypeOf(c).IsDefined(typeof(DoNotPersistEntityOnSaveAttribute), true));
+        /// <summary>An entity marked as not persisted, or holding nothing but [RuntimeOnly] components, is not kept.</summary>
+        private static bool Persists(Entity e) => !e.Components.Any(c => c is DoNotPersistEntityOnSaveComponent || TypeOf(c).IsDefined(typeof(DoNotPersistEntityOnSaveAttribute), true))
+            && e.Components.Any(c => !RuntimeOnly(c));
 
         /// <summary>The type a component's persistence attributes are read from: its state machine's for a state machine component.</summary>
         private static Type TypeOf(IComponent c) => c is Bang.StateMachines.IStateMachineComponent { Machine: not null } m ? m.Machine.GetType() : c.GetType();
