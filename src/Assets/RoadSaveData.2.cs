@@ -444,11 +444,11 @@ public partial class RoadSaveData : SaveData
     public float MaxStaminaWithoutModifiers => _maxStaminaBase;
 
     /// <summary>
-    /// Unlike max health, this has no lower bound of 1. A negative total would make the stamina
-    /// clamp range invalid.
+    /// Unlike max health, the lower bound is 0 rather than 1, so the stamina clamp range stays
+    /// valid.
     /// </summary>
     public int MaxStaminaWithModifiers =>
-        Calculator.FloorToInt(_maxStaminaBase + _staminaModifier);
+        Math.Max(0, Calculator.FloorToInt(_maxStaminaBase + _staminaModifier));
 
     public float StaminaRecover => 2 + _staminaRecoverModifier;
 
@@ -827,7 +827,7 @@ public partial class RoadSaveData : SaveData
             return;
         }
 
-        player.SendStaminaChangedMessage(Stamina, TempStamina, StaminaAlertStyle.Passive);
+        player?.SendStaminaChangedMessage(Stamina, TempStamina, StaminaAlertStyle.Passive);
     }
 
     internal void IncreasePoison(float poisonIncrease)

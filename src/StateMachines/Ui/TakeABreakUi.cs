@@ -680,8 +680,8 @@ public partial class TakeABreakUi : StateMachine
 
         // The preview always shows stamina at the new max, since AdvanceTime refills stamina to
         // the maximum.
-        _targetStamina = Calculator.RoundToInt(Math.Clamp(maxStamina, 0, maxStamina));
-        _targetMaxStamina = Calculator.RoundToInt(Math.Clamp(maxStamina, 0, maxStamina));
+        _targetStamina = Calculator.RoundToInt(Math.Max(0, maxStamina));
+        _targetMaxStamina = Calculator.RoundToInt(Math.Max(0, maxStamina));
     }
 
     private void UpdateTargetHealth(RoadSaveData save)
