@@ -293,11 +293,11 @@ namespace Road.Assets
                         continue;
                     }
                     _newItemsReplaced[item.AssetGuid] = new ItemInfo(info.AssetGuid, item.Quantity - info.Quantity);
+                    continue;
                 }
 
-                // Reached also after a gain was recorded, overwriting that gain with the old
-                // quantity; items not held before get info's default values.
-                _newItemsReplaced[item.AssetGuid] = new ItemInfo(info.AssetGuid, info.Quantity);
+                // Items not held before count their whole quantity as gained.
+                _newItemsReplaced[item.AssetGuid] = new ItemInfo(item.AssetGuid, item.Quantity);
             }
 
             // Everything is removed and re-added so each add runs its slot side effects, but only
