@@ -231,10 +231,10 @@ public partial class RoadSaveData : SaveData
     /// </summary>
     public int RecommendedWeeklyMortgagePayment => Calculator.FloorToInt(WeeklyMortgagePayment * 1.5f);
     /// <summary>
-    /// This divides by MortgageOwned, so a zero balance divides by zero. Because 60 and 100 are
-    /// floats the division is a float division, and the infinity then reaches RoundToInt.
+    /// This divides by MortgageOwned, so a balance of zero or less reports a rate of zero. Because
+    /// 60 and 100 are floats the division is a float division.
     /// </summary>
-    public int CurrentInterestRate => Calculator.RoundToInt(60f * TotalInterestPayment / MortgageOwned * 100f);
+    public int CurrentInterestRate => MortgageOwned <= 0 ? 0 : Calculator.RoundToInt(60f * TotalInterestPayment / MortgageOwned * 100f);
     public int TotalInterestPayment => InitialInterestMortgagePayment + TotalInterestAccumulatedDebt;
     /// <summary>
     /// This always equals InitialMonthlyMortgagePayment, because the interest term cancels out. So
@@ -303,8 +303,8 @@ public partial class RoadSaveData : SaveData
 
         // Update the current remaining mortgage
         var weeklyPrincipalPayment = isRecommended ? RecommendedWeeklyPrincipalPayment : WeeklyPrincipalPayment;
-        // No lower bound is enforced, so MortgageOwned can go to zero or below, which breaks
-        // CurrentInterestRate.
+        // No lower bound is enforced, so MortgageOwned can go to zero or below, in which case
+        // CurrentInterestRate reports zero.
         MortgageOwned -= weeklyPrincipalPayment;
 
         // If you've have paid it, it's not late anymore. The user may miss it again.

@@ -42,6 +42,17 @@ public class ComputerAndTravelTests
     }
 
     [Fact]
+    public void TheMortgageWindowRecordsNoInterestRateWhileNothingIsOwed()
+    {
+        // Boot, then Mortgage: a new game owes nothing yet, so the rate that the window records is zero.
+        Play.Run(ToComputer + "E\nwait 400\nDown\nwait 5\nEnter\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(0, save.MortgageOwned);
+        Assert.Equal(0, save.GameplayBlackboard.MortgageRate);
+    }
+
+    [Fact]
     public void TheSimulationStartsItsTerminalLeavesTheComputerBusyAndMergesIntoTheTraining()
     {
         // Boot, then Simulation: Submit confirms it; after its delay the simulation's terminal types its lines. While it
