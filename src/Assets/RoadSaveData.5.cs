@@ -1115,9 +1115,8 @@ public partial class RoadSaveData : SaveData
             return _sword;
         }
 
-        // For any slot other than Sword, an equipped pocket item is returned before the armour in
-        // that slot.
-        if (TryGetHotbar() is not null)
+        // For any non-armour slot other than Sword, an equipped pocket item is returned.
+        if (!slot.IsArmour() && TryGetHotbar() is not null)
         {
             return Pocket;
         }
