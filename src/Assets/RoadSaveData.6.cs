@@ -251,7 +251,7 @@ public partial class RoadSaveData : SaveData
         // Month slots are counted from the year's first day, with the day numbers starting at 1.
         // lastDayOfMonth is inclusive.
         int firstDayOfMonth = totalDayAtYear + (int)month.MonthInNumber() * DaysInMonth + 1; // days start at 1
-        int lastDayOfMonth = firstDayOfMonth + DaysInMonth; // days start at 1
+        int lastDayOfMonth = firstDayOfMonth + DaysInMonth - 1; // days start at 1
 
         var uiSkin = LibraryServices.GetUiSkin();
         
@@ -263,7 +263,7 @@ public partial class RoadSaveData : SaveData
             List<CalendarEvent> currentDay = result[rowIndex];
             currentDay.Clear();            
             
-            int totalDay = i + totalDayAtYear;
+            int totalDay = i - totalDayAtYear;
             
             // birthdays
             if (_npcBirthdays.TryGetValue(totalDay, out NpcId id))
@@ -341,7 +341,7 @@ public partial class RoadSaveData : SaveData
                 // Yearly events are compared by their day inside the year. For example, day 130
                 // with a 112-day year gives 18.
                 int yearlyTime = sinceBase % DaysInYear;
-                if (yearlyTime < firstDayOfMonth || yearlyTime > lastDayOfMonth)
+                if (yearlyTime < firstDayOfMonth - totalDayAtYear || yearlyTime > lastDayOfMonth - totalDayAtYear)
                 {
                     continue;   
                 }
