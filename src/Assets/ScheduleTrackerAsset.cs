@@ -69,12 +69,11 @@ namespace Road.Assets
         }
 
         /// <summary>
-        /// Unlike Routines, this never builds the cache: until something else has filled it, every
-        /// lookup returns null.
+        /// Like Routines, this builds the cache on first access; an unknown name returns null.
         /// </summary>
         public RoutineSchedule? GetRoutineAt(string index)
         {
-            if (_routines is not null && Routines.ContainsKey(index))
+            if (Routines.ContainsKey(index))
             {
                 return Routines[index];
             }
