@@ -1419,11 +1419,12 @@ namespace Road.Barduc
                 }
             }
 
-            // Adding the herald again when already present leaves the count unchanged, so its
-            // index is recomputed as the last slot; with a duplicate it may then clash with
-            // another index.
-            uniqueCards.Add(_heraldCardGuid);
-            _cardToIndex[_heraldCardGuid] = uniqueCards.Count - 1;
+            // The herald gets the last slot only when no card in play already uses it; otherwise
+            // it keeps the index it was given above.
+            if (uniqueCards.Add(_heraldCardGuid))
+            {
+                _cardToIndex[_heraldCardGuid] = uniqueCards.Count - 1;
+            }
 
             GameLogger.Log($"Caching {uniqueCards.Count} unique cards.");
 
