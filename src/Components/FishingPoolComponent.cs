@@ -46,10 +46,16 @@ public readonly struct FishingCandidate
         Requirements = requirements;
     }
 
+    private FishingCandidate(FishInfo fish, bool once, RequirementsCollection? requirements, bool forceAcquired)
+        : this(fish, once, requirements)
+    {
+        ForceAcquired = forceAcquired;
+    }
+
     /// <summary>
-    /// Copies Once and Requirements only; ForceAcquired falls back to false.
+    /// Copies Once, Requirements and ForceAcquired.
     /// </summary>
-    public FishingCandidate WithInfo(FishInfo info) => new FishingCandidate(info, Once, Requirements);
+    public FishingCandidate WithInfo(FishInfo info) => new FishingCandidate(info, Once, Requirements, ForceAcquired);
 }
 
 /// <summary>
