@@ -69,11 +69,11 @@ public readonly struct StopSelectedSkillsComponent : IComponent
 
     public StopSelectedSkillsComponent? Without(StopSelectedSkillOrigin origin)
     {
-        // Without a map, the component is dropped whatever origin is given. Null tells the caller
-        // to remove it.
+        // Without a map, the component is dropped only when the given origin is the single one.
+        // Null tells the caller to remove it.
         if (Origins is null)
         {
-            return null;
+            return Origin == origin ? null : this;
         }
 
         if (!Origins.TryGetValue(origin, out _))
