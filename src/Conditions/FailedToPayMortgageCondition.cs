@@ -10,11 +10,11 @@ public readonly struct FailedToPayMortgageCondition : ICondition
     public FailedToPayMortgageCondition() { }
 
     /// <summary>
-    /// Returns PaidLastMortgage directly, without negating it.
+    /// Returns the negation of PaidLastMortgage.
     /// </summary>
     public bool IsSatisfiedBy(World world)
     {
         var save = SaveServices.GetOrCreateSave();
-        return save.PaidLastMortgage;
+        return !save.PaidLastMortgage;
     }
 }
