@@ -212,9 +212,9 @@ public readonly struct DayTime
 
         // The day only carries when ratio is above 1; negative ratios do not roll back a day.
         int day = ratio > 1 ? Calculator.FloorToInt(ratio) : 0;
-        // The remainder is multiplied by 3 before being used as the ratio, so 0.2 plus 0.1 gives
-        // ratio 0.9 on the same day.
-        return new(daytime.Day + day, (ratio - day) * 3, daytime.Flags);
+        // The remainder is used as the ratio, so 0.2 plus 0.1 gives
+        // ratio 0.3 on the same day.
+        return new(daytime.Day + day, ratio - day, daytime.Flags);
     }
 
     public static DayTime operator -(DayTime daytime, float time) => daytime + -time;
