@@ -50,7 +50,7 @@ public readonly struct HealEffect : InstantEffect
         int added = Amount;
         if (save.IsRecoveringHealthAndStaminaFromFood)
         {
-            added = Calculator.RoundToInt(added + added * (1.0f + save.ExtraRecoveryForHealthAndStaminaOnFood));
+            added = Calculator.RoundToInt(added * (1.0f + save.ExtraRecoveryForHealthAndStaminaOnFood));
         }
         // MaximizeHealth overrides any amount computed above, food bonus included, with the
         // player's full modified maximum health.
