@@ -54,6 +54,7 @@ public static class Palette
         new Vector3(118f/256, 255f / 256, 244f / 256),
         new Vector3(1f, 0.43f, 0.93f),
         new Vector3(0.537f, 0.682f, 0.502f),
+        new Vector3(0.4196f, 0.0745f, 0.2118f),
         new Vector3(0.4118f, 0.1804f, 0.3804f),
         new Vector3(0.6431f, 0.1843f, 0.1529f),
     ];
