@@ -71,6 +71,7 @@ public sealed class RoadRenderContext : RenderContext
     private float _lastGlitch, _lastNeverway, _lastNeverwayEcho, _lastRain;
     private string? _lastFilterTexture;
     private bool _effectsDirty = true, _sizeDirty = true;
+    private bool _rainRipples;
     private float _lastZoom = 1;
 
     private Vector2 _cachedBleedTargetSize;
@@ -948,19 +949,21 @@ public sealed class RoadRenderContext : RenderContext
         _maskShader!.Parameters["mask"]?.SetValue(_maskTarget);
 
         // Rain makes ripples stronger and faster. Without rain, the calm values are only uploaded
-        // on frames where _effectsDirty is set.
+        // on frames where _effectsDirty is set or rain ripples were last applied.
         if (Rain > 0 && ScreenFade <= 0.5f)
         {
             _maskShader.Parameters["Time"]?.SetValue(Game.Now * 2);
             _maskShader.Parameters["RippleAmplitude"]?.SetValue(500);
             _maskShader.Parameters["RippleFrequency"]?.SetValue(10f);
             _maskShader.Parameters["Scale"]?.SetValue(7f);
+            _rainRipples = true;
         }
         else
         {
             _maskShader.Parameters["Time"]?.SetValue(Game.Now);
-            if (_effectsDirty)
+            if (_effectsDirty || _rainRipples)
             {
+                _rainRipples = false;
                 // Only update this the first time they are rendered. These values are constant at runtime
                 _maskShader.Parameters["RippleAmplitude"]?.SetValue(10);
                 _maskShader.Parameters["RippleFrequency"]?.SetValue(0.01f);
@@ -1106,7 +1109,7 @@ public sealed class RoadRenderContext : RenderContext
     /// <summary>
     /// This moves the layer at `priority` to slot `to`, renamed with a "baked_" prefix. If `to` is
     /// already taken, the two are merged. It returns false if `priority` is empty.
-    /// OrderedPaletteLayers is not reset here.
+    /// OrderedPaletteLayers is reset here.
     /// </summary>
     public bool BakePaletteIfExists(int priority, int to, bool destroy = false)
     {
@@ -1132,6 +1135,7 @@ public sealed class RoadRenderContext : RenderContext
                     PaletteLayers[to] = layer;
             }
 
+            OrderedPaletteLayers = null;
             return true;
         }
 
