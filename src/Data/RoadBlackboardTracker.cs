@@ -140,10 +140,9 @@ public class RoadBlackboardTracker : BlackboardTracker
 
     private void Reset(PendingBlackboardValueInfo info)
     {
-        // The reset value is a fresh instance of the field type: zero, false or a default struct;
-        // for types returning null the reset is skipped.
-        object? seed = Activator.CreateInstance(info.Type);
-        if (seed == null) return;
+        // The reset value is the default of the field type: zero, false or a default struct;
+        // reference and nullable types reset to null.
+        object? seed = info.Type.IsValueType ? Activator.CreateInstance(info.Type) : null;
 
         BlackboardInfo? blackboard = FindBlackboard(info.BlackboardName, info.BlackboardGuid);
         if (blackboard == null)
