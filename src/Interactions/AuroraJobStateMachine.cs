@@ -240,20 +240,23 @@ public partial class AuroraJobStateMachine : CutsceneStateMachine
                 if (recipe is not Guid recipeGuid)
                 {
                     GameLogger.Error($"Unable to fetch recipe for selection, index {menuInfo.Selection} is out of bounds or not a valid Guid");
-                    // Continue skips the wait at the end of the loop, so the error path runs again
-                    // in the same frame without yielding.
+                    // The error path waits a frame before continuing, so the loop never spins
+                    // within a single frame.
+                    yield return Wait.NextFrame;
                     continue;
                 }
 
                 if (Game.Data.TryGetAsset<BreakActivityAsset>(recipeGuid) is not BreakActivityAsset asset)
                 {
                     GameLogger.Error($"Unable to fetch recipe for selection, guid {recipeGuid} is not a BreakAsserGuid");
+                    yield return Wait.NextFrame;
                     continue;
                 }
 
                 if (World.TryGetUniqueEntityPlayer() is null)
                 {
                     GameLogger.Error("Unable to fetch player while completing a recipe.");
+                    yield return Wait.NextFrame;
                     continue;
                 }
 
