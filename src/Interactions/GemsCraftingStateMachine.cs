@@ -120,18 +120,19 @@ namespace Road.Interactions
                         {
                             Entity.SendAnimationEventMessage("select");
                             ItemServices.SpendRecipe(World, recipe, _chestInfo);
-                            // Slot 0 is rerolled instead of removed. After spending it, Initialize
+                            // The gemless recipe in slot 0 is rerolled instead of removed. After spending it, Initialize
                             // builds a new shuffled list and resets the menu.
-                            if (_menuInfo.Selection == 0)
+                            if (_menuInfo.Selection == 0 && recipe.Output.Gems is null)
                             {
                                 Initialize();
                             }
                             else
                             {
-                                // Any other slot is crafted, then removed from the offer, and the
+                                // Any other recipe is crafted, then removed from the offer, and the
                                 // cursor goes back to the top of the shorter list.
                                 ChooseRecipe(World, player, Entity, recipe);
                                 _recipes = _recipes.RemoveAt(_menuInfo.Selection);
+                                RefreshAvaibility();
                                 _menuInfo.Resize(_recipes.Length);
                                 _menuInfo.Select(0);
                             }
