@@ -100,6 +100,7 @@ public readonly struct NpcTalkToInteraction() : IInteraction
         {
             interactor!.ResumeSelectedSkills(StopSelectedSkillOrigin.Busy);
             interacted!.RemoveBusy();
+            action?.SendMessage<ContinueMessage>();
             yield break;
         }
 
@@ -310,6 +311,10 @@ public readonly struct NpcTalkToInteraction() : IInteraction
         if (originalOverload.HasValue)
         {
             src.SetAnimationOverload(originalOverload.Value); // Revert
+        }
+        else if (animation.HasValue && endAnimation is null)
+        {
+            src.RemoveAnimationOverload();
         }
 
         if (movingFacing.HasValue)
