@@ -33,7 +33,7 @@ public readonly struct SendInteractMessageToTargetInteraction : IInteraction
             // sent; otherwise the exit message is sent.
             if (interacted.TryGetCollisionCache() is not null)
             {
-                target.SendInteractMessage();
+                target.SendInteractMessage(interacted);
             }
             else
             {
