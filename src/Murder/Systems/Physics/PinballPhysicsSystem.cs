@@ -153,12 +153,13 @@ public class PinballPhysicsSystem : IFixedUpdateSystem
             float previousAngle = flipper.TryGetPinballRotation()?.PreviousAngle ?? flipperComponent.RestAngle * Calculator.DegToRad;
             float delta = angle - previousAngle;
             float maxAnglePerStep = 15 * Calculator.DegToRad;
-            // Fast flipper swings are checked in slices of at most 15 degrees. With ii <=
-            // iterations the loop runs one extra pass, and every pass tests the same angle.
+            // Fast flipper swings are checked in slices of at most 15 degrees. Each pass tests the
+            // next slice of the swing, stopping at the first contact.
             int iterations = Calculator.CeilToInt(MathF.Max(1, Math.Abs(delta / maxAnglePerStep)));
-            for (int ii = 0; ii <= iterations; ii++)
+            for (int ii = 0; ii < iterations; ii++)
             {
-                Vector2 flipperTip = flipperPosition + Vector2Helper.Right.Rotate(angle) * flipperComponent.Length;
+                float sliceAngle = previousAngle + delta * (ii + 1) / iterations;
+                Vector2 flipperTip = flipperPosition + Vector2Helper.Right.Rotate(sliceAngle) * flipperComponent.Length;
                 (var closestPoint, var i) = Calculator.DetailedClosestPointOnSegment(targetPosition, flipperPosition, flipperTip);
                 // i is the position along the flipper from base to tip, used to taper the flipper
                 // radius between RadiusStart and RadiusEnd.
@@ -192,6 +193,7 @@ public class PinballPhysicsSystem : IFixedUpdateSystem
                 (velocity, targetPosition) = (newVelocity, newPosition);
                 e.SetPosition(newPosition);
                 wasAnythingTouched = true;
+                break;
             }
         }
 
