@@ -38,10 +38,10 @@ public class RoadAgentSpriteSystem : AgentSpriteSystem
         {
 
             // Cosmetics sort one unit above the agent so they draw over its body sprite.
-            RenderServices.YSort(ySortOffsetRaw + 1);
+            float sort = RenderServices.YSort(ySortOffsetRaw + 1);
             foreach ((Cosmetic cosmetic, Components.CosmeticInfo info) in cosmeticSprite.Cosmetics)
             {
-                RenderServices.DrawSprite(batch, info.SpriteGuid, position, drawInfo, animationInfo);
+                RenderServices.DrawSprite(batch, info.SpriteGuid, position, drawInfo with { Sort = sort }, animationInfo);
             }
         }
     }
@@ -108,11 +108,13 @@ public class RoadAgentSpriteSystem : AgentSpriteSystem
                 break;
             case EffectsOnWalking.FootstepsOnly:
 
+                onWaterParticle?.SetDisableParticleSystem();
                 particle?.SetDisableParticleSystem();
 
                 break;
             case EffectsOnWalking.ParticlesOnly:
 
+                onWaterParticle?.SetDisableParticleSystem();
                 particle?.RemoveDisableParticleSystem();
 
                 break;
