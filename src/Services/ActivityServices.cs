@@ -100,9 +100,9 @@ public static class ActivityServices
             ApplyActivityInstantEffects(breakActivityAsset, world, save, player);
         }
 
-        // Returns false even after effects are applied, so the result does not tell success apart
+        // Returns true once the effects are applied, so the result tells success apart
         // from a missing asset.
-        return false;
+        return true;
     }
 
 }
