@@ -107,11 +107,11 @@ internal static class CombatServices
         drawerEntity.SetCustomDraw((RenderContext render) =>
         {
             float duration = 1f;
-            // The clamp keeps time at or below 1, so the destroy branch below only runs if
-            // ClampTime can return more than 1.
+            // The clamp keeps time at or below 1, so the destroy branch below compares the raw
+            // elapsed time against the duration.
             float time = Calculator.ClampTime(Game.Now - startedTime, duration);
 
-            if (time > 1f)
+            if (Game.Now - startedTime >= duration)
             {
                 drawerEntity.Destroy();
             }
