@@ -411,7 +411,7 @@ public static class NpcServices
             NpcId.Helena => save.GameplayBlackboard.SaidHiHelena,
             NpcId.Jacques => save.GameplayBlackboard.SaidHiJacques,
             NpcId.Laika => save.GameplayBlackboard.SaidHiLaika,
-            NpcId.Sword => true,
+            NpcId.Sword => save.GameplayBlackboard.SaidHiFang,
             _ => true
         };
     }

@@ -37,6 +37,15 @@ public class DialogueTests
     }
 
     [Fact]
+    public void MeetingFangTheSwordsNpcRecordsTheGreetingInTheSave()
+    {
+        string printed = Play.Run(Play.NewGame + "/meet sword\nwait 10\n");
+
+        Assert.Contains("[/meet] Successfully met Sword!", printed);
+        Assert.True(SaveServices.GetOrCreateSave().GameplayBlackboard.SaidHiFang);
+    }
+
+    [Fact]
     public void EdgarsRoutineBringsHimToHisBench()
     {
         Play.Run(Play.NewGame + "wait 180\n");
