@@ -156,8 +156,8 @@ namespace Road.Services
         }
 
         /// <summary>
-        /// The reaction child is looked up on the root but created on the interaction entity, so
-        /// the two can differ when the entity is not its own root.
+        /// The reaction child is looked up on the root and, when missing, created on the root as
+        /// well.
         /// </summary>
         public static Entity FetchOrCreateReactionTarget(World world, Entity interactionEntity)
         {
@@ -165,7 +165,7 @@ namespace Road.Services
             if (reaction is null)
             {
                 reaction = world.AddEntity();
-                interactionEntity.AddChild(reaction.EntityId, "Reaction");
+                (interactionEntity.FindRootEntity() ?? interactionEntity).AddChild(reaction.EntityId, "Reaction");
             }
 
             return reaction;

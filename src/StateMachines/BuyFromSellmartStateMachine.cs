@@ -159,7 +159,7 @@ public partial class BuyFromSellmartStateMachine : CutsceneStateMachine
                 reactionTarget = World.AddEntity();
                 // Creates a "Reaction" child when the actor has none, so the balloon always has
                 // somewhere to run.
-                actor.AddChild(reactionTarget.EntityId, "Reaction");
+                (actor.FindRootEntity() ?? actor).AddChild(reactionTarget.EntityId, "Reaction");
             }
 
             reactionTarget.RunCoroutine(RoadTalkToInteraction.FireBalloon(World, actor, _goodbye));

@@ -73,9 +73,9 @@ internal class TextBalloonReactionSystem : IStartupSystem, IReactiveSystem
                     if (monologueEntity == null)
                     {
                         // The reaction target is created on demand and attached as a "Reaction"
-                        // child, so later checks find and reuse it.
+                        // child of the root, so later checks find and reuse it.
                         monologueEntity = world.AddEntity();
-                        entity.AddChild(monologueEntity.EntityId, "Reaction");
+                        (entity.FindRootEntity() ?? entity).AddChild(monologueEntity.EntityId, "Reaction");
                     }
 
                     // Is this entity running dialogue already? Don't trigger it again.
