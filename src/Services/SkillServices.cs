@@ -48,7 +48,7 @@ internal static class SkillServices
         // Avoid shooting if too close
         if (Murder.Utilities.Vector2Extensions.Manhattan(direction) > 3f)
         {
-            ShootProjecile(world, projectileGuid, start, shooter.GetFaction().Faction, shooter.EntityId, direction);
+            ShootProjecile(world, projectileGuid, start, shooter.GetFaction().Faction, shooter.EntityId, Vector2.Normalize(direction));
         }
     }
 
@@ -56,8 +56,7 @@ internal static class SkillServices
     {
         var projectile = world.GetEntity(Game.Data.GetAsset<PrefabAsset>(projectileGuid).Create(world));
         // Spawns 8 units above the start and pushes out along the direction times 5. The direction
-        // is not normalized here, so a caller passing a raw distance moves the spawn point by five
-        // times that distance.
+        // is not normalized here, so callers pass a unit vector.
         projectile.SetGlobalPosition(startPosition + new Vector2(0, -8) + (direction * 5));
         projectile.SetFacing(direction.Angle());
 
