@@ -420,8 +420,9 @@ public static class TimeServices
         var nextMonthDays = new List<CalendarEvent>[22];
 
         BuildCalendar(ref monthDays);
-        // The month after the current one is built by adding one to the enum's integer value.
-        BuildCalendar(ref nextMonthDays, (MonthsOfYear)((int)save.Time.MonthOfYear + 1), save.Time.YearWithoutBase);
+        // The month after the current one wraps from Winter to Spring of the following year.
+        bool wrapsYear = MonthInNumber(save.Time.MonthOfYear) == 3;
+        BuildCalendar(ref nextMonthDays, MonthFromNumber((MonthInNumber(save.Time.MonthOfYear) + 1) % 4), wrapsYear ? save.Time.YearWithoutBase + 1 : save.Time.YearWithoutBase);
 
         _calendar = UiServices.CreateCalendarBackground(sizes, save.Time.Day, monthDays);
         // Passing -1 as the current day means no day of the next month is treated as today.
@@ -448,8 +449,8 @@ public static class TimeServices
             GameLogger.Warning("Unsupported event day for " + @event.Name);
         }
 
-        // Reaching day 21 or later slides the view to the next month's calendar.
-        bool advanceMonth = mothDay >= 21;
+        // Landing in a later 21-day month than today slides the view to the next month's calendar.
+        bool advanceMonth = (mothDay - 1) / 21 > (save.Time.Day - 1) / 21;
 
         _ = SoundServices.Play(sounds.Calendar.Open);
 
