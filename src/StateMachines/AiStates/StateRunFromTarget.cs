@@ -36,6 +36,7 @@ public class StateRunFromTarget : IAiTargetedState
         entity.RemovePathfind();
         entity.RemoveFriction();
         entity.RemoveMoveTo();
+        EntityServices.RemoveSpeedMultiplier(entity, 2);
     }
 
     public IEnumerator<Wait> State(World world, Entity entity, int targetId)
