@@ -88,10 +88,9 @@ public class BathtubIntroFullCutscene : FullCutsceneStateMachine
 
         Entity.SetFadeScreenWithSolidColor(Palette.Colors[1], Murder.Components.FadeType.FadeInToOut);
         
-        // Here the swap waits for another StartMessage instead of a timer, so the card stays until
-        // the next prompt.
-        yield return Wait.NextFrame;
-        yield return Wait.ForMessage<StartMessage>();
+        // As above, one second waits out the fade-in so the card is hidden behind the solid
+        // colour.
+        yield return Wait.ForSeconds(1f);
         Hide("card-bg");
         Hide("card");
 
