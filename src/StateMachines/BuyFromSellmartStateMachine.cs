@@ -231,6 +231,7 @@ public partial class BuyFromSellmartStateMachine : CutsceneStateMachine
         var actor = parent?.TryFetchParent();
         if (actor == null || parent == null)
         {
+            parent?.RemoveDisableInteractOnButtonPress();
             yield return GoTo(Idle);
             yield break;
         }
