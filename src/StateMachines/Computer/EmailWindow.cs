@@ -63,7 +63,7 @@ namespace Road.StateMachines.Computer
 
             var id = save.EmailsReceivedWithDate[_menu.Selection].Id;
             var loadedEmail = Game.Data.TryGetAsset<EmailAsset>(id);
-            if (loadedEmail is not null && loadedEmail.AfterRead is ImmutableArray<IInteractiveComponent> components)
+            if (loadedEmail is not null && !save.EmailsRead.Contains(id) && loadedEmail.AfterRead is ImmutableArray<IInteractiveComponent> components)
             {
                 // The entity is created once and reused for every later email. It is marked so it
                 // is not written into the save.
@@ -71,8 +71,8 @@ namespace Road.StateMachines.Computer
 
                 foreach (var component in components)
                 {
-                    // The AfterRead interactions run before the read state is recorded, so they
-                    // run even when the id is already in EmailsRead.
+                    // The AfterRead interactions run before the read state is recorded, and only
+                    // when the id is not yet in EmailsRead.
                     component.Interact(world, _actionEntity, null);
                 }
             }
