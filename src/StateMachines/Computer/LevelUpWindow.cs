@@ -429,8 +429,8 @@ public class LevelUpWindow : Window
         {
             // Populate submenu
             {
-                // clear: false keeps what was drawn earlier in the mask.
-                var mask = availableAbilitiesMask.Begin(clear: false);
+                // clear: true wipes what was drawn earlier in the mask.
+                var mask = availableAbilitiesMask.Begin(clear: true);
                 // Draw an option grid with all the available soulbonds
                 for (int i = 0; i < selectAbilityMenu.Length; i++)
                 {
