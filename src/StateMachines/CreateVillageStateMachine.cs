@@ -198,10 +198,12 @@ public class CreateVillageStateMachine : StateMachine
         UiSoundDatabaseAsset uiSoundDatabaseAsset = LibraryServices.GetUiSoundDatabase();
 
         _next = false;
-        _menu = new MenuInfo(_choices!.Value) { Sounds = uiSoundDatabaseAsset.BaseMenu };
+        _menu = new MenuInfo(ImmutableArray.Create("Done")) { Sounds = uiSoundDatabaseAsset.BaseMenu };
         using var _ = new ListenKeyboardHelper(); // A bit of a hack but we need our ListenKeyboardHelper set up for the writable string to work.
         while (!_exit)
         {
+            _input = Game.Input.GetKeyboardInput();
+            _input = _input.CapitalizeFirstLetter(StringHelper.StringHelperCapitalizeFlags.FirstLetter);
             if (Game.Input.HorizontalMenu(ref _menu))
             {
                 _next = true;
