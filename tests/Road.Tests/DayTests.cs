@@ -54,6 +54,17 @@ public class DayTests
     }
 
     [Fact]
+    public void AfterTheFirstNightSleepingInBedStillSavesAndAdvancesTheDay()
+    {
+        // Once the story is on and the first night was slept, the bed's sleep with dialogue goes on to the summary too.
+        string printed = Play.Run(Play.NewGame + "/blackboard StoryProgression 2\n/blackboard StartedSleep true\n" + GoToBed + "wait 600\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\nEnter\nwait 300\n");
+
+        Assert.Contains(Play.Screens(printed), s => s.Contains("Bank Account"));
+        var save = SaveServices.GetOrCreateSave();
+        Assert.Equal((2, TimeSlot.Morning, true), (save.Time.Day, save.Time.Slot, save.GameplayBlackboard.SleptAtNight));
+    }
+
+    [Fact]
     public void TheFirstNightInBedEndsTheDemoAndRecordsASteamStatThenTheSecondCardOpensTheTraining()
     {
         // By day the bed refuses, and says why; at night it takes the player. Once the end of the demo shows the unlock,

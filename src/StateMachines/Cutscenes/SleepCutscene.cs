@@ -105,7 +105,7 @@ public class SleepCutscene : CutsceneStateMachine
         bed.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(hasClothes));
         yield return Wait.ForSeconds(2.5f);
 
-        yield return GoTo(Idle);
+        yield return GoTo(GetUp);
         yield break;
     }
 
@@ -228,6 +228,8 @@ public class SleepCutscene : CutsceneStateMachine
         chair.PlaySpriteAnimation(PlayerServices.GetPlayerSleepAnimation(hasClothes));
 
         yield return Wait.ForSeconds(2.5f);
+
+        yield return GoTo(SaveAndPrepareToWakeup);
     }
 
     private IEnumerator<Wait> SleepAtFirstNight()
