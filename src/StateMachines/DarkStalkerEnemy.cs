@@ -96,6 +96,9 @@ public class DarkStalkerEnemy : EnemyStateMachine
     }
     private IEnumerator<Wait> Stun()
     {
+        // A stun can cut an attack short, so the lunge's hitbox is turned off here; the stun
+        // itself frees the agent when it ends.
+        Entity.TryFetchChild("Damage")?.Deactivate();
         Vector2 knockback;
         var targetEntity = AiServices.GetValidTarget(World, _target);
         if (targetEntity is not null)
@@ -151,6 +154,15 @@ public class DarkStalkerEnemy : EnemyStateMachine
                         Entity.RemoveSpeedMultiplier(2);
                     }
                 }
+            }
+            else
+            {
+                if (_chasing)
+                {
+                    Entity.SendAnimationEventMessage("deaggro");
+                    _chasing = false;
+                }
+                yield return GoTo(Idle);
             }
 
             yield return Wait.NextFrame;
