@@ -434,8 +434,7 @@ public class DigitalTrainingBossCutscene : CutsceneStateMachine
             {
                 AssetServices.ReplaceEntity(world, enemyEntity, ShadowEnemyPrefab);
             }
-            // The tracker entry is rebuilt with the new prefab and entity id, but the builder is
-            // not written back to the tracker in this method.
+            // The tracker entry is rebuilt with the new prefab and entity id.
             newEnemies[id] = enemy with { 
                 Prefab = ShadowEnemyPrefab, 
                 EntityId = enemyEntity.EntityId 
@@ -443,6 +442,8 @@ public class DigitalTrainingBossCutscene : CutsceneStateMachine
             // Placed at the recorded spawn position, not where the old entity last stood.
             enemyEntity.SetGlobalPosition(enemy.Position);
         }
+
+        allEnemiesTracker.SetAllEnemiesRespawnerTracker(newEnemies.ToImmutable());
 
         // Second step, remove every projectiles:
         var projectiles = world.GetEntitiesWith(typeof(EnemyDeathInfoComponent));
