@@ -150,6 +150,8 @@ public class DigitalWindowsStateMachine : StateMachine
                 Entity.RemoveCustomDraw();
                 yield break;
             }
+
+            yield return Wait.NextFrame;
         }
     }
 
