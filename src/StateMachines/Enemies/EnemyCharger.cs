@@ -33,6 +33,8 @@ public class EnemyCharger : StateMachine
     public readonly Guid DamagePrefab = Guid.Empty;
 
     protected override bool PersistStateOnSave => false;
+
+    private Entity? _damage;
     
     public EnemyCharger()
     {
@@ -169,6 +171,7 @@ public class EnemyCharger : StateMachine
 
             // Create the damage!
             Entity damage = AssetServices.Create(World, DamagePrefab);
+            _damage = damage;
             damage.SetPosition(Vector2.Zero);
             damage.Reparent(Entity);
             damage.SetFacing(Entity.GetFacing());
@@ -222,6 +225,12 @@ public class EnemyCharger : StateMachine
 
         var runParticles = Entity.TryFetchChild("run-particles");
         runParticles?.SetDisableParticleSystem();
+
+        if (_damage is not null && !_damage.IsDestroyed)
+        {
+            _damage.Destroy();
+        }
+        _damage = null;
 
         Entity.StopMoving();
         yield return Wait.ForRoutine(CombatServices.StunState(Entity, initialVelocity));
