@@ -284,7 +284,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
                 yield return Wait.NextFrame;
             }
             health.Activate();
-            // jumpDamage is turned on at landing and never turned off in this routine.
+            // jumpDamage is turned on at landing and turned off after the landing pause.
             jumpDamage.Activate();
 
             // Enough time for hurt state
@@ -316,6 +316,7 @@ public partial class EnemyDreamer : CutsceneStateMachine
             yield return Wait.ForSeconds(0.75f);
 
             Entity.RemoveAnimationOverload();
+            jumpDamage.Deactivate();
             jumpDamage = null!;
             health = null!;
         }
