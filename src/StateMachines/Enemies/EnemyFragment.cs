@@ -176,6 +176,7 @@ public class EnemyFragment : EnemyStateMachine
                  nextVerbalPatience = 5 + Game.Random.Next(3, 10);
                 // Resets the countdown first so the pounce cannot repeat on the next frame.
                 yield return Wait.ForRoutine(HoldPlayer());
+                continue;
             }
 
             // Attacking
@@ -480,6 +481,8 @@ public class EnemyFragment : EnemyStateMachine
                 damageDuration -= Game.DeltaTime;
                 yield return Wait.NextFrame;
             }
+
+            damage.Deactivate();
         }
 
         yield return Wait.ForSeconds(0.9f);
