@@ -54,6 +54,7 @@ public class EnemyJumper : EnemyStateMachine
                 yield break;
             }
 
+            spPos = Entity.GetPosition().ToVector2();
             Vector2 dPosition = playerSearch.GetPosition().ToVector2();
             // Sight starts at 130 and becomes 430 once _extraSight is set to 300 after a leap; the
             // raycast must hit nothing but this entity for the player to count as visible.
@@ -68,9 +69,10 @@ public class EnemyJumper : EnemyStateMachine
                 yield return Wait.ForSeconds(Game.Random.NextFloat(0.2f, 1f));
                 yield return Wait.ForRoutine(HopTowardsPlayer());
 
-                // Uses the position read when Idle started and the player position from before
-                // both hops, so the 220 check measures from the spawn point, not from where the
-                // enemy landed.
+                // Re-reads both positions after the hops, so the 220 check measures from where the
+                // enemy landed to where the player now stands.
+                spPos = Entity.GetPosition().ToVector2();
+                dPosition = playerSearch.GetPosition().ToVector2();
                 if (Calculator.DistanceCheck(spPos, dPosition, 220))
                 {
                     yield return this.GoTo(JumpOnPlayer);
@@ -91,9 +93,9 @@ public class EnemyJumper : EnemyStateMachine
 
         Vector2 spPos = Entity.GetPosition().ToVector2();
         Vector2 dPosition = playerSearch.GetPosition().ToVector2();
-        // If the player stands exactly on the enemy, the difference is zero and Normalize gives
-        // NaN components.
-        Vector2 direction = Vector2.Normalize(dPosition - spPos);
+        // If the player stands exactly on the enemy, the difference is zero and the direction is
+        // left as zero, since Normalize would give NaN components.
+        Vector2 direction = dPosition == spPos ? Vector2.Zero : Vector2.Normalize(dPosition - spPos);
         // Each hop covers at most 48 units; a player 30 units away gives a 30-unit hop that lands
         // on the player.
         Vector2 targetPosition = spPos + direction * Math.Min(48, Vector2.Distance(spPos, dPosition));

@@ -92,7 +92,7 @@ namespace Road.StateMachines.Enemies
             Vector2 origin = player.GetPosition().ToVector2();
             Vector2 position = Entity.GetPosition().ToVector2();
             
-            Vector2 direction = Vector2.Normalize(origin - position);
+            Vector2 direction = origin == position ? Vector2.Zero : Vector2.Normalize(origin - position);
             // Hops are 12 to 32 units long, clamped to the distance to the player, so a nearby
             // blob lands on the player and does not overshoot.
             Vector2 nextPoint = position + direction * Math.Min(Game.Random.NextFloat(12, 32), Vector2.Distance(position, origin));
