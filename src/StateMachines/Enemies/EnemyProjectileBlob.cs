@@ -68,6 +68,12 @@ namespace Road.StateMachines.Enemies
                     // Attack
                     Entity.PlaySpriteAnimation("attack", "idle");
 
+                    if (_projectile.TryAsset is PrefabAsset prefab)
+                    {
+                        Entity projectile = prefab.CreateAndFetch(World);
+                        projectile.SetGlobalPosition(Entity.GetPosition().ToVector2() + _attackOffset);
+                    }
+
                     // Skips a frame so the animation-complete message of an earlier animation is
                     // not taken as this one finishing.
                     yield return Wait.NextFrame;
