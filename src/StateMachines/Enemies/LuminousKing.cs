@@ -110,11 +110,10 @@ public class LuminousKing : StateMachine
 
             yield return Wait.ForMessage<TouchedGroundMessage>();
 
-            // The ground-hit area spawns at myPosition, the take-off point, not where the boss
-            // lands.
+            // The ground-hit area spawns where the boss lands.
             Game.Data.GetPrefab(HitGroundDamageArea)
                       .CreateAndFetch(World)
-                      .SetPosition(myPosition);
+                      .SetPosition(Entity.GetGlobalPosition());
 
             Entity.RemoveMoveTo();
 
