@@ -267,6 +267,15 @@ public class EnemyCrossRobot : EnemyStateMachine
         {
             yield return Wait.NextFrame;
             var target = AiServices.GetValidTarget(World, _target);
+            if (target is null)
+            {
+                if (_chasing)
+                {
+                    Entity.SendAnimationEventMessage("deaggro");
+                    _chasing = false;
+                }
+                yield return GoTo(Idle);
+            }
             if (target is not null)
             {
                 targetPosition = target.GetGlobalPosition().ToPoint();
