@@ -114,7 +114,7 @@ public class EnemyEyeNeverwayStateMachine : EnemyStateMachine
             {
                 yield return GoTo(Attack);
             }
-            else if (myPosition.DistanceCheck(targetPosition, SightDistance))
+            else if (!myPosition.DistanceCheck(targetPosition, SightDistance))
             {
                 yield return GoTo(Idle);
             }
