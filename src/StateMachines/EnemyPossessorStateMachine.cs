@@ -134,6 +134,8 @@ public class EnemyPossessorStateMachine : EnemyStateMachine
 
             yield return Wait.NextFrame;
         }
+
+        yield return GoTo(RunAway);
     }
     IEnumerator<Wait> Spawn()
     {
