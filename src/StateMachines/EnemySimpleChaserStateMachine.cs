@@ -222,6 +222,17 @@ public class EnemySimpleChaserStateMachine : EnemyStateMachine
                     // Give up chasing if too far
                 }
             }
+            else
+            {
+                if (_chasing)
+                {
+                    Entity.SendAnimationEventMessage("deaggro");
+                    _chasing = false;
+                }
+                Entity.RemovePathfind();
+                Entity.RemoveMoveTo();
+                yield return GoTo(Idle);
+            }
         }
     }
 
