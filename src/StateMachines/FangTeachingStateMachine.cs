@@ -221,7 +221,7 @@ public class FangTeachingStateMachine : CutsceneStateMachine
                         // both hit boxes to the actor's own position, and NormalizedWithSanity
                         // below handles the velocity.
                         offset = offset.Normalized();
-                        LookAtPlayer(player);
+                        LookAtPlayer(actor);
 
                         Vector2 spawnPosition = actor.GetGlobalPosition() + (offset * 16);
                         
