@@ -114,13 +114,15 @@ namespace Road.StateMachines
                         // Check if this is a custom action
                         if (_customActions.TryGetValue(selection, out var customTarget))
                         {
-                            // Remove the stale draw callback BEFORE sending the message so the
-                            // next state machine can install its own callback on this shared entity.
+                            // Remove the stale draw callback and state machine BEFORE sending the message so
+                            // the next state machine can install its own callback on this shared entity.
                             Entity.RemoveCustomDraw();
+                            Entity.RemoveStateMachine();
+                            SoundServices.Play(LibraryServices.GetUiSoundDatabase().DialogueSounds.MenuEnd);
                             // The message goes to the entity that owns the job options, not to
                             // this menu's entity.
                             customTarget.Target.SendMessage(customTarget.Message);
-                            _exit = true;
+                            yield return Wait.Stop;
                         }
                         else if (action == OptionAction.Exit)
                         {
@@ -129,12 +131,11 @@ namespace Road.StateMachines
                     }
                 }
 
-                // Every path out of the menu goes through here, so the draw callback and the state
+                // Every non-custom path out of the menu goes through here, so the draw callback and the state
                 // machine are always removed together and the closing sound plays once.
                 if (_exit)
                 {
-                    // On a custom action this second removal follows the one made before the
-                    // message was sent.
+                    // Removes the draw callback installed in Show.
                     Entity.RemoveCustomDraw();
                     Entity.RemoveStateMachine();
                     SoundEventId soundId = LibraryServices.GetUiSoundDatabase().DialogueSounds.MenuEnd;
