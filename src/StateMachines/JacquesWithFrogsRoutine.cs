@@ -51,9 +51,9 @@ public class JacquesWithFrogsRoutine : RoutineStateMachine
             AnimationOverloadProperties.Freeze |
             AnimationOverloadProperties.Interruptable);
 
-        // If the frog's name is already unlocked at entry the check stays off, so interaction is
-        // never re-enabled here; Skip re-enables it either way.
-        var checkForFrog = !save.HasUnlockedNpcName(NpcId.Frog);
+        // Interaction is re-enabled once the frog's name is unlocked, including when it already
+        // is at entry; Skip re-enables it either way.
+        var checkForFrog = true;
 
         while (true)
         {
