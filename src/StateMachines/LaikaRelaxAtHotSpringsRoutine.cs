@@ -66,7 +66,8 @@ public class LaikaRelaxAtHotSpringsRoutine : RoutineStateMachine
     }
 
     /// <summary>
-    /// Undoes every change made in the tub: position, facing, animation, reflection and clothing.
+    /// Undoes every change made in the tub: position, facing, animation, reflection, clipping and
+    /// clothing.
     /// </summary>
     protected override void Skip()
     {
@@ -76,6 +77,7 @@ public class LaikaRelaxAtHotSpringsRoutine : RoutineStateMachine
         laika.SetFacing(Direction.Right);
         laika.RemoveAnimationOverload();
         laika.RemoveOverrideReflection();
+        laika.RemoveSpriteClippingRect();
         laika.RemoveNpcClothing();
     }
 }
