@@ -237,6 +237,17 @@ public class MonsterHarmless : EnemyStateMachine
                     yield return GoTo(Idle);
                 }
             }
+            else
+            {
+                if (_chasing)
+                {
+                    Entity.SendAnimationEventMessage("deaggro");
+                    _chasing = false;
+                }
+                Entity.RemovePathfind();
+                Entity.RemoveMoveTo();
+                yield return GoTo(Idle);
+            }
         }
     }
 
