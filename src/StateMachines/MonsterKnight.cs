@@ -250,6 +250,10 @@ namespace Road.StateMachines
 						yield return GoTo(Idle);
 					}
 				}
+				else
+				{
+					yield return GoTo(Idle);
+				}
 
 				yield return Wait.NextFrame;
 			}
