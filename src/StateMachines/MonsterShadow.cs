@@ -191,6 +191,12 @@ namespace Road.StateMachines
 						timeUntilPath = Game.Now;
 					}
 				}
+				else
+				{
+					Entity.RemovePathfind();
+					Entity.RemoveMoveTo();
+					yield return GoTo(Idle);
+				}
 
 				yield return Wait.NextFrame;
 			}
