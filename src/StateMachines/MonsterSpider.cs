@@ -153,10 +153,10 @@ public class MonsterSpider : EnemyStateMachine
                 }
 
                 var otherRobot = entity.GetRobotSpider();
-                // Only equal sizes merge; a friend whose CanMergeTime is positive and already
+                // Only equal sizes merge; a friend whose CanMergeTime is positive and not yet
                 // passed is skipped, so a zero value still allows it.
                 if (otherRobot.Size != spider.Size || 
-                    (otherRobot.CanMergeTime > 0 && otherRobot.CanMergeTime < Game.Now))
+                    (otherRobot.CanMergeTime > 0 && otherRobot.CanMergeTime >= Game.Now))
                 {
                     continue;
                 }
@@ -264,6 +264,11 @@ public class MonsterSpider : EnemyStateMachine
                 {
                     yield return GoTo(Idle);
                 }
+            }
+            else
+            {
+                Entity.RemovePathfind();
+                yield return GoTo(Idle);
             }
         }
     }
