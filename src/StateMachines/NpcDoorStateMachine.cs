@@ -142,7 +142,7 @@ namespace Road.StateMachines
                     sprite = Entity.PlaySpriteAnimation("close", "closed");
 
                     // The door stays on the floor batch while the close plays, if it was put there
-                    // on open. It only returns to batch 0 on the off-screen path.
+                    // on open. It returns to batch 0 once the close has finished.
                     if (_setToFloorWhenOpened)
                     {
                         sprite = sprite?.SetBatch(1);
@@ -155,6 +155,11 @@ namespace Road.StateMachines
 
                     yield return Wait.NextFrame;
                     yield return Wait.ForMessage<AnimationCompleteMessage>(30); // Wait for a while...
+
+                    if (Entity.TryGetSprite() is { } closedSprite)
+                    {
+                        Entity.SetSprite(closedSprite.SetBatch(0));
+                    }
                 }
                 else
                 {
