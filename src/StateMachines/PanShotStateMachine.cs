@@ -60,6 +60,8 @@ public class PanShotStateMachine : StateMachine
 
         yield return Wait.ForSeconds(1);
 
+        camera.SetCameraFollow(false);
+
         Vector2 startPosition = camera.GetPosition().ToVector2();
         Vector2 target = CinematicServices.GetAnchorPosition(Entity, "end");
 
