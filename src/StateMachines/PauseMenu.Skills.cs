@@ -98,10 +98,10 @@ public partial class PauseMenu
         }
 
         // Resized when the element count, which is rows × 2, differs from the attribute count. The
-        // new row count is half of the old element count, not of the attribute count.
+        // new row count is half of the attribute count, rounded up.
         if (levels.Length != _previousHeights.Length)
         {
-            int newArraySize = Calculator.RoundToInt(_previousHeights.Length / 2f);
+            int newArraySize = (levels.Length + 1) / 2;
             _previousHeights = new float[newArraySize, 2];
         }
 
