@@ -105,7 +105,7 @@ public abstract class RoutineStateMachine : CutsceneStateMachine
         {
             // ForceReset is passed because situations stay on actors between frames, and each
             // start has to reinitialize them.
-            Entity? actor = FetchRequiredActor(id, properties.Clothes ?? Assets.ClothesKind.None, Services.NpcInitializeFlags.DoNotActivate | Services.NpcInitializeFlags.ForceReset);
+            Entity? actor = TryFetchRequiredActor(id, properties.Clothes ?? Assets.ClothesKind.None, Services.NpcInitializeFlags.DoNotActivate | Services.NpcInitializeFlags.ForceReset);
             if (actor == null)
             {
                 // A missing actor is reported and skipped, so one absent NPC does not stop the
