@@ -101,7 +101,6 @@ public class ServerSwordTerminal : CutsceneStateMachine
         // visit.
         if (_turnedOn)
         {
-            yield return Wait.ForMessage<InteractMessage>();
             yield return GoTo(InteractNormally);
         }
 
