@@ -32,6 +32,7 @@ public class LampFire : SkillStateMachine
 {
     public AssetRef<PrefabAsset> FirePrefab = default!;
 
+    [JsonInclude]
     Vector2 _speed;
 
     public LampFire()
