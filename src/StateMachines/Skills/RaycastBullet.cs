@@ -211,7 +211,7 @@ namespace Road.StateMachines.Skills
 
                 closest = target;
                 closestLength = currentDistance;
-                closestHit = new PhysicsServices.RaycastHit(target, raycastResult.Point);
+                closestHit = new PhysicsServices.RaycastHit(target, raycastResult.Entity?.EntityId == target.EntityId ? raycastResult.Point : position);
             }
         }
 
