@@ -118,8 +118,7 @@ namespace Road.StateMachines.Skills
             // we should reconnect to interrupt animation.
             if (tile is not null && !BuildServices.DestroyCollidingEntitiesWithShovel(World, tile))
             {
-                if (alpha.HasValue)
-                    tile.SetFadeTransition(1, 0, alpha.Value.Alpha);
+                tile.SetFadeTransition(1, 0, alpha.HasValue ? alpha.Value.Alpha : 1);
 
                 if (candidate is not null)
                     player.SetPlantTileCandidate(candidate.Value);
