@@ -137,7 +137,7 @@ namespace Road.StateMachines.Skills
                 attack.SetDamageDealer(new DamageDealerComponent(new Core.DamageInfo(damage, 0f, 0f), 2, RemoveStyle.None));
 
                 // Play specific animation if they are doing the second atack.
-                if (SaveServices.GetOrCreateSave().SwordCooldown.ComboIndex != 0)
+                if (info.GetFloat(SkillInfoId.Count) > 1 && SaveServices.GetOrCreateSave().SwordCooldown.ComboIndex == 0)
                 {
                     attack.PlaySpriteAnimation("attack_back");
                 }
