@@ -44,6 +44,18 @@ public class FarmTests
     }
 
     [Fact]
+    public void WateringWhileFacingADiagonalEndsTheCastAndFreesThePlayer()
+    {
+        // Take the watering can, equip it, face down-right (the can waters only the four straight facings) and use it.
+        Play.Run(Play.NewGame + "hold S 66\nwait 10\ndown G\nwait 10\nhold W 30\nup G\nwait 30\n" +
+            "down S\ndown D\nwait 3\nup S\nup D\nwait 5\nF\nwait 240\n");
+
+        Entity player = Game.Instance.ActiveScene!.World!.GetUniqueEntityPlayer();
+        Assert.False(player.HasDisableAgent());
+        Assert.False(player.HasAnimationOverload());
+    }
+
+    [Fact]
     public void CastingAndHookingBeforeTheBiteIsTooSoon()
     {
         // Walk down to the fishing spot, cast (Interact) and hook at once (Submit), long before any bite.

@@ -92,6 +92,7 @@ public class WateringCan : StateMachine
         if (!_particleChild.TryGetValue(direction, out string? value))
         {
             GameLogger.Error("Didn't find child direction for watering can");
+            RevertState();
             Entity.Destroy();
             yield break;
         }
@@ -101,6 +102,7 @@ public class WateringCan : StateMachine
 
         if (particle is null || player.IsDestroyed || player.HasStopSelectedSkillOf(StopSelectedFlags.Interact))
         {
+            RevertState();
             Entity.Destroy();
             yield break;
         }
