@@ -132,6 +132,10 @@ public class EnemyBomber : StateMachine
                     yield return GoTo(Attack);
                 }
             }
+            else if (targetEntity is null)
+            {
+                yield return GoTo(Idle);
+            }
 
             yield return Wait.NextFrame;
         }

@@ -246,9 +246,12 @@ public class Smasher : StateMachine
 
                 yield return Wait.NextFrame;
             }
+            else
+            {
+                // A missing or inactive target sends Chase back to Idle to search again.
+                yield return GoTo(Idle);
+            }
 
-            // A missing or inactive target keeps Chase waiting forever; it never returns to Idle
-            // on its own.
             yield return Wait.NextFrame;
         }
     }
