@@ -56,9 +56,9 @@ public class SpawnerOnDayTimeStateMachine : StateMachine
             var spawner = Entity.GetSpawnerOnDayTime();
             float currentTime = save.Time.Total;
 
-            // Strictly greater, so "full" only shows once the count exceeds the maximum;
+            // Greater or equal, so "full" shows once the count reaches the maximum;
             // SpawnEnemy stops scheduling when it reaches it.
-            if (tracked.Children.Length > spawner.MaximumSpawn)
+            if (tracked.Children.Length >= spawner.MaximumSpawn)
             {
                 EntityServices.PlaySpriteAnimationNext(Entity, "full");
                 continue;
