@@ -110,7 +110,7 @@ public class TakeABreakTable : StateMachine
 
     /// <summary>
     /// Resets the highlight, arrow and disable flag, then shows a warning for why the table is
-    /// unavailable. Days are checked first, then night outside the allowed time, then the "too
+    /// unavailable. Days are checked first, then night or Never outside the allowed time, then the "too
     /// soon" case.
     /// </summary>
     private IEnumerator<Wait> Idle()
@@ -132,7 +132,7 @@ public class TakeABreakTable : StateMachine
             {
                 Entity.SetInteractOnButtonPress(0, _localizedInteractionName, highlightOnRange: true, new (ui.UiStrings.TextUnavailable, ui.NotAllowed.Guid));
             }
-            else if (!save.Time.HasFlag(_availableTime) && save.Time.Slot == TimeSlot.Night)
+            else if (!save.Time.HasFlag(_availableTime) && (save.Time.Slot == TimeSlot.Night || save.Time.Slot == TimeSlot.Never))
             {
                 var warningText = save.Time.Slot == TimeSlot.Never?
                      ui.UiStrings.TextOnCursed : ui.UiStrings.TextOnTooLate;
