@@ -158,6 +158,12 @@ public class Television : StateMachine
         }
         _skipToNextLine = false;
 
+        // Finished all lines: turned off only now, so a press during the last balloon still skips it.
+        if (!HasLines)
+        {
+            Stop();
+        }
+
         Entity.SendAnimationEventMessage("off");
         Entity.RemoveFloatingBalloon();
 
