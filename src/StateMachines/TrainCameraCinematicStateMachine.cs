@@ -296,9 +296,9 @@ public class TrainCameraCinematicStateMachine : CutsceneStateMachine
 
         Murder.Services.SoundServices.Stop(SoundLayer.Music, true);
         Murder.Services.SoundServices.Stop(SoundLayer.Ambience, true);
-        // The entrance is tracked against NextWorld, while the transition and save below use
-        // PreviousWorld; these are two different world ids and are kept as they stand.
-        SaveServices.TrackNextWorldEntrance(WorldServices.Guid(World), SaveServices.CITY_WORLD, NextWorld, SaveServices.TRAIN_WORLD);
+        // The entrance is tracked against PreviousWorld, the same world the transition and save
+        // below use.
+        SaveServices.TrackNextWorldEntrance(WorldServices.Guid(World), SaveServices.CITY_WORLD, PreviousWorld, SaveServices.TRAIN_WORLD);
         SaveServices.PersistWorld(World);
         SaveServices.TrackNextWorldAndSave(PreviousWorld, false);
         Game.Instance.QueueWorldTransition(PreviousWorld);
