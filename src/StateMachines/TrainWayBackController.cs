@@ -99,6 +99,7 @@ namespace Road.StateMachines
             }
             
             yield return Wait.ForMessage<InteractMessage>();
+            yield return GoTo(WaitToArrive);
         }
 
         public IEnumerator<Wait> Arrive()
