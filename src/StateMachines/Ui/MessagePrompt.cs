@@ -412,10 +412,10 @@ public class MessagePrompt : StateMachine
 
 			    for (int i = 0; i < MessageInfo.UnlockedBuffs.Length; ++i)
 			    {
-				    // Each buff row adds 28 px while it loops. Later rows therefore use the grown
-				    // height in their own positions, so they shift by half of each increment.
+				    // Each buff row adds 28 px while it loops. Positions subtract the rows already
+				    // added, so every row is placed from the height before the loop.
 				    BuffAsset buff = Game.Data.GetAsset<BuffAsset>(MessageInfo.UnlockedBuffs[i]);
-				    Vector2 itemPosition = itemOffset + screenCenter.Point() + new Point(65 - width / 2f, 57 + i * 21 - height / 2);
+				    Vector2 itemPosition = itemOffset + screenCenter.Point() + new Point(65 - width / 2f, 57 + i * 21 - (height - i * 28) / 2);
 				    Portrait portrait = buff.BuffIcon;
 				    RenderServices.DrawSprite(render.UiBatch, portrait.Sprite, itemPosition + new Vector2(3, 0), new DrawInfo(0.6f), new AnimationInfo(portrait.AnimationId));
 				    RenderServices.Draw9Slice(render.UiBatch, skin.Box.Item, new Rectangle(itemPosition.X - 10, itemPosition.Y - 10, 24, 20), new DrawInfo(0.65f));
