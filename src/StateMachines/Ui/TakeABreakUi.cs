@@ -172,6 +172,10 @@ public partial class TakeABreakUi : StateMachine
             {
                 // Save effects with Confirm button, but show prompt AFTER it 
                 bool fadeToNextSlot = false;
+                if (Game.Data.TryGetAsset<BreakActivityAsset>(_activity) is BreakActivityAsset confirmedActivity)
+                {
+                    _save = !confirmedActivity.Flags.HasFlag(BreakActivityFlags.SkipShowTimeAdvanced) || confirmedActivity.Flags.HasFlag(BreakActivityFlags.AlwaysSaveImmediately);
+                }
                 if (World.TryGetEntity(_activityEntityId) is Entity activityEntity &&
                     activityEntity.TryGetBreakActivityId() is BreakActivityIdComponent act &&
                     LibraryServices.IsSpecificBreakActivity(activityEntity, BreakActivityLocationId.Porch))
@@ -659,8 +663,7 @@ public partial class TakeABreakUi : StateMachine
             return;
         }
 
-        // A removed buff's modifier is added, the same as an added buff's. This assumes the
-        // display sets hold modifiers whose sign already reflects the change.
+        // An added buff's modifier is added, and a removed buff's modifier is subtracted.
         float maxStamina = save.MaxStaminaWithModifiers;
 
         foreach (var buff in _buffsAddedToDisplay)
@@ -674,7 +677,7 @@ public partial class TakeABreakUi : StateMachine
         {
             if (Game.Data.TryGetAsset<BuffAsset>(buff) is BuffAsset buffAsset)
             {
-                maxStamina += buffAsset.Modifier.GetMaxStaminaModifier();
+                maxStamina -= buffAsset.Modifier.GetMaxStaminaModifier();
             }
         }
 
@@ -731,7 +734,7 @@ public partial class TakeABreakUi : StateMachine
         {
             if (Game.Data.TryGetAsset<BuffAsset>(buff) is BuffAsset buffAsset)
             {
-                maxHealth += buffAsset.Modifier.GetMaxHealthModifier();
+                maxHealth -= buffAsset.Modifier.GetMaxHealthModifier();
             }
         }
 
