@@ -78,7 +78,8 @@ namespace Road.StateMachines
 
             yield return Wait.ForSecondsRealtime(0.25f);
 
-            yield return Wait.ForRoutine(Talk(WakeupDialogue));
+            var save = SaveServices.GetOrCreateSave();
+            yield return Wait.ForRoutine(Talk(save.GameplayBlackboard.ShouldWakeUp ? WakeupDialogue : AfterNapDialogue));
 
 
         }
