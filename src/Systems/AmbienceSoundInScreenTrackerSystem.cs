@@ -37,14 +37,19 @@ namespace Road.Systems
             foreach (var entity in entities)
             {
                 AmbienceSoundInScreenType key = entity.GetAmbienceSoundInScreen().Type;
-                // Creatures with alpha exactly 0 count as hidden and start no sound.
-                if (entity.TryGetAlpha() is { Alpha: 0 })
+                // Creatures off camera, or with alpha exactly 0, count as hidden and start no sound.
+                if (!entity.HasInCamera() || entity.TryGetAlpha() is { Alpha: 0 })
+                {
+                    continue;
+                }
+
+                if (!_currentlyPlaying.Add(key))
                 {
                     continue;
                 }
             
                 SoundDatabaseAsset soundDatabase = LibraryServices.GetSoundDatabase();
-                // The key is not added to the playing set here, so the next Update may call Play
+                // The key is added to the playing set here, so the next Update does not call Play
                 // for it again.
                 SoundServices.Play(soundDatabase.MonstersAmbientSounds[key], SoundLayer.Ambience, SoundProperties.Persist);
             }
