@@ -28,10 +28,10 @@ public class BroadcastExplosionSystem : IReactiveSystem
             Vector2 position = e.GetGlobalPosition();
             var broadcast = e.GetBroadcastImminentExplosion();
             int source = e.EntityId;
-            // The quadtree query box is a square of side Range centred on the source, as a broad
-            // first pass. For example, Range 40 at (100,100) gives a box from (80,80) to
-            // (120,120).
-            var area = new Rectangle(position - new Vector2(broadcast.Range) / 2, new Vector2(broadcast.Range));
+            // The quadtree query box is a square of side twice Range centred on the source, as a broad
+            // first pass. For example, Range 40 at (100,100) gives a box from (60,60) to
+            // (140,140).
+            var area = new Rectangle(position - new Vector2(broadcast.Range), new Vector2(broadcast.Range * 2));
             var sqrRange = broadcast.Range * broadcast.Range;
 
             cache.Clear();
