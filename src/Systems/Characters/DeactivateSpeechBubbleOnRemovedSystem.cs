@@ -40,9 +40,9 @@ class DeactivateSpeechBubbleOnRemovedSystem : IReactiveSystem
         {
             if (e.HasWaitingForQuest())
             {
-                // This returns from the whole method rather than skipping one entity, so the
-                // entities after a waiting one are not deactivated.
-                return;
+                // This skips only this entity, so the entities after a waiting one are still
+                // deactivated.
+                continue;
             }
             
             DeactivateSpeechBubbleOnWorldAddedSystem.Deactivate(e);
