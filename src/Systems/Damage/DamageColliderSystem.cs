@@ -40,9 +40,9 @@ public class DamageColliderSystem : IFixedUpdateSystem, IMessagerSystem
                 duration = dealer.Duration;
             }
 
-            // Dealers with Duration 1 or less are never decremented here, so they are removed only
-            // after a hit sets the count to 1 and a later tick takes it to 0.
-            if (dealer.Duration > 1 && duration >= 1)
+            // Dealers with Duration 1 are decremented only once a hit has set the count, so they
+            // are removed only after a hit sets the count to 1 and a later tick takes it to 0.
+            if (duration >= 1 && (dealer.Duration > 1 || dealer.CurrentDuration >= 1))
             {
                 duration--;
                 e.SetDamageDealer(dealer with { CurrentDuration = duration });
