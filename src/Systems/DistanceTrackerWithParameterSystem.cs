@@ -53,7 +53,7 @@ namespace Road.Systems
                 // Full volume at MinRange or closer, silent at MaxRange or farther. For example,
                 // min 10, max 50 and distance 30 give a percentage of 0.5 and an ease input of
                 // 0.5.
-                float sample = Ease.Evaluate(1 - MathF.Min(1, percentage), params_.EaseKind);
+                float sample = Ease.Evaluate(1 - Math.Clamp(percentage, 0f, 1f), params_.EaseKind);
                 if (params_.Flags.HasFlag(TrackDistanceFlags.Mirror))
                 {
                     sample = 1 - sample;
