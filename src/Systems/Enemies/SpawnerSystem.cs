@@ -57,17 +57,16 @@ class SpawnerSystem : IStartupSystem, IUpdateSystem
             }
 
             // If we've reached maximum spawn, don't spawn any new enemies
-            if (trackingEntity.Children.Length > spawner.MaximumSpawn)
+            if (trackingEntity.Children.Length >= spawner.MaximumSpawn)
             {
-                // The check uses strict greater-than, so a spawner holding exactly MaximumSpawn
-                // children does not take this branch. SpawnEnemy stops that case by calling
-                // StopSpawn instead.
+                // A spawner holding MaximumSpawn children or more takes this branch, so it is not
+                // re-armed below while it is full.
                 entity.PlaySpriteAnimationNext("full");
                 continue;
             }
 
             // A negative NextSpawn means the spawner has been stopped. Once children die and the
-            // count falls back to the limit or below, it is re-armed here.
+            // count falls below the limit, it is re-armed here.
             if (spawner.NextSpawn < 0)
             {
                 entity.SetSpawner(spawner.Spawn());
