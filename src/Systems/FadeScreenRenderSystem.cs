@@ -167,12 +167,12 @@ public class FadeScreenRenderSystem : IReactiveSystem, IMurderRenderSystem<RoadR
                     percentage = 0;
                     if (fade.BufferFrames == 1)
                     {
-                        // On the last buffer frame the start time is moved forward by now, so the
+                        // On the last buffer frame the start time is set to now, so the
                         // fade-out begins from 0 instead of jumping ahead.
                         e.SetFadeScreen(fade with
                         {
                             BufferFrames = 0,
-                            StartedTime = fade.StartedTime + Game.NowUnscaled,
+                            StartedTime = Game.NowUnscaled,
                         });
                     }
                     else
@@ -221,7 +221,7 @@ public class FadeScreenRenderSystem : IReactiveSystem, IMurderRenderSystem<RoadR
                         e.SetFadeScreen(fade with
                         {
                             BufferFrames = 0,
-                            StartedTime = fade.StartedTime + Game.NowUnscaled,
+                            StartedTime = Game.NowUnscaled,
                         });
                     }
                     else
@@ -285,7 +285,7 @@ public class FadeScreenRenderSystem : IReactiveSystem, IMurderRenderSystem<RoadR
                         e.SetFadeScreen(fade with
                         {
                             BufferFrames = 0,
-                            StartedTime = fade.StartedTime + Game.NowUnscaled,
+                            StartedTime = Game.NowUnscaled,
                         });
                     }
                     else
@@ -329,6 +329,7 @@ public class FadeScreenRenderSystem : IReactiveSystem, IMurderRenderSystem<RoadR
         }
         else
         {
+            Game.GraphicsDevice.SetRenderTarget(null);
             RenderServices.DrawRectangle(render.UiBatch, new Rectangle(0, 0, render.Camera.Width, render.Camera.Height), fade.Color, fade.Sorting);
             RenderServices.DrawRectangle(render.PaletteMaskBatch, new Rectangle(
                 render.Camera.Position.X, render.Camera.Position.Y, render.Camera.Width, render.Camera.Height),
