@@ -15,7 +15,7 @@ namespace Road.Systems;
 [DoNotPause]
 [Watch(typeof(FadeWhenInAreaComponent), typeof(PlayerInsideComponent))]
 [Filter(typeof(FadeWhenInAreaComponent))]
-[Filter(ContextAccessorFilter.AnyOf, typeof(OnlyApplyToTargetComponent))]
+[Filter(ContextAccessorFilter.NoneOf, typeof(OnlyApplyToTargetComponent))]
 internal class FadeWhenInAreaSystem : IReactiveSystem
 {
     public void OnAdded(World world, ImmutableArray<Entity> entities)
