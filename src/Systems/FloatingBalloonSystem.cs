@@ -22,7 +22,7 @@ namespace Road.Systems;
 
 /// <summary>
 /// Balloons reveal text letter by letter, hold for a duration based on text length, then shrink and
-/// fade before the entity is destroyed.
+/// fade before the balloon is taken off its entity, or its own entity is destroyed.
 /// </summary>
 [Filter(typeof(FloatingBalloonComponent))]
 public class FloatingBalloonSystem : IMurderRenderSystem
@@ -59,9 +59,18 @@ public class FloatingBalloonSystem : IMurderRenderSystem
                 // the close.
                 delta = Game.Now - (balloonComponent.Start + time);
                 timeRatio = 1 - Calculator.ClampTime(delta, .3f);
-                if (timeRatio > 1)
+                if (timeRatio <= 0)
                 {
-                    e.Destroy();
+                    // A balloon on its own entity goes with it; one shown over a television or an
+                    // npc that talks is only taken off it.
+                    if (e.HasSprite() || e.HasAgentSprite())
+                    {
+                        e.RemoveFloatingBalloon();
+                    }
+                    else
+                    {
+                        e.Destroy();
+                    }
                     continue;
                 }
                 timeAlphaRatio = 1 - Calculator.ClampTime(delta - .1f, .1f);
