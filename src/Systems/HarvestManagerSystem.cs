@@ -235,7 +235,7 @@ public class HarvestManagerSystem : IStartupSystem, IMessagerSystem
         var solid = HarvestInteraction.FindSolidEntity(entity);
         if (solid is not null)
         {
-            if (state is HarvestState.NonInitialized or HarvestState.Full or HarvestState.Hidden)
+            if (state is HarvestState.NonInitialized or HarvestState.Full)
             {
                 // Solids are only switched back on when the flag says they were turned off on
                 // empty.
@@ -245,7 +245,10 @@ public class HarvestManagerSystem : IStartupSystem, IMessagerSystem
                     solid.SetAffectBuildings(AffectBuildingsMode.Block);
                 }
             }
-            else
+            // A hidden harvestable must stay active to be checked again, so when it is hidden only a
+            // separate "Solid" child is switched off, never its root.
+            else if (state is not HarvestState.Hidden || (flags.HasFlag(HarvestFlags.DisableSolidOnEmpty) &&
+                solid.EntityId != EntityServices.FindRootEntity(entity).EntityId))
             {
                 solid.Deactivate();
             }
