@@ -55,7 +55,7 @@ public class HudExperienceSystem : IMurderRenderSystem, IStartupSystem, IMessage
         if (context.World.TryGetUniqueCinematicBorder() is not null)
         {
             // no UI in the middle of a cutscene
-            if (_borderPopped != -1)
+            if (_borderPopped == -1)
             {
                 _borderPopped = Game.NowUnscaled;
                 if (_startTime - _borderPopped < 0.5f)
