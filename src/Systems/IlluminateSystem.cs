@@ -78,6 +78,15 @@ class IlluminateSystem : IMessagerSystem
                 var other = world.TryGetEntity(otherId);
                 if (other is not null && other.IsActive && other.HasIlluminate())
                 {
+                    if (illuminated?.Without(entity.EntityId) is IlluminatedComponent kept)
+                    {
+                        source.SetIlluminated(kept);
+                    }
+                    else
+                    {
+                        source.SetIlluminated(otherId);
+                    }
+
                     return;
                 }
             }
