@@ -28,9 +28,9 @@ internal class InteractOnCollisionWithWeightSystem: IFixedUpdateSystem
 
             if (e.TryGetCollisionCache() is not CollisionCacheComponent collisionCache)
             {
-                // This returns instead of continuing, so one entity without a collision cache
-                // stops every later entity from being processed this tick.
-                return;
+                // An entity without a collision cache is skipped; later entities are still
+                // processed this tick.
+                continue;
             }
             CollisionCacheComponent cache = collisionCache;
 
