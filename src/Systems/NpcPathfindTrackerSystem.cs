@@ -53,7 +53,7 @@ public class NpcPathfindOnLoadSystem : IStartupSystem
             // gives delta 0.5.
             float delta = (npcMoveTracker.StartedAt > Game.Now ? npcMoveTracker.Duration : Game.Now - npcMoveTracker.StartedAt) / npcMoveTracker.Duration;
 
-            if (delta == 1)
+            if (delta >= 1)
             {
                 e.SetGlobalPosition(e.GetNpcMoveTracker().Goal);
                 e.StopMoving();
