@@ -261,7 +261,7 @@ internal class OnEnterOnExitInteractionSystem : IMessagerSystem
         }
 
         // If has an Id, check if matches the any flags
-        if (supportedKind.HasFlag(OnEnterOnExitKind.FirstNpc | OnEnterOnExitKind.AnyNpc) && !entity.HasNpcId())
+        if ((supportedKind.HasFlag(OnEnterOnExitKind.FirstNpc) || supportedKind.HasFlag(OnEnterOnExitKind.AnyNpc)) && !entity.HasNpcId())
         {
             return false;
         }
