@@ -40,7 +40,7 @@ public class OrbEffectSystem : IUpdateSystem
             var c = seenEntity.GetIsOrbingAround();
             // Phase spacing depends on index and count, so adding or removing an orb shifts all
             // the others.
-            float finalSeparation = MathF.PI * i / (orbCount) * 10f;
+            float finalSeparation = 2f * MathF.PI * i / (orbCount);
 
             float x = c.Radius * MathF.Cos(Game.Now * c.Speed + finalSeparation);
             float y = c.Radius * MathF.Sin(Game.Now * c.Speed + finalSeparation);
