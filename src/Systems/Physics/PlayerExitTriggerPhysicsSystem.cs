@@ -32,9 +32,9 @@ public class PlayerExitTriggerPhysicsSystem : IExitSystem
                 var current = context.World.TryGetEntity(entityId);
                 if (current is null)
                 {
-                    // Stops at the first missing entity, so later ones in the cache get no Exit
+                    // Skips a missing entity, so later ones in the cache still get Exit
                     // messages.
-                    return;
+                    continue;
                 }
                 playerEntity.SendOnCollisionMessage(entityId, CollisionDirection.Exit);
                 current.SendOnCollisionMessage(playerEntity.EntityId, CollisionDirection.Exit);
