@@ -109,7 +109,7 @@ class PlayerFastTransitionSystem : IMessagerSystem
         Vector2 playerNextPosition;
 
         // From Which position should we spawn at?
-        if (CinematicServices.TryGetAnchorPositionFromCutscene(transitionDestinationEntity, world, "End") is Vector2 destination)
+        if (CinematicServices.TryGetAnchorPositionFromCutscene(transitionDestinationEntity, nextWorld, "End") is Vector2 destination)
         {
             // From the label set above!
             playerNextPosition = destination;
