@@ -56,7 +56,12 @@ namespace Road.Systems
                 {
                     foreach (var enemy in enemies)
                     {
-                        StoryServices.StartedCombatForPlayer(enemy.GetIsEnemy().Threat);
+                        if (!enemy.HasComponent<InCameraComponent>() && !enemy.HasComponent<ForceAlwaysCombatComponent>())
+                        {
+                            continue;
+                        }
+
+                        StoryServices.StartedCombatForPlayer(enemy.TryGetIsEnemy()?.Threat ?? default);
                     }
                 }
 
