@@ -84,7 +84,7 @@ namespace Road.Systems
                     if (distanceSquared == 0)
                     {
                         // Entities on the same spot get pushed in an arbitrary direction.
-                        distance = Vector2.One.Rotate(MathF.PI * 2 * ((index - index % 2) / _cachedEntities.Count));
+                        distance = Vector2.One.Rotate(MathF.PI * 2 * (index / (float)_cachedEntities.Count));
                         distanceSquared = 1;
                     }
 
