@@ -26,9 +26,9 @@ public class TriggerAfterDaysSystem : IStartupSystem, IFixedUpdateSystem
     {
         int currentDay = SaveServices.TryGetSave()?.Time.Day ?? 1;
 
-        // Because the comparison is >=, this runs every tick while the day is unchanged. Repeat
-        // firing is prevented only by ShouldTrigger.
-        if (currentDay >= _lastDayChecked)
+        // Because the comparison is >, this runs only once the day has advanced past the last
+        // checked day.
+        if (currentDay > _lastDayChecked)
         {
             CheckAllEntities(context, currentDay);
         }
