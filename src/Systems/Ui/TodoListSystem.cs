@@ -87,10 +87,10 @@ namespace Road.Systems.Ui
                 {
                     progress = Ease.BackOut(Calculator.ClampTime(Game.NowUnscaled - showing.Value.Time, USING_SHOW_TIME));
                 }
-                // Once progress hits zero the component is removed, so on the next frame the list
-                // is no longer drawn; at the start of Unfolded this also catches the first frame,
-                // where progress may be 0.
-                if (progress == 0)
+                // Once Folding progress hits zero the component is removed, so on the next frame the
+                // list is no longer drawn; an Unfolded request starting at progress 0 is kept so it
+                // can slide in.
+                if (progress == 0 && showing.Value.Style == ShowTodoComponent.FoldStyle.Folded)
                 {
                     onlyTodo.RemoveShowTodo();
                 }
