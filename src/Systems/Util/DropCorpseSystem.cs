@@ -25,7 +25,7 @@ namespace Road.Systems.Util;
 /// Reacts when HasCorpseComponent is removed, which is the point a corpse is dropped.
 /// </summary>
 [Watch(typeof(HasCorpseComponent))]
-[Filter(ContextAccessorFilter.AnyOf, typeof(BlockCorpseComponent), typeof(PlayerComponent))]
+[Filter(ContextAccessorFilter.NoneOf, typeof(BlockCorpseComponent), typeof(PlayerComponent))]
 public class DropCorpseSystem : IReactiveSystem
 {
     public void OnAdded(World world, ImmutableArray<Entity> entities) { }
