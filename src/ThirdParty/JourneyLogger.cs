@@ -99,7 +99,7 @@ public class JourneyLogger
     }
 
     /// <summary>
-    /// Entries always go to the last list element, not to the slot at _index.
+    /// Entries go to the slot of the most recent Enter, which is _index once it has wrapped.
     /// </summary>
     private void Record(WorldJourneyEntryLogger journey)
     {
@@ -109,7 +109,7 @@ public class JourneyLogger
             return;
         }
 
-        int lastVisit = _visits.Count - 1;
+        int lastVisit = _index >= _visits.Count ? _visits.Count - 1 : _index;
         _visits[lastVisit].Log(journey);
     }
 }
