@@ -883,8 +883,8 @@ public partial class RoadSaveData : SaveData
     /// <summary>
     /// This returns false and a null set when the world has nothing scheduled for destruction.
     /// </summary>
-    public bool TryGetEntitiesToDestroyOnSave(Guid worldGuid, [NotNullWhen(true)] out HashSet<Guid>? gold)
+    public bool TryGetEntitiesToDestroyOnSave(Guid worldGuid, [NotNullWhen(true)] out HashSet<Guid>? entities)
     {
-        return _entitiesOnWorldToDestroy.TryGetValue(worldGuid, out gold);
+        return _entitiesOnWorldToDestroy.TryGetValue(worldGuid, out entities);
     }
 }
