@@ -14,7 +14,6 @@ public readonly struct AdvanceTimeUiShowingComponent : IComponent
 
     public AdvanceTimeUiShowingComponent(int count)
     {
-        var temp = count;
-        Count = temp;
+        Count = count;
     }
 }

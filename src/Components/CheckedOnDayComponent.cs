@@ -19,7 +19,6 @@ public readonly struct CheckedOnDayComponent : IComponent
 
     public CheckedOnDayComponent(int day)
     {
-        var temp = day;
-        Day = temp;
+        Day = day;
     }
 }

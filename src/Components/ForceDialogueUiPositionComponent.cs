@@ -22,11 +22,8 @@ public readonly struct ForceDialogueUiPositionComponent:IComponent
 
     public ForceDialogueUiPositionComponent(float dialogueUi, float portraitY, float offset)
     {
-        var dialogueUiTemp = dialogueUi;
-        var comicY = portraitY;
-        var deltaY = offset;
-        DialogueY = dialogueUiTemp;
-        PortraitY = comicY;
-        Offset = deltaY;
+        DialogueY = dialogueUi;
+        PortraitY = portraitY;
+        Offset = offset;
     }
 }

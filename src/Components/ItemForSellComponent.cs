@@ -38,8 +38,7 @@ public readonly struct ItemForSellShopSlotComponent : IComponent
 
     public ItemForSellShopSlotComponent(int slot)
     {
-        var temp = slot;
-        Slot = temp;
+        Slot = slot;
     }
 }
 

@@ -14,8 +14,7 @@ public readonly struct NpcPetIdComponent : IComponent
 
     public NpcPetIdComponent(NpcId owner)
     {
-        var temp = owner;
-        Owner = temp;
+        Owner = owner;
     }
 }
 /// <summary>

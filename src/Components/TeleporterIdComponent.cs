@@ -16,7 +16,6 @@ public readonly struct TeleporterIdComponent : IComponent
 
     public TeleporterIdComponent(MapPlaces place)
     {
-        var temp = place;
-        Place = temp;
+        Place = place;
     }
 }

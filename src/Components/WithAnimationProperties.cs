@@ -53,9 +53,7 @@ public readonly struct LoadWithAnimationComponent : IComponent
 
     public LoadWithAnimationComponent(ImmutableArray<string> progress, bool applyOnChildren)
     {
-        var temp = progress;
-        var applyOnChildrenTemp = applyOnChildren;
-        Progress = temp;
-        ApplyOnChildren = applyOnChildrenTemp;
+        Progress = progress;
+        ApplyOnChildren = applyOnChildren;
     }
 }

@@ -20,10 +20,8 @@ public readonly struct ExperienceInfo
     /// </summary>
     public ExperienceInfo(Guid trace, int amount)
     {
-        Guid newTrace = trace;
-        int newAmount = amount;
-        Trace = newTrace;
-        Amount = newAmount;
+        Trace = trace;
+        Amount = amount;
     }
 
     /// <summary>

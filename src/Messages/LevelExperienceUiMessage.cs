@@ -19,17 +19,10 @@ public readonly struct LevelExperienceUiMessage : IMessage
     public readonly int XpEarned = 0;
     public readonly bool LeveledUp = false;
 
-    /// <summary>
-    /// The locals only forward the arguments unchanged.
-    /// </summary>
     public LevelExperienceUiMessage(Guid guid, int totalExperience, bool leveledUp)
     {
-        var attribute = guid;
-        var xpEarned = totalExperience;
-        var raiseLevel = leveledUp;
-
-        Attribute = attribute;
-        XpEarned = xpEarned;
-        LeveledUp = raiseLevel;
+        Attribute = guid;
+        XpEarned = totalExperience;
+        LeveledUp = leveledUp;
     }
 }
