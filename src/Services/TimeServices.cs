@@ -251,8 +251,8 @@ public static class TimeServices
     /// </summary>
     public static int ToDayOfMonth(int day)
     {
-        int calcDay = Calculator.FloorToInt(day % 21);
-        return calcDay == 0 ? 21 : calcDay;
+        int calcDay = Calculator.FloorToInt(day % DaysPerMonth);
+        return calcDay == 0 ? DaysPerMonth : calcDay;
     }
 
     /// <summary>
