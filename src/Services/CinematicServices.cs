@@ -420,8 +420,8 @@ public struct PauseSounds : IDisposable
         SoundServices.Pause(SoundLayer.World);
         SoundServices.Pause(SoundLayer.UI);
 
-        var shouldn = _world.TryGetUniqueEntityMuteAllEvents();
-        if (shouldn == null)
+        var muteEntity = _world.TryGetUniqueEntityMuteAllEvents();
+        if (muteEntity == null)
         {
             world.AddEntity(new MuteAllEventsComponent());
         }
@@ -439,10 +439,10 @@ public struct PauseSounds : IDisposable
         SoundServices.Resume(SoundLayer.World);
         SoundServices.Resume(SoundLayer.UI);
 
-        var shouldn = _world.TryGetUniqueEntityMuteAllEvents();
-        if (shouldn != null)
+        var muteEntity = _world.TryGetUniqueEntityMuteAllEvents();
+        if (muteEntity != null)
         {
-            shouldn.Destroy();
+            muteEntity.Destroy();
         }
     }
 }

@@ -56,9 +56,9 @@ public class AdvanceEndOfDayWithFadeOutStateMachine : StateMachine
         }
 
         // The summary counts as finished once the entity no longer has a state machine.
-        Entity save1 = World.AddEntity(new StateMachineComponent<EndOfDaySummary>());
+        Entity summary = World.AddEntity(new StateMachineComponent<EndOfDaySummary>());
 
-        while (save1.HasStateMachine())
+        while (summary.HasStateMachine())
         {
             yield return Wait.NextFrame;
         }

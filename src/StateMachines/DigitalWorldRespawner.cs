@@ -63,8 +63,8 @@ public class DigitalWorldRespawner : CutsceneStateMachine
             SaveServices.SetSoundValue("MusicArrangement", 4);
 
             // The tracker may not exist in this world, so the reset is only sent when it is found.
-            var enemiesTjeckBadges = World.TryGetUniqueEntityAllEnemiesRespawnerTracker();
-            enemiesTjeckBadges?.SendResetMessage();
+            var respawnerTracker = World.TryGetUniqueEntityAllEnemiesRespawnerTracker();
+            respawnerTracker?.SendResetMessage();
                         
             PlayerServices.InitializePlayer(World, player, NpcInitializeFlags.ForceReset);
             player.SetGlobalPosition(respawnPosition);

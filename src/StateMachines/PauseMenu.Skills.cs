@@ -65,9 +65,9 @@ public partial class PauseMenu
         box.Height = size.Y;
 
         // The lower line rises 5 px as the ease finishes.
-        Vector2 bottomLineDpstitionl = new Vector2(box.X + 4, box.Y + box.Height + (fontHeight > 8 ? 4 : 6) - 5 * (1 - ease));
+        Vector2 bottomLinePosition = new Vector2(box.X + 4, box.Y + box.Height + (fontHeight > 8 ? 4 : 6) - 5 * (1 - ease));
 
-        Point bottomSize = RenderServices.DrawText(batch, FontAsset.MiniMouse, StringHelper.FormatSafe(trace.AttributeModifier, "<c=#76FFF4>" + UiServices.GetSkillValue(trace, trace.PerLevelModifier) + "</c>"), bottomLineDpstitionl, maxWidth: rect.Width - 14,
+        Point bottomSize = RenderServices.DrawText(batch, FontAsset.MiniMouse, StringHelper.FormatSafe(trace.AttributeModifier, "<c=#76FFF4>" + UiServices.GetSkillValue(trace, trace.PerLevelModifier) + "</c>"), bottomLinePosition, maxWidth: rect.Width - 14,
             new DrawInfo(zSortOne)
             {
                 Color = Palette.Colors[4],

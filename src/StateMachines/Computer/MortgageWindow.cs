@@ -192,7 +192,7 @@ public class MortgageWindow : Window
             {
                 // Shake strength decays from 1 to 0 over one second after _paidStartTime, so the
                 // shake fades out rather than stopping abruptly.
-                var noMoneyUrality = 1f - Calculator.ClampTime(Game.Now - _paidStartTime, 1, EaseKind.QuadOut);
+                var noMoneyShake = 1f - Calculator.ClampTime(Game.Now - _paidStartTime, 1, EaseKind.QuadOut);
 
                 // Draw eligibility.
                 int width = mainArea.Width - 10;
@@ -208,7 +208,7 @@ public class MortgageWindow : Window
 
                 var drawEligibility = RenderServices.DrawText(batch, (int)RoadFonts.PixelFont,
                      $"<wave>{RoadGame.Resources.Computer.MortgageNotEnoughMoney}</wave>",
-                    new Vector2(mainArea.X + mainArea.Width / 2f + MathF.Sin(Game.Now * 40) * 3f * noMoneyUrality, areaY),
+                    new Vector2(mainArea.X + mainArea.Width / 2f + MathF.Sin(Game.Now * 40) * 3f * noMoneyShake, areaY),
                     width,
                     new DrawInfo(Road.Core.Palette.Colors[(int)Road.Core.GamePalette.White], 0.5f)
                     {
