@@ -102,33 +102,33 @@ public class RoadGame : IMurderGame, IShaderProvider
         // A button shortcuts
         {
             // Skip cutscenes
-            Game.Input.RegisterButton((int)InputButtons.Skip, Buttons.Y);
+            Game.Input.RegisterButton(InputButtons.Skip, Buttons.Y);
             // Registering more than one input to the same button adds them, so either Y or X
             // skips.
-            Game.Input.RegisterButton((int)InputButtons.Skip, Buttons.X);
+            Game.Input.RegisterButton(InputButtons.Skip, Buttons.X);
 
             // Submit
-            Game.Input.RegisterButton((int)InputButtons.Submit, Keys.Enter);
-            Game.Input.RegisterButton((int)InputButtons.Submit, Buttons.Start);
+            Game.Input.RegisterButton(InputButtons.Submit, Keys.Enter);
+            Game.Input.RegisterButton(InputButtons.Submit, Buttons.Start);
 
             // Cancel
-            Game.Input.RegisterButton((int)InputButtons.Cancel, Keys.Escape, Keys.P);
+            Game.Input.RegisterButton(InputButtons.Cancel, Keys.Escape, Keys.P);
             // Start is bound to Submit, Cancel and Erase at once, and each screen decides which of
             // them applies.
-            Game.Input.RegisterButton((int)InputButtons.Cancel, Buttons.Start);
+            Game.Input.RegisterButton(InputButtons.Cancel, Buttons.Start);
             // Ignores Cancel presses that come within 0.2 seconds of each other, so one press does
             // not close two screens.
-            Game.Input.RegisterFlickerProtection((int)InputButtons.Cancel, 0.2f);
+            Game.Input.RegisterFlickerProtection(InputButtons.Cancel, 0.2f);
 
             // Erase
-            Game.Input.RegisterButton((int)InputButtons.Erase, Keys.Back, Keys.Escape, Keys.O);
-            Game.Input.RegisterButton((int)InputButtons.Erase, Buttons.Start);
+            Game.Input.RegisterButton(InputButtons.Erase, Keys.Back, Keys.Escape, Keys.O);
+            Game.Input.RegisterButton(InputButtons.Erase, Buttons.Start);
 
             // Open panel
-            Game.Input.RegisterButton((int)InputButtons.Cancel, Keys.Escape, Keys.Tab, Keys.I);
+            Game.Input.RegisterButton(InputButtons.Cancel, Keys.Escape, Keys.Tab, Keys.I);
 
             // Open third menu
-            Game.Input.RegisterButton((int)InputButtons.OpenThirdMenu, Buttons.Back);
+            Game.Input.RegisterButton(InputButtons.OpenThirdMenu, Buttons.Back);
         }
 
         _thirdPartyManager.Initialize();

@@ -293,7 +293,7 @@ public partial class ComputerStateMachine : StateMachine
             SoundServices.Play(sounds.Hover);
         }
 
-        if (Game.Input.PressedAndConsume((int)InputButtons.Submit))
+        if (Game.Input.PressedAndConsume(InputButtons.Submit))
         {
             didOpenSomething = true;
 

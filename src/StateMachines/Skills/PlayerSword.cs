@@ -99,7 +99,7 @@ namespace Road.StateMachines.Skills
                     break;
                 case AgentInputMessage agm:
                     // Dash!
-                    if (agm.Button == (int)InputButtons.Cancel)
+                    if (agm.Button == InputButtons.Cancel)
                     {
                         _dashQueued = true;
                     }
@@ -626,7 +626,7 @@ namespace Road.StateMachines.Skills
         }
         private void Dash(Entity player)
         {
-            player.SendAgentInputMessage((int)InputButtons.Cancel, InputStyle.Press);
+            player.SendAgentInputMessage(InputButtons.Cancel, InputStyle.Press);
             ResetPlayerState(player);
         }
     }

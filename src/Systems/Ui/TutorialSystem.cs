@@ -145,7 +145,7 @@ namespace Road.Systems.Ui
                 // HashSet.Add returns false on repeats, so each prompt notifies only the first
                 // time it appears; the AlwaysNotify entries skip this set.
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Sword);
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.Attack, RoadGame.Resources.Tutorial.Attack, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.Attack, RoadGame.Resources.Tutorial.Attack, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -154,7 +154,7 @@ namespace Road.Systems.Ui
             if (blackboard.Interact && !blackboard.InteractCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Interact);
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.Interact, RoadGame.Resources.Tutorial.Interact, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.Interact, RoadGame.Resources.Tutorial.Interact, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -163,7 +163,7 @@ namespace Road.Systems.Ui
             if (blackboard.UseItem && !blackboard.UseItemCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.UseItem);
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.UseItem, RoadGame.Resources.Tutorial.UseItem, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.UseItem, RoadGame.Resources.Tutorial.UseItem, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -171,7 +171,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.Equip && !blackboard.EquipCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.EquipItem, RoadGame.Resources.Tutorial.EquipItem, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.EquipItem, RoadGame.Resources.Tutorial.EquipItem, InputType.Button)
                 {
                     AlwaysNotify = true,
                 });
@@ -180,7 +180,7 @@ namespace Road.Systems.Ui
             if (blackboard.Shovel && !blackboard.ShovelCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Shovel);
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.Attack, RoadGame.Resources.Tutorial.TillGround, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.Attack, RoadGame.Resources.Tutorial.TillGround, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -189,7 +189,7 @@ namespace Road.Systems.Ui
             if (blackboard.Dash && !blackboard.DashCompleted)
             {
                 bool skipNotify = !_notifiedTutorials.Add(Tutorial.Dash);
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.Dash, RoadGame.Resources.Tutorial.Dash, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.Dash, RoadGame.Resources.Tutorial.Dash, InputType.Button)
                 {
                     SkipNotify = skipNotify,
                 });
@@ -197,7 +197,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.EquipBackpack && !blackboard.EquipBackpackCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)InputButtons.UseItem, RoadGame.Resources.Tutorial.UseBackpack, InputType.Button)
+                _builder.Add(new ButtonTutorialInfo(InputButtons.UseItem, RoadGame.Resources.Tutorial.UseBackpack, InputType.Button)
                 {
                     AlwaysNotify = true,
                 });
@@ -205,7 +205,7 @@ namespace Road.Systems.Ui
 
             if (blackboard.MoveBike && !blackboard.MoveBikeCompleted)
             {
-                _builder.Add(new ButtonTutorialInfo((int)InputAxis.Movement, RoadGame.Resources.Tutorial.MoveBike, InputType.Axis)
+                _builder.Add(new ButtonTutorialInfo(InputAxis.Movement, RoadGame.Resources.Tutorial.MoveBike, InputType.Axis)
                 {
                     AlwaysNotify = true,
                 });
