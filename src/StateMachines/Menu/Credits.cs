@@ -169,9 +169,9 @@ public class Credits : StateMachine
             DrawCategory(context.UiBatch, _aGameBy, new(15, 20), 8, 7, 4, 0);
 
             // Underline grows to 80px over 1.5s, starting one second after the page start.
-            float fookin = Calculator.ClampTime(Game.NowUnscaled - (_startTime + 1), 1.5f);
+            float underlineGrow = Calculator.ClampTime(Game.NowUnscaled - (_startTime + 1), 1.5f);
 
-            RenderServices.DrawHorizontalLine(context.UiBatch, 15, 33, (int)(fookin * 80), Color.Lerp(Palette.Colors[10], Palette.Colors[3], fookin), 0);
+            RenderServices.DrawHorizontalLine(context.UiBatch, 15, 33, (int)(underlineGrow * 80), Color.Lerp(Palette.Colors[10], Palette.Colors[3], underlineGrow), 0);
 
             DrawCategory(context.UiBatch, _with, new(250, 20), 8, 8, 4, 3);
             DrawCategory(context.UiBatch, _and, new(15, 80), 8, 6, 4, 5);
@@ -179,9 +179,9 @@ public class Credits : StateMachine
 
             // Second divider starts at 7s and spans the viewport width minus a 15px margin on each
             // side.
-            float damn = Calculator.ClampTime(Game.NowUnscaled - (_startTime + 7), 1.5f);
+            float dividerGrow = Calculator.ClampTime(Game.NowUnscaled - (_startTime + 7), 1.5f);
 
-            RenderServices.DrawHorizontalLine(context.UiBatch, 15, 163, (int)(damn * (context.Viewport.NativeResolution.X - 30)), Color.Lerp(Palette.Colors[10], Palette.Colors[3], damn), 0);
+            RenderServices.DrawHorizontalLine(context.UiBatch, 15, 163, (int)(dividerGrow * (context.Viewport.NativeResolution.X - 30)), Color.Lerp(Palette.Colors[10], Palette.Colors[3], dividerGrow), 0);
 
             DrawCategory(context.UiBatch, _voice, new(15, 170), 6, 5, 4, 8);
             DrawCategorySimple(context.UiBatch, _zenvetor, new(250, 170), 6, 4, 8);
