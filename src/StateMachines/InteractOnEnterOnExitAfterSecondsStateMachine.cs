@@ -107,7 +107,7 @@ public class InteractOnEnterOnExitAfterSecondsStateMachine : StateMachine
             return;
         }
         
-        if (msg.Movement == CollisionDirection.Entering)
+        if (msg.Movement == CollisionDirection.Enter)
         {
             SwitchState(OnEnter);
             return;

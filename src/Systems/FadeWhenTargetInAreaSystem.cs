@@ -51,7 +51,7 @@ internal class FadeWhenTargetInAreaSystem : IMessagerSystem, IReactiveSystem {
         if (target == -1 || collisionEntity.EntityId != target) return;
         // Entering applies the faded state and leaving restores it, both over the component's
         // duration.
-        if (collisionMessage.Movement == CollisionDirection.In)
+        if (collisionMessage.Movement == CollisionDirection.Enter)
         {
             FadeWhenInAreaSystem.ApplyToEntity(world, entity, fade, false, duration);
         }

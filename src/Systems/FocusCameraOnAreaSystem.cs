@@ -40,10 +40,10 @@ public class FocusCameraOnAreaSystem : IMessagerSystem
 
         switch (collisionMessage.Movement)
         {
-            case CollisionDirection.In:
+            case CollisionDirection.Enter:
                 camera.SetCameraFollow(position);
                 break;
-            case CollisionDirection.Out:
+            case CollisionDirection.Exit:
                 camera.SetCameraFollow(true);
                 break;
         }

@@ -37,10 +37,10 @@ internal class GameScenarioSystem : IMessagerSystem
 
         switch (collisionMessage.Movement)
         {
-            case CollisionDirection.In:
+            case CollisionDirection.Enter:
                 SaveServices.PushScenario(comp.Scenario);
                 break;
-            case CollisionDirection.Out:
+            case CollisionDirection.Exit:
                 SaveServices.PopScenario(comp.Scenario);
                 break;
         }

@@ -59,7 +59,7 @@ internal class JumpAreaTriggerSystem : IMessagerSystem
             }
         }
 
-        if (collisionMessage.Movement == Murder.Utilities.CollisionDirection.Leave)
+        if (collisionMessage.Movement == Murder.Utilities.CollisionDirection.Exit)
         {
             target.RemoveInsideJumpArea();
             return;

@@ -38,7 +38,7 @@ namespace Road.Systems
             }
 
             // Only contact on entry kicks.
-            if (collisionMessage.Movement == CollisionDirection.Out)
+            if (collisionMessage.Movement == CollisionDirection.Exit)
             {
                 return;
             }

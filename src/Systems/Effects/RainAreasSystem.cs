@@ -53,11 +53,11 @@ public class RainAreasSystem : IStartupSystem, IMessagerSystem, IMurderRenderSys
         {
             return;
         }
-        if (collisionMessage.Movement == CollisionDirection.Entering)
+        if (collisionMessage.Movement == CollisionDirection.Enter)
         {
             _colliderCount++;
         }
-        else if (collisionMessage.Movement == CollisionDirection.Exiting)
+        else if (collisionMessage.Movement == CollisionDirection.Exit)
         {
             _colliderCount--;
         }

@@ -55,8 +55,8 @@ namespace Murder.Messages
 
 namespace Murder.Utilities
 {
-    /// <summary>Whether a collision began or ended; the game's other names for each are the same value.</summary>
-    public enum CollisionDirection { Enter, Exit, Entering = Enter, In = Enter, Exiting = Exit, Leave = Exit, Out = Exit }
+    /// <summary>Whether a collision began or ended.</summary>
+    public enum CollisionDirection { Enter, Exit }
 }
 
 namespace Murder.Messages.Physics
