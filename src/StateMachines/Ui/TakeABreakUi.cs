@@ -393,7 +393,6 @@ public partial class TakeABreakUi : StateMachine
 
             advanceTime = !breakActivity.Flags.HasFlag(BreakActivityFlags.SkipAdvanceTime);
             _showPrompt = !breakActivity.Flags.HasFlag(BreakActivityFlags.SkipShowTimeAdvanced);
-            _save = _showPrompt || breakActivity.Flags.HasFlag(BreakActivityFlags.AlwaysSaveImmediately);
 
             // When the activity skips non-instant effects, the buff changes predicted by
             // UpdateInfo are undone before being recorded as pending status.
