@@ -964,7 +964,7 @@ public sealed class RoadRenderContext : RenderContext
             if (_effectsDirty || _rainRipples)
             {
                 _rainRipples = false;
-                // Only update this the first time they are rendered. These values are constant at runtime
+                // The calm values are uploaded when the effects change, and again once the rain stops.
                 _maskShader.Parameters["RippleAmplitude"]?.SetValue(10);
                 _maskShader.Parameters["RippleFrequency"]?.SetValue(0.01f);
                 _maskShader.Parameters["Scale"]?.SetValue(1f);
