@@ -70,9 +70,8 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         EntityServices.TurnFaceTowards(banger, cop1, 0.3f);
         yield return Wait.ForSeconds(0.3f);
         SpawnUtility.SpawnPrefabWithId(World, prefab: Road.Services.LibraryServices.GetPoofVfx(), position: banger.GetGlobalPosition());
-        // Each removed character adds 1 to saveState progress; TryAdd leaves the entry as it is if
-        // the key already exists.
-        save.Progress.TryAdd(saveState, 1f);
+        // Each removed character adds 1 to saveState progress.
+        save.Progress[saveState] = save.Progress.GetValueOrDefault(saveState) + 1f;
         banger.Destroy();
         empty.Destroy();
         EntityServices.QueueActivation(cop3);
@@ -118,7 +117,7 @@ public class FangOpenDoorStateMachine : CutsceneStateMachine
         }
         yield return Wait.ForSeconds(0.35f);
         SpawnUtility.SpawnPrefabWithId(World, prefab: Road.Services.LibraryServices.GetPoofVfx(), position: cop3.GetGlobalPosition());
-        save.Progress.TryAdd(saveState, 1f);
+        save.Progress[saveState] = save.Progress.GetValueOrDefault(saveState) + 1f;
         cop3.Destroy();
 
         // Only the first dialog is used.

@@ -185,7 +185,7 @@ public class ComputerAndTravelTests
         Assert.True(System.Numerics.Vector2.Distance(fang, door.GetGlobalPosition() + new System.Numerics.Vector2(0, 40)) < 4, $"Fang at {fang}");
         Assert.Null(world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.Banger)));
         Assert.Null(world.TryGetUniqueEntityForAssetId(Guid.Parse(RoadNpcIds.HomeBoy)));
-        Assert.Equal(1f, SaveServices.GetOrCreateSave().Progress[nameof(FangOpenDoorStateMachine)]);
+        Assert.Equal(2f, SaveServices.GetOrCreateSave().Progress[nameof(FangOpenDoorStateMachine)]);
     }
 
     [Fact]
