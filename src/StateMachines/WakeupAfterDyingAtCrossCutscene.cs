@@ -49,6 +49,7 @@ namespace Road.StateMachines
             // frozen.
             yield return Wait.ForMessage<AnimationCompleteMessage>(bed, timeout: 5);
             yield return Wait.ForSeconds(2f);
+            yield return Stop();
         }
 
         protected override void Skip()

@@ -53,6 +53,7 @@ namespace Road.StateMachines
             // frozen.
             yield return Wait.ForMessage<AnimationCompleteMessage>(bed, timeout:5);
             yield return Wait.ForSeconds(2f);
+            yield return GoTo(WaitToGoOutside);
         }
 
         protected IEnumerator<Wait> WaitToGoOutside()
