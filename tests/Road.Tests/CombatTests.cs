@@ -1,9 +1,18 @@
+using System.Numerics;
+using System.Reflection;
 using Bang;
+using Bang.Components;
+using Bang.Entities;
+using Bang.StateMachines;
 using Murder;
+using Murder.Helpers;
 using Murder.Services;
 using Murder.Utilities;
+using Road.Components;
 using Road.Components.Interactions;
 using Road.Services;
+using Road.StateMachines.AiStates;
+using Road.StateMachines.Enemies;
 using Xunit;
 
 namespace Road.Tests;
@@ -25,6 +34,27 @@ public class CombatTests
         var save = SaveServices.GetOrCreateSave();
         Assert.Equal(1, save.GetItemQuantity(LibraryServices.GetRoadLibrary().Sword));
         Assert.InRange(save.Health, 1, save.MaxHealthWithModifier - 2);
+    }
+
+    /// <summary>The enemy's own damage area (<c>assets/prefabs/EnemyHit.json</c>).</summary>
+    private static readonly Guid EnemyHit = new("37ea234a-3e7d-40c4-bd66-3cacc248ac26");
+
+    [Fact]
+    public void AChargeCutShortTakesItsDamageAreaAway()
+    {
+        Play.Run(Play.NewGame);
+        World world = Game.Instance.ActiveScene!.World!;
+        Entity enemy = world.GetEntitiesWith(typeof(IsEnemyComponent)).Single();
+        ChargeState charge = new();
+        typeof(ChargeState).GetField("JumpHeight")!.SetValue(charge, 0f);
+        typeof(ChargeState).GetField("DamagePrefab")!.SetValue(charge, EnemyHit);
+
+        // Two moves toward the player, then the charge's first frame; then the state machine leaves the state.
+        IEnumerator<Wait> routine = charge.State(world, enemy, world.GetUniqueEntityPlayer().EntityId);
+        for (int i = 0; i < 3; i++) routine.MoveNext();
+        Entity damage = enemy.TryFetchChildWithComponent<DamageDealerComponent>()!;
+        routine.Dispose();
+        Assert.True(damage.IsDestroyed);
     }
 
     [Fact]

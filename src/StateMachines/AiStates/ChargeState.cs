@@ -97,28 +97,39 @@ namespace Road.StateMachines.AiStates
                     damage.Reparent(entity);
                     damage.SetFaction(entity.GetFaction());
 
-                    while (Game.Now < chargeStart + ChargeDuration)
+                    try
                     {
-                        // p runs from 0 to 1 over ChargeDuration. In the first half the velocity
-                        // decays from SpeedBoost times speed down to half of that. In the second
-                        // half, friction takes over and the damage area is removed.
-                        float p = (Game.Now - chargeStart) / ChargeDuration;
-                        if (p < 0.5f)
+                        while (Game.Now < chargeStart + ChargeDuration)
                         {
-                            entity.RemoveFriction();
-                            N.Vector2 push = delta * agent.Speed * SpeedBoost * (1 - p);
-                            entity.SetVelocity(push);
-                        }
-                        else
-                        {
-                            entity.SetFriction(0.2f);
-                            entity.RemoveAnimationOverload();
-                            if (p < 0.75f && !damage.IsDestroyed)
+                            // p runs from 0 to 1 over ChargeDuration. In the first half the velocity
+                            // decays from SpeedBoost times speed down to half of that. In the second
+                            // half, friction takes over and the damage area is removed.
+                            float p = (Game.Now - chargeStart) / ChargeDuration;
+                            if (p < 0.5f)
                             {
-                                damage.Destroy();
+                                entity.RemoveFriction();
+                                N.Vector2 push = delta * agent.Speed * SpeedBoost * (1 - p);
+                                entity.SetVelocity(push);
                             }
+                            else
+                            {
+                                entity.SetFriction(0.2f);
+                                entity.RemoveAnimationOverload();
+                                if (!damage.IsDestroyed)
+                                {
+                                    damage.Destroy();
+                                }
+                            }
+                            yield return Wait.NextFrame;
                         }
-                        yield return Wait.NextFrame;
+                    }
+                    finally
+                    {
+                        // A charge cut short, or a frame that skips the second half, still removes it.
+                        if (!damage.IsDestroyed)
+                        {
+                            damage.Destroy();
+                        }
                     }
                 }
 
