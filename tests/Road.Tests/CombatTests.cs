@@ -58,6 +58,19 @@ public class CombatTests
     }
 
     [Fact]
+    public void AWaitStateWaitsItsTimeOnAnEnemyThatIsNotStunned()
+    {
+        Play.Run(Play.NewGame);
+        World world = Game.Instance.ActiveScene!.World!;
+        object wait = new StateWait();
+        typeof(StateWait).GetField("WaitForTime")!.SetValue(wait, 1f);
+
+        IEnumerator<Wait> routine = ((StateWait)wait).State(world, world.GetEntitiesWith(typeof(IsEnemyComponent)).Single());
+        Assert.True(routine.MoveNext());
+        Assert.Equal(1f, routine.Current.Seconds);
+    }
+
+    [Fact]
     public void DashPushesThePlayerFurtherThanWalkingInTheSameTime()
     {
         // D is down for 40 frames, Left Shift pressed in them: walking alone at the player's speed 90 goes at most 60.

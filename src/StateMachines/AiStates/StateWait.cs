@@ -49,11 +49,7 @@ public readonly struct StateWait : IAiSimpleState
         if (WaitForTime > 0)
         {
             needsToStall = false;
-            // The timed wait only happens while the entity has a stun component.
-            if (entity.TryGetStun() is not null)
-            {
-                yield return Wait.ForSeconds(WaitForTime);
-            }
+            yield return Wait.ForSeconds(WaitForTime);
         }
 
         if (AddVerticalVelocity != 0)
