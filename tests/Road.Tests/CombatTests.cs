@@ -71,6 +71,24 @@ public class CombatTests
     }
 
     [Fact]
+    public void TheBurrowedLuminousKingShootsAtThePlayer()
+    {
+        Play.Run(Play.NewGame);
+        World world = Game.Instance.ActiveScene!.World!;
+        Vector2 player = world.GetUniqueEntityPlayer().GetGlobalPosition();
+        // Back at its start, 100 right of the player, it burrows and shoots its first bullet.
+        LuminousKing king = new() { BulletPrefab = EnemyHit };
+        typeof(LuminousKing).GetField("_startPosition", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(king, player + new Vector2(100, 0));
+        world.AddEntity(new PositionComponent(player.X + 100, player.Y), new StateMachineComponent<LuminousKing>(king));
+        var routine = (IEnumerator<Wait>)typeof(LuminousKing).GetMethod("Burrow", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(king, null)!;
+        for (int i = 0; i < 3; i++) routine.MoveNext();
+
+        Entity bullet = world.GetEntitiesWith(typeof(DamageDealerComponent)).Single();
+        Assert.Equal(Direction.Left, bullet.TryGetFacing()?.Direction);
+        Assert.InRange(bullet.GetGlobalPosition().X, player.X + 1, player.X + 99);
+    }
+
+    [Fact]
     public void DashPushesThePlayerFurtherThanWalkingInTheSameTime()
     {
         // D is down for 40 frames, Left Shift pressed in them: walking alone at the player's speed 90 goes at most 60.

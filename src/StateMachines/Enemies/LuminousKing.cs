@@ -10,6 +10,8 @@ using Bang.Entities;
 using Murder;
 using Murder.Services;
 using Murder.Utilities;
+using Road.Core;
+using Road.Services;
 
 namespace Road.StateMachines.Enemies;
 
@@ -204,8 +206,8 @@ public class LuminousKing : StateMachine
             }
 
             // Spawn bullets and go into shoot position!
-            Game.Data.GetPrefab(BulletPrefab).CreateAndFetch(World);
             Vector2 bulletFacing = (player.GetGlobalPosition() - myPosition).Normalized();
+            SkillServices.ShootProjecile(World, BulletPrefab, myPosition, Factions.Enemies, Entity.EntityId, bulletFacing);
             
             EntityServices.PlaySpriteAnimation(Entity, "burrow-shoot");
             yield return Wait.NextFrame;
