@@ -303,7 +303,7 @@ namespace Road.StateMachines.Enemies
             Entity.PlayAnimationOverload("call", 
                 AnimationOverloadProperties.Loop |
                 AnimationOverloadProperties.RESUME_TRANSITION |
-                (facing.Flipped() ? AnimationOverloadProperties.FLIP_VERTICALLY : AnimationOverloadProperties.None));
+                (facing.Flipped() ? AnimationOverloadProperties.FLIP_HORIZONTAL : AnimationOverloadProperties.None));
             yield return Wait.NextFrame;
             var player = World.TryGetUniqueEntityPlayer();
             if (player is not null)
