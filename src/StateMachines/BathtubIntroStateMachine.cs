@@ -225,15 +225,19 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                     _cursorRow = Calculator.Move(_cursorRow, moveSelect.Y, RoadGame.Resources.KeyboardReferenceSize.X - 1);
                     var cursorColumn = Calculator.Move(_cursorIndex, moveSelect.X, RoadGame.Resources.KeyboardReferenceSize.Y);
                     
-                    // Space characters mark empty slots in the keyboard grid.
-                    bool applyCursur =  RoadGame.Resources.KeyboardReference[_cursorRow][cursorColumn] != ' ';
+                    // Space characters mark empty slots in the keyboard grid: the cursor steps over them, and a
+                    // column past the end of its row goes back to the row's first key.
+                    bool applyCursur = true;
                     while (applyCursur)
                     {
-                        applyCursur =  RoadGame.Resources.KeyboardReference[_cursorRow][cursorColumn] != ' ';
                         if (cursorColumn >= RoadGame.Resources.KeyboardReference[_cursorRow].Length)
                         {
-                            applyCursur = true;
                             cursorColumn = 0;
+                        }
+                        applyCursur =  RoadGame.Resources.KeyboardReference[_cursorRow][cursorColumn] == ' ';
+                        if (applyCursur)
+                        {
+                            cursorColumn++;
                         }
                     }
                     

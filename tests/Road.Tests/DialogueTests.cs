@@ -178,6 +178,16 @@ public class DialogueTests
     }
 
     [Fact]
+    public void TheBathIntroductionsKeyboardCursorWrapsWithThePadsDPad()
+    {
+        // Left on the pad's D-pad from the first key goes past the end of the row, back to its first key.
+        string printed = Play.Run(Play.NewGame + "hold W 40\nhold D 80\nhold W 34\nwait 200\nPadDPadLeft\nwait 10\nEnter\nwait 30\n");
+
+        Assert.DoesNotContain("[exception]", printed);
+        Assert.Equal("Roadside", SaveServices.GetOrCreateSave().GameplayBlackboard.VillageName);
+    }
+
+    [Fact]
     public void LancelotsTrainingCutsceneTransformsHimOnceThePlayerWalksUpToFangAndTheHookshotPullsToItsPost()
     {
         // The training's door stands up and left of the spawn. Interacting with its dummy plays Lancelot's fight; the
