@@ -181,9 +181,9 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
             
             // Don't listen for keyboard if we are releasing
             var releaseGamepadInput = Game.Input.ReleasedButton(Gamepad.Button.DPadLeft)
-                || Game.Input.PressedButton(Gamepad.Button.DPadRight)
+                || Game.Input.ReleasedButton(Gamepad.Button.DPadRight)
                 || Game.Input.ReleasedButton(Gamepad.Button.DPadUp)
-                || Game.Input.PressedButton(Gamepad.Button.DPadDown);
+                || Game.Input.ReleasedButton(Gamepad.Button.DPadDown);
 
             // Arrow navigation is skipped on touch, while the text listener is active, on D-pad
             // release frames and on the A press frame.
