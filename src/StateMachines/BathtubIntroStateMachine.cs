@@ -171,7 +171,7 @@ public class BathtubIntroStateMachine : CutsceneStateMachine
                 else if (!_typedAnyInput)
                 {
                     // Toggle keyboard
-                    Game.Input.LastKeyboardUsed = Calculator.RandomChoice(EnumHelper.GetAllValues<Keys>());
+                    Game.Input.LastKeyboardUsed = Game.Input.NextKeyboard();
                 }
                 
                 // AppendInput sees the input as it was before this character, then it is appended.
