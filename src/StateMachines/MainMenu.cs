@@ -660,10 +660,10 @@ public partial class MainMenu : StateMachine
                         RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.AZERTY);
                         break;
                     case 2:
-                        RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.Dvorak);
+                        RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.Colemac);
                         break;
                     case 3:
-                        RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.Colemac);
+                        RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.Dvorak);
                         break;
                     case 4:
                         RoadGame.Preferences.SetKeyboardTemplate(KeyboardTemplate.QWERTY_IJKL);

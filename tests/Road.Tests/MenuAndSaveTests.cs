@@ -134,6 +134,18 @@ public class MenuAndSaveTests
     }
 
     [Fact]
+    public void TheKeyboardLayoutChosenInTheControlsScreenIsTheOneKeptAtTheNextStart()
+    {
+        string folder = Play.NewFolder();
+        // Main menu > Options > Gameplay > Controls > Keyboard layout... (above Go back), then Colemac.
+        Play.Run("wait 300\nEnter\nwait 60\nDown Enter\nwait 60\nLeft\nwait 5\nDown Down\nEnter\nwait 60\n" +
+            "Up Up Enter\nwait 30\nDown Down Enter\nwait 30\n", folder);
+
+        Play.Run("wait 1\n", folder);
+        Assert.Equal(Murder.Assets.Input.KeyboardTemplate.Colemac, RoadGame.Preferences.KeyboardTemplate);
+    }
+
+    [Fact]
     public void AWorldSavedBehindTheDemoGateIsLoadedBackAfterARestart()
     {
         string folder = Play.NewFolder();

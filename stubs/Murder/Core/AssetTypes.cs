@@ -61,7 +61,7 @@ namespace Murder.Assets
 namespace Murder.Assets.Input
 {
     /// <summary>A keyboard layout for the movement keys; QWERTY and WASD name the same one.</summary>
-    public enum KeyboardTemplate { WASD = 0, QWERTY = 0, AZERTY = 1, Dvorak = 2, Colemac = 3, QWERTY_IJKL = 4 }
+    public enum KeyboardTemplate { WASD = 0, QWERTY = 0, AZERTY = 1, Colemac = 2, Dvorak = 3, QWERTY_IJKL = 4 }
 
     /// <summary>The icons and names shown for input bindings.</summary>
     public class InputGraphicsAsset : GameAsset
