@@ -1765,7 +1765,7 @@ public partial class MainMenu : StateMachine
         }
 
         // Add a new 'slot'
-        slots.Add(new SaveDataSlot(false, 1, string.Empty, skin.MainMenu.Empty, SaveDataSlotFlags.None) { Slot = saves.Count });
+        slots.Add(new SaveDataSlot(false, 1, string.Empty, skin.MainMenu.Empty, SaveDataSlotFlags.None) { Slot = Enumerable.Range(0, saves.Count + 1).First(slot => !saves.ContainsKey(slot)) });
 
         return slots.ToArray();
     }
