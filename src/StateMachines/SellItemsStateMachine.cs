@@ -188,9 +188,9 @@ public class SellItemsStateMachine : StateMachine
                     verticalSpeed = 5 * Game.Input.GetAxis(InputAxis.Ui).Tick.Y;
                     if (verticalSpeed != 0)
                     {
-                        // Highest scroll value, keeping 4 rows visible. With 23 items, floor(23 /
-                        // 5) - 4 = 0, so the list cannot scroll.
-                        int nextScrollIndex = Calculator.RoundToInt(Calculator.Floor(len / 5f)) - 4;
+                        // Highest scroll value, keeping 4 rows visible. With 23 items, ceil(23 /
+                        // 5) - 4 = 1, so the partial last row can be shown; with 4 rows or fewer it is 0.
+                        int nextScrollIndex = Math.Max(0, Calculator.CeilToInt(len / 5f) - 4);
                         int newVerticalMenu = Math.Clamp(menu.Scroll + Math.Sign(verticalSpeed), 0, nextScrollIndex);
                         if (newVerticalMenu != menu.Scroll)
                         {

@@ -119,6 +119,17 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
+    public void ADiagonalPressInTheSellScreenLeavesItWorking()
+    {
+        // Right+Down with a short list has no row to scroll to; Submit then moves 2 of the 3 stones.
+        string printed = Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nEnter\nEscape\nwait 30\n" +
+            "hold D 73\nwait 20\nE\nwait 60\nRight+Down\nwait 10\nEnter\nwait 20\nE\nwait 30\n");
+
+        Assert.DoesNotContain("[exception]", printed);
+        Assert.Equal(1, SaveServices.GetOrCreateSave().GetItemQuantity(Stone));
+    }
+
+    [Fact]
     public void TheCharmStandSellsItsOnlyCharmOnce()
     {
         // The $10 of a new game can't buy the $25 charm, which stays on the stand; with $100 more Interact buys it, and a
