@@ -379,7 +379,8 @@ public class SellItemsStateMachine : StateMachine
 
                 // Coins are added for items put in the chest and taken off for items moved back.
                 save.Sellcoins += (browsingPlayer ? 1 : -1) * item.Item.SellPrice * amount;
-                // Both menus grow with their lists, and the copies are taken again.
+                // The copies are written back, both menus grow with their lists, and the copies are taken again.
+                (_playerMenu, _sellMenu) = browsingPlayer ? (playerMenu, sellMenu) : (sellMenu, playerMenu);
                 _playerMenu.Resize(_playerItems.Count);
                 _sellMenu.Resize(_sellItems.Count);
                 // Re-checks which player entries have a sell price, disabling those without one.
@@ -405,6 +406,7 @@ public class SellItemsStateMachine : StateMachine
                         playerMenu.Select(nextOption, Game.Now);
                     }
                 }
+                (_playerMenu, _sellMenu) = browsingPlayer ? (playerMenu, sellMenu) : (sellMenu, playerMenu);
                 
                 // Restarts the tube animation that Draw plays from this time.
                 _sellItemAt = Game.Now;

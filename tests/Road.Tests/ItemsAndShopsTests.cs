@@ -130,6 +130,19 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
+    public void MovingTheLastOfAStackBackFromTheSellChestSelectsItsNextItem()
+    {
+        // The stones and the umbrella are all sold (2 stones, 1 stone, the umbrella), which leaves the chest's grid; there
+        // Submit moves the stones back in two steps and then the umbrella, which the selection has moved on to.
+        Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nEnter\nwait 10\nEnter\nEscape\nwait 30\n" +
+            "hold D 73\nwait 20\nE\nwait 60\n" + string.Concat(Enumerable.Repeat("Enter\nwait 20\n", 6)) + "E\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(3, save.GetItemQuantity(Stone));
+        Assert.Equal(1, save.GetItemQuantity(Umbrella));
+    }
+
+    [Fact]
     public void TheCharmStandSellsItsOnlyCharmOnce()
     {
         // The $10 of a new game can't buy the $25 charm, which stays on the stand; with $100 more Interact buys it, and a
