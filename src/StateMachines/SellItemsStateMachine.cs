@@ -215,7 +215,7 @@ public class SellItemsStateMachine : StateMachine
                 var currentOptions = browsingPlayer ? _playerMenu.Options : _sellMenu.Options;
                 // Disabled slots cannot stay selected, so the selection jumps to the nearest
                 // enabled option in the direction of the input.
-                if (!currentOptions[menu.Index].Enabled)
+                if (currentOptions.Length > 0 && !currentOptions[menu.Index].Enabled)
                 {
                     // Move stick direction
                     int direction = Math.Sign(horizontalSpeed + verticalSpeed);
@@ -290,7 +290,7 @@ public class SellItemsStateMachine : StateMachine
                     (_capacity, _sellItems, _sellMenu, _playerMenu);
 
                 // in this case it means we can press randomly
-                if (browsingPlayer && _allPlayerItemsDisabled)
+                if (browsingPlayer ? _allPlayerItemsDisabled : _sellItems.Count == 0)
                 {
                     SoundServices.Play(data.BaseMenu.MenuCancel);
                     yield return Wait.ForSeconds(0.1f);

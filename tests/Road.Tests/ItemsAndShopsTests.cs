@@ -119,6 +119,17 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
+    public void TheSellScreenOpensAndClosesWithEmptyPocketsAndAnEmptyChest()
+    {
+        // A new game's pockets are empty: with no grid to browse, Submit (on either frame) only plays the cancel sound.
+        string printed = Play.Run(Play.NewGame + "hold D 151\nwait 20\nE\nwait 60\nEnter\nwait 20\nEnter\nwait 21\nE\nwait 30\n");
+
+        Assert.DoesNotContain("[exception]", printed);
+        Assert.True(Printed(printed, "Backpack"));
+        Assert.DoesNotContain("Backpack", Play.Screens(printed)[^1]);
+    }
+
+    [Fact]
     public void ADiagonalPressInTheSellScreenLeavesItWorking()
     {
         // Right+Down with a short list has no row to scroll to; Submit then moves 2 of the 3 stones.
