@@ -434,11 +434,11 @@ public class SellItemsStateMachine : StateMachine
             }
         }
 
-        // Writes the moved items back: the inventory, the chest, and the chest's items as the ones
-        // sold at the end of the day.
+        // Writes the moved items back: the inventory, the chest, and the chest's items left in it as
+        // the ones sold at the end of the day.
         save.ReplaceInventory(World, World.GetUniqueEntityPlayer(), [.. _playerItems.Where(i => i.Quantity > 0)]);
         save.SetChestItems(null, _chest, _sellItems);
-        save.SetPendingSellItems(_sellItems);
+        save.SetPendingSellItems([.. _sellItems.Where(i => i.Quantity > 0)]);
     }
 
     /// <summary>

@@ -154,6 +154,19 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
+    public void StonesTakenBackFromTheSellChestAreNotSold()
+    {
+        // The 3 stones go in (2, then 1), which leaves the chest's grid; there they come back out (2, then 1).
+        Play.Run(Play.NewGame + "hold D 78\nwait 20\nE\nwait 40\nEnter\nEscape\nwait 30\n" +
+            "hold D 73\nwait 20\nE\nwait 60\n" + string.Concat(Enumerable.Repeat("Enter\nwait 20\n", 4)) + "E\nwait 30\n" +
+            "/end\nwait 600\nEnter\nwait 300\nEnter\nwait 300\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(3, save.GetItemQuantity(Stone));
+        Assert.False(save.HasSoldItem(Stone));
+    }
+
+    [Fact]
     public void TheCharmStandSellsItsOnlyCharmOnce()
     {
         // The $10 of a new game can't buy the $25 charm, which stays on the stand; with $100 more Interact buys it, and a
