@@ -111,6 +111,7 @@ namespace Road.StateMachines
             {
                 _lastXInput = 0;
                 _backedOut = false;
+                _pressedConfirmationStart = -1;
 
                 SoundServices.Play(sounds.ShopUiOpen);
 
@@ -253,6 +254,7 @@ namespace Road.StateMachines
                         {
                             _confirming = false;
                             _backedOut = true;
+                            _pressedConfirmationStart = -1;
                             SoundServices.Play(sounds.ShopCancel);
                         }
                         else

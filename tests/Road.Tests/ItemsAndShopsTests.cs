@@ -93,6 +93,19 @@ public class ItemsAndShopsTests
     }
 
     [Fact]
+    public void SubmitHeldWhileEscapeLeavesTheShopBuysNothingThereNorWhenItOpensAgain()
+    {
+        // The $10 of a new game afford the apple, whose box the shop opens on. Escape backs out of the box and leaves the
+        // shop while Submit is still held; opened again, nothing is bought without a new press.
+        Play.Run(Play.NewGame + "hold D 118\nwait 20\nE\nwait 60\ndown Enter\nwait 5\nEscape Escape\nwait 40\nup Enter\n" +
+            "wait 30\nE\nwait 60\nEscape Escape\nwait 30\n");
+
+        RoadSaveData save = SaveServices.GetOrCreateSave();
+        Assert.Equal(0, save.GetItemQuantity(Apple));
+        Assert.Equal(10, save.GoldPoints);
+    }
+
+    [Fact]
     public void HoldingInteractBreaksTheRockForStonesAndStamina()
     {
         string printed = Play.Run(Play.NewGame + "hold D 187\nwait 20\nhold E 90\nwait 30\n");
