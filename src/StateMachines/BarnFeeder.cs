@@ -152,14 +152,14 @@ namespace Road.StateMachines
                 bool initialSelectedWasResource = _selectedInventory;
                 RuntimeItem? initialSelectedItem = null;
 
-                // This indexing assumes the chosen side has at least one item.
+                // The chosen side may be empty, and then nothing was selected.
                 if (_selectedInventory)
                 {
-                    initialSelectedItem = _playerItems[_playerMenu.Index];
+                    initialSelectedItem = _playerItems.TryGet(_playerMenu.Index);
                 }
                 else
                 {
-                    initialSelectedItem = _feederItems[_feederMenu.Index];
+                    initialSelectedItem = _feederItems.TryGet(_feederMenu.Index);
                 }
 
                 while (true)

@@ -157,6 +157,17 @@ public class FarmTests
     }
 
     [Fact]
+    public void TheFeederOpensAgainOnItsEmptySide()
+    {
+        // Right browses the feeder's side, still empty, and Escape closes it; opened again, Left goes back to the
+        // inventory, where the feed is selected (Down) and its stack moved (O) and kept (Enter).
+        Play.Run(Play.NewGame + "hold S 167\nhold A 74\nwait 10\nE\nwait 60\nRight\nwait 10\nEscape\nwait 60\n" +
+            "E\nwait 60\nLeft\nwait 10\nDown\nwait 10\nO\nwait 30\nEnter\nwait 60\n");
+
+        Assert.Equal(0, SaveServices.GetOrCreateSave().GetItemQuantity(ChickenFeed));
+    }
+
+    [Fact]
     public void PickUpTheChickenAndPutItDown()
     {
         // Walk to the chicken and pick it up (Interact): the player holds it and carries it along.
