@@ -188,6 +188,11 @@ public class BlueprintStateMachine : StateMachine
                             lastParticle = particle;
                         }
                     }
+                    else
+                    {
+                        // Nothing was built: the preview goes, as on a cancel.
+                        Entity.Destroy();
+                    }
 
                     // Waits one frame and then removes the particle. Particles only appear when
                     // the library lists at least one build particle.
