@@ -47,8 +47,8 @@ public class MonicaCleanCropsRoutine : RoutineStateMachine
                 {
                     "planted"
                 });
-                plant?.RemoveProcessingItem();
-                plant?.RemoveWet();
+                plant.TryFetchParent()?.RemoveProcessingItem();
+                plant.TryFetchParent()?.RemoveWet();
             }
         }
     }

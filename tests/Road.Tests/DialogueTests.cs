@@ -124,6 +124,27 @@ public class DialogueTests
     }
 
     [Fact]
+    public void MonicasCleanUpRoutineDriesTheTilesOfHerSownField()
+    {
+        // Once she has sown and wet her field, her clean-up routine plays on it, as her schedule would start it.
+        Queue<string> script = new((Play.NewGame + "wait 120\n").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        bool started = false;
+        Play.Run(_ =>
+        {
+            if (script.Count > 0) return script.Dequeue();
+            if (started) return null;
+            if (Game.Instance.ActiveScene?.World is not Murder.Core.MonoWorld world ||
+                !world.InstancesToEntities.TryGetValue(new("2d6b6e0d-0e88-42af-b54a-e35109a37745"), out int field))
+                return "wait 30";
+            world.GetEntity(field).SetStateMachine(new Bang.StateMachines.StateMachineComponent<Road.StateMachines.MonicaCleanCropsRoutine>());
+            started = true;
+            return "wait 900";
+        });
+
+        Assert.Empty(Game.Instance.ActiveScene!.World!.GetEntitiesWith(typeof(Road.Components.Harvest.WetComponent)));
+    }
+
+    [Fact]
     public void TalkingWithMonicaBringsHerCharmToItsMilestoneAndTheSoulBondUnlocksIt()
     {
         // The apple east of the spawn (its prompt closed with Enter), then up, right and up to Monica by her field; her
