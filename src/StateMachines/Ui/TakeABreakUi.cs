@@ -832,7 +832,10 @@ public partial class TakeABreakUi : StateMachine
                     canUse = false;
                 }
 
-                options.Add(new(breakActivity.FetchName(), true)
+                // The option goes where _allActivities lists its activity, after those of the
+                // categories before its own, so a menu index picks its own activity.
+                int place = _activitiesCategorized.Where(c => c.Key <= breakActivity.Category).Sum(c => c.Value.Count) - 1;
+                options.Insert(place, new(breakActivity.FetchName(), true)
                 {
                     Enabled = canClick
                 });
@@ -844,8 +847,7 @@ public partial class TakeABreakUi : StateMachine
         }
 
         ImmutableArray<Guid>.Builder activitiesOrderedBuilder = ImmutableArray.CreateBuilder<Guid>();
-        // Activities are regrouped by category, from 0 to 5. Their order therefore follows the
-        // category order rather than the menu option order, and categories beyond 5 are dropped.
+        // Activities are regrouped by category, from 0 to 5, the order the menu's options were put in.
         for (var i = 0; i < 6; i++)
         {
             if (_activitiesCategorized.TryGetValue((BreakActivityCategory)i, out var value))
