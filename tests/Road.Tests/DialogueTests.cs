@@ -126,7 +126,7 @@ public class DialogueTests
     [Fact]
     public void MonicasCleanUpRoutineDriesTheTilesOfHerSownField()
     {
-        // Once she has sown and wet her field, her clean-up routine plays on it, as her schedule would start it.
+        // Once she has sown and wet her field's five tiles, her clean-up routine plays on it, as her schedule would start it.
         Queue<string> script = new((Play.NewGame + "wait 120\n").Split('\n', StringSplitOptions.RemoveEmptyEntries));
         bool started = false;
         Play.Run(_ =>
@@ -134,7 +134,8 @@ public class DialogueTests
             if (script.Count > 0) return script.Dequeue();
             if (started) return null;
             if (Game.Instance.ActiveScene?.World is not Murder.Core.MonoWorld world ||
-                !world.InstancesToEntities.TryGetValue(new("2d6b6e0d-0e88-42af-b54a-e35109a37745"), out int field))
+                !world.InstancesToEntities.TryGetValue(new("2d6b6e0d-0e88-42af-b54a-e35109a37745"), out int field) ||
+                world.GetEntitiesWith(typeof(Road.Components.Harvest.WetComponent)).Length < 5)
                 return "wait 30";
             world.GetEntity(field).SetStateMachine(new Bang.StateMachines.StateMachineComponent<Road.StateMachines.MonicaCleanCropsRoutine>());
             started = true;
