@@ -47,8 +47,9 @@ public class MonicaCleanCropsRoutine : RoutineStateMachine
                 {
                     "planted"
                 });
-                plant.TryFetchParent()?.RemoveProcessingItem();
-                plant.TryFetchParent()?.RemoveWet();
+                Entity? tile = plant.TryFetchParent();
+                tile?.RemoveProcessingItem();
+                tile?.RemoveWet();
             }
         }
     }
